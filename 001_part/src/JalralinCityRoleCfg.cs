@@ -1,0 +1,5 @@
+public class JalralinCityRoleCfg
+{
+	public double rotateY;
+	public double trainRotY;
+}

@@ -1,0 +1,11 @@
+namespace TEProtocol
+{
+	public enum PotionUserType
+	{
+		Hero = 1,
+		Weapon,
+		Armor,
+		Players,
+		Acc
+	}
+}

@@ -1,0 +1,19 @@
+namespace TEProtocol
+{
+	public enum SparEffectType
+	{
+		Blood = 1,
+		Atk,
+		MagicAtk,
+		Def,
+		MagicDef,
+		SuckBlood,
+		MagicSuckBlood,
+		Rebound,
+		MagicRebounce,
+		CriticalStrike,
+		Tenacity,
+		Energy,
+		None
+	}
+}

@@ -1,0 +1,9 @@
+namespace TEProtocol
+{
+	public enum TEBaseSkillPParamCode
+	{
+		SkillID = 15,
+		SkillLV,
+		SkillExp
+	}
+}

@@ -1,0 +1,8 @@
+namespace TEProtocol
+{
+	public enum TEHeroSoulPParamCode
+	{
+		id = 15,
+		num
+	}
+}

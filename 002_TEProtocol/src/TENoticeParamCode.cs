@@ -1,0 +1,7 @@
+namespace TEProtocol
+{
+	public enum TENoticeParamCode
+	{
+		Notice_AllData = 15
+	}
+}

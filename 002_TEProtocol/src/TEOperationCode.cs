@@ -1,0 +1,32 @@
+namespace TEProtocol
+{
+	public enum TEOperationCode
+	{
+		LoginGame,
+		BuildingAction,
+		SparAction,
+		PotionAction,
+		HeroAction,
+		RuneStoneAction,
+		VisitPlayerAction,
+		EquipAction,
+		DealSystemAction,
+		PVPReportAction,
+		FriendAction,
+		FriendChatAction,
+		UnionAction,
+		TaskAction,
+		RankAction,
+		ActivityAction,
+		NoticeAction,
+		GuideAction,
+		MateBattleAction,
+		GMAction,
+		AuctionsAction,
+		RedPacketAction,
+		TeamBattleAction,
+		BossBattleAction,
+		UnionBattleAction,
+		BDPushAction
+	}
+}
