@@ -41,6 +41,17 @@ namespace TEProtocol
 		ReciveAllStrength,
 		RandomAtk,
 		IncreaseWeaponAtk,
-		None
+		None,
+		NO_ATTR_MODIFY = None,
+		TYPE_HP = Blood,
+		TYPE_DEFENCE = Def,
+		TYPE_MAGIC_DEFENCE = MagicDef,
+		TYPE_ATTACK = Atk,
+		TYPE_MAGIC_ATACK = MagicAtk,
+		TYPE_ATTACK_SPEED = AtkSpeed,
+		TYPE_CRIT_HURT = CriticalStrike,
+		HeroneTong = ReDailyTask,
+		MJProduce = SpeedProduce,
+		Pt_HeroTrainning = HeroExpDouble
 	}
 }

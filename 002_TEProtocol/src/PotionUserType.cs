@@ -6,6 +6,8 @@ namespace TEProtocol
 		Weapon,
 		Armor,
 		Players,
-		Acc
+		Acc,
+		User = Players,
+		PersonPotion = Players
 	}
 }

@@ -18,6 +18,13 @@ namespace TEProtocol
 		Building_Active,
 		Building_LevelUp,
 		Building_SpeedLevelUp,
-		Building_UpdateStatue
+		Building_UpdateStatue,
+		BuildingKeyName = CateName,
+		BuildingUnitTopL = unitTop,
+		BuildingAngle = rotateY,
+		BuilingActive = Stroge,
+		BuildingMijing = Level,
+		BuildingUptime = StartTrainTime,
+		Building_UpEndTime = EndTrainTime
 	}
 }

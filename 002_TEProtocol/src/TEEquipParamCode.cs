@@ -14,6 +14,8 @@ namespace TEProtocol
 		Equip_Uses,
 		Equip_Sell,
 		Equip_Secret,
-		Equip_SecretBuy
+		Equip_SecretBuy,
+		EquitGMID = id,
+		TEModelJson = EquitGMID
 	}
 }

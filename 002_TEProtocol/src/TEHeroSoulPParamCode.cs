@@ -3,6 +3,8 @@ namespace TEProtocol
 	public enum TEHeroSoulPParamCode
 	{
 		id = 15,
-		num
+		num,
+		TS = id,
+		CS = num
 	}
 }

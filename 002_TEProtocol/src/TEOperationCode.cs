@@ -27,6 +27,15 @@ namespace TEProtocol
 		TeamBattleAction,
 		BossBattleAction,
 		UnionBattleAction,
-		BDPushAction
+		BDPushAction,
+		UserLogin = LoginGame,
+		Friend_ReceiveGift = FriendAction,
+		BattleMateNotification = 26,
+		BattleMateCancelNotification = 27,
+		BattleMateAgreeNotification = 28,
+		BattleMateSystemNotification = 29,
+		BattleFightReady = 30,
+		BattleMateStateUpdate = 31,
+		BattleMateEndNotification = 32
 	}
 }

@@ -162,6 +162,28 @@ public enum TEUnionParamCode {
 	/// 玩家完成某个操作
 	/// </summary>
 	union_MemberStatue = 53,
+	TEUnionParamCode_UnionInfo = unionID, // 联盟数据起始编号
+	TEUnionParamCode_ActionType = (int)TEPublicParamCode.Action, // 联盟事件类型
+	TEUnionParamCode_OtherGMID = memberID, // 玩家ID
+	TEUnionParamCode_PositionType = unionPost, // 玩家的职位
+	TEUnionParamCode_InvitationNameOrNotice = notice, // 宣言
+	TEUnionParamCode_MaxMemberNum = maxnum, // 上限人数
+	TEUnionParamCode_ResourceAmount = Res, // 联盟资源
+	TEUnionParamCode_Level = LV, // 联盟等级
+	TEUnionParamCode_Bulletin = union_editor, // 修改联盟公告
+	TEUnionParamCode_ApplyList = union_Apply, // 申请加入联盟
+	TEUnionParamCode_AgreeJoin = union_accept, // 同意加入联盟
+	TEUnionParamCode_ChangePosition = union_postChange, // 职位变动
+	TEUnionParamCode_TranKick = union_kick, // 踢出联盟
+	TEUnionParamCode_LeaveUnion = union_Exit, // 退出联盟
+	TEUnionParamCode_DissolutionUnion = union_disMiss, // 解散联盟
+	TEUnionMessage_Event = union_sendChat, // 联盟消息
+	TEUnionParamCode_Upgrade = union_LevelUp, // 联盟升级
+	TEUnionParamCode_UnionDonate = union_GiveThings, // 联盟捐献
+	TEUnionParamCode_MemberStatus = union_MemberStatue, // 成员在线状态
+	TEUnionParamCode_ChatChannel = 54, // 事件数据
+	TEUnionParamCode_NobleMetalResource = 55, // 捐献的fwb
+	TEUnionParamCode_LuxuryResource = 56, // 捐献的mj
 }
 /// <summary>
 /// 玩家信息参数编号

@@ -17,6 +17,17 @@ namespace TEProtocol
 		Action,
 		GMID,
 		UserID,
-		Max
+		Max,
+		List = UserID,
+		TEContextTidy = List,
+		MappingKey = UserID,
+		DBID = GMID,
+		ListStaticID = GMID,
+		ListTwo = GMID,
+		ListThree = GMID,
+		TEPreciseSupport = ListTwo,
+		Data = GMID,
+		Param = GMID,
+		String = GMID
 	}
 }

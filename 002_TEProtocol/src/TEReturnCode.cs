@@ -25,6 +25,20 @@ namespace TEProtocol
 		Union_DonApply,
 		Union_HadApply,
 		Union_limitAccess,
-		ClientTimeError
+		ClientTimeError,
+		RC_OK = Ok,
+		OK = Ok,
+		SUCCESS = Ok,
+		TERC_SUCCESS = Ok,
+		RC_FAIL = Fail,
+		RC_ERROR = 25,
+		RC_ENERGY_FAIL = 26,
+		TERC_ROOM_FIND_NOMATCH = 27,
+		TEPC_FIND_NOTROOM = 28,
+		FRIEND_TO_FOLLOW = 29,
+		FRIEND_TO_FOLLOW1 = 30,
+		FRIEND_TO_FOLLOW2 = 31,
+		FRIEND_ACCEPTED = 32,
+		FRIEND_DELETE = 33
 	}
 }

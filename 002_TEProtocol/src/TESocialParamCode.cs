@@ -23,6 +23,14 @@ namespace TEProtocol
 		Social_SearchFriend,
 		Social_FreeGiftList,
 		Social_FreeGiftOpen,
-		Social_FreeGiftReciver
+		Social_FreeGiftReciver,
+		UserAId = FriendID,
+		FColumn = Kind,
+		GiftCount = giveGiftCount,
+		NextGiftTime = NextGiveGift,
+		UnreadCount = MessageCount,
+		ReceiveEquipCount = giveEquipCount,
+		PraiseCount = giveNiceCount,
+		NextPraiseTime = NextGiveNice
 	}
 }

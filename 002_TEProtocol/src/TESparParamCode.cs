@@ -8,6 +8,8 @@ namespace TEProtocol
 		Spar_Build,
 		Spar_Use,
 		Spar_UpLV,
-		Spar_Resolve
+		Spar_Resolve,
+		ID = id,
+		UserID = users
 	}
 }

@@ -1,0 +1,10 @@
+namespace TEProtocol
+{
+	public enum RACE_MATE_TYPE
+	{
+		FRIEND,
+		SYSTEM,
+		BOTH,
+		COMPLETE
+	}
+}
