@@ -1,10 +1,16 @@
+using System.IO;
+using UnityEngine;
 using Xunit;
 
 public class StartTests
 {
 	[Fact]
-	public void HostStarts()
+	public void HostRunsFramesUntilQuit()
 	{
-		Assert.Equal(0, Program.Main(new string[0]));
+		EngineLoop.Reset();
+		var output = new StringWriter();
+		Assert.Equal(0, Program.Run(new StringReader("wait 2\nquit\nwait 5\n"), output));
+		Assert.Equal(60, Time.frameCount);
+		Assert.Equal("", output.ToString());
 	}
 }

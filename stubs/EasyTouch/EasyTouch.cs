@@ -1,0 +1,90 @@
+// Stands in for EasyTouch (Hedgehog Team): no input of its own; the host's click on a scene object becomes a tap.
+// Host entry: EasyTouch.Tap(picked) makes picked what rays hit (EngineLoop.ClickTarget), then raises On_TouchStart,
+// On_TouchDown and On_TouchUp (one finger, a short tap, at the screen's centre) with picked as the gesture's pickObject;
+// nothing while SetEnabled(false).
+#pragma warning disable CS0067
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EasyTouch
+{
+	public delegate void GestureHandler(Gesture gesture);
+
+	public static event GestureHandler On_Cancel;
+	public static event GestureHandler On_Cancel2Fingers;
+	public static event GestureHandler On_TouchStart;
+	public static event GestureHandler On_TouchDown;
+	public static event GestureHandler On_TouchUp;
+	public static event GestureHandler On_TouchStart2Fingers;
+	public static event GestureHandler On_TouchUp2Fingers;
+	public static event GestureHandler On_DragStart;
+	public static event GestureHandler On_Drag;
+	public static event GestureHandler On_DragEnd;
+	public static event GestureHandler On_Drag2Fingers;
+	public static event GestureHandler On_LongTapStart;
+	public static event GestureHandler On_LongTap;
+	public static event GestureHandler On_LongTapEnd;
+	public static event GestureHandler On_PinchIn;
+	public static event GestureHandler On_PinchOut;
+	public static event GestureHandler On_Twist;
+
+	public static readonly EasyTouch instance = new EasyTouch();
+
+	public List<ECamera> touchCameras = new List<ECamera>();
+	bool enable = true;
+
+	public static bool GetEnabled()
+	{
+		return instance.enable;
+	}
+
+	public static void SetEnabled(bool enable)
+	{
+		instance.enable = enable;
+	}
+
+	public static ECamera SetCamera(Camera cam)
+	{
+		ECamera eCamera = new ECamera(cam, false);
+		instance.touchCameras.Add(eCamera);
+		return eCamera;
+	}
+
+	public static void Tap(GameObject picked)
+	{
+		if (!instance.enable) return;
+		EngineLoop.ClickTarget = picked;
+		Raise(On_TouchStart, picked, 0f);
+		Raise(On_TouchDown, picked, 0f);
+		Raise(On_TouchUp, picked, 0.1f);
+	}
+
+	static void Raise(GestureHandler handler, GameObject picked, float actionTime)
+	{
+		if (handler != null)
+		{
+			handler(new Gesture { fingerIndex = 0, touchCount = 1, actionTime = actionTime, pickObject = picked, position = new Vector2(Screen.width / 2f, Screen.height / 2f) });
+		}
+	}
+}
+
+public class ECamera
+{
+	public Camera camera;
+	public bool guiCamera;
+
+	public ECamera(Camera cam, bool gui)
+	{
+		camera = cam;
+		guiCamera = gui;
+	}
+}
+
+public class Gesture
+{
+	public int fingerIndex;
+	public int touchCount;
+	public Vector2 position;
+	public float actionTime;
+	public GameObject pickObject;
+}

@@ -1,0 +1,76 @@
+// Stands in for Loom (Frankfort.Threading): work runs on its own thread; calls dispatched from there run in the frame
+// loop's Update (any thread but Loom's own counts as the main thread); as in Unity, a thread's exception is logged.
+// Loom is in the global namespace so that it is reached with and without "using Frankfort.Threading;".
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using Frankfort.Threading;
+using UnityEngine;
+
+public static class Loom
+{
+	static readonly ConcurrentQueue<Action> queue = new ConcurrentQueue<Action>();
+	static MainThreadDispatcher dispatcher;
+	[ThreadStatic] static bool isWorker;
+
+	public static Thread StartSingleThread(ThreadStart targetMethod, System.Threading.ThreadPriority priority = System.Threading.ThreadPriority.Normal, bool autoStartThread = true)
+	{
+		if (!isWorker && dispatcher == null) dispatcher = new GameObject("Loom").AddComponent<MainThreadDispatcher>();
+		Thread thread = new Thread(() =>
+		{
+			isWorker = true;
+			try { targetMethod(); }
+			catch (Exception e) { Debug.LogError(e); }
+		}) { Priority = priority, IsBackground = true };
+		if (autoStartThread) thread.Start();
+		return thread;
+	}
+
+	public static void DispatchToMainThread(ThreadDispatchDelegate dispatchCall, bool waitForExecution = false, bool safeMode = true)
+	{
+		Action call = () =>
+		{
+			try { dispatchCall(); }
+			catch (Exception e) when (safeMode) { Debug.LogError(e); }
+		};
+		if (CheckIfMainThread())
+		{
+			call();
+			return;
+		}
+		if (!waitForExecution)
+		{
+			queue.Enqueue(call);
+			return;
+		}
+		using (ManualResetEventSlim done = new ManualResetEventSlim())
+		{
+			queue.Enqueue(() => { try { call(); } finally { done.Set(); } });
+			done.Wait();
+		}
+	}
+
+	public static bool CheckIfMainThread()
+	{
+		return !isWorker;
+	}
+
+	internal static void RunQueued()
+	{
+		Action call;
+		while (queue.TryDequeue(out call)) call();
+	}
+}
+
+namespace Frankfort.Threading
+{
+	public delegate void ThreadDispatchDelegate();
+
+	public class MainThreadDispatcher : MonoBehaviour
+	{
+		void Update()
+		{
+			Loom.RunQueued();
+		}
+	}
+}

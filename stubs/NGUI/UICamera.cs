@@ -1,0 +1,71 @@
+// Stand-in for NGUI's UICamera: the event camera, and the entry points through which the host delivers a touch.
+//   UICamera.Click(go)          "OnPress" true, "OnPress" false, then "OnClick" unless a handler set
+//                               currentTouch.clickNotification to None; each sent to go with Notify (SendMessage)
+//   UICamera.Press(go, pressed) "OnPress" with pressed alone
+// Both set current (the UICamera above go) and currentTouch while the messages run, and return false, sending
+// nothing, when go is inactive, its collider is disabled, or that UICamera is disabled or masks go's layer out.
+using UnityEngine;
+
+public class UICamera : MonoBehaviour
+{
+	public enum ClickNotification { None, Always, BasedOnDelta }
+
+	public class MouseOrTouch
+	{
+		public GameObject pressed, current;
+		public ClickNotification clickNotification = ClickNotification.Always;
+	}
+
+	public LayerMask eventReceiverMask = -1;
+
+	public static UICamera current;
+	public static MouseOrTouch currentTouch;
+	static bool mNotifying;
+
+	public static bool Click(GameObject go)
+	{
+		if (!Begin(go)) return false;
+		try
+		{
+			Notify(go, "OnPress", true);
+			Notify(go, "OnPress", false);
+			if (currentTouch.clickNotification != ClickNotification.None) Notify(go, "OnClick", null);
+		}
+		finally { End(); }
+		return true;
+	}
+
+	public static bool Press(GameObject go, bool pressed)
+	{
+		if (!Begin(go)) return false;
+		try { Notify(go, "OnPress", pressed); }
+		finally { End(); }
+		return true;
+	}
+
+	static bool Begin(GameObject go)
+	{
+		if (!NGUITools.GetActive(go)) return false;
+		Collider col = go.GetComponent<Collider>();
+		if (col != null && !col.enabled) return false;
+		UICamera cam = NGUITools.FindInParents<UICamera>(go);
+		if (cam != null && (!cam.enabled || (cam.eventReceiverMask & (1 << go.layer)) == 0)) return false;
+		current = cam;
+		currentTouch = new MouseOrTouch { pressed = go, current = go };
+		return true;
+	}
+
+	static void End()
+	{
+		current = null;
+		currentTouch = null;
+	}
+
+	public static void Notify(GameObject go, string funcName, object obj)
+	{
+		if (mNotifying) return;
+		mNotifying = true;
+		try { if (NGUITools.GetActive(go)) go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver); }
+		finally { mNotifying = false; }
+	}
+}

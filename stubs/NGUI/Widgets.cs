@@ -1,0 +1,128 @@
+// Stand-in for NGUI's widgets (UIRect, UIWidget, UILabel, UISprite, UITexture, ...): they keep their values; nothing is drawn.
+using UnityEngine;
+
+public abstract class UIRect : MonoBehaviour
+{
+	public abstract float alpha { get; set; }
+}
+
+public class UIWidget : UIRect
+{
+	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum AspectRatioSource { Free, BasedOnWidth, BasedOnHeight }
+
+	Color mColor = Color.white;
+	int mWidth = 100, mHeight = 100;
+	public int depth;
+	public Pivot pivot = Pivot.Center;
+	public AspectRatioSource keepAspectRatio = AspectRatioSource.Free;
+	public float aspectRatio = 1f;
+	public bool autoResizeBoxCollider;
+
+	public Color color { get { return mColor; } set { mColor = value; } }
+	public override float alpha { get { return mColor.a; } set { mColor.a = value; } }
+	public int width { get { return mWidth; } set { if (mWidth != value && keepAspectRatio != AspectRatioSource.BasedOnHeight) SetDimensions(value, mHeight); } }
+	public int height { get { return mHeight; } set { if (mHeight != value && keepAspectRatio != AspectRatioSource.BasedOnWidth) SetDimensions(mWidth, value); } }
+
+	// The widget's rectangle in its own space: x, y of the lower left corner, then the size.
+	public Rect localRect
+	{
+		get
+		{
+			float px = (int)pivot % 3 * 0.5f, py = 1f - (int)pivot / 3 * 0.5f;
+			return new Rect(-px * mWidth, -py * mHeight, mWidth, mHeight);
+		}
+	}
+
+	public void SetDimensions(int w, int h)
+	{
+		if (mWidth == w && mHeight == h) return;
+		mWidth = w;
+		mHeight = h;
+		if (keepAspectRatio == AspectRatioSource.BasedOnWidth) mHeight = Mathf.RoundToInt(mWidth / aspectRatio);
+		else if (keepAspectRatio == AspectRatioSource.BasedOnHeight) mWidth = Mathf.RoundToInt(mHeight * aspectRatio);
+		else if (mHeight != 0) aspectRatio = mWidth / (float)mHeight;
+		if (autoResizeBoxCollider)
+		{
+			BoxCollider box = GetComponent<BoxCollider>();
+			if (box != null)
+			{
+				Rect r = localRect;
+				box.center = new Vector3(r.center.x, r.center.y, box.center.z);
+				box.size = new Vector3(mWidth, mHeight, box.size.z);
+			}
+		}
+	}
+
+	public virtual void MakePixelPerfect() { }
+}
+
+public class UIBasicSprite : UIWidget
+{
+	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
+	public enum Flip { Nothing, Horizontally, Vertically, Both }
+
+	float mFillAmount = 1f;
+	public Type type = Type.Simple;
+	public Flip flip = Flip.Nothing;
+	public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
+}
+
+public class UISprite : UIBasicSprite
+{
+	string mSpriteName = "";
+	public UIAtlas atlas;
+	public string spriteName { get { return mSpriteName; } set { mSpriteName = value ?? ""; } }
+}
+
+public class UITexture : UIBasicSprite
+{
+	public Texture mainTexture;
+}
+
+public class UILabel : UIWidget
+{
+	public enum Effect { None, Shadow, Outline, Outline8 }
+
+	string mText = "";
+	public int fontSize = 16;
+	public Effect effectStyle = Effect.None;
+	public string text { get { return mText; } set { mText = value ?? ""; } }
+}
+
+public class UIAtlas : MonoBehaviour { }
+
+public class UIWidgetContainer : MonoBehaviour { }
+
+// Plays a sprite's frames from its atlas; the art is not here, so it holds nothing to play.
+[RequireComponent(typeof(UISprite))]
+public class UISpriteAnimation : MonoBehaviour { }
+
+// Floating texts over a unit: keeps each text added until it would have faded out.
+public class HUDText : MonoBehaviour
+{
+	const float FadeTime = 3f;
+
+	public class Entry
+	{
+		public string text;
+		public Color color;
+		public float time, stay;
+	}
+
+	public int fontSize = 20;
+	public AnimationCurve scaleCurve;
+	public readonly System.Collections.Generic.List<Entry> list = new System.Collections.Generic.List<Entry>();
+
+	public void Add(object obj, Color c, float stayDuration)
+	{
+		if (!enabled || obj == null) return;
+		list.Add(new Entry { text = obj.ToString(), color = c, time = RealTime.time, stay = stayDuration });
+	}
+
+	protected void Update()
+	{
+		float now = RealTime.time;
+		list.RemoveAll(e => now > e.time + e.stay + FadeTime);
+	}
+}

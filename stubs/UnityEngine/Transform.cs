@@ -1,0 +1,125 @@
+// Stand-in for the Unity engine: Transform, the place of a GameObject in the tree, with real maths.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum Space { World, Self }
+
+	public class Transform : Component, IEnumerable
+	{
+		internal Transform p;
+		internal readonly List<Transform> kids = new List<Transform>();
+		Vector3 lp, ls = Vector3.one;
+		Quaternion lr = Quaternion.identity;
+
+		public Vector3 localPosition { get { return lp; } set { lp = value; } }
+		public Quaternion localRotation { get { return lr; } set { lr = value; } }
+		public Vector3 localScale { get { return ls; } set { ls = value; } }
+		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
+		public Vector3 position { get { return p == null ? lp : p.TransformPoint(lp); } set { lp = p == null ? value : p.InverseTransformPoint(value); } }
+		public Quaternion rotation { get { return p == null ? lr : p.rotation * lr; } set { lr = p == null ? value : Quaternion.Inverse(p.rotation) * value; } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 lossyScale { get { return p == null ? ls : Vector3.Scale(p.lossyScale, ls); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
+		public Vector3 up { get { return rotation * Vector3.up; } }
+		public bool hasChanged { get; set; }
+
+		public Transform parent { get { return p; } set { SetParent(value, true); } }
+		public Transform root { get { var t = this; while (t.p != null) t = t.p; return t; } }
+		public int childCount { get { return kids.Count; } }
+		public Transform GetChild(int index) { return kids[index]; }
+		public IEnumerator GetEnumerator() { return kids.ToArray().GetEnumerator(); }
+		public void SetParent(Transform parent) { SetParent(parent, true); }
+		public void SetParent(Transform np, bool worldPositionStays)
+		{
+			if (np == p) return;
+			Vector3 wp = position, ws = lossyScale;
+			Quaternion wr = rotation;
+			p?.kids.Remove(this);
+			p = np;
+			np?.kids.Add(this);
+			if (worldPositionStays)
+			{
+				position = wp;
+				rotation = wr;
+				Vector3 ps = np == null ? Vector3.one : np.lossyScale;
+				ls = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
+			}
+			EngineLoop.Refresh(go);
+		}
+		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
+		public void DetachChildren() { foreach (var k in kids.ToArray()) k.parent = null; }
+		public bool IsChildOf(Transform parent) { for (var t = this; t != null; t = t.p) if (t == parent) return true; return false; }
+		public int GetSiblingIndex() { return p == null ? 0 : p.kids.IndexOf(this); }
+		public void SetSiblingIndex(int index) { if (p == null) return; p.kids.Remove(this); p.kids.Insert(Mathf.Clamp(index, 0, p.kids.Count), this); }
+		public void SetAsFirstSibling() { SetSiblingIndex(0); }
+		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+
+		public Transform Find(string name)
+		{
+			var t = this;
+			foreach (var part in name.Split('/'))
+			{
+				t = t.kids.Find(k => k.go.name == part);
+				if (t == null) return null;
+			}
+			return t;
+		}
+		public Transform FindChild(string name) { return Find(name); }
+		internal List<Transform> Subtree(bool includeInactive = true)
+		{
+			var list = new List<Transform>();
+			Collect(list, includeInactive);
+			return list;
+		}
+		void Collect(List<Transform> list, bool inactive)
+		{
+			if (!inactive && !go.ActiveChain) return;
+			list.Add(this);
+			foreach (var k in kids) k.Collect(list, inactive);
+		}
+
+		public Vector3 TransformPoint(Vector3 v) { var x = lp + lr * Vector3.Scale(ls, v); return p == null ? x : p.TransformPoint(x); }
+		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+		public Vector3 InverseTransformPoint(Vector3 w)
+		{
+			var x = Quaternion.Inverse(lr) * ((p == null ? w : p.InverseTransformPoint(w)) - lp);
+			return new Vector3(Div(x.x, ls.x), Div(x.y, ls.y), Div(x.z, ls.z));
+		}
+		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
+		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+		public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - position; }
+		public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(position + v); }
+
+		public void Translate(Vector3 v, Space relativeTo = Space.Self) { position += relativeTo == Space.World ? v : TransformDirection(v); }
+		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
+		public void Translate(Vector3 v, Transform relativeTo) { position += relativeTo == null ? v : relativeTo.TransformDirection(v); }
+		public void Rotate(Vector3 euler, Space relativeTo = Space.Self)
+		{
+			var q = Quaternion.Euler(euler);
+			if (relativeTo == Space.Self) lr = lr * q; else rotation = q * rotation;
+		}
+		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
+		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
+		{
+			if (relativeTo == Space.Self) lr = lr * Quaternion.AngleAxis(angle, axis); else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+		}
+		public void RotateAround(Vector3 point, Vector3 axis, float angle)
+		{
+			var q = Quaternion.AngleAxis(angle, axis);
+			position = point + q * (position - point);
+			rotation = q * rotation;
+		}
+		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
+		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		{
+			var d = worldPosition - position;
+			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
+		}
+	}
+}
