@@ -450,7 +450,7 @@ public class BuyCoinManger : MonoBehaviour
     void readPayRecord()
     {
         _payLogList.Clear();
-        string payLogStr = JalralinConfig.LoadPersistentDataFile("playerPurchase");
+        string payLogStr = JalralinConfig.LoadPersistentDataFile("playerPurchase", false);
         
         if (payLogStr != null)
         {
@@ -511,6 +511,6 @@ public class BuyCoinManger : MonoBehaviour
 
         //加密字符
         string encayLogStr = new string(JalralinEncrypt.EncryptBytes(decayLogStr.ToCharArray()));
-        JalralinConfig.SaveToPersistentData("playerPurchase", encayLogStr);
+        JalralinConfig.SaveToPersistentData("playerPurchase", encayLogStr, true);
     }
 }

@@ -324,7 +324,7 @@ public class FactionPK : JalralinUICtrl {
 				Wait.startWait(TELocalization.Localize("UIActivity","37"));
 				TEServerAPI.UnionBattleRankGetRewardAPI(JalralinAccount.Manager().UserID,2,UnionBattleRankGetRewardCalled);
 				JalralinDirector.dirShared._teCounter.CounterUserBehaviorInMain("FactionPK", "招募美杜莎");
-				TEMusicManger.addMusicEffect(TEAudioType.Function, "FPK_Recruit");
+				TEMusicManger.addMusicEffect(TEAudioType.Function, "FPK_Recruit", false);
 			}else{
 				JalralinDirector.dirShared._teCounter.CounterUserBehaviorInMain("FactionPK", TELocalization.Localize("UIFactionPK","12"));
 				TEPublicFunc.AddFlySpriteAndLabel(TELocalization.Localize("UIFactionPK","12"));
@@ -654,7 +654,7 @@ public class FactionPK : JalralinUICtrl {
 	private IEnumerator PlayEnergySpar(){
 		TEEffectCtrl.Manager().MakeEffect("FMFinish",0,new Vector3(0,0,0),new Vector3(100,100,100),new Vector3(0,0,0));
 		yield return new WaitForSeconds(1);
-		TEMusicManger.addMusicEffect(TEAudioType.Function, "FPK_Boom");
+		TEMusicManger.addMusicEffect(TEAudioType.Function, "FPK_Boom", false);
 		
 		TEEffectCtrl.Manager().MakeEffect("FMFinishSpar",0,new Vector3(0,-198,0),new Vector3(100,100,100),new Vector3(0,0,0));
 		yield return new WaitForSeconds(1);

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.CodeDom.Compiler;
 using DG.Tweening;
 using UnityEngine;
-using JalralinAstarSystem;
+using static JalralinAstarSystem;
 
 public class JalralinCityRole : JalralinBeHaviour
 {

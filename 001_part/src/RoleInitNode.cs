@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using JalralinCharacotrModel;
+using static JalralinCharacotrModel;
 public class RoleInitNode
 {
     public List<JalralinCharacotrModel.AdornType> states;

@@ -203,7 +203,7 @@ public class UIOperate : MonoBehaviour {
 				if(IsStarCopy == false)
 				{
 					int insufficientType = 0;
-					string noticeStr = JalralinAccount.Manager().DescResInsu(csd.Cost,out insufficientType);
+					string noticeStr = JalralinAccount.Manager().DescResInsu(csd.Cost,ref insufficientType);
 					if(insufficientType == 1)//魔晶不足
 					{
 						sellData = target;

@@ -226,6 +226,7 @@ namespace UnityEngine
 		public void SetTrigger(string name) { parameters[name] = true; }
 		public void ResetTrigger(string name) { parameters.Remove(name); }
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0) { state = stateName; stateStart = Time.time; }
+		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0) { Play(stateNameHash.ToString(), layer, normalizedTime); }
 		public void CrossFade(string stateName, float transitionDuration, int layer = -1) { Play(stateName); }
 		public void Rebind() { }
 		public void Update(float deltaTime) { }

@@ -25,6 +25,7 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return tr; } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public GameObject gameObject { get { return this; } }
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }

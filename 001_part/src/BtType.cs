@@ -1,0 +1,5 @@
+//战斗单位类型
+public enum BtType
+{
+	KMonster,
+}

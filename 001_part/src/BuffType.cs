@@ -1,0 +1,9 @@
+namespace EldaTix
+{
+	public enum BuffType
+	{
+		MjMineT = 1,
+		MagicPotionT,
+		HeroTrainingT
+	}
+}

@@ -1,0 +1,4 @@
+public class BuildingStateBase : EventBase
+{
+	public int state;
+}

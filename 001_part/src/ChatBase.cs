@@ -1,0 +1,6 @@
+//一条聊天
+public class ChatBase
+{
+	public int userID;
+	public string msg;
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+//装备描述界面
+public class DescUI : JalralinUICtrl
+{
+	//铁匠铺引导: 打造完成后在装备描述上继续第5步
+	public void GuideForgeFinish()
+	{
+		if (!TEGuideManager.Manager().StepFinish(9) && gameObject.activeSelf)
+		{
+			NewHelpGuide.Manager().OpenGuidUI(9, 5, gameObject);
+		}
+	}
+
+	public Transform GuideTran(int id, int step)
+	{
+		return transform.Find("Camera/Guide" + id + "_" + step);
+	}
+}

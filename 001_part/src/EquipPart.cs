@@ -1,0 +1,5 @@
+//物品部位
+public enum EquipPart
+{
+	Gold = 9,		//可叠加的材料
+}

@@ -1,0 +1,27 @@
+//客户端事件编号
+public enum EventId
+{
+	PathEffect,
+	PathPosEffect,
+	FWB,
+	MJ,
+	Exp,
+	VipLv,
+	UpLevel,
+	Currency,
+	ContributeChange,
+	FactionResChange,
+	FactionUp,
+	FactionMemberContChange,
+	FactionPK_EnergyC,
+	FactionPK_OccupyEnd,
+	FactionPK_Win,
+	ForgeGoodsSelect,
+	NewFuncClear,
+	TaskEffectFinish,
+	TeamChat,
+	FristInitDataFinish,
+	LoadConfigFinish,
+	LoadingStartEnd,
+	LoadingFinish,
+}

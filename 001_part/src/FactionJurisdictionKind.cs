@@ -1,0 +1,4 @@
+public static class FactionJurisdictionKind
+{
+	public const int FactionBase = 1;
+}

@@ -1,0 +1,110 @@
+using System.Collections.Generic;
+using TEProtocol;
+
+//the guild altar war: matching, its room and the fight messages (UnionBattleAction)
+public class FactionPKService
+{
+	private static FactionPKService instance = null;
+	public static FactionPKService GetManager()
+	{
+		if (instance == null)
+		{
+			instance = new FactionPKService();
+		}
+		return instance;
+	}
+
+	public delegate void BtNetDelegate(string jsData);
+	//the opponent's fight moves
+	public event BtNetDelegate battlingDelegate;
+
+	public readonly TERoomInfo roomInfo = new TERoomInfo();
+
+	private FactionPKService()
+	{
+	}
+
+	//start matching
+	public void SendFactionPK(TEServerEvent.ServerEventDelegate del)
+	{
+		TEServerAPI.UnionBattleToMateAPI(JalralinAccount.Manager().UserID, del);
+	}
+
+	//cancel matching
+	public void sendUnionBattleEnded()
+	{
+		TEServerAPI.UnionBattleEndedAPI(JalralinAccount.Manager().UserID, UnionBattleEndedCalled);
+	}
+
+	private void UnionBattleEndedCalled(TEOperationCode code, TEResponse response)
+	{
+		if (response.responseCode == (int)TEReturnCode.Ok)
+		{
+			roomInfo.cleanRoom();
+			if (FactionPK.M_Instanse != null)
+			{
+				FactionPK.M_Instanse.EndPK(0);
+			}
+		}
+		else
+			TEPublicFunc.AddFlySpriteAndLabel(response.responseDebug);
+	}
+
+	public void sendUnionBattleMateInWait(string statueMessage)
+	{
+		TEServerAPI.UnionBattleInWaitAPI(JalralinAccount.Manager().UserID, statueMessage, UnionBattleMessageCalled);
+	}
+
+	//a fight move, or ("orderDamage", the damage done) at the end of the fight
+	public void sendUnionBattleChatMessage(string message, int damage)
+	{
+		TEServerAPI.UnionBattleFightRoundAPI(JalralinAccount.Manager().UserID, message, damage, UnionBattleMessageCalled);
+	}
+
+	private void UnionBattleMessageCalled(TEOperationCode code, TEResponse response)
+	{
+		if (response.responseCode != (int)TEReturnCode.Ok)
+			TEPublicFunc.AddFlySpriteAndLabel(response.responseDebug);
+	}
+
+	//pushed UnionBattleAction events: COMMAND_CODE is the request they answer
+	public void reciverBattleMateServerMessage(Dictionary<byte, object> responseData)
+	{
+		int commandType = (int)responseData[(byte)RECEIVE_KEY.COMMAND_CODE];
+		//matched
+		if (commandType == (int)TEUnionBattleParamCode.UnionBattle_ToMate)
+		{
+			int sendID = (int)responseData[(byte)RECEIVE_KEY.SEND_ID];
+			roomInfo.InRoom = true;
+			roomInfo.IsRaceType = (int)RACE_MATE_TYPE.SYSTEM;
+			roomInfo.addActorWithFactor(sendID, true, false);
+			roomInfo.addActorWithFactor(JalralinAccount.Manager().UserID, true, false);
+			if (FactionPK.M_Instanse != null)
+			{
+				FactionPK.M_Instanse.EndPK(2);
+			}
+		}
+		//no match in time
+		else if (commandType == (int)TEUnionBattleParamCode.UnionBattle_FailEnded)
+		{
+			roomInfo.cleanRoom();
+			if (FactionPK.M_Instanse != null)
+			{
+				FactionPK.M_Instanse.EndPK(1);
+			}
+		}
+		//both sides ready
+		else if (commandType == (int)TEUnionBattleParamCode.UnionBattle_Fight)
+		{
+			string heroInfos = (string)responseData[(byte)RECEIVE_KEY.RACE_HERO_INFO];
+			int mapID = (int)responseData[(byte)RECEIVE_KEY.RACE_MAP_ID];
+			int firstID = (int)responseData[(byte)RECEIVE_KEY.RACE_ID_FLAG];
+			JalralinBtNetCtrl.shared.InitNetOnlinePlay(firstID == 1, mapID, heroInfos);
+		}
+		else if (commandType == (int)TEUnionBattleParamCode.UnionBattle_FightRound)
+		{
+			if (battlingDelegate != null)
+				battlingDelegate((string)responseData[(byte)RECEIVE_KEY.MESSAGE]);
+		}
+	}
+}

@@ -1,0 +1,480 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using LitJson;
+using TEProtocol;
+using EldaTix;
+
+//战斗数据: 体力, 竞技场次数, 关卡星级, 战斗开始与结算的请求
+public class FightManger
+{
+	public delegate void ResponseDelegate(TEResponse response);
+
+	//玩家的战斗数据(服务器的战斗数据记录); 体力上限按玩家等级
+	public class FightDataInfo
+	{
+		public int FreePVP;
+		public int Strength;
+		public int NextStrength;
+		public int BuyStrength;
+		public int TerraceTimes;
+		public int BuyTerrace;
+		public int HeroHandelLevel;
+		public int HeroHandelLevelDBID;
+		public int LastHandeLevel;
+		public int NextFreeStrength;
+		public int UnionMJCostLimit;
+		public int UnionFwbCostLimit;
+		public int LimitTeamBoss;
+		public int ActivityFubenKeys;
+		public int HeroExtralSoulTime;
+		public int ProtectTime;
+		public List<string> LimitBuyMJRecord = new List<string>();
+		public List<string> ActivityFubenLimit = new List<string>();
+		public List<string> ActivityFubenBuy = new List<string>();
+		//已领取的星级奖励 "难度_星数"
+		public List<string> PveGetReward = new List<string>();
+
+		public int MaxStrength
+		{
+			get
+			{
+				return PlayerData.Mananger().GetObj(JalralinAccount.Manager().Level).MaxStrength;
+			}
+		}
+	}
+
+	//战斗结算消息
+	public class BattleFinishMessage
+	{
+		public int fubenID;
+		public int BeAttackID;
+		public int star;
+		public bool isWin;
+		public int deadHero;
+		public int attackRound;
+		public string battleMessage = string.Empty;
+		public string heroCostEnergy = string.Empty;
+	}
+
+	private static FightManger instance = null;
+
+	public static FightManger getInstance()
+	{
+		if (instance == null)
+		{
+			instance = new FightManger();
+		}
+		return instance;
+	}
+
+	public FightDataInfo FightData = new FightDataInfo();
+
+	public BattleFinishMessage FinishMessage = new BattleFinishMessage();
+
+	//服务器是否已收到战斗(开始或结算)
+	public bool IsBattleServered = false;
+
+	public List<GuankaInfo> EasyPveList = new List<GuankaInfo>();
+
+	public List<GuankaInfo> HardPveList = new List<GuankaInfo>();
+
+	public List<BattleFinishInfo> _finishInfoList = new List<BattleFinishInfo>();
+
+	public BattleFinishInfo finishBattleInfo;
+
+	public Dictionary<string, int> _battleReward = new Dictionary<string, int>();
+
+	//世界 BOSS 的战斗数据
+	public JsonData worldBossData;
+
+	//英雄熊副本的关卡
+	public int HearBearID = 0;
+
+	//花费功勋币的复仇战斗
+	public bool getIsCostFwbRevenge = false;
+
+	private static int Key(Enum code)
+	{
+		return JalralinConfig.TEServerKey(code, TEPublicParamCode.ListTwo);
+	}
+
+	private static List<string> Split(JsonData data, Enum code)
+	{
+		string str = (string)data[Key(code)];
+		if (string.IsNullOrEmpty(str))
+		{
+			return new List<string>();
+		}
+		return TEStaticDataManger.getInstance().splitByStr(str, "|");
+	}
+
+	//战斗数据记录
+	public void loadPVPDataInfo(JsonData data)
+	{
+		FightDataInfo info = new FightDataInfo();
+		info.FreePVP = (int)data[Key(TEFightDataParamCode.FreePVP)];
+		info.Strength = (int)data[Key(TEFightDataParamCode.Strength)];
+		info.NextStrength = (int)data[Key(TEFightDataParamCode.NextStrength)];
+		info.BuyStrength = (int)data[Key(TEFightDataParamCode.BuyStrength)];
+		info.TerraceTimes = (int)data[Key(TEFightDataParamCode.TerraceTimes)];
+		info.BuyTerrace = (int)data[Key(TEFightDataParamCode.BuyTerrace)];
+		info.HeroHandelLevel = (int)data[Key(TEFightDataParamCode.HeroHandleLevel)];
+		info.HeroHandelLevelDBID = info.HeroHandelLevel;
+		info.LastHandeLevel = FightData.LastHandeLevel;
+		info.NextFreeStrength = (int)data[Key(TEFightDataParamCode.NextFreeStrength)];
+		info.UnionMJCostLimit = (int)data[Key(TEFightDataParamCode.UnionMJCostLimit)];
+		info.UnionFwbCostLimit = (int)data[Key(TEFightDataParamCode.UnionFwbCostLimit)];
+		info.LimitTeamBoss = (int)data[Key(TEFightDataParamCode.LimitTeamBoss)];
+		info.ActivityFubenKeys = (int)data[Key(TEFightDataParamCode.ActivityFubenKeys)];
+		info.HeroExtralSoulTime = (int)data[Key(TEFightDataParamCode.HeroExtralSoulTime)];
+		info.ProtectTime = FightData.ProtectTime;
+		info.LimitBuyMJRecord = Split(data, TEFightDataParamCode.LimitBuyMJ);
+		info.ActivityFubenLimit = Split(data, TEFightDataParamCode.ActivityFubenLimit);
+		info.ActivityFubenBuy = Split(data, TEFightDataParamCode.ActivityFubenBuy);
+		info.PveGetReward = Split(data, TEFightDataParamCode.PveGetReward);
+		FightData = info;
+	}
+
+	//关卡星级: 普通与困难各一串 "星|星|..." , 按关卡顺序
+	public void loadPveList(JsonData data)
+	{
+		EasyPveList = LoadStars(data, TEPveParamCode.NormalPVE);
+		HardPveList = LoadStars(data, TEPveParamCode.DiffPVE);
+	}
+
+	private static List<GuankaInfo> LoadStars(JsonData data, Enum code)
+	{
+		List<GuankaInfo> list = new List<GuankaInfo>();
+		foreach (string star in Split(data, code))
+		{
+			GuankaInfo info = new GuankaInfo();
+			info.Stars = int.Parse(star);
+			list.Add(info);
+		}
+		return list;
+	}
+
+	private List<GuankaInfo> PveList(int difficulty)
+	{
+		return difficulty == 0 ? EasyPveList : HardPveList;
+	}
+
+	//第 sequence 关(从 1 起)的通关信息, 未通过为 null
+	public GuankaInfo GetGuanInfo(int sequence, int difficulty)
+	{
+		List<GuankaInfo> list = PveList(difficulty);
+		if (sequence < 1 || sequence > list.Count)
+		{
+			return null;
+		}
+		return list[sequence - 1];
+	}
+
+	//一个岛(30 关)的星数
+	public int GetGuanStars(int difficulty, int island)
+	{
+		int stars = 0;
+		for (int i = island * 30 + 1; i <= island * 30 + 30; i++)
+		{
+			GuankaInfo info = GetGuanInfo(i, difficulty);
+			if (info != null)
+			{
+				stars += info.Stars;
+			}
+		}
+		return stars;
+	}
+
+	public int GetGuanAllStars(int difficulty)
+	{
+		int stars = 0;
+		foreach (GuankaInfo info in PveList(difficulty))
+		{
+			stars += info.Stars;
+		}
+		return stars;
+	}
+
+	public bool isGetStarReward(int difficulty, int starNum)
+	{
+		return FightData.PveGetReward.Contains(difficulty + "_" + starNum);
+	}
+
+	//记录通关星级
+	private void SetGuanStars(int sequence, int difficulty, int stars)
+	{
+		List<GuankaInfo> list = PveList(difficulty);
+		while (list.Count < sequence)
+		{
+			list.Add(new GuankaInfo());
+		}
+		GuankaInfo info = list[sequence - 1];
+		info.Stars = Mathf.Max(info.Stars, stars);
+	}
+
+	private static bool IsOK(TEResponse response)
+	{
+		return response.responseCode == (int)TEReturnCode.Ok;
+	}
+
+	private static JsonData ObjectData(TEResponse response)
+	{
+		object data;
+		if (response.responseData.TryGetValue((byte)TEPublicParamCode.ObjectData, out data) && data is string)
+		{
+			return JsonMapper.ToObject((string)data);
+		}
+		return null;
+	}
+
+	//进入关卡
+	public bool sendVisitEnterBattleAction(int sequence, int isFuben, int difficulty, int param)
+	{
+		IsBattleServered = false;
+		return TEServerAPI.VisitEnterBattleAPI(JalralinAccount.Manager().UserID, sequence, isFuben, difficulty, param, EnterBattleCalled);
+	}
+
+	private void EnterBattleCalled(TEOperationCode code, TEResponse response)
+	{
+		if (IsOK(response))
+		{
+			IsBattleServered = true;
+		}
+		else
+		{
+			TEPublicFunc.AddFlySpriteAndLabel(response.getServerDebug());
+		}
+	}
+
+	//发送(或断线后重发)战斗结算
+	public void OfflineReSendBattleFinishMessage()
+	{
+		BattleFinishMessage msg = FinishMessage;
+		msg.fubenID = TESceneMagBase.GetManager().GetFubenID();
+		TEServerAPI.VisitFinishBattleAPI(JalralinAccount.Manager().UserID, msg.fubenID, msg.BeAttackID, msg.star, msg.isWin,
+			msg.deadHero, msg.attackRound, msg.battleMessage, msg.heroCostEnergy, FinishBattleCalled);
+	}
+
+	private void FinishBattleCalled(TEOperationCode code, TEResponse response)
+	{
+		IsBattleServered = true;
+		if (!IsOK(response))
+		{
+			return;
+		}
+		BattleFinishMessage msg = FinishMessage;
+		if (msg.fubenID > 0 && msg.star > 0)
+		{
+			PveParam param = PveDataInfo.Instance().GetPveParam(msg.fubenID);
+			if (param != null)
+			{
+				SetGuanStars(param.sequence, param.difficulty - 1, msg.star);
+			}
+		}
+		FinishMessage = new BattleFinishMessage();
+	}
+
+	//扫荡
+	public void sendVisitRaidFinishBattleAction(int levelId, ResponseDelegate callback)
+	{
+		TEServerAPI.VisitRaidBattleAPI(JalralinAccount.Manager().UserID, levelId, delegate(TEOperationCode code, TEResponse response)
+		{
+			if (callback != null)
+			{
+				callback(response);
+			}
+		});
+	}
+
+	//领取星级宝箱
+	public void sendPveStarRewardAction(int difficulty, int starNum)
+	{
+		Wait.startWait(string.Empty);
+		TEServerAPI.VisitPveGetRewardAPI(JalralinAccount.Manager().UserID, difficulty, starNum, delegate(TEOperationCode code, TEResponse response)
+		{
+			Wait.stopWait();
+			if (IsOK(response))
+			{
+				FightData.PveGetReward.Add(difficulty + "_" + starNum);
+			}
+			else
+			{
+				TEPublicFunc.AddFlySpriteAndLabel(response.getServerDebug());
+			}
+		});
+	}
+
+	//购买竞技场挑战次数
+	public bool sendBuyTerraceAction()
+	{
+		if (FightData.BuyTerrace >= (int)BaseDef.MaxBuyTerraceTimes)
+		{
+			return false;
+		}
+		int cost = 10 * (int)Mathf.Pow(2, FightData.BuyTerrace);
+		if (!JalralinAccount.Manager().IsEnough(0, cost))
+		{
+			return false;
+		}
+		if (!TEServerAPI.Rankings_BuyTerrace(null))
+		{
+			return false;
+		}
+		JalralinAccount.Manager().UserMjOrFWB(0, -cost, "购买挑战次数");
+		FightData.BuyTerrace++;
+		FightData.TerraceTimes += (int)BaseDef.NumOfBuyTerrace;
+		return true;
+	}
+
+	//挑战排行榜上的玩家, cost 为消耗的挑战次数
+	public void sendRankEnterBattleAction(int rankerID, int cost, int ranking)
+	{
+		Wait.startWait(string.Empty);
+		TEServerAPI.Rankings_BattleStart(rankerID, ranking, delegate(TEOperationCode code, TEResponse response)
+		{
+			Wait.stopWait();
+			if (!IsOK(response))
+			{
+				TEPublicFunc.AddFlySpriteAndLabel(response.getServerDebug());
+				return;
+			}
+			FightData.TerraceTimes -= cost;
+			PlayerInfo player = new PlayerInfo();
+			player.UserID = rankerID;
+			TESceneMagBase.GetManager().RecordPlayer(player);
+			JsonData data = ObjectData(response);
+			if (data != null)
+			{
+				TESceneMagBase.GetManager().RecordVisitData(data.ToJson());
+			}
+			if (Rankings.m_instance != null)
+			{
+				Rankings.m_instance.enterBattleStart();
+			}
+		});
+	}
+
+	//进入世界 BOSS 战斗
+	public void sendBossBattleFightAction()
+	{
+		Wait.startWait(string.Empty);
+		TEServerAPI.BossBattle_FightStartAPI(JalralinAccount.Manager().UserID, delegate(TEOperationCode code, TEResponse response)
+		{
+			Wait.stopWait();
+			if (!IsOK(response))
+			{
+				TEPublicFunc.AddFlySpriteAndLabel(response.getServerDebug());
+				return;
+			}
+			worldBossData = ObjectData(response);
+			TEWindow win = TEWindowManager.isOpen(WindowModel.BossUI);
+			if (win != null)
+			{
+				win.GetComponentInChildren<BossUI>().AttackBossCalled();
+			}
+		});
+	}
+
+	//time 时刻可领取的免费体力(不在领取时段或已领取为 0); ignoreGot 时不看是否已领取
+	public int getClientTimeFreeStrength(int time, bool ignoreGot)
+	{
+		int zone = (int)TKConfigurationRoot.Shared._verZone;
+		DateTime now = TEStaticDataManger.Time_UNIXSTAMP(time);
+		for (int i = 0; i + 2 < BaseArrayDef.FreeStrengthListNum_Ver[zone]; i += 3)
+		{
+			int start = BaseArrayDef.FreeStrengthList_Ver[zone, i];
+			int end = BaseArrayDef.FreeStrengthList_Ver[zone, i + 1];
+			if (now.Hour >= start && now.Hour < end)
+			{
+				DateTime slotStart = new DateTime(now.Year, now.Month, now.Day, start, 0, 0);
+				if (ignoreGot || FightData.NextFreeStrength <= TEPublicFunc.GetTimeStamp(slotStart))
+				{
+					return BaseArrayDef.FreeStrengthList_Ver[zone, i + 2];
+				}
+			}
+		}
+		return 0;
+	}
+
+	//领取免费体力, 不可领取时返回 false
+	public bool sendMessageForFreeStrength()
+	{
+		int time = TEServerTimer.Instance().CurrentRecordLocal();
+		int num = getClientTimeFreeStrength(time, false);
+		if (num <= 0)
+		{
+			return false;
+		}
+		TEServerAPI.VisitFreeStrengthAPI(JalralinAccount.Manager().UserID, time, delegate(TEOperationCode code, TEResponse response)
+		{
+			if (IsOK(response))
+			{
+				FightData.Strength += num;
+				FightData.NextFreeStrength = time;
+			}
+			else
+			{
+				TEPublicFunc.AddFlySpriteAndLabel(response.getServerDebug());
+			}
+		});
+		return true;
+	}
+
+	//体力窗口: 有免费体力时领取, 否则购买; refresh 在体力变化后调用
+	public void openBuyStrengthUI(Transform parent, TEInstanceFunc.PublicDelegate refresh, bool checkFree)
+	{
+		int zone = (int)TKConfigurationRoot.Shared._verZone;
+		bool isBuy = !checkFree || getClientTimeFreeStrength(TEServerTimer.Instance().CurrentRecordLocal(), false) <= 0;
+		TEScene scene = TESceneMagBase.GetManager().GetCurrentScene();
+		TEWindowManager.OpenWindow(scene, "FreeStrength/ui", TEWindow.WindowLayer.Dialog, delegate(TEWindow win)
+		{
+			FreeStrengthUI ui = win.GetComponent<FreeStrengthUI>();
+			ui._isBuy = isBuy;
+			ui._num = BaseArrayDef.NumOfBuyStrength_Ver[zone];
+			ui._need = BaseArrayDef.BuyStrengthCost_Ver[zone, Mathf.Min(FightData.BuyStrength, BaseArrayDef.BuyStrengthCostNum_Ver[zone] - 1)];
+			ui.callBack = delegate()
+			{
+				sendBuyStrengthAction(ui._num, ui._need, refresh);
+			};
+			ui.UpdateSelf();
+		}, WindowModel.FreeStrength);
+	}
+
+	//购买体力
+	private void sendBuyStrengthAction(int num, int cost, TEInstanceFunc.PublicDelegate refresh)
+	{
+		int maxTimes = (int)BaseDef.MaxBuyStrengthTimes + JalralinAccount.Manager().GetVipItemValue("strengthbuy");
+		if (FightData.BuyStrength >= maxTimes)
+		{
+			TEPublicFunc.AddFlySpriteAndLabel(string.Format(TELocalization.Localize("UIPlunder", "2"), 0));
+			return;
+		}
+		if (!TEInstanceFunc.Instance().ManagerMoney(null, string.Empty, 1, cost, "购买体力"))
+		{
+			return;
+		}
+		TEServerAPI.VisitBuyStrengthAPI(JalralinAccount.Manager().UserID, delegate(TEOperationCode code, TEResponse response)
+		{
+			if (!IsOK(response))
+			{
+				TEPublicFunc.AddFlySpriteAndLabel(response.getServerDebug());
+				return;
+			}
+			JalralinAccount.Manager().UserMjOrFWB(0, -cost, "购买体力");
+			FightData.BuyStrength++;
+			FightData.Strength += num;
+			if (refresh != null)
+			{
+				refresh();
+			}
+		});
+	}
+
+	//断线: 清除未完成的扫荡结果
+	public void NetOffLineMessage()
+	{
+		_finishInfoList.Clear();
+		_battleReward.Clear();
+	}
+}

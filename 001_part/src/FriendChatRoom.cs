@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+//邮箱：好友列表（系统邮件在前）和选中好友的邮件
+public class FriendChatRoom : JalralinUICtrl
+{
+	public static FriendChatRoom sharde = null;
+
+	private JalralinTable _friendTable;
+	private JalralinTable _mailTable;
+	private List<FriendInfo> _friendList = new List<FriendInfo>();
+	private int _selectIndex = 0;
+
+	public override void SynInspector()
+	{
+		base.SynInspector();
+		_friendTable = this.transform.Find("Camera/FriendList/UIGrid").GetComponent<JalralinTable>();
+		_mailTable = this.transform.Find("Camera/MailList/UIGrid").GetComponent<JalralinTable>();
+	}
+
+	public override void InstanceSelf()
+	{
+		sharde = this;
+		_friendTable.listener = this;
+		_mailTable.listener = this;
+		this.UpdateSelf();
+	}
+
+	public override void OnDestroy()
+	{
+		base.OnDestroy();
+		if (sharde == this)
+		{
+			sharde = null;
+		}
+	}
+
+	public override void UpdateSelf()
+	{
+		base.UpdateSelf();
+		_friendList = FriendData.Manager().GetFriend(true);
+		if (_selectIndex >= _friendList.Count)
+		{
+			_selectIndex = 0;
+		}
+		_friendTable.reload();
+		_mailTable.reload();
+	}
+
+	private FriendInfo SelectedFriend()
+	{
+		return _selectIndex < _friendList.Count ? _friendList[_selectIndex] : null;
+	}
+
+	//选中第index个好友，isRequest时向服务器取他的邮件
+	public void SetSelect(int index, bool isRequest)
+	{
+		_selectIndex = index;
+		this.UpdateSelf();
+		FriendInfo friend = SelectedFriend();
+		if (isRequest && friend != null)
+		{
+			FriendData.Manager().InstanceSystemMailData(friend.UserId);
+		}
+	}
+
+	public void BtnSelectFriend()
+	{
+		SetSelect(int.Parse(UIButton.current.name), true);
+	}
+
+	public void refreshChatRoomFace(int userID)
+	{
+		this.UpdateSelf();
+	}
+
+	public void RefreshAllEquipCalled()
+	{
+		this.UpdateSelf();
+	}
+
+	public void WhenFriendStatueChange()
+	{
+		this.UpdateSelf();
+	}
+
+	public void BtnClose()
+	{
+		TEPublicFunc.CloseWindow(this.gameObject);
+	}
+
+	public override int numberInTableView(JalralinTable table)
+	{
+		if (table == _friendTable)
+		{
+			return _friendList.Count;
+		}
+		FriendInfo friend = SelectedFriend();
+		return (friend == null || friend.CG == null) ? 0 : friend.CG.Count;
+	}
+
+	public override void tableView(JalralinTable table, GameObject tableCell)
+	{
+		int index = int.Parse(tableCell.name);
+		if (table == _friendTable)
+		{
+			FriendInfo info = _friendList[index];
+			TEPublicFunc.FillLabel(tableCell.transform, "Name", info.Name);
+			TEPublicFunc.FillLabel(tableCell.transform, "Lv", info.UserId == -1 ? string.Empty : "Lv." + info.Lv);
+			TEPublicFunc.FillLabel(tableCell.transform, "Mail", info.GiveEquipCount > 0 ? "" + info.GiveEquipCount : string.Empty);
+			TEPublicFunc.FillLabel(tableCell.transform, "Unread", info.UnreadChat > 0 ? "" + info.UnreadChat : string.Empty);
+			tableCell.transform.Find("OnLine").gameObject.SetActive(info.IsOnLine);
+			tableCell.transform.Find("Sel").gameObject.SetActive(index == _selectIndex);
+		}
+		else
+		{
+			CheckGoods mail = SelectedFriend().CG[index];
+			TEPublicFunc.FillLabel(tableCell.transform, "Message", mail.message);
+			TEPublicFunc.FillLabel(tableCell.transform, "Time", JalralinDirector.timeRecentlyToString(TEServerTimer.Instance().CurrentRecordLocal() - mail.TimeInfo));
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace GsmData
+{
+	static class Namespace
+	{
+	}
+}

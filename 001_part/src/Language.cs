@@ -1,0 +1,6 @@
+using EldaTix;
+
+public static class Language
+{
+	public const GLanguage Chinese = GLanguage.CN;
+}

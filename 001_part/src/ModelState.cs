@@ -1,0 +1,5 @@
+public enum ModelState
+{
+	kNormal,
+	kBuild
+}

@@ -1,0 +1,7 @@
+//JalralinReSize 的拉伸方向
+public enum ResizeDir
+{
+	width,
+	height,
+	both,
+}

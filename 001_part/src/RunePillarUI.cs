@@ -1,0 +1,11 @@
+using UnityEngine;
+
+//秘文柱界面
+public class RunePillarUI : JalralinUICtrl
+{
+	//引导步骤指向的节点
+	public Transform GuideTran(int id, int step)
+	{
+		return transform.Find("Camera/Guide" + id + "_" + step);
+	}
+}

@@ -1,0 +1,6 @@
+namespace SOE
+{
+	static class Namespace
+	{
+	}
+}

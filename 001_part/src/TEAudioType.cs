@@ -1,0 +1,7 @@
+public enum TEAudioType
+{
+	BGMusic,
+	FightMusic,
+	BuildingTouch,
+	Function
+}

@@ -1,0 +1,7 @@
+//好友申请类型
+public enum TEFriendType
+{
+	CommReqType = 1,
+	GiftRequestType = 2,
+	PraiseReqType = 3
+}

@@ -1,0 +1,5 @@
+//体力礼物来源
+public enum TEGainVitType
+{
+	Friend = 1
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+//the client's server clock: the server's time at login, run on by the local clock
+public class TEServerTimer
+{
+	static TEServerTimer s_Instance = null;
+
+	int _record = 0;
+	float _recordLocal = 0;
+
+	//the unix time of the start of the server's day, and its day of the week, at login
+	public int TodayRecord = 0;
+	public int DayOfWeek = 0;
+
+	public static TEServerTimer Instance()
+	{
+		if (s_Instance == null)
+		{
+			s_Instance = new TEServerTimer();
+		}
+		return s_Instance;
+	}
+
+	//the server's unix time when it was last told
+	public int Record
+	{
+		get { return _record; }
+		set
+		{
+			_record = value;
+			_recordLocal = Time.realtimeSinceStartup;
+		}
+	}
+
+	//the server's unix time now
+	public int CurrentRecordLocal()
+	{
+		return _record + (int)(Time.realtimeSinceStartup - _recordLocal);
+	}
+}

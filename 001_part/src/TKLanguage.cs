@@ -1,0 +1,6 @@
+using EldaTix;
+
+public static class TKLanguage
+{
+	public const GLanguage Zh_CN = GLanguage.CN;
+}

@@ -1,0 +1,174 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+//TeamBattle/TeamEditorUI: the team boss room (players, 15 hero slots, chat)
+public class TeamEditorUI : JalralinUICtrl
+{
+	//the slot picked to move a hero, -1 for none
+	private int _moveSlot = -1;
+
+	public override void InstanceSelf()
+	{
+		base.InstanceSelf();
+		InvokeRepeating("RefreshTeamBattle", 1, 1);
+		refreshTeamList();
+	}
+
+	public override void UpdateSelf()
+	{
+		base.UpdateSelf();
+		refreshTeamList();
+	}
+
+	//the start countdown once all are ready
+	void RefreshTeamBattle()
+	{
+		TeamBattleManger.getInstance().refreshTeamBattleData();
+	}
+
+	//players at Camera/Root/Actors/<i>, hero slots at Camera/Root/Slots/<0..14>
+	public void refreshTeamList()
+	{
+		TETeamRoomInfo room = TeamBattleManger.getInstance().TeamRoomInfo;
+		PveParam boss = PveDataInfo.Instance().GetPveParam(room.BossID);
+		TEPublicFunc.FillLabel(transform, "Camera/Root/Boss", boss != null ? boss.name : string.Empty);
+		TEPublicFunc.FillLabel(transform, "Camera/Root/Users", room.actorList.Count + "/" + (room.ActorUsers + 1));
+
+		Transform actors = transform.Find("Camera/Root/Actors");
+		for (int i = 0; i < actors.childCount; i++)
+		{
+			Transform row = actors.GetChild(i);
+			row.gameObject.SetActive(i < room.actorList.Count);
+			if (i < room.actorList.Count)
+			{
+				TETeamRoomActor actor = room.actorList[i];
+				TEPublicFunc.FillLabel(row, "Name", actor.ActorName);
+				TEPublicFunc.FillLabel(row, "Level", actor.ActorLevel.ToString());
+				row.Find("Master").gameObject.SetActive(actor.IsMaster);
+				row.Find("Ready").gameObject.SetActive(actor.InPrepare);
+			}
+		}
+
+		Transform slots = transform.Find("Camera/Root/Slots");
+		for (int i = 0; i < 15; i++)
+		{
+			List<object> hero = null;
+			room.InStatueList.TryGetValue(i, out hero);
+			Transform slot = slots.Find(i.ToString());
+			slot.Find("Hero").gameObject.SetActive(hero != null);
+			if (hero != null)
+			{
+				TETeamRoomActor owner = room.getActorFromRoom((int)hero[0]);
+				TEPublicFunc.FillLabel(slot, "Hero/Name", HeroHearInfo.Instance().GetHeroHearParam((int)hero[1]).name);
+				TEPublicFunc.FillLabel(slot, "Hero/Owner", owner != null ? owner.ActorName : string.Empty);
+			}
+		}
+	}
+
+	private TETeamRoomActor Me()
+	{
+		return TeamBattleManger.getInstance().TeamRoomInfo.getActorFromRoom(JalralinAccount.Manager().UserID);
+	}
+
+	public void BtnReady()
+	{
+		TeamBattleManger.getInstance().sendTeamBattleInParpareTeam(Me().InPrepare ? 0 : 1);
+	}
+
+	public void BtnStart()
+	{
+		if (Me().IsMaster)
+		{
+			TeamBattleManger.getInstance().sendTeamBattleEnterFight();
+		}
+	}
+
+	public void BtnExit()
+	{
+		TeamBattleManger.getInstance().sendTeamBattleExitTeam(0);
+	}
+
+	//the player of row Actors/<i>
+	public void BtnKick()
+	{
+		int index = int.Parse(UIButton.current.transform.parent.name);
+		TeamBattleManger.getInstance().sendTeamBattleExitTeam(TeamBattleManger.getInstance().TeamRoomInfo.actorList[index].ActorID);
+	}
+
+	public void BtnUsersAdd()
+	{
+		TETeamRoomInfo room = TeamBattleManger.getInstance().TeamRoomInfo;
+		if (room.ActorUsers + 1 < room.Limit)
+		{
+			TeamBattleManger.getInstance().sendTeamBattleActorUsesTeam(room.ActorUsers + 1);
+		}
+	}
+
+	public void BtnUsersCut()
+	{
+		TETeamRoomInfo room = TeamBattleManger.getInstance().TeamRoomInfo;
+		if (room.ActorUsers > room.actorList.Count - 1)
+		{
+			TeamBattleManger.getInstance().sendTeamBattleActorUsesTeam(room.ActorUsers - 1);
+		}
+	}
+
+	//my hero of row Heros/<index in my hero list> goes in
+	public void BtnHeroUp()
+	{
+		MyHeroInfo hero = JalralinConfig.shared.GetHeroInfo()[int.Parse(UIButton.current.transform.parent.name)];
+		string heroData = hero.HeroStaticGMID + "|" + hero.Level + "|" + hero.Star + "|" + hero.Pz;
+		TeamBattleManger.getInstance().sendTeamBattleUpStatueTeam(1, heroData, new HeroPm(hero).ToString());
+	}
+
+	//my hero of slot Slots/<i> goes out
+	public void BtnHeroDown()
+	{
+		List<object> hero = null;
+		TeamBattleManger.getInstance().TeamRoomInfo.InStatueList.TryGetValue(int.Parse(UIButton.current.transform.parent.name), out hero);
+		if (hero != null && (int)hero[0] == JalralinAccount.Manager().UserID)
+		{
+			TeamBattleManger.getInstance().sendTeamBattleUpStatueTeam(-1, hero[1] + "|" + hero[2] + "|" + hero[3] + "|" + hero[4], hero[5].ToString());
+		}
+	}
+
+	//first click picks a slot with my hero, the second one moves it there
+	public void BtnSlot()
+	{
+		int slot = int.Parse(UIButton.current.name);
+		if (_moveSlot < 0)
+		{
+			List<object> hero = null;
+			TeamBattleManger.getInstance().TeamRoomInfo.InStatueList.TryGetValue(slot, out hero);
+			if (hero != null && (int)hero[0] == JalralinAccount.Manager().UserID)
+			{
+				_moveSlot = slot;
+			}
+			return;
+		}
+		List<object> moved = null;
+		TeamBattleManger.getInstance().TeamRoomInfo.InStatueList.TryGetValue(_moveSlot, out moved);
+		_moveSlot = -1;
+		if (moved != null)
+		{
+			TeamBattleManger.getInstance().sendTeamBattleHeroPosEditorTeam(moved[0] + "," + moved[1] + "," + slot);
+		}
+	}
+
+	//the friend whose user id names the row
+	public void BtnInviteFriend()
+	{
+		TeamBattleManger.getInstance().sendTeamBattleInviteFriend(int.Parse(UIButton.current.transform.parent.name));
+	}
+
+	public void BtnInviteWorld()
+	{
+		TeamBattleManger.getInstance().sendTeamBattleInviteWorld();
+	}
+
+	public void BtnClose()
+	{
+		CancelInvoke("RefreshTeamBattle");
+		TEPublicFunc.CloseWindow(gameObject);
+	}
+}

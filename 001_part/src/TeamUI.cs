@@ -1,0 +1,61 @@
+using UnityEngine;
+using LitJson;
+
+//TeamBattle/TeamUI: the rooms open for a team boss
+public class TeamUI : JalralinUICtrl
+{
+	//set by the view: the boss whose rooms are listed, the size of a room made here
+	public int _bossID;
+	public int _roomSize;
+
+	public override void InstanceSelf()
+	{
+		base.InstanceSelf();
+		UpdateSelf();
+	}
+
+	public override void UpdateSelf()
+	{
+		base.UpdateSelf();
+		TeamBattleManger.getInstance().sendTeamBattleRoomList(_bossID);
+	}
+
+	//rows Camera/Root/List/<i>; a room is [masterID, masterName, players, size]
+	public void refreshTeamList()
+	{
+		JsonData rooms = TeamBattleManger.getInstance().TeamRoomList;
+		Transform list = transform.Find("Camera/Root/List");
+		for (int i = 0; i < list.childCount; i++)
+		{
+			Transform row = list.GetChild(i);
+			bool hasRoom = rooms != null && i < rooms.Count;
+			row.gameObject.SetActive(hasRoom);
+			if (hasRoom)
+			{
+				TEPublicFunc.FillLabel(row, "Name", (string)rooms[i][1]);
+				TEPublicFunc.FillLabel(row, "Num", (int)rooms[i][2] + "/" + (int)rooms[i][3]);
+			}
+		}
+	}
+
+	public void BtnRefresh()
+	{
+		TeamBattleManger.getInstance().sendTeamBattleRoomList(_bossID);
+	}
+
+	public void BtnCreate()
+	{
+		TeamBattleManger.getInstance().sendTeamBattleCreateList(_roomSize, _bossID);
+	}
+
+	public void BtnJoin()
+	{
+		int index = int.Parse(UIButton.current.transform.parent.name);
+		TeamBattleManger.getInstance().sendTeamBattleJoinTeam((int)TeamBattleManger.getInstance().TeamRoomList[index][0]);
+	}
+
+	public void BtnClose()
+	{
+		TEPublicFunc.CloseWindow(gameObject);
+	}
+}

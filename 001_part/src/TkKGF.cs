@@ -1,0 +1,6 @@
+namespace TkKGF
+{
+	static class Namespace
+	{
+	}
+}

@@ -1,0 +1,138 @@
+using UnityEngine;
+
+//主城主界面(Main/UI 的 MainUI 节点)
+public class UIMain : JalralinUICtrl
+{
+	public static UIMain shared = null;
+
+	public Camera uiCamera;
+
+	//下方菜单, 帮会主城的下方菜单, 更多菜单
+	public GameObject _down;
+	public GameObject _factionCityDown;
+	public GameObject _otherMenu;
+
+	public GameObject _friendNoti;
+	public GameObject _strengthTips;
+
+	public override void SynInspector()
+	{
+		base.SynInspector();
+		Transform cameraTrans = transform.parent.Find("Camera");
+		if (cameraTrans != null)
+		{
+			uiCamera = cameraTrans.GetComponent<Camera>();
+		}
+		_down = FindNode("Down");
+		_factionCityDown = FindNode("FactionCityDown");
+		_otherMenu = FindNode("OtherMenu");
+		_friendNoti = FindNode("Down/Friend/Noti");
+		_strengthTips = FindNode("Down/Rankings/Tips");
+	}
+
+	private GameObject FindNode(string path)
+	{
+		Transform node = transform.Find(path);
+		return node != null ? node.gameObject : null;
+	}
+
+	public override void Awake()
+	{
+		base.Awake();
+		shared = this;
+	}
+
+	public override void OnDestroy()
+	{
+		base.OnDestroy();
+		if (shared == this)
+		{
+			shared = null;
+		}
+	}
+
+	public override void InstanceSelf()
+	{
+		base.InstanceSelf();
+		UpdateSelf();
+		TESceneMagBase.GetManager().LoadCountAdd(FristLoadEnum.UI);
+	}
+
+	public override void UpdateSelf()
+	{
+		base.UpdateSelf();
+		bool factionCity = TESceneMagBase.GetManager().GetIsFactionCity();
+		SetActive(_down, !factionCity);
+		SetActive(_factionCityDown, factionCity);
+		SetActive(_otherMenu, false);
+		SetFriendNoti();
+	}
+
+	private static void SetActive(GameObject obj, bool show)
+	{
+		if (obj != null)
+		{
+			obj.SetActive(show);
+		}
+	}
+
+	//主界面不随背景点击关闭
+	public override void OnPressBackGround()
+	{
+	}
+
+	//好友红点: 未读私聊或好友申请
+	public void SetFriendNoti()
+	{
+		FriendData friends = FriendData.Manager();
+		SetActive(_friendNoti, friends.GetUnReadChatCount() > 0 || friends.GetApplyAgift().Count > 0);
+	}
+
+	public void showStrengthTips(bool show)
+	{
+		SetActive(_strengthTips, show);
+	}
+
+	//新手引导
+	public void OpenGuide(int id, int step, Camera parentCamera, Vector3 pos, GameObject parentObj, string func)
+	{
+		NewHelpGuide.Manager().OpenGuidUI(id, step, parentCamera, pos, parentObj, func, TESceneMagBase.GetManager().GetCurrentScene());
+	}
+
+	public bool IsShowOtherMenu
+	{
+		get
+		{
+			return _otherMenu != null && _otherMenu.activeSelf;
+		}
+	}
+
+	public void SetOtherMenu(bool show)
+	{
+		SetActive(_otherMenu, show);
+	}
+
+	//收起更多菜单, 不影响下方菜单
+	public void ChangeOtherMenuNotDwon(bool show)
+	{
+		SetActive(_otherMenu, show);
+	}
+
+	public void SetDown(bool show)
+	{
+		SetActive(_down, show);
+	}
+
+	public void SetFactionCityDown(bool show)
+	{
+		SetActive(_factionCityDown, show);
+	}
+
+	//回到自己的主城
+	public void PressGoHome()
+	{
+		TESceneMagBase.GetManager().LoadSceneByState(TESceneMagBase.SceneState.MyCity);
+		JalralinConfig.shared.LoadAllBuilding(-1);
+		UpdateSelf();
+	}
+}

@@ -1,0 +1,6 @@
+public enum eBagType
+{
+	ItemBag,
+	TotemBag,
+	StarBag
+}
