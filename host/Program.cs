@@ -1,20 +1,41 @@
-// The start: does Unity's part (see README): runs the engine's frame loop on the commands read from standard input.
+// The start: does Unity's part (see README): starts the stand-ins, loads the start scene, runs the frame loop and
+// delivers the player's clicks and typing from the commands read from standard input.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Threading;
+using EldaTix;
+using ExitGames.Client.Photon;
+using PhpServer;
 using UnityEngine;
 
 public static class Program
 {
-	static readonly Dictionary<string, Action<string, TextWriter>> commands = new Dictionary<string, Action<string, TextWriter>>
+	public static readonly Dictionary<string, Action<string, TextWriter>> commands = new Dictionary<string, Action<string, TextWriter>>
 	{
-		{ "wait", (arg, output) => EngineLoop.Run(float.Parse(arg, CultureInfo.InvariantCulture)) },
+		{ "wait", (arg, output) => Wait(float.Parse(arg, CultureInfo.InvariantCulture)) },
+		{ "click", (arg, output) => Click(arg, output) },
+		{ "type", (arg, output) => Type(arg, output) },
+		{ "show", (arg, output) => Show(arg, output) },
+		{ "key", (arg, output) => Key(arg, output) },
 	};
 
 	public static int Main(string[] args)
 	{
+		GameServerStandIn.LoadReplies(args[0]);
+		PhpServerStandIn.Start();
+		EngineLoop.BasePath = Path.Combine(AppContext.BaseDirectory, "PlayerData");
+		StartScene();
 		return Run(Console.In, Console.Out);
+	}
+
+	//the start scene: the director, the scene manager with the start scene and the city, as the scene file holds them
+	public static void StartScene()
+	{
+		GameObject scene = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Scene/Main", typeof(GameObject)));
+		scene.name = "Main";
 	}
 
 	public static int Run(TextReader input, TextWriter output)
@@ -31,5 +52,97 @@ public static class Program
 			else output.WriteLine("unknown command: " + name);
 		}
 		return 0;
+	}
+
+	//frames for seconds of game time; a frame starts when the worker threads of the frames before have finished
+	public static void Wait(float seconds)
+	{
+		for (float t = 0; t < seconds - 1e-4f; t += EngineLoop.FrameTime)
+		{
+			while (Loom.Running > 0) Thread.Sleep(1);
+			EngineLoop.Step(EngineLoop.FrameTime);
+		}
+	}
+
+	//the object at path: in the open windows (the last opened first, the window's name may lead the path), then in the scene
+	public static GameObject Find(string path)
+	{
+		foreach (TEWindow win in TEWindowManager.getQueneWindowList().AsEnumerable().Reverse())
+		{
+			if (!win.gameObject.activeInHierarchy) continue;
+			Transform t = path.StartsWith(win.name + "/") ? win.transform.Find(path.Substring(win.name.Length + 1)) : win.transform.Find(path);
+			if (path == win.name) t = win.transform;
+			if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+		}
+		TESceneManager manager = TESceneMagBase.GetManager();
+		if (manager == null) return null;
+		Transform found = manager.transform.Find(path) ?? manager.GetScene()?.Find(path);
+		return found != null ? found.gameObject : null;
+	}
+
+	static void Click(string path, TextWriter output)
+	{
+		GameObject go = Find(path);
+		if (go == null) output.WriteLine("not found: " + path);
+		else if (go.GetComponentInParent<TEWindow>() == null) EasyTouch.Tap(go);
+		else if (!UICamera.Click(go)) output.WriteLine("not clickable: " + path);
+	}
+
+	static void Type(string arg, TextWriter output)
+	{
+		int space = arg.IndexOf(' ');
+		string path = space < 0 ? arg : arg.Substring(0, space);
+		GameObject go = Find(path);
+		UIInput input = go != null ? go.GetComponent<UIInput>() : null;
+		if (input == null) output.WriteLine("no input at: " + path);
+		else input.value = space < 0 ? "" : arg.Substring(space + 1);
+	}
+
+	//a key (KeyCode name) pressed and released during one frame
+	static void Key(string name, TextWriter output)
+	{
+		KeyCode key;
+		if (!Enum.TryParse(name, out key))
+		{
+			output.WriteLine("unknown key: " + name);
+			return;
+		}
+		EngineLoop.KeysDown.Add(key);
+		EngineLoop.KeysUp.Add(key);
+		Wait(EngineLoop.FrameTime);
+	}
+
+	static void Show(string path, TextWriter output)
+	{
+		if (path.Length > 0)
+		{
+			GameObject go = Find(path);
+			if (go == null) output.WriteLine("not found: " + path);
+			else Print(go.transform, 0, output);
+			return;
+		}
+		foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.name != "[DOTween]"))
+		{
+			Print(root, 0, output);
+		}
+	}
+
+	static void Print(Transform t, int depth, TextWriter output)
+	{
+		if (!t.gameObject.activeInHierarchy) return;
+		UILabel label = t.GetComponent<UILabel>();
+		output.WriteLine(new string(' ', depth * 2) + t.name + (label != null ? ": " + label.text.Replace("\n", "\\n") : ""));
+		foreach (Transform child in t)
+		{
+			Print(child, depth + 1, output);
+		}
+	}
+
+	//the text of the label at path (null when there is none)
+	public static string Label(string path)
+	{
+		GameObject go = Find(path);
+		UILabel label = go != null ? go.GetComponent<UILabel>() : null;
+		return label != null ? label.text : null;
 	}
 }

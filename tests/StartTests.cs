@@ -1,4 +1,9 @@
 using System.IO;
+using System.Text.Json.Nodes;
+using System.Linq;
+using EldaTix;
+using ExitGames.Client.Photon;
+using TEProtocol;
 using UnityEngine;
 using Xunit;
 
@@ -12,5 +17,87 @@ public class StartTests
 		Assert.Equal(0, Program.Run(new StringReader("wait 2\nquit\nwait 5\n"), output));
 		Assert.Equal(60, Time.frameCount);
 		Assert.Equal("", output.ToString());
+	}
+
+	[Fact]
+	public void LoginReachesTheCityAndItsMainWindow()
+	{
+		Fixture.StartAndLogin();
+		var login = GameServerStandIn.Requests.Single(r => r.Code == (byte)TEOperationCode.UserLogin);
+		Assert.Equal("bob", login.Parameters[(byte)TELoginParamCode.UserName]);
+		Assert.Equal((int)TELoginParamCode.LoginAction, login.Parameters[(byte)TEPublicParamCode.Action]);
+		JalralinAccount account = JalralinAccount.Manager();
+		Assert.Equal(("Tester", 5, 500, 20000), (account.PlayerName, account.Level, account.fwb, account.mj));
+		Assert.Equal(TESceneMagBase.SceneState.MyCity, TESceneMagBase.GetManager().state);
+		Assert.NotNull(TESceneMagBase.GetManager().GetScene().Find("f1"));
+		Assert.Null(LoginUI.m_Instance);
+		Assert.Contains("Name: Tester", Fixture.Show("Main_UI"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	//the host's login JSON with the player's fwb and the first hero's level changed
+	static string ChangedLogin(int fwb, int heroLevel)
+	{
+		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
+		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
+		login["2"][1] = fwb;
+		login["4"][0][4] = heroLevel;
+		return login.ToJsonString();
+	}
+
+	[Fact]
+	public void PlayerDataIsLoadedAndReloadedAfterAReconnect()
+	{
+		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply
+		{
+			Op = (byte)TEOperationCode.UserLogin,
+			When = { { (byte)TEPublicParamCode.Action, (int)TELoginParamCode.OfflineConnectAction } },
+			Code = 1,
+			Params = { { (byte)TEPublicParamCode.ObjectData, ChangedLogin(800, 7) } }
+		}));
+		MyHeroInfo knight = JalralinConfig.shared.GetHeroInfoWithGMID(101);
+		Assert.Equal((false, 5), (knight.IsLock, knight.Level));
+		Assert.True(JalralinConfig.shared.GetHeroInfoWithGMID(103).IsLock);
+		Assert.Equal(3, BuildingGM.Manager()._FuncBuildings.Count + BuildingGM.Manager()._ProBuildings.Count);
+
+		GameServerStandIn.Drop();
+		Fixture.RunUntil(() => JalralinAccount.Manager().fwb == 800);
+		var relogin = GameServerStandIn.Requests.Last(r => r.Code == (byte)TEOperationCode.UserLogin);
+		Assert.Equal(10001, relogin.Parameters[(byte)TEPublicParamCode.UserID]);
+		Assert.Equal(7, JalralinConfig.shared.GetHeroInfoWithGMID(101).Level);
+		Assert.Equal("800", Fixture.Label("Main_UI/MainUI/Top/Fwb"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void EscapeOpensTheExitDialogAndCancelKeepsTheGame()
+	{
+		Fixture.StartAndLogin();
+		Fixture.Key("Escape");
+		Assert.Equal(TELocalization.Localize("UIPublic", "12"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnCancel");
+		Fixture.Wait(1);
+		Assert.Null(TEWindowManager.isOpen(WindowModel.DialogBox));
+		Assert.False(EngineLoop.QuitRequested);
+		Assert.Equal("Tester", Fixture.Label("Main_UI/MainUI/Top/Name"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ExitDialogOkQuits()
+	{
+		Fixture.StartAndLogin();
+		Fixture.Key("Escape");
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Assert.True(EngineLoop.QuitRequested);
+	}
+
+	[Fact]
+	public void GraphicsQualityComesFromPlayerPrefs()
+	{
+		Fixture.Start(() => PlayerPrefs.SetInt("GameQuality", 1));
+		TEInstanceFunc.GameQuality quality = TEInstanceFunc.Instance()._gameQuality;
+		Assert.False(quality.isDisplayCityHero || quality.isDisplayHeroEffect || quality.isUseBlurry);
+		Assert.True(quality.isSetResolution);
 	}
 }

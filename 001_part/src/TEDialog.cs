@@ -33,8 +33,6 @@ public class TEDialog : JalralinUICtrl
 		_text = root.Find("Text").GetComponent<UILabel>();
 		_btnOK = root.Find("BtnOK").gameObject;
 		_btnCancel = root.Find("BtnCancel").gameObject;
-		UIEventListener.Get(_btnOK).onClick = delegate(GameObject go) { BtnOK(); };
-		UIEventListener.Get(_btnCancel).onClick = delegate(GameObject go) { BtnCancel(); };
 	}
 
 	public void SetParam(Transform parent, string text, string okText, string cancelText, Callback callback, bool autoClose, bool hideOk, bool hideCancel)

@@ -109,6 +109,7 @@ public class TEPublicFunc
 			icon.transform.localPosition = Vector3.zero;
 			icon.AddComponent<UISprite>().spriteName = spriteName;
 		}
+		FlyWordCache.GetInstance().AddFlyWord(obj);
 		return obj.AddComponent<FlyWord>();
 	}
 

@@ -54,6 +54,7 @@ public class TESceneMain : TEScene
 	//静态数据加载完成, 结束加载界面(登录界面在 EventId.LoadConfigFinish 时打开)
 	private void OnConfigLoaded()
 	{
+		LoginUI.OpenLogin(this);
 		ClientEvent.singleton().sendEvent(EventId.LoadingStartEnd, new LoadingEndEvent(1, 1));
 	}
 }

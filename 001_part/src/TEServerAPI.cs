@@ -21,6 +21,15 @@ public class TEServerAPI
 		return TEPhotonClient.singleton().sendServerRequest(code, parameter, del);
 	}
 
+	#region Login
+	//first login with the account name; after a reconnect (userID > 0) the same player logs in again
+	public static bool UserLoginAPI(int userID, string userName, string device, TEServerEvent.ServerEventDelegate del)
+	{
+		return Send(TEOperationCode.UserLogin, userID > 0 ? TELoginParamCode.OfflineConnectAction : TELoginParamCode.LoginAction, userID, del,
+			TELoginParamCode.UserName, userName, TELoginParamCode.UniqueNumber, device, TELoginParamCode.Player_GameVension, TKConfigurationRoot.Shared.vension);
+	}
+	#endregion
+
 	#region GM
 	public static bool GameGMSystemGMAPI(int userID, int receiveUserID, TEServerEvent.ServerEventDelegate del)
 	{

@@ -27,6 +27,9 @@ public class TEWindow : MonoBehaviour
 	//上层窗口关闭, 本窗口重新回到最上层时调用
 	public WhenRecieveEvent _whenRecieveEvent;
 
+	//常驻窗口(等待窗口): 关闭时只移出打开队列, 节点保留
+	public bool _resident = false;
+
 	void OnDestroy()
 	{
 		TEWindowManager.RemoveFromQueue(this);

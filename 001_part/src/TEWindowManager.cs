@@ -136,15 +136,18 @@ namespace EldaTix
 			bool wasTop = _queue.Count > 0 && _queue[_queue.Count - 1] == win;
 			_queue.Remove(win);
 			GameObject go = win.gameObject;
-			go.SetActive(false);
-			go.transform.parent = null;
-			if (immediate)
+			if (!win._resident)
 			{
-				Object.DestroyImmediate(go);
-			}
-			else
-			{
-				Object.Destroy(go);
+				go.SetActive(false);
+				go.transform.parent = null;
+				if (immediate)
+				{
+					Object.DestroyImmediate(go);
+				}
+				else
+				{
+					Object.Destroy(go);
+				}
 			}
 			_queue.RemoveAll(w => w == null);
 			if (wasTop && _queue.Count > 0)

@@ -19,7 +19,7 @@ public class TKConfigurationRoot
 	public string vension = string.Empty;
 	public int g_counterID = 0;
 	public GLanguage _language = GLanguage.CN;
-	//the counter made before the main scene, if any; the director makes one otherwise
+	//the analytics counter, started with the settings before the main scene
 	public TECounterData _teCounter = null;
 
 	public static TKConfigurationRoot Shared
@@ -56,5 +56,7 @@ public class TKConfigurationRoot
 		g_counterID = (int)data["counterID"];
 		_language = (GLanguage)Enum.Parse(typeof(GLanguage), (string)data["language"]);
 		TEPhotonClient.LoadServerList(data["serverList"]);
+		_teCounter = new TECounterData();
+		_teCounter.Init();
 	}
 }

@@ -15,6 +15,9 @@ public class UIMain : JalralinUICtrl
 	public GameObject _friendNoti;
 	public GameObject _strengthTips;
 
+	//上方: 玩家的名字, 等级, 符石, 魔晶
+	public Transform _top;
+
 	public override void SynInspector()
 	{
 		base.SynInspector();
@@ -28,6 +31,7 @@ public class UIMain : JalralinUICtrl
 		_otherMenu = FindNode("OtherMenu");
 		_friendNoti = FindNode("Down/Friend/Noti");
 		_strengthTips = FindNode("Down/Rankings/Tips");
+		_top = transform.Find("Top");
 	}
 
 	private GameObject FindNode(string path)
@@ -45,15 +49,25 @@ public class UIMain : JalralinUICtrl
 	public override void OnDestroy()
 	{
 		base.OnDestroy();
+		foreach (EventId eve in _topEvents)
+		{
+			ClientEvent.singleton().unregisterEvent(eve, OnPlayerChange);
+		}
 		if (shared == this)
 		{
 			shared = null;
 		}
 	}
 
+	private static readonly EventId[] _topEvents = { EventId.FWB, EventId.MJ, EventId.Exp, EventId.UpLevel };
+
 	public override void InstanceSelf()
 	{
 		base.InstanceSelf();
+		foreach (EventId eve in _topEvents)
+		{
+			ClientEvent.singleton().registerEvent(eve, OnPlayerChange);
+		}
 		UpdateSelf();
 		TESceneMagBase.GetManager().LoadCountAdd(FristLoadEnum.UI);
 	}
@@ -66,6 +80,21 @@ public class UIMain : JalralinUICtrl
 		SetActive(_factionCityDown, factionCity);
 		SetActive(_otherMenu, false);
 		SetFriendNoti();
+		SetTop();
+	}
+
+	private void OnPlayerChange(EventId eve, EventBase data)
+	{
+		SetTop();
+	}
+
+	private void SetTop()
+	{
+		JalralinAccount account = JalralinAccount.Manager();
+		TEPublicFunc.FillLabel(_top, "Name", account.PlayerName);
+		TEPublicFunc.FillLabel(_top, "Level", account.Level.ToString());
+		TEPublicFunc.FillLabel(_top, "Fwb", account.fwb.ToString());
+		TEPublicFunc.FillLabel(_top, "Mj", account.mj.ToString());
 	}
 
 	private static void SetActive(GameObject obj, bool show)

@@ -12,17 +12,27 @@ public static class Loom
 	static readonly ConcurrentQueue<Action> queue = new ConcurrentQueue<Action>();
 	static MainThreadDispatcher dispatcher;
 	[ThreadStatic] static bool isWorker;
+	static int running;
+
+	//worker threads started and not yet finished (the host waits for them between frames)
+	public static int Running { get { return Volatile.Read(ref running); } }
 
 	public static Thread StartSingleThread(ThreadStart targetMethod, System.Threading.ThreadPriority priority = System.Threading.ThreadPriority.Normal, bool autoStartThread = true)
 	{
 		if (!isWorker && dispatcher == null) dispatcher = new GameObject("Loom").AddComponent<MainThreadDispatcher>();
+		bool counted = autoStartThread;
 		Thread thread = new Thread(() =>
 		{
 			isWorker = true;
 			try { targetMethod(); }
-			catch (Exception e) { Debug.LogError(e); }
+			catch (Exception e) { Debug.LogException(e); }
+			finally { if (counted) Interlocked.Decrement(ref running); }
 		}) { Priority = priority, IsBackground = true };
-		if (autoStartThread) thread.Start();
+		if (autoStartThread)
+		{
+			Interlocked.Increment(ref running);
+			thread.Start();
+		}
 		return thread;
 	}
 
@@ -31,7 +41,7 @@ public static class Loom
 		Action call = () =>
 		{
 			try { dispatchCall(); }
-			catch (Exception e) when (safeMode) { Debug.LogError(e); }
+			catch (Exception e) when (safeMode) { Debug.LogException(e); }
 		};
 		if (CheckIfMainThread())
 		{

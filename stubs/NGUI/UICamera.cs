@@ -1,8 +1,9 @@
 // Stand-in for NGUI's UICamera: the event camera, and the entry points through which the host delivers a touch.
 //   UICamera.Click(go)          "OnPress" true, "OnPress" false, then "OnClick" unless a handler set
 //                               currentTouch.clickNotification to None; each sent to go with Notify (SendMessage)
+//   UICamera.Drag(go, delta)    "OnPress" true, "OnDrag" delta, "OnPress" false, then "OnClick" as Click does
 //   UICamera.Press(go, pressed) "OnPress" with pressed alone
-// Both set current (the UICamera above go) and currentTouch while the messages run, and return false, sending
+// All set current (the UICamera above go) and currentTouch while the messages run, and return false, sending
 // nothing, when go is inactive, its collider is disabled, or that UICamera is disabled or masks go's layer out.
 using UnityEngine;
 
@@ -28,6 +29,21 @@ public class UICamera : MonoBehaviour
 		try
 		{
 			Notify(go, "OnPress", true);
+			Notify(go, "OnPress", false);
+			if (currentTouch.clickNotification != ClickNotification.None) Notify(go, "OnClick", null);
+		}
+		finally { End(); }
+		return true;
+	}
+
+	// A press, one drag of delta, the release, then "OnClick" unless a drag handler cancelled it.
+	public static bool Drag(GameObject go, Vector2 delta)
+	{
+		if (!Begin(go)) return false;
+		try
+		{
+			Notify(go, "OnPress", true);
+			Notify(go, "OnDrag", delta);
 			Notify(go, "OnPress", false);
 			if (currentTouch.clickNotification != ClickNotification.None) Notify(go, "OnClick", null);
 		}

@@ -2,9 +2,11 @@
 // API (all static, namespace ExitGames.Client.Photon):
 //   LoadReplies(path), AddReplies(json)  add the replies of a JSON file / text; AddReply(reply) adds one by code
 //   Requests                             the requests received (op code + parameters), oldest first
-//   Clear()                              forgets the replies and the requests
+//   Clear()                              forgets the replies, the requests and the attempts; reachable again
 //   Push(code, parameters)               an event to the connected client (OnEvent at its next Service()); false if none
 //   Drop()                               drops the connection: StatusCode.Disconnect at the client's next Service()
+//   Reachable                            false: connects fail (Disconnect at the next Service()), as when the server is down
+//   Connects                             the connection attempts made (reached or not)
 //   Connected, Address                   whether a client is connected, and the address it named
 // A request is answered at the client's next Service() by the first reply whose "op" is its code and whose "when"
 // parameters all equal the request's (compared as text); by return code 0 and no parameters when none matches.
@@ -46,6 +48,10 @@ namespace ExitGames.Client.Photon
 
 		public static string Address { get; private set; }
 
+		public static bool Reachable = true;
+
+		public static int Connects { get; private set; }
+
 		public static bool Connected
 		{
 			get { lock (gate) return client != null; }
@@ -62,6 +68,8 @@ namespace ExitGames.Client.Photon
 			{
 				replies.Clear();
 				requests.Clear();
+				Connects = 0;
+				Reachable = true;
 			}
 		}
 
@@ -119,13 +127,16 @@ namespace ExitGames.Client.Photon
 			}
 		}
 
-		internal static void Attach(PhotonPeer peer, string address)
+		internal static bool Attach(PhotonPeer peer, string address)
 		{
 			lock (gate)
 			{
+				Connects++;
+				if (!Reachable) return false;
 				client = peer;
 				peer.connected = true;
 				Address = address;
+				return true;
 			}
 		}
 

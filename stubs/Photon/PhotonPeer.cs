@@ -53,8 +53,8 @@ namespace ExitGames.Client.Photon
 		public bool Connect(string serverAddress, string applicationName)
 		{
 			if (connected) return false;
-			GameServerStandIn.Attach(this, serverAddress);
-			Deliver(l => l.OnStatusChanged(StatusCode.Connect));
+			StatusCode status = GameServerStandIn.Attach(this, serverAddress) ? StatusCode.Connect : StatusCode.Disconnect;
+			Deliver(l => l.OnStatusChanged(status));
 			return true;
 		}
 

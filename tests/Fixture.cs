@@ -1,0 +1,159 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using EldaTix;
+using ExitGames.Client.Photon;
+using PhpServer;
+using UnityEngine;
+
+//The shared start of the tests: a fresh program (engine, the client's statics, the stand-ins, the player's folder),
+//started as the host starts it, logged in until the city's main window is open; the helpers go through the host's commands.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Fixture
+{
+	public static readonly string Root = FindRoot();
+	public static readonly string HostReplies = Path.Combine(Root, "stubs/Photon/replies.json");
+	static bool phpStarted;
+
+	static string FindRoot([CallerFilePath] string file = "")
+	{
+		return Path.GetDirectoryName(Path.GetDirectoryName(file));
+	}
+
+	//the client's statics as they are when the program starts (taken before any test runs)
+	static readonly List<(FieldInfo field, object value, object[] items)> pristine = new List<(FieldInfo, object, object[])>();
+
+	[ModuleInitializer]
+	internal static void TakePristine()
+	{
+		foreach (Type type in typeof(JalralinDirector).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+		{
+			RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => !f.IsLiteral))
+			{
+				object v = f.GetValue(null);
+				object[] items = v is IDictionary d ? d.Cast<object>().ToArray() : v is IList l && !(v is Array) ? l.Cast<object>().ToArray() : null;
+				pristine.Add((f, v, items));
+			}
+		}
+	}
+
+	//no objects, the client's statics as when the program starts, the stand-ins empty, an empty player folder
+	public static void Reset()
+	{
+		while (Loom.Running > 0) System.Threading.Thread.Sleep(1);
+		EngineLoop.Reset();
+		foreach (var (f, v, items) in pristine)
+		{
+			if (f.IsInitOnly)
+			{
+				if (items != null) Refill(v, items);
+				continue;
+			}
+			object fresh = v == null || v is string || v.GetType().IsValueType ? v : Activator.CreateInstance(v.GetType(), true);
+			if (items != null) Refill(fresh, items);
+			f.SetValue(null, fresh);
+		}
+		GameServerStandIn.Drop();
+		GameServerStandIn.Clear();
+		PhpServerStandIn.Clear();
+		if (!phpStarted) phpStarted = PhpServerStandIn.Start();
+		EngineLoop.BasePath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+	}
+
+	static void Refill(object collection, object[] items)
+	{
+		if (collection is IDictionary d)
+		{
+			d.Clear();
+			foreach (DictionaryEntry e in items) d.Add(e.Key, e.Value);
+			return;
+		}
+		IList l = (IList)collection;
+		l.Clear();
+		foreach (object o in items) l.Add(o);
+	}
+
+	//a fresh program started as the host starts it, with the replies of before (taken first) and of the replies file,
+	//run until the login window is open
+	public static void Start(Action before = null, string replies = null)
+	{
+		Reset();
+		before?.Invoke();
+		GameServerStandIn.LoadReplies(replies ?? HostReplies);
+		Program.StartScene();
+		RunUntil(() => LoginUI.m_Instance != null);
+	}
+
+	//logs in with the account name as the player does, until the city's main window is open and the loading closed
+	public static void Login(string account = "bob")
+	{
+		Type("Camera/Root/Account", account);
+		Click("Camera/Root/BtnLogin");
+		RunUntil(() => TEWindowManager.isOpen(WindowModel.Main_UI) != null && TEWindowManager.isOpen(WindowModel.Loding_UI) == null);
+	}
+
+	public static void StartAndLogin(Action before = null)
+	{
+		Start(before);
+		Login();
+	}
+
+	//frames until done holds (at most seconds of game time)
+	public static void RunUntil(Func<bool> done, float seconds = 30)
+	{
+		for (float t = 0; !done(); t += EngineLoop.FrameTime)
+		{
+			if (t > seconds) throw new TimeoutException("not reached in " + seconds + " s; exceptions: " + string.Join("\n", EngineLoop.Exceptions));
+			Program.Wait(EngineLoop.FrameTime);
+		}
+	}
+
+	//one command line of the host; returns what it printed
+	public static string Command(string line)
+	{
+		StringWriter output = new StringWriter();
+		Program.Run(new StringReader(line), output);
+		return output.ToString();
+	}
+
+	public static void Click(string path)
+	{
+		Quiet(Command("click " + path));
+	}
+
+	public static void Type(string path, string text)
+	{
+		Quiet(Command("type " + path + " " + text));
+	}
+
+	public static void Key(string key)
+	{
+		Quiet(Command("key " + key));
+	}
+
+	public static string Show(string path = "")
+	{
+		return Command("show " + path);
+	}
+
+	public static void Wait(float seconds)
+	{
+		Command(FormattableString.Invariant($"wait {seconds}"));
+	}
+
+	public static string Label(string path)
+	{
+		return Program.Label(path);
+	}
+
+	static void Quiet(string output)
+	{
+		if (output.Length > 0) throw new InvalidOperationException(output);
+	}
+}
