@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Text.Json.Nodes;
 using System.Linq;
@@ -58,6 +59,7 @@ public class StartTests
 		MyHeroInfo knight = JalralinConfig.shared.GetHeroInfoWithGMID(101);
 		Assert.Equal((false, 5), (knight.IsLock, knight.Level));
 		Assert.True(JalralinConfig.shared.GetHeroInfoWithGMID(103).IsLock);
+		Assert.Equal(2001, BagInfo.Manage().GetKindAllGoods(1).Single().ID);
 		Assert.Equal(3, BuildingGM.Manager()._FuncBuildings.Count + BuildingGM.Manager()._ProBuildings.Count);
 
 		GameServerStandIn.Drop();
@@ -99,5 +101,34 @@ public class StartTests
 		TEInstanceFunc.GameQuality quality = TEInstanceFunc.Instance()._gameQuality;
 		Assert.False(quality.isDisplayCityHero || quality.isDisplayHeroEffect || quality.isUseBlurry);
 		Assert.True(quality.isSetResolution);
+	}
+
+	[Fact]
+	public void PushedFriendRequestReachesFriendDataAndTheMainWindow()
+	{
+		Fixture.StartAndLogin();
+		Assert.False(Fixture.Show("Main_UI").Contains("Noti"));
+		GameServerStandIn.Push((byte)TEEventCode.FriendAsk, new Dictionary<byte, object>
+		{
+			{ (byte)TEPublicParamCode.ObjectData, "[1,20002,20002,1,0,0,\"hi\",0,0,0,0,1,1,8,\"Alice\"]" }
+		});
+		Fixture.Wait(0.5f);
+		Assert.Equal("Alice", FriendData.Manager().GetApplyAgift().Single().Name);
+		Assert.Contains("Noti", Fixture.Show("Main_UI"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void LoginOnAnotherDeviceLeadsBackToTheLoginWindow()
+	{
+		Fixture.StartAndLogin();
+		GameServerStandIn.Push((byte)TEEventCode.InOtherClient, null);
+		Fixture.Wait(0.5f);
+		Assert.Equal(TELocalization.Localize("UILogin", "3"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnCancel");
+		Fixture.RunUntil(() => LoginUI.m_Instance != null);
+		Assert.Null(TEWindowManager.isOpen(WindowModel.Main_UI));
+		Assert.Equal(TESceneMagBase.SceneState.Starting, TESceneMagBase.GetManager().state);
+		Assert.Empty(EngineLoop.Exceptions);
 	}
 }

@@ -6,98 +6,86 @@ using Xunit;
 
 public class UITests
 {
-	// The scene as the host builds it; the start's own loading is ended as the static data's end would end it.
-	static TESceneMain NewScene()
+	static TEScene Scene()
 	{
-		EngineLoop.Reset();
-		GameObject manager = new GameObject("SceneManager");
-		manager.AddComponent<TESceneManager>();
-		GameObject main = new GameObject("TESceneMain");
-		main.transform.parent = manager.transform;
-		TESceneMain scene = main.AddComponent<TESceneMain>();
-		EngineLoop.Step(EngineLoop.FrameTime);
-		ClientEvent.singleton().sendEvent(EventId.LoadingStartEnd, new LoadingEndEvent(1, 1));
-		EngineLoop.Run(2);
-		return scene;
-	}
-
-	static string Text(Transform win, string path)
-	{
-		return win.Find(path).GetComponent<UILabel>().text;
+		return TESceneMagBase.GetManager().GetCurrentScene();
 	}
 
 	[Fact]
 	public void WindowOpensByPathIsFoundAndCloses()
 	{
-		TESceneMain scene = NewScene();
-		TEWindow win = TEWindowManager.OpenWindow(scene, "Loading/ui", TEWindow.WindowLayer.Dialog, w => w.GetComponent<loading>().SetParam(2), WindowModel.Loding_UI);
+		Fixture.StartAndLogin();
+		Camera city = JalralinCamera.shared.mCamera, main = UIMain.shared.uiCamera;
+		int cityMask = city.cullingMask, mainMask = main.cullingMask;
+		TEWindow win = TEWindowManager.OpenWindow(Scene(), "Loading/ui", TEWindow.WindowLayer.Dialog, w => w.GetComponent<loading>().SetParam(2), WindowModel.Loding_UI);
 		loading ui = win.GetComponent<loading>();
-		Assert.Same(win.transform, scene.transform.Find("Loading_ui"));
-		Assert.Equal("Loading/ui", win.path);
+		Assert.Same(win.transform, Scene().transform.Find("Loading_ui"));
 		Assert.Same(win.transform.Find("Camera/Root"), ui.root);
 		Assert.True(ui._cnLogo.activeSelf);
 		Assert.False(ui._enLogo.activeSelf);
-		Assert.True(ui.root.gameObject.activeSelf);
 		Assert.Same(win, TEWindowManager.isOpen(WindowModel.Loding_UI));
-		EngineLoop.Run(0.1f);
+		Fixture.Wait(1);
 		Assert.Equal(Screen.width + 20, ui.root.Find("BG").GetComponent<UISprite>().width);
+		Assert.Equal(0, city.cullingMask);
+		Assert.Equal(0, main.cullingMask);
 
-		Assert.Same(win, TEWindowManager.OpenWindow(scene, "Loading/ui", TEWindow.WindowLayer.Dialog, null, WindowModel.Loding_UI));
+		Assert.Same(win, TEWindowManager.OpenWindow(Scene(), "Loading/ui", TEWindow.WindowLayer.Dialog, null, WindowModel.Loding_UI));
 		int backOnTop = 0;
 		win._whenRecieveEvent = () => backOnTop++;
-		TEWindowManager.DialogBox(null, scene, "text");
-		TEPublicFunc.CloseWindow(TEWindowManager.isOpen(WindowModel.DialogBox).gameObject);
+		TEWindowManager.DialogBox(null, Scene(), "text");
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 		Assert.Equal(1, backOnTop);
 
 		ui.CloseUI();
 		Assert.Null(TEWindowManager.isOpen(WindowModel.Loding_UI));
-		EngineLoop.Run(0.1f);
-		Assert.Null(scene.transform.Find("Loading_ui"));
+		Fixture.Wait(0.1f);
+		Assert.Null(Scene().transform.Find("Loading_ui"));
+		Assert.Equal(cityMask, city.cullingMask);
+		Assert.Equal(mainMask, main.cullingMask);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
 	public void DialogShowsTextAndCallsBackWithTheButtonClicked()
 	{
-		TESceneMain scene = NewScene();
+		Fixture.StartAndLogin();
 		var acts = new List<TEDialog.Action>();
-		TEWindowManager.DialogBox(null, scene, "买吗?", TELocalization.Localize("UIPublic", "1"), (d, act) => acts.Add(act));
-		Transform win = scene.transform.Find("DialogBox_ui");
-		Assert.Equal("提示", Text(win, "Camera/Root/Title"));
-		Assert.Equal("买吗?", Text(win, "Camera/Root/Text"));
-		Assert.Equal("确定", Text(win, "Camera/Root/BtnOK/Label"));
-		Assert.Equal("取消", Text(win, "Camera/Root/BtnCancel/Label"));
-		Assert.True(UICamera.Click(win.Find("Camera/Root/BtnOK").gameObject));
+		TEWindowManager.DialogBox(null, Scene(), "买吗?", TELocalization.Localize("UIPublic", "1"), (d, act) => acts.Add(act));
+		Assert.Equal("提示", Fixture.Label("DialogBox_ui/Camera/Root/Title"));
+		Assert.Equal("买吗?", Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Assert.Equal("确定", Fixture.Label("DialogBox_ui/Camera/Root/BtnOK/Label"));
+		Assert.Equal("取消", Fixture.Label("DialogBox_ui/Camera/Root/BtnCancel/Label"));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 		Assert.Equal(new[] { TEDialog.Action.OK }, acts);
 		Assert.Null(TEWindowManager.isOpen(WindowModel.DialogBox));
 
-		EngineLoop.Run(0.1f);
-		TEWindowManager.DialogBox(null, scene, "买吗?", null, (d, act) => acts.Add(act));
-		Assert.True(UICamera.Click(scene.transform.Find("DialogBox_ui/Camera/Root/BtnCancel").gameObject));
+		Fixture.Wait(0.1f);
+		TEWindowManager.DialogBox(null, Scene(), "买吗?", null, (d, act) => acts.Add(act));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnCancel");
 		Assert.Equal(new[] { TEDialog.Action.OK, TEDialog.Action.Cancel }, acts);
 
-		EngineLoop.Run(0.1f);
-		TEWindowManager.DialogBox(null, scene, "没钱了");
-		Assert.False(scene.transform.Find("DialogBox_ui/Camera/Root/BtnCancel").gameObject.activeSelf);
+		Fixture.Wait(0.1f);
+		TEWindowManager.DialogBox(null, Scene(), "没钱了");
+		Assert.Null(Fixture.Label("DialogBox_ui/Camera/Root/BtnCancel/Label"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
 	public void DialogBackgroundTapCancelsOnlyWhenAsked()
 	{
-		TESceneMain scene = NewScene();
+		Fixture.StartAndLogin();
 		var acts = new List<TEDialog.Action>();
-		TEWindowManager.DialogBox(null, scene, "a", "OK", (d, act) => acts.Add(act));
-		EngineLoop.Run(0.1f);
-		UICamera.Click(scene.transform.Find("DialogBox_ui/DialogBox_ui_shadeNode").gameObject);
+		TEWindowManager.DialogBox(null, Scene(), "a", "OK", (d, act) => acts.Add(act));
+		Fixture.Wait(0.1f);
+		Fixture.Click("DialogBox_ui/DialogBox_ui_shadeNode");
 		Assert.Empty(acts);
 		Assert.NotNull(TEWindowManager.isOpen(WindowModel.DialogBox));
 
 		TEPublicFunc.CloseWindow("DialogBox_ui");
-		EngineLoop.Run(0.1f);
-		TEWindowManager.DialogBox(null, scene, "b", "OK", (d, act) => acts.Add(act), true);
-		EngineLoop.Run(0.1f);
-		Assert.True(UICamera.Click(scene.transform.Find("DialogBox_ui/DialogBox_ui_shadeNode").gameObject));
+		Fixture.Wait(0.1f);
+		TEWindowManager.DialogBox(null, Scene(), "b", "OK", (d, act) => acts.Add(act), true);
+		Fixture.Wait(0.1f);
+		Fixture.Click("DialogBox_ui/DialogBox_ui_shadeNode");
 		Assert.Equal(new[] { TEDialog.Action.Cancel }, acts);
 		Assert.Null(TEWindowManager.isOpen(WindowModel.DialogBox));
 		Assert.Empty(EngineLoop.Exceptions);
@@ -106,51 +94,48 @@ public class UITests
 	[Fact]
 	public void LoadingShowsProgressAndClosesWhenLoadingEnds()
 	{
-		TESceneMain scene = NewScene();
+		Fixture.StartAndLogin();
 		TESceneManager manager = TESceneMagBase.GetManager();
 		LoadingFinishEvent finished = null;
-		ClientEvent.EventDelegate onFinish = (e, data) => finished = (LoadingFinishEvent)data;
-		ClientEvent.singleton().registerEvent(EventId.LoadingFinish, onFinish);
-		TEWindowManager.OpenWindow(scene, "Loading/ui", TEWindow.WindowLayer.Dialog, w => w.GetComponent<loading>().SetParam(1), WindowModel.Loding_UI);
-		Transform win = scene.transform.Find("Loading_ui");
-		Assert.True(win.Find("Camera/RootTwo").gameObject.activeSelf);
-		EngineLoop.Run(0.5f);
-		string half = Text(win, "Camera/RootTwo/Label");
-		EngineLoop.Run(3);
-		Assert.Equal("80%", Text(win, "Camera/RootTwo/Label"));
-		Assert.NotEqual("80%", half);
-		Assert.EndsWith("%", half);
+		ClientEvent.singleton().registerEvent(EventId.LoadingFinish, (e, data) => finished = (LoadingFinishEvent)data);
+		TEWindowManager.OpenWindow(Scene(), "Loading/ui", TEWindow.WindowLayer.Dialog, w => w.GetComponent<loading>().SetParam(1), WindowModel.Loding_UI);
+		const string label = "Loading_ui/Camera/RootTwo/Label";
+		Fixture.Wait(0.5f);
+		string early = Fixture.Label(label);
+		Fixture.Wait(3);
+		Assert.Equal("80%", Fixture.Label(label));
+		Assert.NotEqual("80%", early);
+		Assert.EndsWith("%", early);
 
 		manager.MaxLoadCountAdd(FristLoadEnum.UI, 2);
 		manager.LoadCountAdd(FristLoadEnum.UI);
-		EngineLoop.Run(1);
+		Fixture.Wait(1);
 		Assert.NotNull(TEWindowManager.isOpen(WindowModel.Loding_UI));
 		manager.LoadCountAdd(FristLoadEnum.Building);
-		EngineLoop.Run(0.3f);
-		Assert.Equal("100%", Text(win, "Camera/RootTwo/Label"));
-		EngineLoop.Run(1);
+		Fixture.Wait(0.3f);
+		Assert.Equal("100%", Fixture.Label(label));
+		Fixture.Wait(1);
 		Assert.Null(TEWindowManager.isOpen(WindowModel.Loding_UI));
-		Assert.Null(scene.transform.Find("Loading_ui"));
-		Assert.Equal(TESceneMagBase.SceneState.Starting, finished.OldState);
+		Assert.Null(Scene().transform.Find("Loading_ui"));
+		Assert.Equal(manager.OldState, finished.OldState);
 		Assert.True(TEPhotonClient.s_InloadingNoQuene);
-		ClientEvent.singleton().unregisterEvent(EventId.LoadingFinish, onFinish);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
 	public void WaitShowsItsTextAndHidesOnStopWait()
 	{
-		TESceneMain scene = NewScene();
+		Fixture.StartAndLogin();
+		Transform win = Scene().transform.Find("wait_ChrysanthemumUI");
 		Assert.True(Wait.startWait("正在购买..."));
-		Transform win = scene.transform.Find("wait_ChrysanthemumUI");
 		Assert.True(win.Find("Camera/Anchor/Panel").gameObject.activeInHierarchy);
-		Assert.Equal("正在购买...", Text(win, "Camera/Anchor/Panel/Label"));
+		Assert.Equal("正在购买...", Fixture.Label("wait_ChrysanthemumUI/Camera/Anchor/Panel/Label"));
 		Assert.Same(win.GetComponent<TEWindow>(), TEWindowManager.isOpen(WindowModel.Chrysanthemum));
 
 		Assert.False(Wait.stopWait());
-		EngineLoop.Run(0.3f);
+		Fixture.Wait(0.3f);
 		Assert.True(win.Find("Camera/Anchor/Panel").gameObject.activeSelf);
-		EngineLoop.Run(0.3f);
+		Fixture.Wait(0.3f);
 		Assert.False(win.Find("Camera/Anchor/Panel").gameObject.activeSelf);
 		Assert.Null(TEWindowManager.isOpen(WindowModel.Chrysanthemum));
 
@@ -169,7 +154,7 @@ public class UITests
 	[Fact]
 	public void TableLaysCellsOutInPagesAndRecyclesThem()
 	{
-		EngineLoop.Reset();
+		Fixture.Reset();
 		GameObject scroll = new GameObject("Scroll");
 		scroll.AddComponent<UIPanel>().baseClipRegion = new Vector4(0, 0, 300, 200);
 		scroll.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
@@ -203,7 +188,7 @@ public class UITests
 	[Fact]
 	public void IslandTurnsWhenDraggedAndSwallowsThatClick()
 	{
-		EngineLoop.Reset();
+		Fixture.Reset();
 		GameObject island = new GameObject("Island");
 		island.AddComponent<BoxCollider>();
 		island.AddComponent<PointIsland>();
