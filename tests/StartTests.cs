@@ -92,6 +92,7 @@ public class StartTests
 		Fixture.Key("Escape");
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 		Assert.True(EngineLoop.QuitRequested);
+		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
@@ -101,6 +102,7 @@ public class StartTests
 		TEInstanceFunc.GameQuality quality = TEInstanceFunc.Instance()._gameQuality;
 		Assert.False(quality.isDisplayCityHero || quality.isDisplayHeroEffect || quality.isUseBlurry);
 		Assert.True(quality.isSetResolution);
+		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
@@ -129,6 +131,9 @@ public class StartTests
 		Fixture.RunUntil(() => LoginUI.m_Instance != null);
 		Assert.Null(TEWindowManager.isOpen(WindowModel.Main_UI));
 		Assert.Equal(TESceneMagBase.SceneState.Starting, TESceneMagBase.GetManager().state);
+		Fixture.Login();
+		Assert.Equal("Tester", Fixture.Label("Main_UI/MainUI/Top/Name"));
+		Assert.Equal(3, TESceneMagBase.GetManager().GetScene().childCount);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }

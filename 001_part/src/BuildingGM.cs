@@ -235,9 +235,14 @@ public class BuildingGM
 		allBuidingInfo.Add(info);
 	}
 
-	//加载allBuidingInfo中的全部建筑, 每加载完一个计入主城的加载进度
+	//加载allBuidingInfo中的全部建筑(替换之前显示的城市的建筑), 每加载完一个计入主城的加载进度
 	public void LoadAllBuiding()
 	{
+		foreach (JalralinModel model in AllBuildings())
+		{
+			RemoveBuilding(model);
+			Object.DestroyImmediate(model.gameObject);
+		}
 		foreach (BuildingInfo info in allBuidingInfo)
 		{
 			InstanceByName(info.gmid, info.name, info.state, info.l, info.h, info.mj, info.uptime, info.uptimeend, info.angle, info.active, null, delegate(Object obj)

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using EldaTix;
 using TEProtocol;
+using LitJson;
 
 //登录界面: 输入帐号, 连接游戏服务器并登录, 加载玩家数据后进入主城; 断线重连后用同一帐号重新登录并刷新数据
 public class LoginUI : JalralinUICtrl
@@ -46,10 +47,6 @@ public class LoginUI : JalralinUICtrl
 		{
 			m_Instance = null;
 		}
-	}
-
-	public override void OnPressBackGround()
-	{
 	}
 
 	//静态数据加载完后打开登录界面
@@ -196,8 +193,8 @@ public class LoginUI : JalralinUICtrl
 		}
 	}
 
-	static LitJson.JsonData EventJson(Dictionary<byte, object> data)
+	static JsonData EventJson(Dictionary<byte, object> data)
 	{
-		return LitJson.JsonMapper.ToObject((string)data[(byte)TEPublicParamCode.ObjectData]);
+		return JsonMapper.ToObject((string)data[(byte)TEPublicParamCode.ObjectData]);
 	}
 }
