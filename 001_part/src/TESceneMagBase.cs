@@ -40,6 +40,9 @@ public class TESceneMagBase : MonoBehaviour
 
 	private int fubenID = 0;
 
+	//战斗场景(地图模型 scene/<id>)
+	private const int battleSceneID = 1;
+
 	private int otherUserID = 0;
 
 	private PlayerInfo recordPlayer;
@@ -140,12 +143,9 @@ public class TESceneMagBase : MonoBehaviour
 			fightRoot = (GameObject)Instantiate(prefab);
 			fightRoot.name = "Fight";
 			fightRoot.transform.parent = transform;
-			JalralinBtNetCtrl ctrl = fightRoot.GetComponent<JalralinBtNetCtrl>();
-			if (ctrl == null)
-			{
-				ctrl = fightRoot.AddComponent<JalralinBtNetCtrl>();
-			}
-			ctrl.Init(BattleData.ResetAllData(), id, BtType.KMonster);
+			//战斗界面先于战斗控制器初始化
+			TEWindowManager.OpenWindow(GetCurrentScene(), "FightUI/ui", TEWindow.WindowLayer.Base, null, WindowModel.None);
+			fightRoot.GetComponent<JalralinBtNetCtrl>().Init(BattleData.ResetAllData(), battleSceneID, BtType.KMonster);
 		}
 		else
 		{

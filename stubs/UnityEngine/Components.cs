@@ -1,6 +1,8 @@
-// Stand-in for the Unity engine: rendering, physics, audio and animation components; they only hold their values.
+// Stand-in for the Unity engine: rendering, physics, audio and animation components; they only hold their values
+// (an Animator also plays the states its controller's text names and sends their events).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -188,7 +190,43 @@ namespace UnityEngine
 		public int channels { get; set; } = 1;
 	}
 
-	public class RuntimeAnimatorController : Object { }
+	//a controller's states come from the text asset of its name, one a line: "state: param op value | time function arg, ..."
+	//(op = != > <); the first state whose condition holds plays, its events go to the animator's object by SendMessage
+	public class RuntimeAnimatorController : Object
+	{
+		internal sealed class State { public string name, param, op, value; public List<(float time, string fn, object arg)> events = new List<(float, string, object)>(); }
+		internal readonly List<State> states = new List<State>();
+
+		internal void Read(TextAsset text)
+		{
+			foreach (var raw in text == null ? new string[0] : text.text.Split('\n'))
+			{
+				var parts = raw.Split('|');
+				var head = parts[0].Split(':');
+				if (head.Length < 2 || raw.TrimStart().StartsWith("#")) continue;
+				var cond = head[1].Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				var st = new State { name = head[0].Trim(), param = cond[0], op = cond[1], value = cond[2] };
+				foreach (var e in parts.Length > 1 ? parts[1].Split(',') : new string[0])
+				{
+					var w = e.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+					object arg = w.Length < 3 ? null : int.TryParse(w[2], out int i) ? i : float.TryParse(w[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? (object)f : w[2];
+					st.events.Add((float.Parse(w[0], System.Globalization.CultureInfo.InvariantCulture), w[1], arg));
+				}
+				states.Add(st);
+			}
+		}
+
+		internal State Playing(Dictionary<string, object> ps)
+		{
+			foreach (var st in states)
+			{
+				ps.TryGetValue(st.param, out var v);
+				double a = v is bool b ? (b ? 1 : 0) : System.Convert.ToDouble(v ?? 0), c = st.value == "true" ? 1 : st.value == "false" ? 0 : double.Parse(st.value, System.Globalization.CultureInfo.InvariantCulture);
+				if (st.op == "=" ? a == c : st.op == "!=" ? a != c : st.op == ">" ? a > c : a < c) return st;
+			}
+			return null;
+		}
+	}
 	public class AnimationClip : Object { public float length { get; set; } public bool legacy { get; set; } public WrapMode wrapMode { get; set; } }
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
@@ -217,15 +255,47 @@ namespace UnityEngine
 		public bool isInitialized { get { return runtimeAnimatorController != null; } }
 		public static int StringToHash(string name) { unchecked { int h = 0; foreach (var ch in name) h = h * 31 + ch; return h; } }
 		T Get<T>(string name) { return parameters.TryGetValue(name, out var v) && v is T t ? t : default; }
-		public void SetBool(string name, bool value) { parameters[name] = value; }
+		public void SetBool(string name, bool value) { Set(name, value); }
 		public bool GetBool(string name) { return Get<bool>(name); }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
+		public void SetInteger(string name, int value) { Set(name, value); }
 		public int GetInteger(string name) { return Get<int>(name); }
-		public void SetFloat(string name, float value) { parameters[name] = value; }
+		public void SetFloat(string name, float value) { Set(name, value); }
 		public float GetFloat(string name) { return Get<float>(name); }
-		public void SetTrigger(string name) { parameters[name] = true; }
+		public void SetTrigger(string name) { Set(name, true); }
 		public void ResetTrigger(string name) { parameters.Remove(name); }
-		public void Play(string stateName, int layer = -1, float normalizedTime = 0) { state = stateName; stateStart = Time.time; }
+		public void Play(string stateName, int layer = -1, float normalizedTime = 0) { state = stateName; stateStart = Time.time; events = null; }
+
+		//animators whose state has events still to come; the frame loop advances them
+		internal static readonly List<Animator> Playing = new List<Animator>();
+		List<(float time, string fn, object arg)> events;
+		float clipTime;
+		int entered;
+
+		void Set(string name, object value)
+		{
+			parameters[name] = value;
+			var st = runtimeAnimatorController?.Playing(parameters);
+			if (st == null || st.name == state) { if (st == null && runtimeAnimatorController != null) state = null; return; }
+			state = st.name; stateStart = Time.time; clipTime = 0; entered++;
+			events = st.events.OrderBy(e => e.time).ToList();
+			if (events.Count > 0 && !Playing.Contains(this)) Playing.Add(this);
+		}
+
+		internal static void Advance(float dt)
+		{
+			foreach (var a in Playing.ToArray())
+			{
+				if (a.destroyed || a.events == null || a.events.Count == 0) { Playing.Remove(a); continue; }
+				if (!a.go.activeInHierarchy || !a.enabled) continue;
+				a.clipTime += dt * a.speed;
+				for (int at = a.entered; a.entered == at && a.events.Count > 0 && a.events[0].time <= a.clipTime;)
+				{
+					var e = a.events[0];
+					a.events.RemoveAt(0);
+					a.go.SendMessage(e.fn, e.arg, SendMessageOptions.DontRequireReceiver);
+				}
+			}
+		}
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0) { Play(stateNameHash.ToString(), layer, normalizedTime); }
 		public void CrossFade(string stateName, float transitionDuration, int layer = -1) { Play(stateName); }
 		public void Rebind() { }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the frame loop that the host (or a test) drives; not Unity API.
 // Step(dt) runs one frame: FixedUpdate steps, Start before a behaviour's first Update, Update, Invoke timers,
-// coroutines, LateUpdate, WaitForEndOfFrame coroutines, then the destroys that are due. Run(seconds) runs frames of
+// coroutines, animation events, LateUpdate, WaitForEndOfFrame coroutines, then the destroys that are due. Run(seconds) runs frames of
 // 1/30 s of game time. Reset() destroys every object at once and clears timers and coroutines (an empty scene).
 // BasePath holds the folders of Application.*Path; ClickTarget is what a ray hits; KeysDown/KeysUp/MouseDown/MouseUp/
 // Touches last for one frame, KeysHeld/MouseHeld/MousePosition until changed; QuitRequested is set by Application.Quit.
@@ -62,6 +62,7 @@ namespace UnityEngine
 				else if (t.owner.go.activeInHierarchy && !Messages.Call(t.owner, t.name, null)) Debug.LogError("Trying to Invoke method: " + t.name + " couldn't be called.");
 			}
 			foreach (var c in Coroutines.ToList()) if (!c.done && !(c.wait is WaitForEndOfFrame) && Ready(c)) Resume(c);
+			Animator.Advance(Time.deltaTime);
 			Each("LateUpdate");
 			foreach (var c in Coroutines.ToList()) if (!c.done && c.wait is WaitForEndOfFrame) Resume(c);
 			foreach (var p in destroys.Where(p => p.at <= Time.time).ToList()) { destroys.Remove(p); DestroyNow(p.obj); }
@@ -77,7 +78,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (var go in Objects.ToList()) if (go.transform.parent == null) DestroyNow(go);
-			Objects.Clear(); Behaviours.Clear(); Coroutines.Clear(); Invokes.Clear(); destroys.Clear();
+			Objects.Clear(); Behaviours.Clear(); Coroutines.Clear(); Invokes.Clear(); destroys.Clear(); Animator.Playing.Clear();
 			Resources.UnloadAll();
 			Time.Reset();
 			fixedAccum = 0;
@@ -204,19 +205,20 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
 
-		internal static MethodInfo Find(Type type, string name)
+		internal static MethodInfo Find(Type type, string name, Type arg = null)
 		{
-			if (cache.TryGetValue((type, name), out var m)) return m;
+			if (cache.TryGetValue((type, name + "(" + arg), out var m)) return m;
 			for (var t = type; t != null && m == null && t != typeof(MonoBehaviour); t = t.BaseType)
 				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 					.Where(x => x.Name == name && x.GetParameters().Length <= 1 && !x.IsGenericMethodDefinition)
-					.OrderBy(x => x.GetParameters().Length).FirstOrDefault();
-			return cache[(type, name)] = m;
+					.OrderBy(x => arg != null && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType.IsAssignableFrom(arg) ? 0 : 1)
+					.ThenBy(x => x.GetParameters().Length).FirstOrDefault();
+			return cache[(type, name + "(" + arg)] = m;
 		}
 
 		internal static bool Call(MonoBehaviour mb, string name, object arg)
 		{
-			var m = Find(mb.GetType(), name);
+			var m = Find(mb.GetType(), name, arg?.GetType());
 			if (m == null) return false;
 			try
 			{

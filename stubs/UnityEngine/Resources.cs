@@ -50,6 +50,7 @@ namespace UnityEngine
 				: type == typeof(RenderTexture) ? new RenderTexture(1, 1, 0)
 				: (Object)Activator.CreateInstance(type, true);
 			o.name = name;
+			if (o is RuntimeAnimatorController c) c.Read(Load(name, typeof(TextAsset)) as TextAsset);
 			return o;
 		}
 
@@ -154,7 +155,8 @@ namespace UnityEngine
 					?? throw new InvalidDataException("View " + path + ": no method " + value);
 				return Activator.CreateInstance(type, target, method);
 			}
-			var node = Node(root, value, false) ?? throw new InvalidDataException("View " + path + ": no node " + value);
+			var node = Node(root, value, false) ?? (File.Exists(Path.Combine(Root, value + ".txt")) ? (GameObject)Load(value, typeof(GameObject)) : null)
+				?? throw new InvalidDataException("View " + path + ": no node " + value);
 			if (type == typeof(GameObject) || type == typeof(Object)) return node;
 			return node.GetComponent(type) ?? throw new InvalidDataException("View " + path + ": no " + type.Name + " on " + value);
 		}
