@@ -157,6 +157,12 @@ public class UIMain : JalralinUICtrl
 		SetActive(_factionCityDown, show);
 	}
 
+	//战斗入口
+	public void BtnPve()
+	{
+		FightEnter.Open();
+	}
+
 	//回到自己的主城
 	public void PressGoHome()
 	{

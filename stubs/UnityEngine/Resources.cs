@@ -136,6 +136,7 @@ namespace UnityEngine
 			}
 			if (type.IsEnum) return Enum.Parse(type, value, true);
 			if (type == typeof(bool)) return bool.Parse(value);
+			if (type == typeof(LayerMask)) return (LayerMask)int.Parse(value);
 			if (type.IsPrimitive) return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 			if (type == typeof(Vector2) || type == typeof(Vector3) || type == typeof(Vector4) || type == typeof(Color))
 			{
@@ -149,10 +150,20 @@ namespace UnityEngine
 			if (colon >= 0 && !typeof(Object).IsAssignableFrom(type))
 			{
 				var at = Node(root, value.Substring(0, colon), false) ?? throw new InvalidDataException("View " + path + ": no node " + value);
-				string method = value.Substring(colon + 1);
+				string method = value.Substring(colon + 1), arg = null;
+				int paren = method.IndexOf('(');
+				if (paren >= 0) { arg = method.Substring(paren + 1).TrimEnd(')'); method = method.Substring(0, paren); }
 				var target = at.comps.OfType<MonoBehaviour>().FirstOrDefault(m => Messages.Find(m.GetType(), method) != null)
 					?? throw new InvalidDataException("View " + path + ": no method " + value);
-				return Activator.CreateInstance(type, target, method);
+				object del = Activator.CreateInstance(type, target, method);
+				if (arg != null)
+				{
+					//an NGUI EventDelegate's parameter set in the inspector: `node:Method(argNode)`
+					object p = ((Array)type.GetProperty("parameters").GetValue(del)).GetValue(0);
+					var expected = (Type)p.GetType().GetField("expectedType").GetValue(p);
+					p.GetType().GetField("obj").SetValue(p, Convert(expected, arg, root, path));
+				}
+				return del;
 			}
 			var node = Node(root, value, false) ?? throw new InvalidDataException("View " + path + ": no node " + value);
 			if (type == typeof(GameObject) || type == typeof(Object)) return node;
