@@ -4,6 +4,7 @@ using System.Collections.Generic;
 public class BattleFinishInfo
 {
 	public bool isWin;
+	public int star;
 	public int exp;
 	//世界boss为排名文字
 	public string DeadheroID = string.Empty;

@@ -247,13 +247,61 @@ public class FightManger
 		}
 	}
 
-	//发送(或断线后重发)战斗结算
+	//发送(或断线后重发)战斗结算: 竞技场、组队、世界BOSS、军团战各走自己的请求, 其余为关卡结算
 	public void OfflineReSendBattleFinishMessage()
 	{
 		BattleFinishMessage msg = FinishMessage;
 		msg.fubenID = TESceneMagBase.GetManager().GetFubenID();
-		TEServerAPI.VisitFinishBattleAPI(JalralinAccount.Manager().UserID, msg.fubenID, msg.BeAttackID, msg.star, msg.isWin,
-			msg.deadHero, msg.attackRound, msg.battleMessage, msg.heroCostEnergy, FinishBattleCalled);
+		int userID = JalralinAccount.Manager().UserID;
+		switch (msg.fubenID)
+		{
+			case -2:
+				BattleMateManger.getInstance().sendBattleMateFightEndMessage(msg.battleMessage, msg.heroCostEnergy);
+				break;
+			case -5:
+				BattleMateManger.getInstance().sendBattleMateRobotFightEndAction(msg.battleMessage, msg.heroCostEnergy);
+				break;
+			case -6:
+				TeamBattleManger.getInstance().sendTeamBattleEndFight(msg.battleMessage, msg.heroCostEnergy);
+				break;
+			case -7:
+				TEServerAPI.BossBattle_FightEndAPI(userID, msg.isWin, msg.star, msg.battleMessage, BossFightEndCalled);
+				break;
+			case -11:
+				TEServerAPI.UnionBattleFightEndAPI(userID, msg.battleMessage, msg.star, msg.deadHero, msg.attackRound, msg.heroCostEnergy, FinishBattleCalled);
+				break;
+			default:
+				TEServerAPI.VisitFinishBattleAPI(userID, msg.fubenID, msg.BeAttackID, msg.star, msg.isWin,
+					msg.deadHero, msg.attackRound, msg.battleMessage, msg.heroCostEnergy, FinishBattleCalled);
+				break;
+		}
+	}
+
+	//结算回复的ObjectData: [胜利1/0, 星级, 奖励[[id,数量(,GMID)],...](, 世界BOSS的排名文字)], 奖励放入背包
+	private BattleFinishInfo ReadFinishInfo(TEResponse response)
+	{
+		BattleFinishInfo info = new BattleFinishInfo();
+		info.isWin = FinishMessage.isWin;
+		JsonData data = ObjectData(response);
+		if (data == null)
+		{
+			return info;
+		}
+		info.isWin = (int)data[0] == 1;
+		info.star = (int)data[1];
+		info.goodsInfo = ActivityManger.Instance().GetRewardobjectFromServer(data[2], false, "战斗奖励", true);
+		foreach (List<object> item in info.goodsInfo)
+		{
+			if (item[1].Equals("res_" + ActivityManger.ResExp))
+			{
+				info.exp += (int)item[2];
+			}
+		}
+		if (data.Count > 3)
+		{
+			info.DeadheroID = (string)data[3];
+		}
+		return info;
 	}
 
 	private void FinishBattleCalled(TEOperationCode code, TEResponse response)
@@ -261,18 +309,45 @@ public class FightManger
 		IsBattleServered = true;
 		if (!IsOK(response))
 		{
-			return;
+			TEPublicFunc.AddFlySpriteAndLabel(response.getServerDebug());
 		}
 		BattleFinishMessage msg = FinishMessage;
-		if (msg.fubenID > 0 && msg.star > 0)
+		finishBattleInfo = IsOK(response) ? ReadFinishInfo(response) : new BattleFinishInfo();
+		if (msg.fubenID > 0 && finishBattleInfo.star > 0)
 		{
 			PveParam param = PveDataInfo.Instance().GetPveParam(msg.fubenID);
 			if (param != null)
 			{
-				SetGuanStars(param.sequence, param.difficulty - 1, msg.star);
+				SetGuanStars(param.sequence, param.difficulty - 1, finishBattleInfo.star);
 			}
 		}
 		FinishMessage = new BattleFinishMessage();
+		if (UIBattle.shared != null)
+		{
+			UIBattle.shared.ShowResult(finishBattleInfo);
+		}
+	}
+
+	//世界BOSS: 战斗中每轮上报伤害, 回复ObjectData为BOSS的血量("gmid_血量_.._.."); 结束时的回复为结算, 打开BossFinish
+	private void BossFightEndCalled(TEOperationCode code, TEResponse response)
+	{
+		BattleFinishMessage msg = FinishMessage;
+		if (!msg.isWin)
+		{
+			if (IsOK(response) && JalralinBtNetCtrl.shared != null)
+			{
+				JalralinBtNetCtrl.shared.kWorldBossAroundCalled((string)response.responseData[(byte)TEPublicParamCode.ObjectData]);
+			}
+			return;
+		}
+		IsBattleServered = true;
+		finishBattleInfo = ReadFinishInfo(response);
+		BossFinish.Damage = msg.star;
+		TEWindowManager.OpenWindow(TESceneMagBase.GetManager().GetCurrentScene(), "BossFinish/ui", TEWindow.WindowLayer.Dialog, delegate(TEWindow win)
+		{
+			win.GetComponent<BossFinish>().SetParam(finishBattleInfo);
+			FinishMessage = new BattleFinishMessage();
+		}, WindowModel.None);
 	}
 
 	//扫荡

@@ -22,9 +22,14 @@ public class JalralinResLoaderManager
 	//包名 -> (资源名 -> 资源)
 	private Dictionary<string, Dictionary<string, UnityEngine.Object>> bundles = new Dictionary<string, Dictionary<string, UnityEngine.Object>>();
 
-	//加载包bundle中的资源assetName(为空时加载整个包), 完成后回调done; isCache为false时资源不留在缓存中
+	//加载包bundle中的资源assetName(为空时加载整个包), 完成后回调done; isCache为false时资源不留在缓存中; isAsyn时在下一帧完成
 	public static void LoadAssetBundle(string bundle, string assetName, bool isCache, bool isAsyn, Type type, OnSynDone done)
 	{
+		if (isAsyn)
+		{
+			DG.Tweening.DOVirtual.DelayedCall(0f, () => LoadAssetBundle(bundle, assetName, isCache, false, type, done));
+			return;
+		}
 		JalralinResLoaderManager mgr = Shared();
 		UnityEngine.Object asset = null;
 		if (string.IsNullOrEmpty(assetName))
@@ -82,6 +87,12 @@ public class JalralinResLoaderManager
 		if (!assets.TryGetValue(assetName, out asset) || asset == null || !type.IsInstanceOfType(asset))
 		{
 			asset = Resources.Load(bundle + "/" + assetName, type);
+			//声音按序号逐个查找, 包中没有的文件即没有这个声音
+			string dir = Path.GetDirectoryName(Path.Combine(Resources.Root, bundle, assetName));
+			if (asset is AudioClip && (!Directory.Exists(dir) || Directory.GetFiles(dir, Path.GetFileName(assetName) + ".*").Length == 0))
+			{
+				asset = null;
+			}
 			assets[assetName] = asset;
 		}
 		return asset;

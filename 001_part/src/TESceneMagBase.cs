@@ -150,6 +150,11 @@ public class TESceneMagBase : MonoBehaviour
 		else
 		{
 			fubenID = 0;
+			//战斗后回到一直在的主城: 没有要加载的
+			if (oldState == SceneState.Fight && newState == SceneState.MyCity)
+			{
+				ClientEvent.singleton().sendEvent(EventId.LoadingStartEnd, new LoadingEndEvent(1, 1));
+			}
 		}
 	}
 

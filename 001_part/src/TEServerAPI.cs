@@ -173,6 +173,12 @@ public class TEServerAPI
 	{
 		return Send(TEOperationCode.BossBattleAction, TEWorldBossParamCode.WorldBoss_FightStart, userID, del);
 	}
+
+	public static bool BossBattle_FightEndAPI(int userID, bool isWin, int damage, string battleMessage, TEServerEvent.ServerEventDelegate del)
+	{
+		return Send(TEOperationCode.BossBattleAction, TEWorldBossParamCode.WorldBoss_FightEnd, userID, del, TEWorldBossParamCode.WorldBoss_Param1, isWin,
+			TEWorldBossParamCode.WorldBoss_Param2, damage, TEWorldBossParamCode.WorldBoss_Param3, battleMessage);
+	}
 	#endregion
 
 	#region Deal system (purchases)
@@ -228,6 +234,12 @@ public class TEServerAPI
 	{
 		return Send(TEOperationCode.UnionBattleAction, TEUnionBattleParamCode.UnionBattle_FightRound, userID, del, TEUnionBattleParamCode.Param1, message,
 			TEUnionBattleParamCode.Param2, damage);
+	}
+
+	public static bool UnionBattleFightEndAPI(int userID, string message, int star, int damage, int beDamage, string heroCostEnergy, TEServerEvent.ServerEventDelegate del)
+	{
+		return Send(TEOperationCode.UnionBattleAction, TEUnionBattleParamCode.UnionBattle_FightEnd, userID, del, TEUnionBattleParamCode.Param1, message,
+			TEUnionBattleParamCode.Param2, star, TEUnionBattleParamCode.Param3, damage, TEUnionBattleParamCode.Param4, beDamage, TEPublicParamCode.HeroCostEnergy, heroCostEnergy);
 	}
 	#endregion
 

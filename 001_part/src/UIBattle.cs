@@ -145,6 +145,29 @@ public class UIBattle : JalralinUICtrl
 		heroInfo.gameObject.SetActive(false);
 	}
 
+	//服务器结算后的战斗结果: 胜负, 星级, 奖励; 点击回城
+	public void ShowResult(BattleFinishInfo info)
+	{
+		Transform result = transform.Find("Camera/Result");
+		result.gameObject.SetActive(true);
+		TEPublicFunc.FillLabel(result, "Title", TELocalization.Localize("UIBattle", info.isWin ? "4" : "5"));
+		TEPublicFunc.FillLabel(result, "Star", new string('★', info.star));
+		string rewards = string.Empty;
+		foreach (List<object> item in info.goodsInfo)
+		{
+			List<object> reward = item;
+			rewards += (rewards.Length > 0 ? "\n" : string.Empty) + ActivityManger.Instance().getRewardItemName(ref reward) + " X" + reward[2];
+		}
+		TEPublicFunc.FillLabel(result, "Reward", rewards);
+	}
+
+	public void BtnBackCity()
+	{
+		transform.Find("Camera/Result").gameObject.SetActive(false);
+		TEWindowManager.OpenWindow(TESceneMagBase.GetManager().GetCurrentScene(), "Loading/ui", TEWindow.WindowLayer.Dialog, BackLoading, WindowModel.Loding_UI);
+		Invoke("ShowCity", 1f);
+	}
+
 	//新手第一场战斗结束: 回城
 	public void NewHelp_OneEnd()
 	{
