@@ -97,6 +97,7 @@ public class LoginUI : JalralinUICtrl
 		if (s_InGame)
 		{
 			JalralinConfig.shared.RefreshAllBaseData();
+			JalralinDirector.dirShared._teCounter.Login(JalralinAccount.Manager().UserID, JalralinAccount.Manager().Level);
 			ListenServerEvent();
 		}
 		else
@@ -119,6 +120,7 @@ public class LoginUI : JalralinUICtrl
 		JalralinConfig.shared.InstanceFirstUI();
 		JalralinConfig.shared.LoadAllBuilding(-1);
 		FriendData.Manager().InstanceData();
+		JalralinDirector.dirShared._teCounter.Login(JalralinAccount.Manager().UserID, JalralinAccount.Manager().Level);
 		ListenServerEvent();
 	}
 
