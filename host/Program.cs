@@ -18,6 +18,7 @@ public static class Program
 		{ "wait", (arg, output) => Wait(float.Parse(arg, CultureInfo.InvariantCulture)) },
 		{ "click", (arg, output) => Click(arg, output) },
 		{ "type", (arg, output) => Type(arg, output) },
+		{ "hold", (arg, output) => Hold(arg, output) },
 		{ "show", (arg, output) => Show(arg, output) },
 		{ "key", (arg, output) => Key(arg, output) },
 	};
@@ -86,6 +87,25 @@ public static class Program
 		if (go == null) output.WriteLine("not found: " + path);
 		else if (go.GetComponentInParent<TEWindow>() == null) EasyTouch.Tap(go);
 		else if (!UICamera.Click(go)) output.WriteLine("not clickable: " + path);
+	}
+
+	//a long press on the scene object at path for seconds of game time
+	static void Hold(string arg, TextWriter output)
+	{
+		string[] parts = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		GameObject go = parts.Length == 2 ? Find(parts[0]) : null;
+		if (go == null)
+		{
+			output.WriteLine("not found: " + arg);
+			return;
+		}
+		float seconds = float.Parse(parts[1], CultureInfo.InvariantCulture), held = 0;
+		for (EasyTouch.LongTap(go, 0, false); held < seconds - 1e-4f; EasyTouch.LongTap(go, held, false))
+		{
+			Wait(EngineLoop.FrameTime);
+			held += EngineLoop.FrameTime;
+		}
+		EasyTouch.LongTap(go, held, true);
 	}
 
 	static void Type(string arg, TextWriter output)

@@ -261,10 +261,10 @@ public class TEPublicFunc
 		}
 	}
 
-	//模拟一次点击(新手引导)
+	//通知被点中的物体(新手引导等在上面监听点击)
 	public static void SendTouchEvent(Transform target)
 	{
-		EasyTouch.Tap(target.gameObject);
+		target.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 	}
 
 	//帮会职位名

@@ -66,6 +66,25 @@ public class EasyTouch
 			handler(new Gesture { fingerIndex = 0, touchCount = 1, actionTime = actionTime, pickObject = picked, position = new Vector2(Screen.width / 2f, Screen.height / 2f) });
 		}
 	}
+
+	//a long press on picked: TouchStart and LongTapStart when held is 0, LongTap for each later frame (the host runs the
+	//frames), LongTapEnd and TouchUp when released
+	public static void LongTap(GameObject picked, float held, bool released)
+	{
+		if (!instance.enable) return;
+		EngineLoop.ClickTarget = picked;
+		if (released)
+		{
+			Raise(On_LongTapEnd, picked, held);
+			Raise(On_TouchUp, picked, held);
+		}
+		else if (held == 0)
+		{
+			Raise(On_TouchStart, picked, 0f);
+			Raise(On_LongTapStart, picked, 0f);
+		}
+		else Raise(On_LongTap, picked, held);
+	}
 }
 
 public class ECamera
