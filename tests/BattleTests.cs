@@ -53,4 +53,95 @@ public class BattleTests
 		Assert.Null(TESceneMagBase.GetManager().transform.Find("Fight"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
+
+	static float Fill(string path)
+	{
+		return Program.Find(path).GetComponent<UISprite>().fillAmount;
+	}
+
+	//ends the player's turns (the enemy's turns between) until done holds
+	static void EndTurnsUntil(System.Func<bool> done)
+	{
+		for (int turn = JalralinBattleCtrl.shared.TurnNum + 2; !done(); turn += 2)
+		{
+			Fixture.Click(Hud + "Panel/BtnNextTurn");
+			Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == turn + "/30");
+		}
+	}
+
+	[Fact]
+	public void OnItsTurnThePlayerMovesAHeroReadsItsStatsAndEndsTheTurn()
+	{
+		Fixture.StartAndLogin();
+		StartStageFight();
+		Assert.Equal(0.7f, Fill(Hud + "Panel/Magic0"), 3);
+		Fixture.Click("Fight/Left/h1");
+		Assert.Equal("骑士", Fixture.Label(Hud + "Panel/Select/Frame/Name"));
+		Assert.Contains("move", Fixture.Show("Fight/Map/20"));
+		Assert.DoesNotContain("move", Fixture.Show("Fight/Map/21"));
+		Fixture.Click("Fight/Map/20");
+		Fixture.Wait(2);
+		Assert.Equal(Program.Find("Fight/Map/20").transform.position, Program.Find("Fight/Left/h1").transform.position);
+		Assert.Equal(0.6f, Fill(Hud + "Panel/Magic0"), 3);
+
+		Fixture.Command("hold Fight/Left/h2 1");
+		Assert.Equal("弓手", Fixture.Label(Hud + "Panel/HeroInfo/Name"));
+		Assert.Equal("480/480", Fixture.Label(Hud + "Panel/HeroInfo/Life"));
+
+		Fixture.Click(Hud + "Panel/BtnNextTurn");
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/OpState") == "敌方回合");
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/OpState") == "我方回合");
+		JalralinBtLogicCharactor enemy = Unit("Fight/Right/m32");
+		EndTurnsUntil(() => enemy.life < enemy.btNode.maxLife);
+		Assert.Equal(enemy.life * 1f / enemy.btNode.maxLife, enemy.uiItem.sprite.fillAmount, 3);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	static JalralinBtLogicCharactor Unit(string path)
+	{
+		return Program.Find(path).GetComponent<JalralinBtLogicCharactor>();
+	}
+
+	[Fact]
+	public void FullEnergyArmsAnInstantSkillOrOneOnAMarkedTarget()
+	{
+		Fixture.StartAndLogin();
+		StartStageFight();
+		for (int turn = 3; turn <= 9; turn += 2)
+		{
+			Fixture.Click(Hud + "Panel/BtnNextTurn");
+			Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == turn + "/30");
+		System.Console.WriteLine(string.Join(",", JalralinBattleCtrl.shared.btHeros.Select(h => h.name + " " + h.life + " " + h.naviUnit.node.idx)));
+		}
+		string knight = Hud + "Panel/Skills/" + Unit("Fight/Left/h1").GetInstanceID();
+		Assert.Equal(1f, Fill(knight + "/Energy"));
+		Fixture.Click(knight);
+		Assert.Contains("Active", Fixture.Show(knight));
+		Assert.Equal(0f, Fill(knight + "/Energy"));
+
+		var enemies = JalralinBattleCtrl.shared.units[1];
+		int life = enemies.Sum(u => u.life);
+		Fixture.Click(Hud + "Panel/Skills/" + Unit("Fight/Left/h2").GetInstanceID());
+		Assert.Equal(enemies.Count, Program.Find("Fight").transform.Cast<Transform>().Count(t => t.name == "pb-tgMagic" && t.gameObject.activeSelf));
+		Fixture.Click("Fight/pb-tgMagic");
+		Fixture.RunUntil(() => enemies.Sum(u => u.life) < life);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void Scratch()
+	{
+		Fixture.StartAndLogin();
+		StartStageFight();
+		System.Console.WriteLine(Fixture.Show(Hud + "Panel/Skills"));
+		for (int i = 0; i < 12; i++)
+		{
+			Fixture.Click(Hud + "Panel/BtnNextTurn");
+			int turn = 2 * i + 3;
+			Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == turn + "/30" || Program.Find(Hud + "Panel") == null, 60);
+			if (Program.Find(Hud + "Panel") == null) break;
+			System.Console.WriteLine(Fixture.Label(Hud + "Panel/Turn") + " " + string.Join(",", Program.Find(Hud + "HpRoot").GetComponentsInChildren<UIHeroItem>(true).Select(h => h.sprite.fillAmount)) + " " + string.Join(",", Object.FindObjectsOfType<UISprite>().Where(s => s.name == "Energy" && s.gameObject.activeInHierarchy).Select(s => s.fillAmount)));
+		}
+		System.Console.WriteLine(string.Join("\n", EngineLoop.Exceptions));
+	}
 }
