@@ -107,14 +107,9 @@ public class BattleTests
 	{
 		Fixture.StartAndLogin();
 		StartStageFight();
-		for (int turn = 3; turn <= 9; turn += 2)
-		{
-			Fixture.Click(Hud + "Panel/BtnNextTurn");
-			Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == turn + "/30");
-		System.Console.WriteLine(string.Join(",", JalralinBattleCtrl.shared.btHeros.Select(h => h.name + " " + h.life + " " + h.naviUnit.node.idx)));
-		}
 		string knight = Hud + "Panel/Skills/" + Unit("Fight/Left/h1").GetInstanceID();
-		Assert.Equal(1f, Fill(knight + "/Energy"));
+		Assert.Equal(0.3f, Fill(knight + "/Energy"), 3);
+		EndTurnsUntil(() => Fill(knight + "/Energy") == 1);
 		Fixture.Click(knight);
 		Assert.Contains("Active", Fixture.Show(knight));
 		Assert.Equal(0f, Fill(knight + "/Energy"));
@@ -126,22 +121,5 @@ public class BattleTests
 		Fixture.Click("Fight/pb-tgMagic");
 		Fixture.RunUntil(() => enemies.Sum(u => u.life) < life);
 		Assert.Empty(EngineLoop.Exceptions);
-	}
-
-	[Fact]
-	public void Scratch()
-	{
-		Fixture.StartAndLogin();
-		StartStageFight();
-		System.Console.WriteLine(Fixture.Show(Hud + "Panel/Skills"));
-		for (int i = 0; i < 12; i++)
-		{
-			Fixture.Click(Hud + "Panel/BtnNextTurn");
-			int turn = 2 * i + 3;
-			Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == turn + "/30" || Program.Find(Hud + "Panel") == null, 60);
-			if (Program.Find(Hud + "Panel") == null) break;
-			System.Console.WriteLine(Fixture.Label(Hud + "Panel/Turn") + " " + string.Join(",", Program.Find(Hud + "HpRoot").GetComponentsInChildren<UIHeroItem>(true).Select(h => h.sprite.fillAmount)) + " " + string.Join(",", Object.FindObjectsOfType<UISprite>().Where(s => s.name == "Energy" && s.gameObject.activeInHierarchy).Select(s => s.fillAmount)));
-		}
-		System.Console.WriteLine(string.Join("\n", EngineLoop.Exceptions));
 	}
 }
