@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using EldaTix;
 using ExitGames.Client.Photon;
 using TEProtocol;
@@ -120,6 +123,66 @@ public class BattleTests
 		Assert.Equal(enemies.Count, Program.Find("Fight").transform.Cast<Transform>().Count(t => t.name == "pb-tgMagic" && t.gameObject.activeSelf));
 		Fixture.Click("Fight/pb-tgMagic");
 		Fixture.RunUntil(() => enemies.Sum(u => u.life) < life);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	//the player record (with its guild-fight skill after it) and the heroes of the host's login, as a rival's data
+	static string RivalData()
+	{
+		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
+		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
+		JsonArray player = login["2"].DeepClone().AsArray();
+		player.Add(0);
+		return new JsonObject { ["2"] = player, ["4"] = login["4"].DeepClone(), ["15"] = new JsonArray() }.ToJsonString();
+	}
+
+	static void PushMate(TEOperationCode command, Dictionary<byte, object> data)
+	{
+		data[(byte)TEPublicParamCode.Action] = (int)command;
+		Assert.True(GameServerStandIn.Push((byte)TEEventCode.MateBattleAction, data));
+	}
+
+	static string[] Rounds()
+	{
+		return Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightRound).Select(r => (string)r.Parameters[(byte)TEMateBattleParamCode.BattleMessage]).ToArray();
+	}
+
+	[Fact]
+	public void DuelTurnsGoToTheServerAndTheRivalsTurnIsReplayedMirrored()
+	{
+		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply
+		{
+			Op = (byte)TEOperationCode.MateBattleAction,
+			When = { { (byte)TEPublicParamCode.Action, (int)TEMateBattleParamCode.MateBattle_JoinRoom } },
+			Code = 1,
+			Params = { { (byte)TEMateBattleParamCode.BattleFriendID, 20002 }, { (byte)TEPublicParamCode.ObjectData, RivalData() } }
+		}));
+		PushMate(TEOperationCode.BattleMateAgreeNotification, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 20002 } });
+		Fixture.RunUntil(() => JalralinBtNetCtrl.shared != null && Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_InWait).Length == 1);
+		Assert.Equal("0", Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_InWait)[0].Parameters[(byte)TEMateBattleParamCode.BattleMessage]);
+		Fixture.Wait(3);
+		Assert.Null(Fixture.Label(Hud + "Panel/Turn"));
+
+		PushMate(TEOperationCode.BattleFightReady, new Dictionary<byte, object> { { 0, "" }, { 15, 1234 }, { 16, 1 } });
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == "1/30");
+		Assert.Equal("我方回合", Fixture.Label(Hud + "Panel/OpState"));
+		int knight = Unit("Fight/Left/h1")._gmId;
+		Fixture.Click("Fight/Left/h1");
+		Fixture.Click("Fight/Map/20");
+		Fixture.Wait(2);
+		Fixture.Click(Hud + "Panel/BtnNextTurn");
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == "2/30");
+		Assert.Equal(new[] { "2_1_" + knight + "_1_2_2_2", "1_1" }, Rounds());
+		Assert.Equal("敌方回合", Fixture.Label(Hud + "Panel/OpState"));
+
+		JalralinBtLogicCharactor rival = Unit("Fight/Right/h1");
+		Assert.Same(Program.Find("Fight/Map/25").GetComponent<JalralinTileNode>(), rival.naviUnit.node);
+		PushMate(TEOperationCode.BattleMateStateUpdate, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 20002 }, { 0, "2_2_" + rival._gmId + "_1_2_2_2" } });
+		PushMate(TEOperationCode.BattleMateStateUpdate, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 20002 }, { 0, "1_2" } });
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == "3/30");
+		Assert.Same(Program.Find("Fight/Map/24").GetComponent<JalralinTileNode>(), rival.naviUnit.node);
+		Assert.Equal("我方回合", Fixture.Label(Hud + "Panel/OpState"));
+		Assert.Equal(2, Rounds().Length);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }
