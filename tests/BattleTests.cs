@@ -185,4 +185,53 @@ public class BattleTests
 		Assert.Equal(2, Rounds().Length);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
+
+	static GameServerStandIn.Reply Boss(TEWorldBossParamCode action, string data, bool? isEnd = null)
+	{
+		GameServerStandIn.Reply reply = new GameServerStandIn.Reply { Op = (byte)TEOperationCode.BossBattleAction, Code = 1, Params = { { 0, data } } };
+		reply.When[(byte)TEPublicParamCode.Action] = (int)action;
+		if (isEnd != null)
+		{
+			reply.When[(byte)TEWorldBossParamCode.WorldBoss_Param1] = isEnd.Value;
+		}
+		return reply;
+	}
+
+	[Fact]
+	public void WorldBossDamageIsReportedEachRoundAndTheResultShowsTheRank()
+	{
+		Fixture.StartAndLogin(() =>
+		{
+			GameServerStandIn.AddReply(Boss(TEWorldBossParamCode.WorldBoss_FightStart, "[\"0\",\"0\",\"9001\",\"0\",\"7_7500_10000_39001\",\"\"]"));
+			GameServerStandIn.AddReply(Boss(TEWorldBossParamCode.WorldBoss_FightEnd, "7_4000_0_0", false));
+			GameServerStandIn.AddReply(Boss(TEWorldBossParamCode.WorldBoss_FightEnd, "[1,0,[[102,300]],\"第3名\"]", true));
+		});
+		FightManger.getInstance().sendBossBattleFightAction();
+		Fixture.RunUntil(() => FightManger.getInstance().worldBossData != null);
+		TESceneMagBase.GetManager().LoadSceneByState(TESceneMagBase.SceneState.Fight, -7);
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == "1/30");
+		JalralinBtLogicCharactor boss = Unit("Fight/Right/m39");
+		Assert.Equal(10000, boss.life);
+
+		Fixture.Click(Hud + "Panel/BtnNextTurn");
+		Fixture.RunUntil(() => boss.life == 4000);
+		var reports = Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightEnd);
+		Assert.Equal(new object[] { false, false }, reports.Select(r => r.Parameters[(byte)TEWorldBossParamCode.WorldBoss_Param1]));
+
+		Fixture.Click(Hud + "Panel/TopRight/btnAuto");
+		Fixture.RunUntil(() => Fixture.Label("BossFinish_ui/Camera/Root/Label") != null, 300);
+		GameServerStandIn.Request end = Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightEnd).Last();
+		Assert.Equal(true, end.Parameters[(byte)TEWorldBossParamCode.WorldBoss_Param1]);
+		int damage = Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightEnd).Select(r => (string)r.Parameters[(byte)TEWorldBossParamCode.WorldBoss_Param3])
+			.Where(m => m.Length > 0).Sum(m => int.Parse(m.Split('_')[1]));
+		Assert.True(damage > 0);
+		Assert.Equal(damage, end.Parameters[(byte)TEWorldBossParamCode.WorldBoss_Param2]);
+		Assert.Equal("第3名", Fixture.Label("BossFinish_ui/Camera/Root/Label"));
+		Fixture.Wait(2);
+		Assert.Contains("Name: [ffffff]魔晶", Fixture.Show("BossFinish_ui/Camera/Root/Win/Items"));
+		Fixture.Click("BossFinish_ui/BossFinish_ui_shadeNode");
+		Fixture.RunUntil(() => TEWindowManager.isOpen(WindowModel.Loding_UI) == null && TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.MyCity);
+		Assert.Equal("Tester", Fixture.Label("Main_UI/MainUI/Top/Name"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
 }

@@ -265,7 +265,8 @@ public class FightManger
 				TeamBattleManger.getInstance().sendTeamBattleEndFight(msg.battleMessage, msg.heroCostEnergy);
 				break;
 			case -7:
-				TEServerAPI.BossBattle_FightEndAPI(userID, msg.isWin, msg.star, msg.battleMessage, BossFightEndCalled);
+				bool isEnd = msg.isWin;
+				TEServerAPI.BossBattle_FightEndAPI(userID, isEnd, msg.star, msg.battleMessage, (c, r) => BossFightEndCalled(isEnd, r));
 				break;
 			case -11:
 				TEServerAPI.UnionBattleFightEndAPI(userID, msg.battleMessage, msg.star, msg.deadHero, msg.attackRound, msg.heroCostEnergy, FinishBattleCalled);
@@ -328,13 +329,12 @@ public class FightManger
 		}
 	}
 
-	//世界BOSS: 战斗中每轮上报伤害, 回复ObjectData为BOSS的血量("gmid_血量_.._.."); 结束时的回复为结算, 打开BossFinish
-	private void BossFightEndCalled(TEOperationCode code, TEResponse response)
+	//世界BOSS: 战斗中每轮上报伤害后等回复, ObjectData为BOSS的血量("gmid_血量_.._.."); 结束时的回复为结算, 打开BossFinish
+	private void BossFightEndCalled(bool isEnd, TEResponse response)
 	{
-		BattleFinishMessage msg = FinishMessage;
-		if (!msg.isWin)
+		if (!isEnd)
 		{
-			if (IsOK(response) && JalralinBtNetCtrl.shared != null)
+			if (IsOK(response) && JalralinBtNetCtrl.shared != null && JalralinBtNetCtrl.shared.state == BtState.LockBattleFinish)
 			{
 				JalralinBtNetCtrl.shared.kWorldBossAroundCalled((string)response.responseData[(byte)TEPublicParamCode.ObjectData]);
 			}
@@ -342,7 +342,7 @@ public class FightManger
 		}
 		IsBattleServered = true;
 		finishBattleInfo = ReadFinishInfo(response);
-		BossFinish.Damage = msg.star;
+		BossFinish.Damage = FinishMessage.star;
 		TEWindowManager.OpenWindow(TESceneMagBase.GetManager().GetCurrentScene(), "BossFinish/ui", TEWindow.WindowLayer.Dialog, delegate(TEWindow win)
 		{
 			win.GetComponent<BossFinish>().SetParam(finishBattleInfo);
