@@ -55,6 +55,12 @@ public class DescInfoUI : JalralinUICtrl
 			GoodsInfo goods = (GoodsInfo)s_itemsObject;
 			name = goods.Name;
 			quality = goods.PZ;
+			for (int i = 0; i + 1 < goods.DamageData.Count; i += 2)
+			{
+				int type = goods.DamageData[i];
+				string value = GoodsInfo.IsFloatDamageValue(type) ? goods.DamageData[i + 1] * 0.01f + "%" : goods.DamageData[i + 1].ToString();
+				describe += (describe.Length > 0 ? "\n" : string.Empty) + TELocalization.Localize("PN", type.ToString()) + ":  " + value;
+			}
 		}
 		TEPublicFunc.FillLabel(this.transform, "Camera/Info/Name", HeroInfoMan.GetPZStrColorByIndex(quality) + name);
 		TEPublicFunc.FillLabel(this.transform, "Camera/Info/Des", describe);
