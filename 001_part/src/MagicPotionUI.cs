@@ -476,7 +476,7 @@ public class MagicPotionUI : JalralinUICtrl
     {
         this._coverTouch.gameObject.SetActive(false);
         
-        Transform OldEffect = this.PotionMode.Find("Potion_18_3");
+        Transform OldEffect = this.PotionMode.Find("potion_18_3");
         if (OldEffect)
         {
             GameObject.DestroyImmediate(OldEffect.gameObject);

@@ -7,6 +7,7 @@ public class TEServerTimer
 
 	int _record = 0;
 	float _recordLocal = 0;
+	Clock _clock = null;
 
 	//the unix time of the start of the server's day, and its day of the week, at login
 	public int TodayRecord = 0;
@@ -29,6 +30,10 @@ public class TEServerTimer
 		{
 			_record = value;
 			_recordLocal = Time.realtimeSinceStartup;
+			if (_clock == null)
+			{
+				_clock = new GameObject("TEServerTimer").AddComponent<Clock>();
+			}
 		}
 	}
 
@@ -36,5 +41,23 @@ public class TEServerTimer
 	public int CurrentRecordLocal()
 	{
 		return _record + (int)(Time.realtimeSinceStartup - _recordLocal);
+	}
+
+	//the clock's tick, once a second: heroes in training, the potion being brewed
+	class Clock : MonoBehaviour
+	{
+		void Start()
+		{
+			InvokeRepeating("Tick", 1f, 1f);
+		}
+
+		void Tick()
+		{
+			TEHeroManger.getInstance().refreshHeroTrainedTime();
+			if (MagicPotionUI.m_Instance != null && MagicPotionUI.m_Instance.gameObject.activeSelf)
+			{
+				MagicPotionUI.m_Instance.refrshLBTime();
+			}
+		}
 	}
 }
