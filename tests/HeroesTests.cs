@@ -220,4 +220,68 @@ public class HeroesTests
 		Assert.Single(Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Build));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
+
+	const string Gifts = "LevelGift_LevelGiftReward/Camera/RewardList/UIGrid/";
+
+	[Fact]
+	public void LevelGiftsNotTakenAreListedAndTakingOneRemovesItsRow()
+	{
+		Fixture.StartAndLogin();
+		Fixture.Click("Main_UI/MainUI/Down/BtnLevelGift");
+		Assert.Equal("当前等级5，4级可领取", Fixture.Label(Gifts + "0/Title"));
+		Assert.Equal("[ffffff]魔晶", Fixture.Label(Gifts + "0/RewardItem/0/name"));
+		Assert.Equal("X2000", Fixture.Label(Gifts + "0/RewardItem/0/Num"));
+		Assert.Equal(22, ((JalralinTable)Object.FindObjectOfType<JalralinTable>()).transform.Cast<Transform>().Count(c => c.gameObject.activeSelf));
+
+		Fixture.Click(Gifts + "0/GetMenu");
+		Assert.Equal(1, Sent(TEOperationCode.ActivityAction, TEActivityParamCode.Activity_LevelGiftReward).Single()[(byte)TEPublicParamCode.GMID]);
+		Fixture.Wait(0.5f);
+		Assert.Equal((21000, 510), (JalralinAccount.Manager().mj, JalralinAccount.Manager().fwb));
+		Assert.Equal("当前等级5，6级可领取", Fixture.Label(Gifts + "0/Title"));
+		Assert.Equal(21, ((JalralinTable)Object.FindObjectOfType<JalralinTable>()).transform.Cast<Transform>().Count(c => c.gameObject.activeSelf));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void LevelGiftAboveThePlayersLevelIsNotSent()
+	{
+		Fixture.StartAndLogin();
+		Fixture.Click("Main_UI/MainUI/Down/BtnLevelGift");
+		Fixture.Click(Gifts + "1/GetMenu");
+		Assert.Contains(TELocalization.Localize("UIActivity", "42"), Flying());
+		Assert.Empty(Sent(TEOperationCode.ActivityAction, TEActivityParamCode.Activity_LevelGiftReward));
+	}
+
+	[Fact]
+	public void LevelGiftPotionShowsItsDetails()
+	{
+		Fixture.StartAndLogin();
+		Fixture.Click("Main_UI/MainUI/Down/BtnLevelGift");
+		Fixture.Click(Gifts + "1/RewardItem/2");
+		Assert.Equal("[3ce63c]力量药剂", Fixture.Label("DescInfo_DescInfoUI/Camera/Info/Name"));
+		Assert.Equal("英雄攻击+50", Fixture.Label("DescInfo_DescInfoUI/Camera/Info/Des"));
+		Assert.Null(Fixture.Label("DescInfo_DescInfoUI/Camera/BuyMenu/Label"));
+		Fixture.Click("DescInfo_DescInfoUI/Camera/BtnClose");
+		Assert.Null(TEWindowManager.isOpen(WindowModel.Desc_Info));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void RuneDescriptionListsSetBonusesAndRuneStats()
+	{
+		Fixture.StartAndLogin();
+		TEWindowManager.OpenWindow(TESceneMagBase.GetManager().GetCurrentScene(), "RunePillar/ui", TEWindow.WindowLayer.Window, null, WindowModel.RunePillar);
+		Fixture.Click("RunePillar_ui/Camera/ZLayer/BtnRuneDesc");
+		const string desc = "RunePillar_ui/Camera/RuneDesc/";
+		Assert.Equal("[3ce63c]绿色符文套装(2/2)", Fixture.Label(desc + "Right/0/Act"));
+		Assert.Equal("装备2个[3ce63c]绿色及以上品质的符文激活", Fixture.Label(desc + "Right/0/ActDesc"));
+		Assert.Equal("攻击+5%", Fixture.Label(desc + "Right/0/Info"));
+		Assert.Equal("[3c8cff]蓝色符文套装(1/4)   [878787]未激活", Fixture.Label(desc + "Right/1/Act"));
+		string stats = Fixture.Label(desc + "Left");
+		Assert.Contains("生命:  200\n攻击:  30\n护甲:  0\n吸血:  1.5%", stats);
+		Fixture.Click(desc + "BtnClose");
+		Assert.Null(Fixture.Label(desc + "Left"));
+		Assert.Contains("BtnRuneDesc", Fixture.Show("RunePillar_ui/Camera"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
 }

@@ -487,6 +487,7 @@ public class ActivityManger
 			if (isOK)
 			{
 				CherkLevelGiftList.Add(index.ToString());
+				CherkLevelGiftList.Add(TEServerTimer.Instance().CurrentRecordLocal().ToString());
 				GetRewardobjectFromServer(RewardData(response), true, "等级礼包", true);
 			}
 			else

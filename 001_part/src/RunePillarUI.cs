@@ -8,4 +8,11 @@ public class RunePillarUI : JalralinUICtrl
 	{
 		return transform.Find("Camera/Guide" + id + "_" + step);
 	}
+
+	//符文套装与属性说明
+	public void BtnRuneDesc()
+	{
+		transform.Find("Camera/ZLayer").gameObject.SetActive(false);
+		transform.Find("Camera/RuneDesc").gameObject.SetActive(true);
+	}
 }

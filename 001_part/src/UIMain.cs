@@ -164,4 +164,10 @@ public class UIMain : JalralinUICtrl
 		JalralinConfig.shared.LoadAllBuilding(-1);
 		UpdateSelf();
 	}
+
+	//等级礼包
+	public void BtnLevelGift()
+	{
+		EldaTix.TEWindowManager.OpenWindow(TESceneMagBase.GetManager().GetCurrentScene(), "LevelGift/LevelGiftReward", TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.LevelGiftReward);
+	}
 }

@@ -35,6 +35,7 @@ namespace EldaTix
 		Faction_UI,
 		Friend_ChatRoom,
 		MagicPotion,
+		LevelGiftReward,
 		MagicTrainBase,
 		MonsterUI,
 		RunePillar,
