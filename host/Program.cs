@@ -20,6 +20,7 @@ public static class Program
 		{ "type", (arg, output) => Type(arg, output) },
 		{ "show", (arg, output) => Show(arg, output) },
 		{ "key", (arg, output) => Key(arg, output) },
+		{ "drag", (arg, output) => Drag(arg, output) },
 	};
 
 	public static int Main(string[] args)
@@ -86,6 +87,15 @@ public static class Program
 		if (go == null) output.WriteLine("not found: " + path);
 		else if (go.GetComponentInParent<TEWindow>() == null) EasyTouch.Tap(go);
 		else if (!UICamera.Click(go)) output.WriteLine("not clickable: " + path);
+	}
+
+	//a one-finger drag on the scene object at path by dx, dy screen pixels
+	static void Drag(string arg, TextWriter output)
+	{
+		string[] parts = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		GameObject go = parts.Length == 3 ? Find(parts[0]) : null;
+		if (go == null) output.WriteLine("not found: " + arg);
+		else EasyTouch.Drag(go, new Vector2(float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture)));
 	}
 
 	static void Type(string arg, TextWriter output)

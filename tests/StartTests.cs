@@ -58,7 +58,7 @@ public class StartTests
 		MyHeroInfo knight = JalralinConfig.shared.GetHeroInfoWithGMID(101);
 		Assert.Equal((false, 5), (knight.IsLock, knight.Level));
 		Assert.True(JalralinConfig.shared.GetHeroInfoWithGMID(103).IsLock);
-		Assert.Equal(3, BuildingGM.Manager()._FuncBuildings.Count + BuildingGM.Manager()._ProBuildings.Count);
+		Assert.Equal(13, BuildingGM.Manager()._FuncBuildings.Count + BuildingGM.Manager()._ProBuildings.Count);
 
 		GameServerStandIn.Drop();
 		Fixture.RunUntil(() => JalralinAccount.Manager().fwb == 800);

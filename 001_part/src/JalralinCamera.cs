@@ -29,7 +29,7 @@ public class JalralinCamera : JalralinCameraCtrl
 
     public override void DragingEnd(Gesture gesture)
     {
-        base.Draging(gesture);
+        base.DragingEnd(gesture);
         BuildingGM.Manager().setBuildingState();
         BuildingGM.Manager().IsShowBuildName(false);
         TESceneMagBase.GetManager().ShowMainUI(true);

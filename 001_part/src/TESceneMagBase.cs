@@ -150,6 +150,10 @@ public class TESceneMagBase : MonoBehaviour
 		else
 		{
 			fubenID = 0;
+			if (JalralinPlayerCtrl.shared != null)
+			{
+				JalralinPlayerCtrl.shared.SetBuildEffect();
+			}
 		}
 	}
 

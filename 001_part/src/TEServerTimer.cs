@@ -7,6 +7,21 @@ public class TEServerTimer
 
 	int _record = 0;
 	float _recordLocal = 0;
+	Clock _clock;
+
+	//the countdowns that follow the server clock, once a second
+	class Clock : MonoBehaviour
+	{
+		void Start()
+		{
+			InvokeRepeating("Tick", 1f, 1f);
+		}
+
+		void Tick()
+		{
+			MJManager.GetManager().refreshMjUpTime();
+		}
+	}
 
 	//the unix time of the start of the server's day, and its day of the week, at login
 	public int TodayRecord = 0;
@@ -29,6 +44,10 @@ public class TEServerTimer
 		{
 			_record = value;
 			_recordLocal = Time.realtimeSinceStartup;
+			if (_clock == null)
+			{
+				_clock = new GameObject("TEServerTimer").AddComponent<Clock>();
+			}
 		}
 	}
 

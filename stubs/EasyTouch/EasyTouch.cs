@@ -1,7 +1,8 @@
 // Stands in for EasyTouch (Hedgehog Team): no input of its own; the host's click on a scene object becomes a tap.
 // Host entry: EasyTouch.Tap(picked) makes picked what rays hit (EngineLoop.ClickTarget), then raises On_TouchStart,
 // On_TouchDown and On_TouchUp (one finger, a short tap, at the screen's centre) with picked as the gesture's pickObject;
-// nothing while SetEnabled(false).
+// EasyTouch.Drag(picked, delta) is a one-finger drag from the centre by delta pixels: TouchStart, DragStart, Drag in steps,
+// DragEnd, TouchUp; nothing while SetEnabled(false).
 #pragma warning disable CS0067
 using System.Collections.Generic;
 using UnityEngine;
@@ -59,11 +60,25 @@ public class EasyTouch
 		Raise(On_TouchUp, picked, 0.1f);
 	}
 
-	static void Raise(GestureHandler handler, GameObject picked, float actionTime)
+	public static void Drag(GameObject picked, Vector2 delta)
+	{
+		if (!instance.enable) return;
+		EngineLoop.ClickTarget = picked;
+		Raise(On_TouchStart, picked, 0f);
+		Raise(On_DragStart, picked, 0f);
+		for (int i = 1; i <= 4; i++)
+		{
+			Raise(On_Drag, picked, 0.1f * i, delta * (i / 4f));
+		}
+		Raise(On_DragEnd, picked, 0.5f, delta);
+		Raise(On_TouchUp, picked, 0.5f, delta);
+	}
+
+	static void Raise(GestureHandler handler, GameObject picked, float actionTime, Vector2 moved = default)
 	{
 		if (handler != null)
 		{
-			handler(new Gesture { fingerIndex = 0, touchCount = 1, actionTime = actionTime, pickObject = picked, position = new Vector2(Screen.width / 2f, Screen.height / 2f) });
+			handler(new Gesture { fingerIndex = 0, touchCount = 1, actionTime = actionTime, pickObject = picked, position = new Vector2(Screen.width / 2f, Screen.height / 2f) + moved });
 		}
 	}
 }

@@ -174,23 +174,38 @@ namespace UnityEngine
 	{
 		public const int DefaultRaycastLayers = -5;
 		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
-		static bool Hit(int mask, out RaycastHit hit)
+		//the click target when its layer is in the mask; else the ray goes on to what the target stands on: the nearest
+		//parent in the mask with a collider, hit where the ray meets its level
+		static bool Hit(Ray ray, int mask, out RaycastHit hit)
 		{
 			hit = default;
 			var go = EngineLoop.ClickTarget;
-			if (!go || !go.activeInHierarchy || ((1 << go.layer) & mask) == 0) return false;
-			var col = go.GetComponentInParent<Collider>();
-			if (col == null) return false;
-			hit = new RaycastHit { collider = col, point = go.transform.position, normal = Vector3.up };
-			return true;
+			if (!go || !go.activeInHierarchy) return false;
+			if (((1 << go.layer) & mask) != 0)
+			{
+				var col = go.GetComponentInParent<Collider>();
+				if (col == null) return false;
+				hit = new RaycastHit { collider = col, point = go.transform.position, normal = Vector3.up };
+				return true;
+			}
+			for (var t = go.transform.parent; t != null; t = t.parent)
+			{
+				var ground = t.GetComponent<Collider>();
+				if (ground == null || ((1 << t.gameObject.layer) & mask) == 0) continue;
+				float d = ray.direction.y;
+				var point = d == 0 ? t.position : ray.origin + ray.direction * ((t.position.y - ray.origin.y) / d);
+				hit = new RaycastHit { collider = ground, point = point, normal = Vector3.up };
+				return true;
+			}
+			return false;
 		}
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(layerMask, out hitInfo); }
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(layerMask, out _); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(layerMask, out hitInfo); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(layerMask, out _); }
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(layerMask, out var h) ? new[] { h } : new RaycastHit[0]; }
-		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(layerMask, out var h) ? new[] { h } : new RaycastHit[0]; }
-		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(layerMask, out var h) ? new[] { h } : new RaycastHit[0]; }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(ray, layerMask, out hitInfo); }
+		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(ray, layerMask, out _); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(new Ray(origin, direction), layerMask, out hitInfo); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(new Ray(origin, direction), layerMask, out _); }
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(ray, layerMask, out var h) ? new[] { h } : new RaycastHit[0]; }
+		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(new Ray(origin, direction), layerMask, out var h) ? new[] { h } : new RaycastHit[0]; }
+		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(ray, layerMask, out var h) ? new[] { h } : new RaycastHit[0]; }
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { }
 	}
 
