@@ -17,10 +17,18 @@ public class HeroesTests
 		return GameServerStandIn.Requests.Where(r => r.Code == (byte)op && r.Parameters[(byte)TEPublicParamCode.Action].Equals((int)action)).Select(r => r.Parameters).ToList();
 	}
 
+	//taps a building of the city and its ring's Enter
+	static void Enter(string building)
+	{
+		Fixture.Click(building);
+		Fixture.Wait(1);
+		Fixture.Click("Main_UI/BuildOp/BtnEnter");
+		Fixture.Wait(0.5f);
+	}
+
 	static void OpenLab()
 	{
-		TEWindowManager.OpenWindow(TESceneMagBase.GetManager().GetCurrentScene(), "MagicPotion/MagicPotionUI", TEWindow.WindowLayer.Window, null, WindowModel.MagicPotion);
-		Fixture.Wait(0.5f);
+		Enter("f4");
 	}
 
 	//the texts flying on the screen now
@@ -270,7 +278,7 @@ public class HeroesTests
 	public void RuneDescriptionListsSetBonusesAndRuneStats()
 	{
 		Fixture.StartAndLogin();
-		TEWindowManager.OpenWindow(TESceneMagBase.GetManager().GetCurrentScene(), "RunePillar/ui", TEWindow.WindowLayer.Window, null, WindowModel.RunePillar);
+		Enter("f5");
 		Fixture.Click("RunePillar_ui/Camera/ZLayer/BtnRuneDesc");
 		const string desc = "RunePillar_ui/Camera/RuneDesc/";
 		Assert.Equal("[3ce63c]绿色符文套装(2/2)", Fixture.Label(desc + "Right/0/Act"));
