@@ -1,5 +1,9 @@
+using System;
+using Object = UnityEngine.Object;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using EldaTix;
 using ExitGames.Client.Photon;
 using TEProtocol;
@@ -24,6 +28,19 @@ public class HeroesTests
 		Fixture.Wait(1);
 		Fixture.Click("Main_UI/BuildOp/BtnEnter");
 		Fixture.Wait(0.5f);
+	}
+
+	//logs in with the host's login data changed by change
+	static void LoginWith(Action<JsonNode> change, Action before = null)
+	{
+		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
+		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
+		change(login);
+		Fixture.StartAndLogin(() =>
+		{
+			GameServerStandIn.AddReply(new GameServerStandIn.Reply { Op = (byte)TEOperationCode.UserLogin, Code = 1, Params = { { 0, login.ToJsonString() } } });
+			before?.Invoke();
+		});
 	}
 
 	static void OpenLab()
@@ -209,7 +226,7 @@ public class HeroesTests
 		Assert.Equal(TELocalization.Localize("MoneyManager", "2"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 		Assert.Equal((100, 0), (JalralinAccount.Manager().mj, JalralinAccount.Manager().fwb));
-		Assert.Empty(GameServerStandIn.Requests.Where(r => r.Code == (byte)TEOperationCode.PotionAction));
+		Assert.DoesNotContain(GameServerStandIn.Requests, r => r.Code == (byte)TEOperationCode.PotionAction);
 		Assert.False(TEWindowManager.isOpen(WindowModel.MagicPotion).transform.Find("Camera/ThreeLayer/PotionMode").gameObject.activeSelf);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -290,6 +307,128 @@ public class HeroesTests
 		Fixture.Click(desc + "BtnClose");
 		Assert.Null(Fixture.Label(desc + "Left"));
 		Assert.Contains("BtnRuneDesc", Fixture.Show("RunePillar_ui/Camera"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void LoginSparFillTheBagAndTheHeroesStats()
+	{
+		Fixture.StartAndLogin();
+		MagicSparManger spar = MagicSparManger.getInstance();
+		Assert.Equal(40101, spar.SparList.Single().ID);
+		MyHeroInfo knight = JalralinConfig.shared.GetHeroInfoWithGMID(101);
+		Assert.Equal(40001, knight.SparList.Single().ID);
+		Assert.Equal(84 + 20 + 30, knight.Atk);
+		Assert.Equal(96 + 30, JalralinConfig.shared.GetHeroInfoWithGMID(102).Atk);
+	}
+
+	[Fact]
+	public void SparDrawAddsTheDrawnSparAndItsCost()
+	{
+		Fixture.StartAndLogin();
+		MagicSparManger.getInstance().randomTrainSpar(1, false);
+		Fixture.Wait(0.5f);
+		var draw = Sent(TEOperationCode.SparAction, TESparParamCode.Spar_Build).Single();
+		Assert.Equal((1, false), (draw[(byte)TESparParamCode.id], draw[(byte)TEPublicParamCode.ObjectData]));
+		Assert.Equal(new[] { 2, 3 }, MagicSparManger.getInstance().SparList.Select(p => p.DBID).OrderBy(d => d));
+		Assert.Equal(400, JalralinAccount.Manager().fwb);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void SparUpgradeRaisesItsLevelUpToTheTop()
+	{
+		Fixture.StartAndLogin();
+		MagicSparInfo equipped = MagicSparManger.getInstance().BeUsedList.Single();
+		Assert.True(MagicSparManger.getInstance().strengthSparAction(equipped, 0));
+		Assert.Equal((40002, 2, 40), (equipped.ID, equipped.LV, equipped.Effect));
+		Assert.Equal(1, Sent(TEOperationCode.SparAction, TESparParamCode.Spar_UpLV).Single()[(byte)TEPublicParamCode.GMID]);
+		equipped.LV = MagicSparManger.getInstance().MaxSparLV;
+		Assert.False(MagicSparManger.getInstance().strengthSparAction(equipped, 0));
+		Assert.Single(Sent(TEOperationCode.SparAction, TESparParamCode.Spar_UpLV));
+	}
+
+	[Fact]
+	public void SparEquippedOnAHeroLeavesTheBag()
+	{
+		Fixture.StartAndLogin();
+		MagicSparManger spar = MagicSparManger.getInstance();
+		spar.useSparAction(spar.SparList.Single(), 102);
+		Assert.Empty(spar.SparList);
+		var use = Sent(TEOperationCode.SparAction, TESparParamCode.Spar_Use).Single();
+		Assert.Equal((2, 102), (use[(byte)TEPublicParamCode.GMID], use[(byte)TESparParamCode.UserID]));
+		var list = new List<MagicSparInfo>();
+		spar.GetHeroSparList(10001, 102, ref list);
+		Assert.Equal(40101, list.Single().ID);
+	}
+
+	[Fact]
+	public void RecruitingAHeroUnlocksItForTheTeams()
+	{
+		Fixture.StartAndLogin();
+		MyHeroInfo mage = TEHeroManger.getInstance().HeroBearAction(103, 0, true);
+		Assert.Equal((false, 1, 1), (mage.IsLock, mage.Pz, mage.Star));
+		Assert.Equal(103, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_Build).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Contains(FightTeamManager.GetManager().QueueHeroByKind(1), t => t.Hero == mage);
+	}
+
+	[Fact]
+	public void SoulDrawPaysMjAndMayBringANewHero()
+	{
+		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply
+		{
+			Op = (byte)TEOperationCode.HeroAction,
+			When = { { (byte)TEPublicParamCode.Action, (int)TEHeroPParamCode.Hero_ExtralSoul } },
+			Code = 1,
+			Params = { { (byte)ParameterCode.mj, -500 }, { (byte)ParameterCode.EndSlipFreeTime, 1735700000 }, { (byte)ParameterCode.QH, 103 } }
+		}));
+		TEHeroManger.getInstance().HeroHearExtralSoul(TEServerTimer.Instance().CurrentRecordLocal(), 103);
+		Fixture.Wait(0.5f);
+		Assert.Equal(103, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_ExtralSoul).Single()[(byte)TEHeroPParamCode.ID]);
+		Assert.Equal(0, JalralinAccount.Manager().fwb);
+		Assert.Equal(1735700000, FightManger.getInstance().FightData.HeroExtralSoulTime);
+		Assert.False(JalralinConfig.shared.GetHeroInfoWithGMID(103).IsLock);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void QualityUpIsSentWithTheHeroesPower()
+	{
+		Fixture.StartAndLogin();
+		TEHeroManger.getInstance().HeroPZUpAction(JalralinConfig.shared.GetHeroInfoWithGMID(101));
+		var up = Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_PZUp).Single();
+		Assert.Equal(101, up[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(TEPublicFunc.getMaxPowerFromHeros(), up[(byte)TEPublicParamCode.ObjectData]);
+	}
+
+	[Fact]
+	public void TeamOrderMovesAndRemovesAHero()
+	{
+		Fixture.StartAndLogin();
+		FightTeamManager team = FightTeamManager.GetManager();
+		TEHeroManger.getInstance().HeroTeamOrderAction(101, 3);
+		Assert.Equal(3, team.FightHeroByKind(1).Single(t => t.Hero.HeroStaticGMID == 101).HeroFightPos);
+		TEHeroManger.getInstance().HeroTeamOrderAction(101, 0);
+		Assert.DoesNotContain(team.FightHeroByKind(1), t => t.Hero.HeroStaticGMID == 101);
+		Assert.Equal(new object[] { 3, 0 }, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_SetFightPos).Select(r => r[(byte)TEHeroPParamCode.FightPos]));
+	}
+
+	[Fact]
+	public void PlayerLevelUpLiftsMercenariesAndMarksTheTavern()
+	{
+		LoginWith(login =>
+		{
+			login["2"][8] = 4;
+			login["4"].AsArray().Add(JsonNode.Parse("[3,10001,103,3,1,1,-1,0,0,0,\"0_0\",\"\",0,0,10,0,0]"));
+		});
+		Fixture.Wait(1.5f);
+		Assert.False(TESceneMagBase.GetManager().GetScene().Find("f1/ef").gameObject.activeSelf);
+		JalralinAccount.Manager().GetExp(2000);
+		Fixture.Wait(1.5f);
+		Assert.Equal(5, JalralinAccount.Manager().Level);
+		Assert.Equal(5, JalralinConfig.shared.GetHeroInfoWithGMID(103).Level);
+		Assert.Equal(3, JalralinConfig.shared.GetHeroInfoWithGMID(102).Level);
+		Assert.True(TESceneMagBase.GetManager().GetScene().Find("f1/ef").gameObject.activeSelf);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }
