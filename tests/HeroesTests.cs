@@ -43,6 +43,17 @@ public class HeroesTests
 		});
 	}
 
+	//the archer (102) trains at the training ground (GMID 13) from 100 s before login until end s after it
+	static void ArcherTraining(JsonNode login, int end)
+	{
+		int now = (int)login["0"][1];
+		JsonNode archer = login["4"][1];
+		archer[6] = 13;
+		archer[7] = now - 100;
+		archer[8] = now + end;
+		archer[9] = now - 100;
+	}
+
 	static void OpenLab()
 	{
 		Enter("f4");
@@ -182,9 +193,10 @@ public class HeroesTests
 	}
 
 	[Fact]
-	public void PlayerPotionTakesEffectForItsTime()
+	public void PlayerPotionTakesEffectForItsTimeAndSpeedsTraining()
 	{
-		Fixture.StartAndLogin();
+		LoginWith(login => ArcherTraining(login, 1000));
+		MyHeroInfo archer = JalralinConfig.shared.GetHeroInfoWithGMID(102);
 		OpenLab();
 		UseBagPotion(2);
 		Assert.Equal("[3c8cff]训练加速药剂", Fixture.Label(Lab + "ZLayer4/Name"));
@@ -194,6 +206,24 @@ public class HeroesTests
 		Assert.Equal(now + 3600, used.endTime);
 		var use = Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Use).Single();
 		Assert.Equal((15, 10001, 4), (use[(byte)TEPublicParamCode.GMID], use[(byte)TEPotionParamCode.users], use[(byte)TEPotionParamCode.userType]));
+		int left = TEHeroManger.getInstance().getLastTrainedTime(archer, now);
+		Fixture.Wait(10);
+		Assert.Equal(left - 20, TEHeroManger.getInstance().getLastTrainedTime(archer, now + 10));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TrainingTimeUpRaisesTheLevelOnTheClock()
+	{
+		LoginWith(login => ArcherTraining(login, 3));
+		MyHeroInfo archer = JalralinConfig.shared.GetHeroInfoWithGMID(102);
+		Assert.Equal((3, 1), (archer.Level, JalralinConfig.shared.CurrentTrainingC));
+		Assert.Same(archer, BuildingGM.Manager().GetIndexTrainingHero(0));
+		Fixture.Wait(4);
+		Assert.Null(BuildingGM.Manager().GetIndexTrainingHero(0));
+		Assert.Equal((4, 0), (archer.Level, JalralinConfig.shared.CurrentTrainingC));
+		Assert.Equal(-1, archer.EndTraningTime);
+		Assert.Equal(102, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_UpdateStatue).Single()[(byte)TEPublicParamCode.GMID]);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
