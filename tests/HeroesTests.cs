@@ -262,6 +262,21 @@ public class HeroesTests
 	}
 
 	[Fact]
+	public void SpeedUpWithoutFwbChargesAndSendsNothing()
+	{
+		Fixture.StartAndLogin();
+		OpenLab();
+		Brew();
+		JalralinAccount.Manager().fwb = 0;
+		Fixture.Click(Lab + "ThreeLayer/InTrained/speed");
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Assert.Empty(Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Speed));
+		Assert.Equal(0, JalralinAccount.Manager().fwb);
+		Assert.True(MagicPotionManger.getInstance().BeTrained.endTime > TEServerTimer.Instance().CurrentRecordLocal());
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void BrewingShortOfMjExchangesFwbForTheRestOnce()
 	{
 		Fixture.StartAndLogin();
@@ -459,6 +474,134 @@ public class HeroesTests
 		Assert.Equal(5, JalralinConfig.shared.GetHeroInfoWithGMID(103).Level);
 		Assert.Equal(3, JalralinConfig.shared.GetHeroInfoWithGMID(102).Level);
 		Assert.True(TESceneMagBase.GetManager().GetScene().Find("f1/ef").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	const string Ground = "Training_TrainingUI/Camera/";
+
+	//the hero list's item of a hero
+	static string HeroItem(int gmid)
+	{
+		return Ground + "FirstLayer/Scroll View/Scroll View/UIGrid/" + JalralinConfig.shared.GetHeroInfo().IndexOf(JalralinConfig.shared.GetHeroInfoWithGMID(gmid));
+	}
+
+	[Fact]
+	public void TrainingGroundListsHeroesAndSlotsAndALockedHeroOffersTheTavern()
+	{
+		Fixture.StartAndLogin();
+		Enter("n4");
+		Assert.Equal("Lv.5", Fixture.Label(HeroItem(101) + "/bkBG/LV"));
+		Assert.Equal("Lv.3", Fixture.Label(HeroItem(102) + "/bkBG/LV"));
+		Assert.Null(Fixture.Label(HeroItem(103) + "/bkBG/LV"));
+		Assert.Contains("buy", Fixture.Show(Ground + "FirstLayer/Btm/1/lockRoot"));
+		Assert.Equal("8级解锁", Fixture.Label(Ground + "FirstLayer/Btm/3/lockRoot/lock/Label"));
+
+		Fixture.Click(HeroItem(103));
+		Assert.Equal("前往酒馆", Fixture.Label("Desc_HeroDesc/Camera/Btn/Label"));
+		Fixture.Click("Desc_HeroDesc/Camera/Btn");
+		Fixture.Wait(0.5f);
+		Assert.Null(TEWindowManager.isOpen(WindowModel.Training));
+		Assert.NotNull(TEWindowManager.isOpen(WindowModel.HeroBear_UI));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TrainingPreviewShowsTheNextLevelsStats()
+	{
+		Fixture.StartAndLogin();
+		Enter("n4");
+		Fixture.Click(HeroItem(102));
+		Fixture.Click(Ground + "FirstLayer/InfoMenu");
+		Assert.Equal("[3c8cff]弓手", Fixture.Label(Ground + "SecondLayer/HeroInfo/HeroName"));
+		Assert.Equal(("3", "4"), (Fixture.Label(Ground + "SecondLayer/HeroLVData/LvNum"), Fixture.Label(Ground + "SecondLayer/HeroLVData/Lv1Num")));
+		Assert.Equal(("96", "+8"), (Fixture.Label(Ground + "SecondLayer/ProbList/Atk/basePro/baseLB"), Fixture.Label(Ground + "SecondLayer/ProbList/Atk/basePro/addLB")));
+		Assert.Equal(("480", "+40"), (Fixture.Label(Ground + "SecondLayer/ProbList/Blood/basePro/baseLB"), Fixture.Label(Ground + "SecondLayer/ProbList/Blood/basePro/addLB")));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TrainingChargesMjAndCancelGivesHalfBack()
+	{
+		Fixture.StartAndLogin();
+		Enter("n4");
+		Fixture.Click(HeroItem(102));
+		Assert.Equal("[83e610]4000", Fixture.Label(Ground + "FirstLayer/TraingMenus/trainingMenu/Label"));
+		Fixture.Click(Ground + "FirstLayer/TraingMenus/trainingMenu");
+		Assert.Equal(16000, JalralinAccount.Manager().mj);
+		var up = Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_LVUp).Single();
+		Assert.Equal((102, 13), (up[(byte)TEPublicParamCode.GMID], up[(byte)TEHeroPParamCode.InTrained]));
+		Assert.Equal("2000", Fixture.Label(Ground + "FirstLayer/TraingMenus/cancelTraining/Label"));
+		MyHeroInfo archer = JalralinConfig.shared.GetHeroInfoWithGMID(102);
+		Assert.Equal(2400, archer.EndTraningTime - archer.CurrentTrainingTime);
+
+		Fixture.Click(Ground + "FirstLayer/TraingMenus/cancelTraining");
+		Assert.Equal(TELocalization.Localize("UITraining", "3"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Assert.Equal(18000, JalralinAccount.Manager().mj);
+		Assert.Equal(102, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_CancelLVUp).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal((3, -1L, 0), (archer.Level, archer.EndTraningTime, JalralinConfig.shared.CurrentTrainingC));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void SpeedingUpTrainingRaisesTheLevelAtOnce()
+	{
+		Fixture.StartAndLogin();
+		Enter("n4");
+		Fixture.Click(HeroItem(102));
+		Fixture.Click(Ground + "FirstLayer/TraingMenus/trainingMenu");
+		Assert.Equal("免费", Fixture.Label(Ground + "FirstLayer/TraingMenus/speedUpTraining/Info/Label"));
+		Fixture.Click(Ground + "FirstLayer/TraingMenus/speedUpTraining");
+		MyHeroInfo archer = JalralinConfig.shared.GetHeroInfoWithGMID(102);
+		Assert.Equal((4, -1L), (archer.Level, archer.EndTraningTime));
+		Assert.Equal(102, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_SpeedLVUp).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(500, JalralinAccount.Manager().fwb);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TrainingAHeroAtThePlayersLevelIsRefused()
+	{
+		Fixture.StartAndLogin();
+		Enter("n4");
+		Fixture.Click(HeroItem(101));
+		Fixture.Click(Ground + "FirstLayer/TraingMenus/trainingMenu");
+		Assert.Contains(TELocalization.Localize("UITraining", "4"), Flying());
+		Assert.Empty(Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_LVUp));
+		Assert.Equal(20000, JalralinAccount.Manager().mj);
+	}
+
+	[Fact]
+	public void UnlockingASlotLevelsTheGroundUpAndIsCharged()
+	{
+		Fixture.StartAndLogin();
+		Enter("n4");
+		Fixture.Click(Ground + "FirstLayer/Btm/1");
+		Assert.Equal("[83e610]100", Fixture.Label(Ground + "FirstLayer/TraingMenus/BtnUnlock/Label"));
+		Fixture.Click(Ground + "FirstLayer/TraingMenus/BtnUnlock");
+		Assert.Equal(string.Format(TELocalization.Localize("UITraining", "24"), 100, TELocalization.Localize("UIPublic", "10")), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Fixture.Wait(0.5f);
+		Assert.Equal(13, Sent(TEOperationCode.BuildingAction, TEBuildParamCode.Building_LevelUp).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(2, BuildingGM.Manager().g_TrainingModel.g_buyTrainingCount);
+		Assert.Equal(400, JalralinAccount.Manager().fwb);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void UnlockingASlotWithoutFwbChargesAndSendsNothing()
+	{
+		Fixture.StartAndLogin();
+		Enter("n4");
+		JalralinAccount.Manager().fwb = 50;
+		Fixture.Click(Ground + "FirstLayer/Btm/1");
+		Fixture.Click(Ground + "FirstLayer/TraingMenus/BtnUnlock");
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Fixture.Wait(0.5f);
+		Assert.Equal(TELocalization.Localize("MoneyManager", "2"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Assert.DoesNotContain(GameServerStandIn.Requests, r => r.Code == (byte)TEOperationCode.BuildingAction);
+		Assert.Equal((50, 1), (JalralinAccount.Manager().fwb, BuildingGM.Manager().g_TrainingModel.g_buyTrainingCount));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }
