@@ -20,6 +20,11 @@ public class TEServerTimer
 		void Tick()
 		{
 			MJManager.GetManager().refreshMjUpTime();
+			TEHeroManger.getInstance().refreshHeroTrainedTime();
+			if (MagicPotionUI.m_Instance != null && MagicPotionUI.m_Instance.gameObject.activeSelf)
+			{
+				MagicPotionUI.m_Instance.refrshLBTime();
+			}
 		}
 	}
 
