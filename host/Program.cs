@@ -23,10 +23,14 @@ public static class Program
 		{ "drag", (arg, output) => Drag(arg, output) },
 	};
 
+	//the PHP stand-in's answers (a path from the repository's root, as the replies file's)
+	public const string PhpReplies = "stubs/PhpServer/replies.json";
+
 	public static int Main(string[] args)
 	{
 		GameServerStandIn.LoadReplies(args[0]);
 		PhpServerStandIn.Start();
+		if (File.Exists(PhpReplies)) PhpServerStandIn.LoadReplies(PhpReplies);
 		EngineLoop.BasePath = Path.Combine(AppContext.BaseDirectory, "PlayerData");
 		StartScene();
 		return Run(Console.In, Console.Out);

@@ -570,7 +570,7 @@ public class ActivityManger
 		});
 	}
 
-	//轮盘抽奖: 服务器返回转到的格子(GMID), 奖励和新的轮盘状态; 魔晶和呼噜币由轮盘界面关闭时加上
+	//轮盘抽奖: 服务器返回转到的格子(GMID), 奖励, 新的轮盘状态和花费的呼噜币(CostFwb); 魔晶和呼噜币由轮盘界面关闭时加上
 	public void sendRotateRewardFromServer(int clientTime)
 	{
 		TEServerAPI.ActivityRotateRewardAPI(JalralinAccount.Manager().UserID, clientTime, delegate(TEOperationCode code, TEResponse response)
@@ -579,6 +579,11 @@ public class ActivityManger
 			List<List<object>> rewardList = null;
 			if (response.responseCode == (int)ResponseCode.OK)
 			{
+				object cost;
+				if (response.responseData.TryGetValue((byte)TEPublicParamCode.CostFwb, out cost))
+				{
+					JalralinAccount.Manager().UserMjOrFWB(0, -(int)cost, "轮盘消耗");
+				}
 				index = (int)response.responseData[(byte)TEPublicParamCode.GMID];
 				SpinTimesRewardList = SplitList((string)response.responseData[(byte)TEActivityParamCode.SpinTimesReward], 5);
 				rewardList = GetRewardobjectFromServer(RewardData(response), false, "轮盘抽奖获得", false);

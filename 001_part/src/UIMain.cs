@@ -141,6 +141,22 @@ public class UIMain : JalralinUICtrl
 		SetActive(_otherMenu, show);
 	}
 
+	//每日答题, 幸运轮盘, GM工具
+	public void BtnQandA()
+	{
+		EldaTix.TEWindowManager.OpenWindow(null, "QandA/ui", TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
+	}
+
+	public void BtnRotary()
+	{
+		EldaTix.TEWindowManager.OpenWindow(null, "Rotary/ui", TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
+	}
+
+	public void BtnAdmin()
+	{
+		EldaTix.TEWindowManager.OpenWindow(null, "Admin/ui", TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
+	}
+
 	//收起更多菜单, 不影响下方菜单
 	public void ChangeOtherMenuNotDwon(bool show)
 	{

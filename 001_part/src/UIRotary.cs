@@ -38,7 +38,7 @@ public class UIRotary : JalralinUICtrl
 
     private GoodsInfo goodsInfo = new GoodsInfo();
 
-    private int rewIndex = 0;
+    private int rewIndex = -1;
 
     private int downTime = 0;
 
