@@ -114,6 +114,25 @@ public class FChatRoom : JalralinUICtrl
 		m_PartOfUpFaction.gameObject.SetActive(true);
 	}
 
+	public void BtnShop()
+	{
+		ShowPart(m_BtnShop, m_PartOfShop);
+	}
+
+	public void BtnSkill()
+	{
+		ShowPart(m_BtnSkill, m_PartOfSkill);
+	}
+
+	private void ShowPart(GameObject btn, GameObject part)
+	{
+		HandlerBtn(btn);
+		m_PartOfMembers.SetActive(false);
+		m_PartOfUpFaction.gameObject.SetActive(false);
+		m_PartOfShop.SetActive(part == m_PartOfShop);
+		m_PartOfSkill.SetActive(part == m_PartOfSkill);
+	}
+
 	public void SetApplyCount(int count)
 	{
 		m_LblApplyCount.gameObject.SetActive(count > 0);

@@ -239,7 +239,7 @@ public class TEServerAPI
 
 	public static bool Friend_AllEquipGoodsList(int friendID, TEServerEvent.ServerEventDelegate del)
 	{
-		return Send(TEOperationCode.FriendAction, TESocialParamCode.Social_FreeGiftList, JalralinAccount.Manager().UserID, del, TESocialParamCode.FriendID, friendID);
+		return Send(TEOperationCode.FriendChatAction, TESocialChatParamCode.Social_Mail_GoodsList, JalralinAccount.Manager().UserID, del, TESocialChatParamCode.FriendID, friendID);
 	}
 
 	public static bool Faction_GetMyFaction(TEServerEvent.ServerEventDelegate del)

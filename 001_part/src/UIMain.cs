@@ -110,11 +110,11 @@ public class UIMain : JalralinUICtrl
 	{
 	}
 
-	//好友红点: 未读私聊或好友申请
+	//好友红点: 未读私聊, 好友申请或未读邮件
 	public void SetFriendNoti()
 	{
 		FriendData friends = FriendData.Manager();
-		SetActive(_friendNoti, friends.GetUnReadChatCount() > 0 || friends.GetApplyAgift().Count > 0);
+		SetActive(_friendNoti, friends.GetUnReadChatCount() > 0 || friends.GetApplyAgift().Count > 0 || friends.GetFriend(false).Exists(f => f.GiveEquipCount > 0));
 	}
 
 	public void showStrengthTips(bool show)

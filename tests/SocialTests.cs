@@ -1,0 +1,355 @@
+using System.Collections.Generic;
+using System.Linq;
+using EldaTix;
+using ExitGames.Client.Photon;
+using PhpServer;
+using TEProtocol;
+using UnityEngine;
+using Xunit;
+
+public class SocialTests
+{
+	const string Room = "Friend_ChatRoom/Camera/";
+	const string Hall = "Faction_FChatRoom/Camera/";
+
+	//a friend record as the server sends it: [GMID, owner, friend, kind, gifts, next gift, ask, unread, mails, praises, next praise, online, icon, level, name]
+	static string Friend(int id, string name, int level, int online = 1, int kind = 0)
+	{
+		return $"[9,10001,{id},{kind},0,0,\"\",0,0,0,0,{online},1,{level},\"{name}\"]";
+	}
+
+	static void Reply(TEOperationCode op, int action, string json)
+	{
+		GameServerStandIn.AddReply(new GameServerStandIn.Reply { Op = (byte)op, When = { { (byte)TEPublicParamCode.Action, action } }, Code = 1, Params = { { (byte)TEPublicParamCode.ObjectData, json } } });
+	}
+
+	//the union_allData reply: my guild's record and its members [id, icon, level, post, name, contribution, online (1) or last time]
+	static void GuildReply(int count, string members)
+	{
+		Reply(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_allData, "[[501,\"晨星\",\"\",1,10002,\"Alice\",\"周末一起打联盟战\"," + count + ",20,800,2,0,0,0],[" + members + "]]");
+	}
+
+	static void Push(TEEventCode code, Dictionary<byte, object> data)
+	{
+		Assert.True(GameServerStandIn.Push((byte)code, data));
+		Fixture.Wait(0.2f);
+	}
+
+	static void PushFriend(TEEventCode code, string json)
+	{
+		Push(code, new Dictionary<byte, object> { { (byte)TEPublicParamCode.ObjectData, json } });
+	}
+
+	static void PushUnion(TEUnionParamCode action, params (TEUnionParamCode key, object value)[] data)
+	{
+		Dictionary<byte, object> p = new Dictionary<byte, object> { { (byte)TEPublicParamCode.Action, (int)action } };
+		foreach (var (key, value) in data) p.Add((byte)key, value);
+		Push(TEEventCode.union_Action, p);
+	}
+
+	static void AssertFly(string sheet, string key, params object[] args)
+	{
+		Assert.Contains("FlyWord: " + string.Format(TELocalization.Localize(sheet, key), args) + "\n", Fixture.Show());
+	}
+
+	static IEnumerable<GameServerStandIn.Request> Sent(TEOperationCode op, int action)
+	{
+		return GameServerStandIn.Requests.Where(r => r.Code == (byte)op && (int)r.Parameters[(byte)TEPublicParamCode.Action] == action);
+	}
+
+	//building n1's Enter: the mailbox with its first row selected
+	static void EnterMailbox()
+	{
+		TEWindowManager.OpenWindow(TESceneMagBase.GetManager().GetCurrentScene(), "Friend/ChatRoom", TEWindow.WindowLayer.Window,
+			w => w.GetComponent<FriendChatRoom>().SetSelect(0, false), WindowModel.Friend_ChatRoom);
+	}
+
+	//building n3's Enter for a guild member
+	static void EnterGuildHall()
+	{
+		Assert.NotEqual(0, JalralinAccount.Manager().MyInfo.FactionGMID);
+		TEWindowManager.OpenWindow(TESceneMagBase.GetManager().GetCurrentScene(), "Faction/FChatRoom", TEWindow.WindowLayer.Window, null, WindowModel.Faction_Room);
+		Fixture.RunUntil(() => Fixture.Label(Hall + "Members/Grid/0/Name") != null);
+	}
+
+	static string[] Rows(string grid, string label, int count)
+	{
+		return Enumerable.Range(0, count).Select(i => Fixture.Label(grid + i + "/" + label)).ToArray();
+	}
+
+	[Fact]
+	public void LoginLoadsFriendsAndSystemMailAndSendsTheLoginLogs()
+	{
+		Fixture.Start(() => Reply(TEOperationCode.FriendAction, (int)TESocialParamCode.Social_FriendList, "{\"FriendList\":[" + Friend(-1, "", 0) + "],\"GiftList\":[]}"));
+		TKConfigurationRoot.Shared._verZone = GameVerZone.VerOn;
+		Fixture.Login();
+		int index = 0;
+		//the logs go over real HTTP: frames run while real time passes
+		for (int i = 0; i < 100 && PhpServerStandIn.Requests.Count(r => r.Script == "game_scribe_log.php") < 2; i++)
+		{
+			System.Threading.Thread.Sleep(50);
+			Fixture.Wait(0.1f);
+		}
+
+		Assert.Single(Sent(TEOperationCode.FriendAction, (int)TESocialParamCode.Social_FriendList));
+		Assert.Equal(-1, Sent(TEOperationCode.FriendChatAction, (int)TESocialChatParamCode.Social_Mail_GoodsList).Single().Parameters[(byte)TESocialChatParamCode.FriendID]);
+		FriendInfo system = FriendData.Manager().GetFriendByID(-1, ref index);
+		Assert.Equal(TELocalization.Localize("UIFriend", "82"), system.Name);
+		Assert.Equal(2, system.GiveEquipCount);
+		Assert.Equal(new[] { "维护补偿", "欢迎来到晨星大陆" }, system.CG.Select(m => m.message));
+		Assert.Equal(500, system.CG[0].GoodsInfo.Single()[2]);
+		Assert.Empty(FriendData.Manager().GetApplyAgift());
+		Assert.Contains("Noti\n", Fixture.Show("Main_UI/MainUI/Down/Friend"));
+
+		var logs = PhpServerStandIn.Requests.Where(r => r.Script == "game_scribe_log.php").ToList();
+		Assert.Equal(("Login", "1", "10001"), (logs[0].Fields["action"], logs[0].Fields["ScribeAction"], logs[0].Fields["role_id"]));
+		Assert.Contains("\"friends_num\":1,", logs[0].Fields["v1"]);
+		Assert.Matches("\"network\":\\w+,\"isp\":\\w+\\}$", logs[0].Fields["v1"]);
+		Assert.Equal(("2", "Tester", "1"), (logs[1].Fields["ScribeAction"], logs[1].Fields["role_name"], logs[1].Fields["friends_num"]));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void MailboxListsSystemMailThenOnlineMailUnreadLevelAndShowsTheSelectedFriendsMail()
+	{
+		Fixture.StartAndLogin();
+		EnterMailbox();
+		Fixture.RunUntil(() => Fixture.Label(Room + "MailList/UIGrid/1/Message") != null);
+		const string grid = Room + "FriendList/UIGrid/";
+		Assert.Equal(new[] { "系统邮件", "Alice", "Bert", "Dora", "Carl" }, Rows(grid, "Name", 5));
+		Assert.Equal(new[] { "", "Lv.6", "Lv.4", "Lv.9", "Lv.30" }, Rows(grid, "Lv", 5));
+		Assert.Equal(("2", "1", "2"), (Fixture.Label(grid + "0/Mail"), Fixture.Label(grid + "1/Mail"), Fixture.Label(grid + "2/Unread")));
+		Assert.Contains("Sel", Fixture.Show(grid + "0"));
+		Assert.Contains("OnLine", Fixture.Show(grid + "3"));
+		Assert.DoesNotContain("OnLine", Fixture.Show(grid + "4"));
+		Assert.Equal(new[] { "维护补偿", "欢迎来到晨星大陆" }, Rows(Room + "MailList/UIGrid/", "Message", 2));
+
+		Fixture.Click(grid + "1");
+		Fixture.Wait(0.3f);
+		Assert.Equal(10002, Sent(TEOperationCode.FriendChatAction, (int)TESocialChatParamCode.Social_Mail_GoodsList).Last().Parameters[(byte)TESocialChatParamCode.FriendID]);
+		Assert.Contains("Sel", Fixture.Show(grid + "1"));
+		Assert.Equal(TELocalization.Localize("UIFriend", "59"), Fixture.Label(Room + "MailList/UIGrid/0/Message"));
+		Assert.Null(Fixture.Label(Room + "MailList/UIGrid/1/Message"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void FriendPushesAddRequestsAndFriendsAndRemoveADeletedFriend()
+	{
+		Fixture.StartAndLogin();
+		FreeGiftManger.Manager().freeGiftList.Add(new FreeGiftInfo { FriendID = 10004 });
+		int requests = FriendData.Manager().GetApplyAgift().Count;
+
+		PushFriend(TEEventCode.FriendAsk, Friend(10007, "Fay", 3, kind: 1));
+		AssertFly("UIFriend", "61", "Fay");
+		PushFriend(TEEventCode.FriendGift, Friend(10003, "Carl", 30));
+		AssertFly("UIFriend", "62", "Carl");
+		PushFriend(TEEventCode.FriendNice, Friend(10004, "Dora", 9));
+		AssertFly("UIFriend", "79", "Dora");
+		var added = FriendData.Manager().GetApplyAgift().Skip(requests).Select(f => (f.UserId, f.Kind));
+		Assert.Equal(new[] { (10007, 1), (10003, 2), (10004, 3) }, added);
+
+		EnterMailbox();
+		PushFriend(TEEventCode.FriendAccept, Friend(10007, "Fay", 3));
+		AssertFly("UIFriend", "60", "Fay");
+		Assert.Equal("Fay", Fixture.Label(Room + "FriendList/UIGrid/4/Name"));
+
+		PushFriend(TEEventCode.FriendDelete, "[10004,\"Dora\"]");
+		AssertFly("UIFriend", "63", "Dora");
+		int index = 0;
+		Assert.Null(FriendData.Manager().GetFriendByID(10004, ref index));
+		Assert.DoesNotContain(FriendData.Manager().GetApplyAgift(), f => f.UserId == 10004);
+		Assert.Empty(FreeGiftManger.Manager().freeGiftList);
+		Assert.Equal(new[] { "系统邮件", "Alice", "Bert", "Fay", "Carl" }, Rows(Room + "FriendList/UIGrid/", "Name", 5));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void FriendOnlineStateChangesItsRowAndSystemMailIsCounted()
+	{
+		Fixture.StartAndLogin();
+		EnterMailbox();
+		Fixture.RunUntil(() => Fixture.Label(Room + "FriendList/UIGrid/4/Name") == "Carl");
+		Push(TEEventCode.FriendStatue, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 10003 }, { (byte)TEPublicParamCode.ObjectData, 1 } });
+		Assert.Equal("Carl", Fixture.Label(Room + "FriendList/UIGrid/3/Name"));
+		Assert.Contains("OnLine", Fixture.Show(Room + "FriendList/UIGrid/3"));
+		Push(TEEventCode.FriendStatue, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 10002 }, { (byte)TEPublicParamCode.ObjectData, 0 } });
+		Assert.Equal("Alice", Fixture.Label(Room + "FriendList/UIGrid/4/Name"));
+		int index = 0;
+		Assert.InRange(FriendData.Manager().GetFriendByID(10002, ref index).LastTime, TEServerTimer.Instance().CurrentRecordLocal() - 1, TEServerTimer.Instance().CurrentRecordLocal());
+
+		PushFriend(TEEventCode.GMAction, "{\"0\":[13,0,-1,10001,\"\",1735689000]}");
+		FriendInfo system = FriendData.Manager().GetFriendByID(-1, ref index);
+		Assert.Equal((3, 3), (system.GiveEquipCount, system.CG.Count));
+		Assert.Equal(TELocalization.Localize("UIFriend", "59"), system.CG[2].message);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void DeletePushForSomeoneNotListedOnlyTellsThePlayer()
+	{
+		Fixture.StartAndLogin();
+		int friends = FriendData.Manager().GetFriend(false).Count;
+		PushFriend(TEEventCode.FriendDelete, "[10099,\"Zed\"]");
+		AssertFly("UIFriend", "64", "Zed");
+		Assert.Equal(friends, FriendData.Manager().GetFriend(false).Count);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void GuildHallShowsTheLoginsGuildAndListsTheMembersTheServerSends()
+	{
+		Fixture.StartAndLogin(() => GuildReply(3, "[10003,2,30,10,\"Carl\",40,1735600000],[10001,1,5,3,\"Tester\",120,1],[10002,3,6,1,\"Alice\",300,1]"));
+		FactionInfo guild = FactionData.Manager().GetMyFactionInfo;
+		Assert.Equal(("晨星", 2, 800, 1000, 20, 50), (guild.FactionNmae, guild.FactionLevel, guild.ResNum, guild.MaxResNum, guild.MaxMemberNum, guild.MaintainNum));
+		Assert.Equal(("Alice", "周末一起打联盟战", 3), (guild.BossName, guild.FactionNotice, guild.MemberNum));
+		Assert.Equal(2, JalralinAccount.Manager().MyInfo.FactionPost);
+
+		EnterGuildHall();
+		Assert.Equal(("晨星", "Lv.2", "800/1000", "周末一起打联盟战"), (Fixture.Label(Hall + "Info/Name"), Fixture.Label(Hall + "Info/Level"), Fixture.Label(Hall + "Info/Res"), Fixture.Label(Hall + "Info/Notice")));
+		Assert.Equal(new[] { "Alice", "Tester", "Carl" }, Rows(Hall + "Members/Grid/", "Name", 3));
+		Assert.Equal(new[] { "盟主", "队长", "成员" }, Rows(Hall + "Members/Grid/", "Post", 3));
+		Assert.Equal("Lv.30", Fixture.Label(Hall + "Members/Grid/2/Lv"));
+		Assert.DoesNotContain("OnLine", Fixture.Show(Hall + "Members/Grid/2"));
+		Assert.Equal(3, JalralinAccount.Manager().MyInfo.FactionPost);
+
+		GameServerStandIn.Drop();
+		Fixture.RunUntil(() => Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_allData).Count() == 2);
+		Fixture.Wait(0.3f);
+		Assert.Equal("Tester", Fixture.Label(Hall + "Members/Grid/1/Name"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void GuildPushesChangeTheMembersShownInTheHall()
+	{
+		Fixture.StartAndLogin();
+		EnterGuildHall();
+		GameServerStandIn.Clear();
+		GuildReply(4, "[10001,1,5,2,\"Tester\",120,1],[10002,3,6,1,\"Alice\",300,1],[10003,2,30,10,\"Carl\",40,1735600000],[10008,1,7,10,\"Hana\",0,1]");
+		PushUnion(TEUnionParamCode.union_accept, (TEUnionParamCode.TEUnionParamCode_ChatChannel, "[10008,1,7,10,\"Hana\",0,1,501,10]"));
+		AssertFly("UIFaction", "61", "Hana");
+		Fixture.RunUntil(() => Fixture.Label(Hall + "Members/Grid/3/Name") != null);
+		Assert.Equal(new[] { "Alice", "Tester", "Hana", "Carl" }, Rows(Hall + "Members/Grid/", "Name", 4));
+
+		PushUnion(TEUnionParamCode.union_postChange, (TEUnionParamCode.memberID, 10003), (TEUnionParamCode.unionPost, 3));
+		Assert.Contains("FlyWord: Carl" + string.Format(TELocalization.Localize("UIFaction", "40"), "队长") + "\n", Fixture.Show());
+		Assert.Equal("队长", Fixture.Label(Hall + "Members/Grid/3/Post"));
+		PushUnion(TEUnionParamCode.union_MemberStatue, (TEUnionParamCode.memberID, 10003), (TEUnionParamCode.TEUnionParamCode_ChatChannel, 1));
+		int index = 0;
+		Assert.True(FactionData.Manager().MyFactionMemberWithID(10003, ref index).IsOnLine);
+
+		PushUnion(TEUnionParamCode.union_kick, (TEUnionParamCode.memberID, 10003));
+		AssertFly("UIFaction", "63", "Carl");
+		PushUnion(TEUnionParamCode.union_Exit, (TEUnionParamCode.memberID, 10002));
+		Assert.Contains("FlyWord: Alice" + TELocalization.Localize("UIFaction", "65") + "\n", Fixture.Show());
+		Assert.Equal(new[] { "Tester", "Hana" }, Rows(Hall + "Members/Grid/", "Name", 2));
+		Assert.Null(Fixture.Label(Hall + "Members/Grid/2/Name"));
+		Assert.Equal(2, FactionData.Manager().GetMyFactionInfo.MemberNum);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void GuildPushesForTheWholeGuild()
+	{
+		Fixture.StartAndLogin();
+		EnterGuildHall();
+		List<EventId> events = new List<EventId>();
+		foreach (EventId e in new[] { EventId.FactionUp, EventId.FactionResChange, EventId.FactionMemberContChange })
+		{
+			ClientEvent.singleton().registerEvent(e, (id, data) => events.Add(id));
+		}
+		PushUnion(TEUnionParamCode.union_sendChat, (TEUnionParamCode.TEUnionParamCode_ChatChannel, "Alice: 今晚八点集合"));
+		Assert.Equal("Alice: 今晚八点集合", ChatSysData.Manager().ChatById(1).Single().msg);
+
+		PushUnion(TEUnionParamCode.union_editor, (TEUnionParamCode.notice, "明天升级联盟"));
+		Assert.Equal("明天升级联盟", Fixture.Label(Hall + "Info/Notice"));
+		PushUnion(TEUnionParamCode.union_Apply);
+		PushUnion(TEUnionParamCode.union_Apply);
+		Assert.Equal("2", Fixture.Label(Hall + "Info/ApplyCount"));
+
+		PushUnion(TEUnionParamCode.union_LevelUp, (TEUnionParamCode.maxnum, 26), (TEUnionParamCode.Res, 150), (TEUnionParamCode.LV, 3));
+		FactionInfo guild = FactionData.Manager().GetMyFactionInfo;
+		Assert.Equal((3, 26, 2000, 150), (guild.FactionLevel, guild.MaxMemberNum, guild.MaxResNum, guild.ResNum));
+
+		PushUnion(TEUnionParamCode.union_GiveThings, (TEUnionParamCode.memberID, 10002), (TEUnionParamCode.Res, 400),
+			(TEUnionParamCode.TEUnionParamCode_NobleMetalResource, 25), (TEUnionParamCode.TEUnionParamCode_LuxuryResource, 3000));
+		int index = 0;
+		Assert.Equal(300 + 2 * 10 + 3 * 5, FactionData.Manager().MyFactionMemberWithID(10002, ref index).MContribute);
+		Assert.Equal(400, guild.ResNum);
+		Assert.Equal(new[] { EventId.FactionUp, EventId.FactionResChange, EventId.FactionMemberContChange, EventId.FactionResChange }, events);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void KickedOutOfTheGuildTheHallClosesWithADialogAndTheGuildIsCleared()
+	{
+		Fixture.StartAndLogin();
+		EnterGuildHall();
+		PushUnion(TEUnionParamCode.union_kick, (TEUnionParamCode.memberID, 10001));
+		Assert.Null(TEWindowManager.isOpen(WindowModel.Faction_Room));
+		Assert.Equal(string.Format(TELocalization.Localize("UIFaction", "62"), "晨星"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Assert.Null(FactionData.Manager().GetMyFactionInfo);
+		Assert.Equal((0, ""), (JalralinAccount.Manager().MyInfo.FactionGMID, JalralinAccount.Manager().MyInfo.Faction));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+
+		PushUnion(TEUnionParamCode.union_accept, (TEUnionParamCode.TEUnionParamCode_ChatChannel, "[10001,1,5,10,\"Tester\",0,1,502,10]"));
+		AssertFly("UIFaction", "60");
+		Assert.Equal((502, 10), (JalralinAccount.Manager().MyInfo.FactionGMID, JalralinAccount.Manager().MyInfo.FactionPost));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void DissolvedGuildClosesTheHallWithADialogAndIsCleared()
+	{
+		Fixture.StartAndLogin();
+		EnterGuildHall();
+		PushUnion(TEUnionParamCode.union_disMiss);
+		Assert.Null(TEWindowManager.isOpen(WindowModel.Faction_Room));
+		Assert.Equal(TELocalization.Localize("UIFaction", "65"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Assert.Null(FactionData.Manager().GetMyFactionInfo);
+		Assert.Equal(0, JalralinAccount.Manager().MyInfo.FactionGMID);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void BattleEnergyIsAddedAndAnnounced()
+	{
+		Fixture.StartAndLogin();
+		int announced = 0;
+		ClientEvent.singleton().registerEvent(EventId.FactionPK_EnergyC, (id, data) => announced++);
+		FactionData.Manager().AddEnergy(2);
+		FactionData.Manager().AddEnergy(1);
+		Assert.Equal((3, 2), (FactionData.Manager().GetMyFactionInfo.EnergyCount, announced));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void MainWindowShowsTheLastTwoWorldChatLinesTheOwnInGreen()
+	{
+		Fixture.StartAndLogin();
+		const string table = "Main_UI/MainUI/WorldChat/Table/";
+		Assert.Null(Fixture.Label(table + "0/LabelName"));
+		List<ChatBase> world = ChatSysData.Manager().ChatById(0);
+		world.Add(new ChatBase { userID = 10002, msg = "Alice: 有人组队吗" });
+		world.Add(new ChatBase { userID = 10001, msg = "Tester: 我来" });
+		TEBaseModel.Manager().UpdateViewObject("UpdateNewChat", 0);
+		Assert.Equal(("Alice: 有人组队吗", "[00ff00]Tester: 我来"), (Fixture.Label(table + "0/LabelName"), Fixture.Label(table + "1/LabelName")));
+		world.Add(new ChatBase { userID = 10003, msg = "Carl: 算我一个" });
+		TEBaseModel.Manager().UpdateViewObject("UpdateNewChat", 0);
+		Assert.Equal(("[00ff00]Tester: 我来", "Carl: 算我一个"), (Fixture.Label(table + "0/LabelName"), Fixture.Label(table + "1/LabelName")));
+		Assert.Null(Fixture.Label(table + "2/LabelName"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void GuildChatLineReadsItsAttachedItem()
+	{
+		Fixture.Start();
+		FactionChatData line = new FactionChatData();
+		line.GoodsStr = "[7,10002,0,2,2001,\"\",\"\",\"\"]";
+		Assert.Equal((7, 2001, 2), (line.GoodsInfo.GMID, line.GoodsInfo.ID, line.GoodsInfo.Num));
+		line.GoodsStr = "[]";
+		Assert.Null(line.GoodsInfo);
+	}
+}
