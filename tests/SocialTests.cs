@@ -57,18 +57,23 @@ public class SocialTests
 		return GameServerStandIn.Requests.Where(r => r.Code == (byte)op && (int)r.Parameters[(byte)TEPublicParamCode.Action] == action);
 	}
 
-	//building n1's Enter: the mailbox with its first row selected
-	static void EnterMailbox()
+	//the player taps the building and its ring's Enter
+	static void Enter(string building)
 	{
-		TEWindowManager.OpenWindow(TESceneMagBase.GetManager().GetCurrentScene(), "Friend/ChatRoom", TEWindow.WindowLayer.Window,
-			w => w.GetComponent<FriendChatRoom>().SetSelect(0, false), WindowModel.Friend_ChatRoom);
+		Fixture.Click(building);
+		Fixture.Wait(1);
+		Fixture.Click("Main_UI/BuildOp/BtnEnter");
+		Fixture.Wait(0.5f);
 	}
 
-	//building n3's Enter for a guild member
+	static void EnterMailbox()
+	{
+		Enter("n1");
+	}
+
 	static void EnterGuildHall()
 	{
-		Assert.NotEqual(0, JalralinAccount.Manager().MyInfo.FactionGMID);
-		TEWindowManager.OpenWindow(TESceneMagBase.GetManager().GetCurrentScene(), "Faction/FChatRoom", TEWindow.WindowLayer.Window, null, WindowModel.Faction_Room);
+		Enter("n3");
 		Fixture.RunUntil(() => Fixture.Label(Hall + "Members/Grid/0/Name") != null);
 	}
 
@@ -267,6 +272,7 @@ public class SocialTests
 		PushUnion(TEUnionParamCode.union_Apply);
 		PushUnion(TEUnionParamCode.union_Apply);
 		Assert.Equal("2", Fixture.Label(Hall + "Info/ApplyCount"));
+		Assert.Contains("wenhao_1", Fixture.Show("n3"));
 
 		PushUnion(TEUnionParamCode.union_LevelUp, (TEUnionParamCode.maxnum, 26), (TEUnionParamCode.Res, 150), (TEUnionParamCode.LV, 3));
 		FactionInfo guild = FactionData.Manager().GetMyFactionInfo;
@@ -291,6 +297,7 @@ public class SocialTests
 		Assert.Equal(string.Format(TELocalization.Localize("UIFaction", "62"), "晨星"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Assert.Null(FactionData.Manager().GetMyFactionInfo);
 		Assert.Equal((0, ""), (JalralinAccount.Manager().MyInfo.FactionGMID, JalralinAccount.Manager().MyInfo.Faction));
+		Assert.Contains("gantanhao", Fixture.Show("n3"));
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 
 		PushUnion(TEUnionParamCode.union_accept, (TEUnionParamCode.TEUnionParamCode_ChatChannel, "[10001,1,5,10,\"Tester\",0,1,502,10]"));
