@@ -266,6 +266,7 @@ public class SocialTests
 		}
 		PushUnion(TEUnionParamCode.union_sendChat, (TEUnionParamCode.TEUnionParamCode_ChatChannel, "Alice: 今晚八点集合"));
 		Assert.Equal("Alice: 今晚八点集合", ChatSysData.Manager().ChatById(1).Single().msg);
+		Assert.Contains(TEMusicManger.Instance().GetComponents<AudioSource>(), a => a.clip != null && a.clip.name == "base_union_msg");
 
 		PushUnion(TEUnionParamCode.union_editor, (TEUnionParamCode.notice, "明天升级联盟"));
 		Assert.Equal("明天升级联盟", Fixture.Label(Hall + "Info/Notice"));
