@@ -108,7 +108,12 @@ public class StartTests
 	[Fact]
 	public void PushedFriendRequestReachesFriendDataAndTheMainWindow()
 	{
-		Fixture.StartAndLogin();
+		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply
+		{
+			Op = (byte)TEOperationCode.FriendAction,
+			Code = 1,
+			Params = { { (byte)TEPublicParamCode.ObjectData, "{\"FriendList\":[],\"GiftList\":[]}" } }
+		}));
 		Assert.False(Fixture.Show("Main_UI").Contains("Noti"));
 		GameServerStandIn.Push((byte)TEEventCode.FriendAsk, new Dictionary<byte, object>
 		{

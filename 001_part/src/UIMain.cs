@@ -110,11 +110,11 @@ public class UIMain : JalralinUICtrl
 	{
 	}
 
-	//好友红点: 未读私聊或好友申请
+	//好友红点: 未读私聊, 好友申请或未读邮件
 	public void SetFriendNoti()
 	{
 		FriendData friends = FriendData.Manager();
-		SetActive(_friendNoti, friends.GetUnReadChatCount() > 0 || friends.GetApplyAgift().Count > 0);
+		SetActive(_friendNoti, friends.GetUnReadChatCount() > 0 || friends.GetApplyAgift().Count > 0 || friends.GetFriend(false).Exists(f => f.GiveEquipCount > 0));
 	}
 
 	public void showStrengthTips(bool show)
@@ -139,6 +139,22 @@ public class UIMain : JalralinUICtrl
 	public void SetOtherMenu(bool show)
 	{
 		SetActive(_otherMenu, show);
+	}
+
+	//每日答题, 幸运轮盘, GM工具
+	public void BtnQandA()
+	{
+		EldaTix.TEWindowManager.OpenWindow(null, "QandA/ui", TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
+	}
+
+	public void BtnRotary()
+	{
+		EldaTix.TEWindowManager.OpenWindow(null, "Rotary/ui", TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
+	}
+
+	public void BtnAdmin()
+	{
+		EldaTix.TEWindowManager.OpenWindow(null, "Admin/ui", TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
 	}
 
 	//收起更多菜单, 不影响下方菜单
