@@ -301,14 +301,14 @@ public class HeroesTests
 		Assert.Equal("当前等级5，4级可领取", Fixture.Label(Gifts + "0/Title"));
 		Assert.Equal("[ffffff]魔晶", Fixture.Label(Gifts + "0/RewardItem/0/name"));
 		Assert.Equal("X2000", Fixture.Label(Gifts + "0/RewardItem/0/Num"));
-		Assert.Equal(22, ((JalralinTable)Object.FindObjectOfType<JalralinTable>()).transform.Cast<Transform>().Count(c => c.gameObject.activeSelf));
+		Assert.Equal(22, LevelGiftReward.m_instance._starRewardTabel.transform.Cast<Transform>().Count(c => c.gameObject.activeSelf));
 
 		Fixture.Click(Gifts + "0/GetMenu");
 		Assert.Equal(1, Sent(TEOperationCode.ActivityAction, TEActivityParamCode.Activity_LevelGiftReward).Single()[(byte)TEPublicParamCode.GMID]);
 		Fixture.Wait(0.5f);
 		Assert.Equal((21000, 510), (JalralinAccount.Manager().mj, JalralinAccount.Manager().fwb));
 		Assert.Equal("当前等级5，6级可领取", Fixture.Label(Gifts + "0/Title"));
-		Assert.Equal(21, ((JalralinTable)Object.FindObjectOfType<JalralinTable>()).transform.Cast<Transform>().Count(c => c.gameObject.activeSelf));
+		Assert.Equal(21, LevelGiftReward.m_instance._starRewardTabel.transform.Cast<Transform>().Count(c => c.gameObject.activeSelf));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
