@@ -392,9 +392,29 @@ public class BuildingGM
 	#endregion
 
 	#region 服务器
+	//杂物清除后服务器给的奖励 [[101 符文币|103 经验, 数量]..] 在 ObjectData 中
 	public void sendBuildSellMessage(JalralinModel model)
 	{
-		TEServerAPI.BuildingSellAPI(JalralinAccount.Manager().UserID, model.GMID, null);
+		TEServerAPI.BuildingSellAPI(JalralinAccount.Manager().UserID, model.GMID, delegate(TEOperationCode code, TEResponse response)
+		{
+			if (response.responseCode != (int)ResponseCode.OK || model == null || !model.category.Equals("c") || UIOperate.shared == null)
+			{
+				return;
+			}
+			int fwb = 0, exp = 0;
+			object reward;
+			if (response.responseData.TryGetValue((byte)TEPublicParamCode.ObjectData, out reward))
+			{
+				foreach (LitJson.JsonData item in LitJson.JsonMapper.ToObject((string)reward))
+				{
+					if ((int)item[0] == 101) fwb += (int)item[1];
+					if ((int)item[0] == 103) exp += (int)item[1];
+				}
+			}
+			JalralinAccount.Manager().UserMjOrFWB(0, fwb, "清理杂物");
+			JalralinAccount.Manager().GetExp(exp);
+			UIOperate.shared.rabbishCalled(model, fwb, exp);
+		});
 	}
 
 	public void sendBuildActiveMessage(JalralinModel model, int active)

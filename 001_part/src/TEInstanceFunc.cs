@@ -152,7 +152,7 @@ public class TEInstanceFunc
 		return ManagerMoney(target, func, buyFunc, type, cost, string.Empty);
 	}
 
-	//检查货币(1 功勋币, 2 魔晶)是否足够; 魔晶不足时可用功勋币兑换, 兑换后向 target 发送 func;
+	//检查货币(1 功勋币, 2 魔晶)是否足够; 魔晶不足而功勋币够兑换时, 确定后向 target 发送 func(由它兑换);
 	//功勋币不足时提示, 确定后向 target 发送 buyFunc(去充值)
 	public bool ManagerMoney(GameObject target, string func, string buyFunc, int type, int cost, string reason)
 	{
@@ -170,7 +170,7 @@ public class TEInstanceFunc
 			{
 				TEWindowManager.DialogBox(null, scene, notice, TELocalization.Localize("UIPublic", "1"), delegate(TEDialog dialog, TEDialog.Action act)
 				{
-					if (act == TEDialog.Action.OK && account.ResChange(cost, reason) && target != null && !string.IsNullOrEmpty(func))
+					if (act == TEDialog.Action.OK && target != null && !string.IsNullOrEmpty(func))
 					{
 						target.SendMessage(func, SendMessageOptions.DontRequireReceiver);
 					}
