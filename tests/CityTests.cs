@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using EldaTix;
 using ExitGames.Client.Photon;
@@ -257,6 +258,118 @@ public class CityTests
 		Fixture.Wait(1);
 		Assert.Equal(1, Sent(TEBuildParamCode.Building_Active).Last().Parameters[18]);
 		Assert.True(shade.activeSelf);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	//the part of the day on the device's clock: bt day 6-17, hh dusk 17-19, hy night
+	static string PartOfDay()
+	{
+		int hour = DateTime.Now.Hour;
+		return hour >= 6 && hour < 17 ? "bt" : hour >= 17 && hour < 19 ? "hh" : "hy";
+	}
+
+	static void EnterDrumStage()
+	{
+		Select("n2");
+		Fixture.Click(Ring + "BtnEnter");
+		Fixture.Wait(1);
+	}
+
+	[Fact]
+	public void SoundSettingsChangeTheMusicAndABackgroundTapSavesThem()
+	{
+		Fixture.StartAndLogin();
+		EnterDrumStage();
+		const string Win = "SoundControl_SoundControlUI/Camera/control/";
+		Fixture.Click(Win + "Music/Volume/Plus");
+		Fixture.Click(Win + "Effect/Volume/Minus");
+		Program.Find(Win + "Effect/Volume/silder").GetComponent<UISlider>().value = 0.3f;
+		Fixture.Click(Win + "Music/Menu");
+		TEMusicManger music = TEMusicManger.Instance();
+		Assert.Equal((81, 30, true, false), (music.BGMusicP, music.EffectP, music.MuteMusic, music.MuteEffect));
+		Assert.NotNull(Program.Find(Win + "Music/Volume/Mute"));
+		Assert.Null(Program.Find(Win + "Music/Volume/silder"));
+		Assert.False(music.GetAudioSourceBySubName("BGMusic").isPlaying);
+
+		Fixture.Click("SoundControl_SoundControlUI/Camera/BlurBK");
+		Fixture.Wait(1);
+		Assert.Null(TEWindowManager.isOpen(WindowModel.SoundControl));
+		Assert.Equal(("81", "30", "1", "0"), (PlayerPrefs.GetString("BGMusicP"), PlayerPrefs.GetString("EffectP"), PlayerPrefs.GetString("MuteMusic"), PlayerPrefs.GetString("MuteEffect")));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheCityPlaysTheMusicOfTheTimeOfDayAndButtonsClick()
+	{
+		Fixture.StartAndLogin();
+		AudioSource city = TEMusicManger.Instance().GetAudioSourceBySubName("BGMusic");
+		Assert.Equal("BGMusic_Normal_" + PartOfDay(), city.clip.name);
+		Assert.True(city.isPlaying && city.loop);
+		EnterDrumStage();
+		Assert.Contains(TEMusicManger.Instance().GetComponents<AudioSource>(), s => s.clip.name == "base_btn" && s.isPlaying);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void DraggingTheGroundPansTheCameraWithTheMainWindowHidden()
+	{
+		Fixture.StartAndLogin();
+		Vector3 before = JalralinCamera.shared.transform.position;
+		bool? shownWhileDragging = null;
+		EasyTouch.GestureHandler watch = g => shownWhileDragging = UIMain.shared.gameObject.activeInHierarchy;
+		EasyTouch.On_Drag += watch;
+		try
+		{
+			Assert.Equal("", Fixture.Command("drag otherCompent/maincity 128 -64"));
+		}
+		finally
+		{
+			EasyTouch.On_Drag -= watch;
+		}
+		Vector3 moved = JalralinCamera.shared.transform.position - before;
+		Assert.Equal((-2f, 0f, 1f), (Mathf.Round(moved.x * 100) / 100, Mathf.Round(moved.y * 100) / 100, Mathf.Round(moved.z * 100) / 100));
+		Assert.False(shownWhileDragging);
+		Assert.True(UIMain.shared.gameObject.activeInHierarchy);
+		Assert.False(BuildingGM.Manager().IsBuildingState);
+		Assert.Null(BuildingGM.Manager().SelectModel);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AWindowOverTheCityShowsItBlurredAndHidesItsCameras()
+	{
+		Fixture.StartAndLogin();
+		EnterDrumStage();
+		TkUICamera camera = TEWindowManager.isOpen(WindowModel.SoundControl).GetComponentInChildren<TkUICamera>();
+		Assert.Equal("blur", camera._blurBkTex.mainTexture.name);
+		Assert.Same(TESceneMagBase.GetManager().CityTexture, camera._blurBkTex.mainTexture);
+		Assert.Equal((0, 0), (JalralinCamera.shared.mCamera.cullingMask, UIMain.shared.uiCamera.cullingMask));
+		Fixture.Click("SoundControl_SoundControlUI/Camera/BlurBK");
+		Fixture.Wait(1);
+		Assert.Equal((-1, -1), (JalralinCamera.shared.mCamera.cullingMask, UIMain.shared.uiCamera.cullingMask));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheCityGroundTakesTheLightmapOfTheTimeOfDay()
+	{
+		Fixture.StartAndLogin();
+		Material ground = (Material)JalralinResLoaderManager.Shared().GetCacheAsset("city/lightmap", "tm_ground", typeof(Material));
+		Assert.Equal("tm_ground_" + PartOfDay(), ground.mainTexture.name);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheDragonBreathesFireAndFliesItsPath()
+	{
+		Fixture.StartAndLogin();
+		JalralinDragon dragon = UnityEngine.Object.FindObjectOfType<JalralinDragon>();
+		dragon.SendMessage("OnAnimDelegate", 2);
+		Assert.True(dragon.transform.Find("Dragon_0").gameObject.activeSelf);
+		dragon.SendMessage("OnAnimDelegate", 1);
+		Fixture.Wait(10.5f);
+		Assert.True(dragon.dragonAnim.GetBool("fly"));
+		Assert.NotEqual(DragonyFlySytstem.shared.airSystem.pathPoints[0].position, dragon.transform.position);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }

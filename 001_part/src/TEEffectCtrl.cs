@@ -34,6 +34,7 @@ public class TEEffectCtrl
 	public void LoadEffectByPath(Transform parent, string key, string path, int count, JalralinResLoaderManager.OnSynDone back)
 	{
 		GameObject prefab = Resources.Load(path, typeof(GameObject)) as GameObject;
+		Transform root = defaultParent;
 		List<GameObject> list;
 		if(!effects.TryGetValue(key, out list))
 		{
@@ -47,7 +48,7 @@ public class TEEffectCtrl
 			{
 				GameObject obj = (GameObject)Object.Instantiate(prefab);
 				obj.name = key + "_" + i;
-				obj.transform.parent = defaultParent;
+				obj.transform.parent = root;
 				obj.SetActive(false);
 				list.Add(obj);
 			}

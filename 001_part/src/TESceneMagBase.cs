@@ -136,6 +136,7 @@ public class TESceneMagBase : MonoBehaviour
 			fubenID = id;
 			ShowMainUI(false);
 			ShowCity(false);
+			TEMusicManger.Instance().addFightMusic();
 			GameObject prefab = Resources.Load("Fight/Battle", typeof(GameObject)) as GameObject;
 			fightRoot = (GameObject)Instantiate(prefab);
 			fightRoot.name = "Fight";
@@ -153,6 +154,14 @@ public class TESceneMagBase : MonoBehaviour
 			if (JalralinPlayerCtrl.shared != null)
 			{
 				JalralinPlayerCtrl.shared.SetBuildEffect();
+			}
+			if (newState == SceneState.Starting)
+			{
+				TEMusicManger.AddLoadInMusic();
+			}
+			else
+			{
+				TEMusicManger.Instance().addBGMusic("Normal", true);
 			}
 		}
 	}

@@ -69,7 +69,7 @@ namespace UnityEngine
 					{
 						var t = FindType(name);
 						if (t == null || !typeof(Component).IsAssignableFrom(t)) throw new InvalidDataException("View " + path + ": no component type " + name);
-						if (t != typeof(Transform) && node.GetComponent(t) == null) node.AddRaw(t);
+						if (t != typeof(Transform) && node.GetComponent(t) == null) GC.SuppressFinalize(node.AddRaw(t)); //a view's scripts never run, nor their finalizers
 					}
 			}
 			foreach (var line in fields)
