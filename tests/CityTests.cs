@@ -47,7 +47,7 @@ public class CityTests
 		Fixture.StartAndLogin();
 		Select("r1");
 		Assert.Equal("魔晶矿", Fixture.Label(Ring + "Name"));
-		Assert.Equal(new[] { "BtnCollect", "BtnUp" }, Raised());
+		Assert.Equal(new[] { "BtnCollect", "BtnSell", "BtnUp" }, Raised());
 		Assert.False(UIMain.shared._down.activeSelf);
 		Assert.Equal("r1", TEMusicManger.Instance().GetComponents<AudioSource>().Last().clip.name);
 

@@ -133,7 +133,7 @@ public class StartTests
 		Assert.Equal(TESceneMagBase.SceneState.Starting, TESceneMagBase.GetManager().state);
 		Fixture.Login();
 		Assert.Equal("Tester", Fixture.Label("Main_UI/MainUI/Top/Name"));
-		Assert.Equal(3, TESceneMagBase.GetManager().GetScene().childCount);
+		Assert.Equal(16, TESceneMagBase.GetManager().GetScene().GetComponentsInChildren<JalralinModel>().Length);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }
