@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using EldaTix;
 using ExitGames.Client.Photon;
 using TEProtocol;
@@ -371,5 +373,93 @@ public class CityTests
 		Assert.True(dragon.dragonAnim.GetBool("fly"));
 		Assert.NotEqual(DragonyFlySytstem.shared.airSystem.pathPoints[0].position, dragon.transform.position);
 		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	//the stage map's strength bar, its + button
+	static void OpenStrength()
+	{
+		Fixture.Click("Main_UI/MainUI/Down/DownLeft/root/btnPve");
+		Fixture.Click("FightEnter_ui/Camera/Wins/CheckpointUI/CheckpointUI");
+		Fixture.Wait(1);
+		Fixture.Click("CheckpointUI_CheckpointUI/Camera/TR/Strength/BtnAdd");
+		Fixture.Wait(1);
+	}
+
+	static GameServerStandIn.Request[] SentVisit(TEVisitParamCode action)
+	{
+		return GameServerStandIn.Requests.Where(r => r.Code == (byte)TEOperationCode.VisitPlayerAction && (int)r.Parameters[(byte)TEPublicParamCode.Action] == (int)action).ToArray();
+	}
+
+	[Fact]
+	public void StrengthOutsideTheFreeHoursIsBoughtWithRunestones()
+	{
+		Fixture.StartAndLogin();
+		OpenStrength();
+		Assert.Null(Program.Find("FreeStrength_ui/Camera/Layer"));
+		Assert.Equal("花费50符文币购买10点体力", Fixture.Label("FreeStrength_ui/Camera/Buy/LabelBuy"));
+		Assert.Equal("今日还可购买5次", Fixture.Label("FreeStrength_ui/Camera/Buy/LabelTimes"));
+		Fixture.Click("FreeStrength_ui/Camera/BtnGet");
+		Fixture.Wait(1);
+		Assert.Single(SentVisit(TEVisitParamCode.Visit_BuyStrength));
+		Assert.Equal((450, 20, 1), (JalralinAccount.Manager().fwb, FightManger.getInstance().FightData.Strength, FightManger.getInstance().FightData.BuyStrength));
+		Assert.Equal("20/50", Fixture.Label("CheckpointUI_CheckpointUI/Camera/TR/Strength/Num"));
+		Assert.Null(TEWindowManager.isOpen(WindowModel.FreeStrength));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void StrengthShortOfRunestonesIsNotBought()
+	{
+		Fixture.StartAndLogin();
+		JalralinAccount.Manager().fwb = 10;
+		OpenStrength();
+		Fixture.Click("FreeStrength_ui/Camera/BtnGet");
+		Assert.Equal(TELocalization.Localize("MoneyManager", "2"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Fixture.Wait(1);
+		Assert.Empty(SentVisit(TEVisitParamCode.Visit_BuyStrength));
+		Assert.Equal((10, 10), (JalralinAccount.Manager().fwb, FightManger.getInstance().FightData.Strength));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void StrengthInTheFreeHoursIsFetchedFromTheServer()
+	{
+		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
+		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
+		long noon = TEStaticDataManger.UNIX_TIMESTAMP(new DateTime(2025, 1, 1, 12, 30, 0, DateTimeKind.Local));
+		login["0"][1] = noon;
+		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply
+		{
+			Op = (byte)TEOperationCode.UserLogin,
+			Code = 1,
+			Params = { { (byte)TEPublicParamCode.ObjectData, login.ToJsonString() } }
+		}));
+		OpenStrength();
+		Assert.Null(Program.Find("FreeStrength_ui/Camera/Buy"));
+		Assert.Equal("x10", Fixture.Label("FreeStrength_ui/Camera/Layer/BG2/Num"));
+		Assert.Equal("12:00 - 13:00", Fixture.Label("FreeStrength_ui/Camera/Layer/BG1/Label1"));
+		Fixture.Click("FreeStrength_ui/Camera/BtnGet");
+		Fixture.Wait(1);
+		Assert.True((int)SentVisit(TEVisitParamCode.Visit_FreeStrength).Single().Parameters[(byte)TEPublicParamCode.ClientTime] >= noon);
+		Assert.Equal(20, FightManger.getInstance().FightData.Strength);
+		Assert.Equal(500, JalralinAccount.Manager().fwb);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AStageFightPlaysTheFightMusic()
+	{
+		Fixture.StartAndLogin();
+		Fixture.Click("Main_UI/MainUI/Down/DownLeft/root/btnPve");
+		Fixture.Click("FightEnter_ui/Camera/Wins/CheckpointUI/CheckpointUI");
+		Fixture.Click("CheckpointUI_CheckpointUI/Camera/PanelScrollView/Items/0");
+		Fixture.Wait(1.5f);
+		Fixture.Click("CheckpointUI_CheckpointUI/3dCamera/parent/SecondLayer/right_content/dot/frame/BtnGo");
+		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
+		TEMusicManger music = TEMusicManger.Instance();
+		Assert.Equal("FightMusic_Normal1", music.GetAudioSourceBySubName("FightMusic").clip.name);
+		Assert.True(music.GetAudioSourceBySubName("FightMusic").isPlaying);
+		Assert.DoesNotContain(music.GetComponents<AudioSource>(), a => a.clip.name.StartsWith("BGMusic") && a.isPlaying);
 	}
 }
