@@ -462,4 +462,19 @@ public class CityTests
 		Assert.True(music.GetAudioSourceBySubName("FightMusic").isPlaying);
 		Assert.DoesNotContain(music.GetComponents<AudioSource>(), a => a.clip.name.StartsWith("BGMusic") && a.isPlaying);
 	}
+
+	[Fact]
+	public void TheUnlockedHeroesWalkTheCityOnFoundPaths()
+	{
+		Fixture.StartAndLogin();
+		Assert.NotNull(TECityRoleManager.Manger().FindHero("h2"));
+		Assert.Null(TECityRoleManager.Manger().FindHero("h3"));
+		CityHero knight = TECityRoleManager.Manger().FindHero("h1");
+		Vector3 start = knight.transform.position;
+		Fixture.RunUntil(() => knight.IsRuningPath);
+		Assert.Equal(1f, knight.fbxModel.animator.GetFloat("speed"));
+		Fixture.Wait(1);
+		Assert.NotEqual(start, knight.transform.position);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
 }

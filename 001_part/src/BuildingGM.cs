@@ -250,6 +250,10 @@ public class BuildingGM
 				TESceneMagBase.GetManager().LoadCountAdd(FristLoadEnum.Building);
 			});
 		}
+		if (TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.MyCity)
+		{
+			TECityRoleManager.Manger().LoadMyCityHero();
+		}
 	}
 
 	/// <summary>

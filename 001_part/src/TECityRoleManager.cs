@@ -70,6 +70,36 @@ public class TECityRoleManager
 		}
 	}
 
+	//主城中走动的英雄: 每个已解锁的英雄一个, 模型在包"city/<英雄名>"中同名资源; 画质关闭主城英雄时不加载
+	public void LoadMyCityHero()
+	{
+		if (!TEInstanceFunc.Instance()._gameQuality.isDisplayCityHero)
+		{
+			return;
+		}
+		foreach (MyHeroInfo info in JalralinConfig.shared.GetHeroInfo())
+		{
+			string name = info.KeyName + info.HeroID;
+			if (info.IsLock || FindHero(name) != null)
+			{
+				continue;
+			}
+			JalralinResLoaderManager.LoadAssetBundle("city/" + name, name, true, true, typeof(GameObject), delegate(Object asset)
+			{
+				GameObject obj = (GameObject)Object.Instantiate(asset);
+				obj.name = name;
+				obj.transform.parent = TESceneMagBase.GetManager().GetScene();
+				BuildingGM gm = BuildingGM.Manager();
+				intVec2D pt = gm.getVacancyTopLPt(new intVec2D(gm.mapCol / 2, gm.mapRow / 2), new intVec2D(1, 1));
+				obj.transform.position = JalralinCityRole.Vec2ToVec3(new Vector2(pt.x, pt.y));
+				obj.SetActive(true);
+				CityHero hero = obj.GetComponent<CityHero>();
+				hero.SetHero(info);
+				myCityHero[name] = hero;
+			});
+		}
+	}
+
 	//在界面上展示英雄模型：包"city/<英雄名>"中同名资源
 	public void MoveToUIShowHero(Transform parent, Vector3 pos, Vector3 rotate, Vector3 scale, string name, tRoleAnim anim, JalralinResLoaderManager.OnSynDone back)
 	{
