@@ -117,6 +117,32 @@ public class UIMain : JalralinUICtrl
 		SetActive(_friendNoti, friends.GetUnReadChatCount() > 0 || friends.GetApplyAgift().Count > 0);
 	}
 
+	//下方菜单: 商店, 联盟商店; 上方: 充值, VIP
+	public void BtnShop()
+	{
+		OpenWindow("Shop/ShopUI");
+	}
+
+	public void BtnFactionShop()
+	{
+		OpenWindow("Faction/FactionShop");
+	}
+
+	public void BtnResBuy()
+	{
+		OpenWindow("ResBuy/UIResBuy");
+	}
+
+	public void BtnVip()
+	{
+		OpenWindow("VIP/VIPUINew");
+	}
+
+	private static void OpenWindow(string path)
+	{
+		EldaTix.TEWindowManager.OpenWindow(null, path, TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
+	}
+
 	public void showStrengthTips(bool show)
 	{
 		SetActive(_strengthTips, show);

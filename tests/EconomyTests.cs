@@ -1,0 +1,140 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using EldaTix;
+using ExitGames.Client.Photon;
+using PlatformSdk;
+using TEProtocol;
+using UnityEngine;
+using Xunit;
+
+public class EconomyTests
+{
+	//a reply of the game server stand-in to op with the sub-action (and more conditions), taken before the file's
+	static void Reply(TEOperationCode op, int action, short code, params (byte key, object value)[] values)
+	{
+		var reply = new GameServerStandIn.Reply { Op = (byte)op, Code = code };
+		reply.When[(byte)TEPublicParamCode.Action] = action;
+		foreach (var (key, value) in values)
+		{
+			reply.Params[key] = value;
+		}
+		GameServerStandIn.AddReply(reply);
+	}
+
+	//logs in with the host's login JSON changed by change, after the replies of before
+	static void LoginWith(Action<JsonNode> change, Action before = null)
+	{
+		JsonNode login = JsonNode.Parse((string)JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0]["params"]["0"]);
+		change(login);
+		Fixture.StartAndLogin(() =>
+		{
+			before?.Invoke();
+			GameServerStandIn.AddReply(new GameServerStandIn.Reply { Op = (byte)TEOperationCode.UserLogin, Code = 1, Params = { { 0, login.ToJsonString() } } });
+		});
+	}
+
+	static GameServerStandIn.Request[] Sent(TEOperationCode op, int action)
+	{
+		return GameServerStandIn.Requests.Where(r => r.Code == (byte)op && Equals(r.Parameters[(byte)TEPublicParamCode.Action], action)).ToArray();
+	}
+
+	static int Fwb => JalralinAccount.Manager().fwb;
+
+	//the purchase records kept on the device, decrypted
+	static string PurchaseFile()
+	{
+		string path = Path.Combine(Application.persistentDataPath, "playerPurchase");
+		return File.Exists(path) ? new string(JalralinEncrypt.DecryptBytes(File.ReadAllText(path).TrimEnd('\n').ToCharArray())) : null;
+	}
+
+	//runs body with the store stand-in answering paid
+	static void Paying(Action body)
+	{
+		Sdk.Paid = true;
+		try
+		{
+			body();
+		}
+		finally
+		{
+			Sdk.Paid = false;
+		}
+	}
+
+	const string ResBuy = "ResBuy_UIResBuy/Camera/";
+
+	[Fact]
+	public void TopUpListsTheMonthCardAndPacksAndPaysOutTheCardAndTheFirstRechargeGift()
+	{
+		LoginWith(login =>
+		{
+			login["14"][8] = 1;
+			login["14"][9] = 1735689000;
+		});
+		Fixture.Click("Main_UI/MainUI/Top/BtnResBuy");
+		Fixture.Wait(0.5f);
+		Assert.Single(Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_PayList));
+		Assert.Equal("月卡剩余30天", Fixture.Label(ResBuy + "Move/Itmes/0/name"));
+		Assert.Equal("领取", Fixture.Label(ResBuy + "Move/Itmes/0/BtnGet/Label"));
+		Assert.Equal(new[] { "60符石", "300符石", "680符石" }, new[] { 1, 2, 3 }.Select(i => Fixture.Label(ResBuy + "Move/Itmes/" + i + "/name")));
+		Assert.Equal("$11.99", Fixture.Label(ResBuy + "Move/Itmes/3/rmb"));
+		Assert.Null(Fixture.Label(ResBuy + "Move/Itmes/4/name"));
+
+		Fixture.Click(ResBuy + "Move/Itmes/0/BtnGet");
+		Fixture.Wait(0.5f);
+		Assert.Equal(600, Fwb);
+		Assert.Equal("今日已领取", Fixture.Label(ResBuy + "Move/Itmes/0/BtnGet/Label"));
+
+		Fixture.Click(ResBuy + "FirstRecharge/BtnGetRew");
+		Fixture.Wait(0.5f);
+		Assert.Single(Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_FirstRushReward));
+		Assert.Equal((700, 25000), (Fwb, JalralinAccount.Manager().mj));
+		Assert.Null(Fixture.Label(ResBuy + "FirstRecharge/BtnGetRew/Label"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AnUnpaidPurchaseKeepsSendsAndCreditsNothing()
+	{
+		Fixture.StartAndLogin();
+		Fixture.Click("Main_UI/MainUI/Top/BtnResBuy");
+		Fixture.Wait(0.5f);
+		Fixture.Click(ResBuy + "Move/Itmes/2");
+		Fixture.Wait(0.5f);
+		Assert.StartsWith("Pay 300符石 价值30符石 1-30-0002-10001 4.98", Sdk.Records.Last());
+		Assert.Contains("FlyWord: payment not completed", Fixture.Show());
+		Assert.Null(PurchaseFile());
+		Assert.Empty(Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB));
+		Assert.Equal(500, Fwb);
+		Assert.Equal("300符石", Fixture.Label(ResBuy + "Move/Itmes/2/name"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void APaidPackIsKeptSentAndCreditedWhenTheServerConfirmsItAfterAReconnect()
+	{
+		Fixture.StartAndLogin(() => Reply(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB, 3));
+		Fixture.Click("Main_UI/MainUI/Top/BtnResBuy");
+		Fixture.Wait(0.5f);
+		Paying(() => Fixture.Click(ResBuy + "Move/Itmes/1"));
+		Fixture.Wait(0.5f);
+		var sent = Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB).Single().Parameters;
+		string receipt = (string)sent[(byte)TEDealSystemParamCode.logMessage];
+		Assert.StartsWith("success;googlePay;0001;6;", receipt);
+		Assert.Equal("googlePay", sent[(byte)TEDealSystemParamCode.platformName]);
+		Assert.Equal("[10001,googlePay," + receipt + ",touchdev2013]", PurchaseFile());
+		Assert.Equal(500, Fwb);
+
+		GameServerStandIn.Clear();
+		Reply(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB, 1, (3, 60), (14, 10001), (17, receipt));
+		GameServerStandIn.LoadReplies(Fixture.HostReplies);
+		GameServerStandIn.Drop();
+		Fixture.RunUntil(() => Fwb == 560);
+		Assert.Equal(receipt, Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB).Single().Parameters[17]);
+		Assert.Equal("成功充值, 获得60符石", Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Assert.Equal("", PurchaseFile());
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+}
