@@ -103,7 +103,7 @@ public class EconomyTests
 		Fixture.Wait(0.5f);
 		Fixture.Click(ResBuy + "Move/Itmes/2");
 		Fixture.Wait(0.5f);
-		Assert.StartsWith("Pay 300符石 价值30符石 1-30-0002-10001 4.98", Sdk.Records.Last());
+		Assert.StartsWith("Pay 300符石 价值30符石 1-30-0002-10001 4.98", Sdk.Records.Last(r => r.StartsWith("Pay")));
 		Assert.Contains("FlyWord: payment not completed", Fixture.Show());
 		Assert.Null(PurchaseFile());
 		Assert.Empty(Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB));
@@ -135,6 +135,36 @@ public class EconomyTests
 		Assert.Equal(receipt, Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB).Single().Parameters[17]);
 		Assert.Equal("成功充值, 获得60符石", Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Assert.Equal("", PurchaseFile());
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void VipWindowLeadsToTheVipCardsAndShowsThePaidDays()
+	{
+		Fixture.StartAndLogin(() => Reply(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB, 1,
+			(3, 300), (14, 10001), (17, "success;googlePay;0010;30;5f0c;成功")));
+		Fixture.Click("Main_UI/MainUI/Top/BtnVip");
+		Fixture.Wait(0.5f);
+		Assert.Equal("您还不是VIP", Fixture.Label("VIP_VIPUINew/Camera/Layer1/VipData/Label_NotVip"));
+		Assert.Equal("每日赠送符石\n扫荡\n好友上限\n产量加成\n体力上限\n掠夺刷新\n购买体力\n魔晶兑换次数\n", Fixture.Label("VIP_VIPUINew/Camera/VipList/Items/0/Labels/left_lbl"));
+		Assert.Equal("10符石\n\n+5\n+5%\n+10\n1次\n1次\n+1\n", Fixture.Label("VIP_VIPUINew/Camera/VipList/Items/0/Labels/right_lbl"));
+		Fixture.Click("VIP_VIPUINew/Camera/Layer1/VipData/VipExp/BuyVip_btn");
+		Fixture.Wait(0.5f);
+		Assert.Null(Fixture.Label("VIP_VIPUINew/Camera/Layer1/VipData/Label_NotVip"));
+		Assert.Equal("$4.99", Fixture.Label("Activity_ActivityUI/Camera/Kinds/8/0010/Price"));
+
+		Paying(() => Fixture.Click("Activity_ActivityUI/Camera/Kinds/8/0010"));
+		Fixture.Wait(0.5f);
+		Assert.StartsWith("Pay 一个月VIP 价值30符石 1-30-0010-10001", Sdk.Records.Last(r => r.StartsWith("Pay")));
+		Assert.StartsWith("success;googlePay;0010;30;", (string)Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB).Single().Parameters[17]);
+		Assert.Equal(800, Fwb);
+		Assert.Equal(1735660800 + 30 * 86400, JalralinAccount.Manager().MyInfo.VipEndTime);
+
+		Fixture.Click("Main_UI/MainUI/Top/BtnVip");
+		Fixture.Wait(0.5f);
+		Assert.Equal("VIP剩余30天", Fixture.Label("VIP_VIPUINew/Camera/Layer1/VipData/VipExp/Time-lbl"));
+		Assert.Equal("再获得2000经验可升到VIP2", Fixture.Label("VIP_VIPUINew/Camera/Layer1/VipData/VipExp/Attention_lbl"));
+		Assert.Null(Fixture.Label("VIP_VIPUINew/Camera/Layer1/VipData/VipExp/BuyVip_btn/Label"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }
