@@ -138,6 +138,74 @@ public class EconomyTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
+	const string Shop = "Shop_ShopUI/Camera/";
+	const string Coin = Shop + "SecondLayer/BuyCoinUI/Scroll View/";
+
+	static void OpenShopTab(string tab)
+	{
+		Fixture.Click("Main_UI/MainUI/Down/DownRight/root/btnShop");
+		Fixture.Click(Shop + "FirstLayer/CateLayer/" + tab);
+		Fixture.Wait(0.5f);
+	}
+
+	[Fact]
+	public void ShopBuildsTheChosenBuildingOnAFreeTile()
+	{
+		Fixture.StartAndLogin();
+		OpenShopTab("btnOtherOff/Func");
+		Assert.Equal("设施", Fixture.Label(Shop + "PublicBG/Titlle"));
+		Assert.Equal(("铁匠铺", "0/1", "3000"), (Fixture.Label(Shop + "SecondLayer/Scroll View/UIGrid/0/ItemAll/Front/lbName"),
+			Fixture.Label(Shop + "SecondLayer/Scroll View/UIGrid/0/ItemAll/Front/beBuildNum"), Fixture.Label(Shop + "SecondLayer/Scroll View/UIGrid/0/ItemAll/Front/SureBuy/Label")));
+		Assert.Null(Fixture.Label(Shop + "SecondLayer/Scroll View/UIGrid/3/ItemAll/Front/SureBuy/Label"));
+
+		Fixture.Click(Shop + "SecondLayer/Scroll View/UIGrid/0/ItemAll/Front/SureBuy");
+		Fixture.Wait(0.5f);
+		Assert.Null(TESceneMagBase.GetManager().FindUI("Shop_ShopUI"));
+		Assert.Equal("f", TESceneMagBase.GetManager().GetScene().Find("f6").GetComponent<JalralinModel>().category);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ShopExchangesFwbForMjButNotWhenFwbIsShort()
+	{
+		Fixture.StartAndLogin();
+		OpenShopTab("btnResOff/Pro");
+		Assert.Equal("今日还可兑换10次", Fixture.Label(Coin + "MJ/0/Label"));
+		Fixture.Click(Coin + "MJ/0/MenuBG/Sprite");
+		Fixture.Wait(0.5f);
+		Assert.Equal("0", Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_MJ).Single().Parameters[(byte)TEDealSystemParamCode.payCode]);
+		Assert.Equal((490, 35000), (Fwb, JalralinAccount.Manager().mj));
+		Assert.Equal("兑换成功, 获得15000魔晶", Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Assert.Equal("今日还可兑换9次", Fixture.Label(Coin + "MJ/0/Label"));
+
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Fixture.Click(Coin + "MJ/3/MenuBG/Sprite");
+		Fixture.Wait(0.5f);
+		Assert.Contains("FlyWord: 符石不足", Fixture.Show());
+		Assert.Single(Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_MJ));
+		Assert.Equal(490, Fwb);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ShopSellsEachVipPackOnce()
+	{
+		Fixture.StartAndLogin();
+		OpenShopTab("btnVipOff/Vip");
+		Assert.Equal(("VIP2礼包", "200"), (Fixture.Label(Coin + "VIP/1/lbName"), Fixture.Label(Coin + "VIP/1/MenuBG/Sprite/Label")));
+		Fixture.Click(Coin + "VIP/1/MenuBG/Sprite");
+		Fixture.Wait(0.5f);
+		var sent = Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_BuyVipPacket).Single().Parameters;
+		Assert.Equal((8302, ""), (sent[(byte)TEPublicParamCode.GMID], sent[(byte)TEPublicParamCode.ObjectData]));
+		Assert.Equal((300, 40000), (Fwb, JalralinAccount.Manager().mj));
+
+		Fixture.Click(Coin + "VIP/1/MenuBG/Sprite");
+		Fixture.Wait(0.5f);
+		Assert.Contains("FlyWord: 已经购买过该礼包", Fixture.Show());
+		Assert.Single(Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_BuyVipPacket));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
 	[Fact]
 	public void VipWindowLeadsToTheVipCardsAndShowsThePaidDays()
 	{
