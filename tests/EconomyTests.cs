@@ -206,6 +206,64 @@ public class EconomyTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
+	//enters a building's window as the ring's BtnEnter does
+	static void EnterBuilding(string path, WindowModel model)
+	{
+		TEWindowManager.OpenWindow(TESceneMagBase.GetManager().GetCurrentScene(), path, TEWindow.WindowLayer.Window, null, model);
+		Fixture.Wait(0.5f);
+	}
+
+	const string Forge = "Smithy_Forge/Camera/";
+
+	[Fact]
+	public void SmithyForgesAnOwnedBlueprintFromItsMaterials()
+	{
+		LoginWith(login => login["1"] = JsonNode.Parse("[[1,10001,-1,1,3101,\"\",\"\",\"\"],[2,10001,-1,4,5001,\"\",\"\",\"\"]]"));
+		EnterBuilding("Smithy/Forge", WindowModel.Smithy_UI);
+		Assert.Equal("[3ce63c]铁剑图纸", Fixture.Label(Forge + "Left/Scroll View/UIGrid/0/Label"));
+		Fixture.Click(Forge + "Left/Scroll View/UIGrid/0");
+		Assert.Equal("[85F20E]4/3", Fixture.Label(Forge + "ForgeGoods/0/Num"));
+		Assert.Equal("Lv.5", Fixture.Label(Forge + "ForgeGoods/3/Lv"));
+
+		Fixture.Click(Forge + "RightFunc/ForgeBtn");
+		Fixture.Wait(6);
+		Assert.Equal(3101, Sent(TEOperationCode.EquipAction, (int)TEEquipParamCode.Equip_Forge).Single().Parameters[21]);
+		Assert.Equal(1, BagInfo.Manage().FindGoodsListByID(9, 5001).Single().Num);
+		Assert.Equal(31, BagInfo.Manage().FindGoodsListByID(1, 1101).Single().GMID);
+		Assert.Equal("[3ce63c]铁剑", Fixture.Label("DescInfo_DescInfoUI/Camera/Info/Name"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	const string Secret = "Smithy_Secret/Camera/root/";
+
+	[Fact]
+	public void TheSmithLeadsToTheMerchantWhoseGoodsComeOnTheClockAndSell()
+	{
+		Fixture.StartAndLogin();
+		EnterBuilding("Smithy/Forge", WindowModel.Smithy_UI);
+		Fixture.Click("Smithy_Forge/Scene/scene/laotou");
+		Fixture.Wait(0.1f);
+		Assert.Null(TESceneMagBase.GetManager().FindUI("Smithy_Forge"));
+		Assert.Null(Fixture.Label(Secret + "EquipList/UIGrid/0/Name"));
+		Fixture.Wait(1.5f);
+		Assert.Equal(false, Sent(TEOperationCode.EquipAction, (int)TEEquipParamCode.Equip_Secret).Single().Parameters[0]);
+		Assert.Equal(("[ffffff]铁矿石", "X3", "500", "Sprite_MJS"), (Fixture.Label(Secret + "EquipList/UIGrid/1/Name"), Fixture.Label(Secret + "EquipList/UIGrid/1/Num"),
+			Fixture.Label(Secret + "EquipList/UIGrid/1/Buy/Need"), Program.Find(Secret + "EquipList/UIGrid/1/Buy/Sprite").GetComponent<UISprite>().spriteName));
+		Fixture.Wait(1);
+		Assert.EndsWith("后免费刷新", Fixture.Label(Secret + "Attention/LastTime"));
+		Assert.Single(Sent(TEOperationCode.EquipAction, (int)TEEquipParamCode.Equip_Secret));
+
+		Fixture.Click(Secret + "EquipList/UIGrid/1/Buy");
+		Fixture.Wait(0.5f);
+		Assert.Equal(1, Sent(TEOperationCode.EquipAction, (int)TEEquipParamCode.Equip_SecretBuy).Single().Parameters[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(19500, JalralinAccount.Manager().mj);
+		Assert.Equal(3, BagInfo.Manage().FindGoodsListByID(9, 5001).Single().Num);
+		Assert.NotNull(Fixture.Label(Secret + "EquipList/UIGrid/1/Name"));
+		Assert.Null(Fixture.Label(Secret + "EquipList/UIGrid/1/Buy/Need"));
+		Assert.Contains("Statue", Fixture.Show(Secret + "EquipList/UIGrid/1"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
 	[Fact]
 	public void VipWindowLeadsToTheVipCardsAndShowsThePaidDays()
 	{

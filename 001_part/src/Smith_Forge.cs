@@ -490,7 +490,7 @@ public class Smith_Forge : JalralinUICtrl {
         else
         {
 
-            TEInstanceFunc.Instance().ShowIcon(transform.Find("Camera"), Local_Goods_Info.Manager().GetObj(_data[index].Id),obj.transform.localPosition, (int)ShowIconType.ForgeSelect,0.2f,gameObject,"SelectDescBack",string.Empty);
+            TEInstanceFunc.Instance().ShowIcon(transform.Find("Camera"), Local_Goods_Info.Manager().GetObj(_data[index].Itemid),obj.transform.localPosition, (int)ShowIconType.ForgeSelect,0.2f,gameObject,"SelectDescBack",string.Empty);
             JalralinDirector.dirShared._teCounter.CounterUserBehaviorInMain("Smithy", "查看图纸掉落：" + _data[index].Id);
         }
     }

@@ -43,7 +43,7 @@ public class TEServerTimer
 		return _record + (int)(Time.realtimeSinceStartup - _recordLocal);
 	}
 
-	//the clock's tick, once a second: heroes in training, the potion being brewed
+	//the clock's tick, once a second: heroes in training, the potion being brewed, the merchant's next free refresh
 	class Clock : MonoBehaviour
 	{
 		void Start()
@@ -57,6 +57,11 @@ public class TEServerTimer
 			if (MagicPotionUI.m_Instance != null && MagicPotionUI.m_Instance.gameObject.activeSelf)
 			{
 				MagicPotionUI.m_Instance.refrshLBTime();
+			}
+			Transform secret = TESceneMagBase.GetManager().FindUI("Smithy_Secret");
+			if (secret != null && secret.gameObject.activeSelf)
+			{
+				secret.GetComponent<Smith_Secret>().EquipTimeRefresh();
 			}
 		}
 	}
