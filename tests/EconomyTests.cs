@@ -264,6 +264,61 @@ public class EconomyTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
+	const string Auctions = "Auctions_AuctionsUI/Camera/";
+
+	[Fact]
+	public void AuctionHouseSellsTakesDownAndRelistsEquipment()
+	{
+		Fixture.StartAndLogin();
+		EnterBuilding("Auctions/AuctionsUI", WindowModel.AuctionsUI);
+		Assert.Single(Sent(TEOperationCode.AuctionsAction, (int)TEAuctionsParamCode.Auctions_UserSells));
+		Assert.Null(Fixture.Label(Auctions + "Sells/Items/0/Time"));
+		Assert.Equal("[ffffff]铁盔 Lv.1", Fixture.Label(Auctions + "Bag/Items/0/Name"));
+		Fixture.Type(Auctions + "Bag/Price", "500");
+		Fixture.Click(Auctions + "Bag/Items/0/BtnSell");
+		Fixture.Wait(0.5f);
+		var sell = Sent(TEOperationCode.AuctionsAction, (int)TEAuctionsParamCode.Auctions_OnSell).Single().Parameters;
+		Assert.Equal((1, 1, 2, 500, "铁盔"), (sell[13], sell[17], sell[18], sell[16], sell[21]));
+		Assert.Empty(BagInfo.Manage().GetKindAllGoods(1));
+		Assert.Equal(("[3ce63c]皮甲", "[ffffff]铁盔"), (Fixture.Label(Auctions + "Sells/Items/0/Name"), Fixture.Label(Auctions + "Sells/Items/1/Name")));
+
+		Fixture.Click(Auctions + "Sells/Items/1/BtnUp");
+		Fixture.Wait(0.5f);
+		Assert.Equal(8, Sent(TEOperationCode.AuctionsAction, (int)TEAuctionsParamCode.Auctions_UpSell).Single().Parameters[13]);
+		Assert.Equal(2001, BagInfo.Manage().GetKindAllGoods(1).Single().ID);
+		Assert.Null(Fixture.Label(Auctions + "Sells/Items/1/Name"));
+
+		Fixture.Click(Auctions + "Sells/Items/0/BtnReSell");
+		Fixture.Wait(0.5f);
+		Assert.Equal(7, Sent(TEOperationCode.AuctionsAction, (int)TEAuctionsParamCode.Auctions_ReOnSell).Single().Parameters[13]);
+		Assert.NotNull(Fixture.Label(Auctions + "Sells/Items/0/Time"));
+		Assert.Null(Program.Find(Auctions + "Sells/Items/0/BtnReSell"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AuctionHousePaysOutASaleAndHearsOfTheNextOne()
+	{
+		Fixture.StartAndLogin();
+		EnterBuilding("Auctions/AuctionsUI", WindowModel.AuctionsUI);
+		Assert.Equal(("Alice", "120"), (Fixture.Label(Auctions + "Reports/Items/0/Buyer"), Fixture.Label(Auctions + "Reports/Items/0/Price")));
+		Fixture.Click(Auctions + "Reports/Items/0/BtnGet");
+		Fixture.Wait(0.5f);
+		Assert.Equal(9, Sent(TEOperationCode.AuctionsAction, (int)TEAuctionsParamCode.Auctions_GetReport).Single().Parameters[13]);
+		Assert.Equal(620, Fwb);
+		Assert.Null(Fixture.Label(Auctions + "Reports/Items/0/Buyer"));
+
+		GameServerStandIn.Push((byte)TEEventCode.AuctionAction, new System.Collections.Generic.Dictionary<byte, object>
+		{
+			{ 12, 26 }, { 13, 7 }, { 0, "[10,10001,20003,\"Bob\",\"皮甲\",300,1735690000]" }
+		});
+		Fixture.Wait(0.5f);
+		Assert.Null(Fixture.Label(Auctions + "Sells/Items/0/Name"));
+		Assert.Equal(("Bob", "300"), (Fixture.Label(Auctions + "Reports/Items/0/Buyer"), Fixture.Label(Auctions + "Reports/Items/0/Price")));
+		Assert.Contains("FlyWord: Bob买下了你的皮甲", Fixture.Show());
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
 	[Fact]
 	public void VipWindowLeadsToTheVipCardsAndShowsThePaidDays()
 	{
