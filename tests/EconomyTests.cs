@@ -319,6 +319,29 @@ public class EconomyTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
+	const string FactionShop = "Faction_FactionShop/Camera/root/";
+
+	[Fact]
+	public void GuildShopExchangesFlagsForGoods()
+	{
+		LoginWith(login => login["2"][17] = 90);
+		Fixture.Click("Main_UI/MainUI/Down/BtnFactionShop");
+		Fixture.Wait(0.5f);
+		Assert.Equal("90", Fixture.Label(FactionShop + "Attention/Label"));
+		Assert.Equal(("[ffffff]铁盔", "50"), (Fixture.Label(FactionShop + "EquipList/UIGrid/0/Name"), Fixture.Label(FactionShop + "EquipList/UIGrid/0/Buy/Need")));
+		Fixture.Click(FactionShop + "EquipList/UIGrid/0");
+		Fixture.Wait(0.5f);
+		Assert.Equal(901, Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_ExchangeEquip).Single().Parameters[15]);
+		Assert.Equal("40", Fixture.Label(FactionShop + "Attention/Label"));
+		Assert.Equal(51, BagInfo.Manage().FindGoodsListByID(1, 2001).Last().GMID);
+
+		Fixture.Click(FactionShop + "EquipList/UIGrid/0");
+		Fixture.Wait(0.5f);
+		Assert.Contains("FlyWord: 联盟旗帜不足", Fixture.Show());
+		Assert.Single(Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_ExchangeEquip));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
 	[Fact]
 	public void VipWindowLeadsToTheVipCardsAndShowsThePaidDays()
 	{
