@@ -7,7 +7,25 @@ public class TEServerTimer
 
 	int _record = 0;
 	float _recordLocal = 0;
+<<<<<<< HEAD
 	Clock _clock = null;
+=======
+	Clock _clock;
+
+	//the countdowns that follow the server clock, once a second
+	class Clock : MonoBehaviour
+	{
+		void Start()
+		{
+			InvokeRepeating("Tick", 1f, 1f);
+		}
+
+		void Tick()
+		{
+			MJManager.GetManager().refreshMjUpTime();
+		}
+	}
+>>>>>>> f761231
 
 	//the unix time of the start of the server's day, and its day of the week, at login
 	public int TodayRecord = 0;
