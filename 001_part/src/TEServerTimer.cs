@@ -7,25 +7,7 @@ public class TEServerTimer
 
 	int _record = 0;
 	float _recordLocal = 0;
-<<<<<<< HEAD
 	Clock _clock = null;
-=======
-	Clock _clock;
-
-	//the countdowns that follow the server clock, once a second
-	class Clock : MonoBehaviour
-	{
-		void Start()
-		{
-			InvokeRepeating("Tick", 1f, 1f);
-		}
-
-		void Tick()
-		{
-			MJManager.GetManager().refreshMjUpTime();
-		}
-	}
->>>>>>> f761231
 
 	//the unix time of the start of the server's day, and its day of the week, at login
 	public int TodayRecord = 0;
@@ -61,7 +43,7 @@ public class TEServerTimer
 		return _record + (int)(Time.realtimeSinceStartup - _recordLocal);
 	}
 
-	//the clock's tick, once a second: heroes in training, the potion being brewed, the merchant's next free refresh
+	//the clock's tick, once a second: heroes in training, the potion being brewed, the crystal mine's upgrade, the merchant's next free refresh
 	class Clock : MonoBehaviour
 	{
 		void Start()
@@ -72,6 +54,7 @@ public class TEServerTimer
 		void Tick()
 		{
 			TEHeroManger.getInstance().refreshHeroTrainedTime();
+			MJManager.GetManager().refreshMjUpTime();
 			if (MagicPotionUI.m_Instance != null && MagicPotionUI.m_Instance.gameObject.activeSelf)
 			{
 				MagicPotionUI.m_Instance.refrshLBTime();
