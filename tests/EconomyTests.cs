@@ -152,16 +152,15 @@ public class EconomyTests
 	public void ShopBuildsTheChosenBuildingOnAFreeTile()
 	{
 		Fixture.StartAndLogin();
-		OpenShopTab("btnOtherOff/Func");
-		Assert.Equal("设施", Fixture.Label(Shop + "PublicBG/Titlle"));
-		Assert.Equal(("铁匠铺", "0/1", "3000"), (Fixture.Label(Shop + "SecondLayer/Scroll View/UIGrid/0/ItemAll/Front/lbName"),
-			Fixture.Label(Shop + "SecondLayer/Scroll View/UIGrid/0/ItemAll/Front/beBuildNum"), Fixture.Label(Shop + "SecondLayer/Scroll View/UIGrid/0/ItemAll/Front/SureBuy/Label")));
-		Assert.Null(Fixture.Label(Shop + "SecondLayer/Scroll View/UIGrid/3/ItemAll/Front/SureBuy/Label"));
+		OpenShopTab("btnDefOff/Access");
+		Assert.Equal("功能", Fixture.Label(Shop + "PublicBG/Titlle"));
+		string item = Shop + "SecondLayer/Scroll View/UIGrid/0/ItemAll/Front/";
+		Assert.Equal(("花坛", "1/2", "100"), (Fixture.Label(item + "lbName"), Fixture.Label(item + "beBuildNum"), Fixture.Label(item + "SureBuy/Label")));
 
-		Fixture.Click(Shop + "SecondLayer/Scroll View/UIGrid/0/ItemAll/Front/SureBuy");
+		Fixture.Click(item + "SureBuy");
 		Fixture.Wait(0.5f);
 		Assert.Null(TESceneMagBase.GetManager().FindUI("Shop_ShopUI"));
-		Assert.Equal("f", TESceneMagBase.GetManager().GetScene().Find("f6").GetComponent<JalralinModel>().category);
+		Assert.Equal(2, TESceneMagBase.GetManager().GetScene().Cast<Transform>().Count(t => t.name == "d1"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

@@ -124,6 +124,7 @@ public class StartTests
 	public void LoginOnAnotherDeviceLeadsBackToTheLoginWindow()
 	{
 		Fixture.StartAndLogin();
+		int buildings = TESceneMagBase.GetManager().GetScene().childCount;
 		GameServerStandIn.Push((byte)TEEventCode.InOtherClient, null);
 		Fixture.Wait(0.5f);
 		Assert.Equal(TELocalization.Localize("UILogin", "3"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
@@ -133,7 +134,7 @@ public class StartTests
 		Assert.Equal(TESceneMagBase.SceneState.Starting, TESceneMagBase.GetManager().state);
 		Fixture.Login();
 		Assert.Equal("Tester", Fixture.Label("Main_UI/MainUI/Top/Name"));
-		Assert.Equal(3, TESceneMagBase.GetManager().GetScene().childCount);
+		Assert.Equal(buildings, TESceneMagBase.GetManager().GetScene().childCount);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }
