@@ -205,10 +205,11 @@ public class EconomyTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
-	//enters a building's window as the ring's BtnEnter does
-	static void EnterBuilding(string path, WindowModel model)
+	//taps the city's building and enters it through the ring
+	static void EnterBuilding(string building)
 	{
-		TEWindowManager.OpenWindow(TESceneMagBase.GetManager().GetCurrentScene(), path, TEWindow.WindowLayer.Window, null, model);
+		Fixture.Click(building);
+		Fixture.Click("Main_UI/BuildOp/BtnEnter");
 		Fixture.Wait(0.5f);
 	}
 
@@ -218,7 +219,7 @@ public class EconomyTests
 	public void SmithyForgesAnOwnedBlueprintFromItsMaterials()
 	{
 		LoginWith(login => login["1"] = JsonNode.Parse("[[1,10001,-1,1,3101,\"\",\"\",\"\"],[2,10001,-1,4,5001,\"\",\"\",\"\"]]"));
-		EnterBuilding("Smithy/Forge", WindowModel.Smithy_UI);
+		EnterBuilding("f6");
 		Assert.Equal("[3ce63c]铁剑图纸", Fixture.Label(Forge + "Left/Scroll View/UIGrid/0/Label"));
 		Fixture.Click(Forge + "Left/Scroll View/UIGrid/0");
 		Assert.Equal("[85F20E]4/3", Fixture.Label(Forge + "ForgeGoods/0/Num"));
@@ -229,7 +230,11 @@ public class EconomyTests
 		Assert.Equal(3101, Sent(TEOperationCode.EquipAction, (int)TEEquipParamCode.Equip_Forge).Single().Parameters[21]);
 		Assert.Equal(1, BagInfo.Manage().FindGoodsListByID(9, 5001).Single().Num);
 		Assert.Equal(31, BagInfo.Manage().FindGoodsListByID(1, 1101).Single().GMID);
-		Assert.Equal("[3ce63c]铁剑", Fixture.Label("DescInfo_DescInfoUI/Camera/Info/Name"));
+		Assert.Equal("[3ce63c]铁剑", Fixture.Label("DescEQ_ui/Camera/Info/Name"));
+		Fixture.Click("DescEQ_ui/Camera/BtnClose");
+		Fixture.Click(Forge + "BtnClose");
+		Fixture.Wait(0.1f);
+		Assert.Null(TESceneMagBase.GetManager().FindUI("Smithy_Forge"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -239,7 +244,7 @@ public class EconomyTests
 	public void TheSmithLeadsToTheMerchantWhoseGoodsComeOnTheClockAndSell()
 	{
 		Fixture.StartAndLogin();
-		EnterBuilding("Smithy/Forge", WindowModel.Smithy_UI);
+		EnterBuilding("f6");
 		Fixture.Click("Smithy_Forge/Scene/scene/laotou");
 		Fixture.Wait(0.1f);
 		Assert.Null(TESceneMagBase.GetManager().FindUI("Smithy_Forge"));
@@ -269,7 +274,7 @@ public class EconomyTests
 	public void AuctionHouseSellsTakesDownAndRelistsEquipment()
 	{
 		Fixture.StartAndLogin();
-		EnterBuilding("Auctions/AuctionsUI", WindowModel.AuctionsUI);
+		EnterBuilding("f7");
 		Assert.Single(Sent(TEOperationCode.AuctionsAction, (int)TEAuctionsParamCode.Auctions_UserSells));
 		Assert.Null(Fixture.Label(Auctions + "Sells/Items/0/Time"));
 		Assert.Equal("[ffffff]铁盔 Lv.1", Fixture.Label(Auctions + "Bag/Items/0/Name"));
@@ -299,7 +304,7 @@ public class EconomyTests
 	public void AuctionHousePaysOutASaleAndHearsOfTheNextOne()
 	{
 		Fixture.StartAndLogin();
-		EnterBuilding("Auctions/AuctionsUI", WindowModel.AuctionsUI);
+		EnterBuilding("f7");
 		Assert.Equal(("Alice", "120"), (Fixture.Label(Auctions + "Reports/Items/0/Buyer"), Fixture.Label(Auctions + "Reports/Items/0/Price")));
 		Fixture.Click(Auctions + "Reports/Items/0/BtnGet");
 		Fixture.Wait(0.5f);

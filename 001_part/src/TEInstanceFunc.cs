@@ -78,15 +78,21 @@ public class TEInstanceFunc
 		ShowIcon(parent, item, pos, type, delay, null, string.Empty, string.Empty);
 	}
 
-	//物品说明窗口; target 与 func 给出时显示按钮, 点下后向 target 发送 func
+	//物品说明窗口; target 与 func 给出时显示按钮, 点下后向 target 发送 func;
+	//打造成功的装备在装备说明窗口(DescEQ/ui)中显示, 打开后向 parent 及其上层回报 ForgeSuccessBack
 	public void ShowIcon(Transform parent, object item, Vector3 pos, int type, float delay, GameObject target, string func, string btnText)
 	{
 		DescInfoUI.s_itemsObject = item;
+		bool forged = type == (int)ShowIconType.ForgeSucceed;
 		TweenCallback open = delegate()
 		{
 			TEScene scene = TESceneMagBase.GetManager().GetCurrentScene();
-			TEWindowManager.OpenWindow(scene, "DescInfo/DescInfoUI", TEWindow.WindowLayer.Dialog, delegate(TEWindow win)
+			TEWindowManager.OpenWindow(scene, forged ? "DescEQ/ui" : "DescInfo/DescInfoUI", TEWindow.WindowLayer.Dialog, delegate(TEWindow win)
 			{
+				if (forged)
+				{
+					parent.SendMessageUpwards("ForgeSuccessBack", win, SendMessageOptions.DontRequireReceiver);
+				}
 				if (target != null && !string.IsNullOrEmpty(func))
 				{
 					win.GetComponent<DescInfoUI>().setBuyMenu(parent, true, btnText, delegate
