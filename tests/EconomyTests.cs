@@ -66,31 +66,35 @@ public class EconomyTests
 	const string ResBuy = "ResBuy_UIResBuy/Camera/";
 
 	[Fact]
-	public void TopUpListsTheMonthCardAndPacksAndPaysOutTheCardAndTheFirstRechargeGift()
+	public void TopUpSellsTheMonthCardThenPaysOutTheCardAndTheFirstRechargeGift()
 	{
-		LoginWith(login =>
-		{
-			login["14"][8] = 1;
-			login["14"][9] = 1735689000;
-		});
+		Fixture.StartAndLogin(() => Reply(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB, 1,
+			(3, 300), (14, 10001), (17, "success;googlePay;0008;30;9a1e;成功"), (0, "1")));
 		Fixture.Click("Main_UI/MainUI/Top/BtnResBuy");
 		Fixture.Wait(0.5f);
 		Assert.Single(Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_PayList));
-		Assert.Equal("月卡剩余30天", Fixture.Label(ResBuy + "Move/Itmes/0/name"));
-		Assert.Equal("领取", Fixture.Label(ResBuy + "Move/Itmes/0/BtnGet/Label"));
+		Assert.Equal(("月卡(共3000符石)", "每天领取100符石\n首充再送100符石", "$4.99"), (Fixture.Label(ResBuy + "Move/Itmes/0/name"),
+			Fixture.Label(ResBuy + "Move/Itmes/0/text"), Fixture.Label(ResBuy + "Move/Itmes/0/rmb")));
 		Assert.Equal(new[] { "60符石", "300符石", "680符石" }, new[] { 1, 2, 3 }.Select(i => Fixture.Label(ResBuy + "Move/Itmes/" + i + "/name")));
 		Assert.Equal("$11.99", Fixture.Label(ResBuy + "Move/Itmes/3/rmb"));
 		Assert.Null(Fixture.Label(ResBuy + "Move/Itmes/4/name"));
 
+		Paying(() => Fixture.Click(ResBuy + "Move/Itmes/0"));
+		Fixture.Wait(0.5f);
+		Assert.StartsWith("Pay 100符石 价值30符石 1-30-0008-10001", Sdk.Records.Last(r => r.StartsWith("Pay")));
+		Assert.Equal(800, Fwb);
+		Assert.Equal(("月卡剩余30天", "领取"), (Fixture.Label(ResBuy + "Move/Itmes/0/name"), Fixture.Label(ResBuy + "Move/Itmes/0/BtnGet/Label")));
+
 		Fixture.Click(ResBuy + "Move/Itmes/0/BtnGet");
 		Fixture.Wait(0.5f);
-		Assert.Equal(600, Fwb);
+		Assert.Single(Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_MCReward));
+		Assert.Equal(900, Fwb);
 		Assert.Equal("今日已领取", Fixture.Label(ResBuy + "Move/Itmes/0/BtnGet/Label"));
 
 		Fixture.Click(ResBuy + "FirstRecharge/BtnGetRew");
 		Fixture.Wait(0.5f);
 		Assert.Single(Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_FirstRushReward));
-		Assert.Equal((700, 25000), (Fwb, JalralinAccount.Manager().mj));
+		Assert.Equal((1000, 25000), (Fwb, JalralinAccount.Manager().mj));
 		Assert.Null(Fixture.Label(ResBuy + "FirstRecharge/BtnGetRew/Label"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
