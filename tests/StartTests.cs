@@ -108,7 +108,12 @@ public class StartTests
 	[Fact]
 	public void PushedFriendRequestReachesFriendDataAndTheMainWindow()
 	{
-		Fixture.StartAndLogin();
+		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply
+		{
+			Op = (byte)TEOperationCode.FriendAction,
+			Code = 1,
+			Params = { { (byte)TEPublicParamCode.ObjectData, "{\"FriendList\":[],\"GiftList\":[]}" } }
+		}));
 		Assert.False(Fixture.Show("Main_UI").Contains("Noti"));
 		GameServerStandIn.Push((byte)TEEventCode.FriendAsk, new Dictionary<byte, object>
 		{
@@ -124,7 +129,7 @@ public class StartTests
 	public void LoginOnAnotherDeviceLeadsBackToTheLoginWindow()
 	{
 		Fixture.StartAndLogin();
-		int buildings = TESceneMagBase.GetManager().GetScene().childCount;
+		int cityObjects = TESceneMagBase.GetManager().GetScene().childCount;
 		GameServerStandIn.Push((byte)TEEventCode.InOtherClient, null);
 		Fixture.Wait(0.5f);
 		Assert.Equal(TELocalization.Localize("UILogin", "3"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
@@ -134,7 +139,7 @@ public class StartTests
 		Assert.Equal(TESceneMagBase.SceneState.Starting, TESceneMagBase.GetManager().state);
 		Fixture.Login();
 		Assert.Equal("Tester", Fixture.Label("Main_UI/MainUI/Top/Name"));
-		Assert.Equal(buildings, TESceneMagBase.GetManager().GetScene().childCount);
+		Assert.Equal(cityObjects, TESceneMagBase.GetManager().GetScene().childCount);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }
