@@ -351,6 +351,24 @@ public class EconomyTests
 	}
 
 	[Fact]
+	public void GuildHallShopTabExchangesFlags()
+	{
+		LoginWith(login => login["2"][17] = 90);
+		EnterBuilding("n3");
+		Fixture.Click("Faction_FChatRoom/Camera/Tabs/BtnShop");
+		Fixture.Wait(0.1f);
+		const string item = "Faction_FChatRoom/Camera/Shop/Wrap/0/";
+		Assert.Equal(("[ffffff]铁盔", "50"), (Fixture.Label(item + "Name"), Fixture.Label(item + "Need")));
+		Fixture.Click("Faction_FChatRoom/Camera/Shop/Wrap/0");
+		Fixture.Wait(0.5f);
+		Assert.Equal(901, Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_ExchangeEquip).Single().Parameters[15]);
+		Assert.Equal("40", Fixture.Label("Faction_FChatRoom/Camera/Info/Flag"));
+		Assert.Equal(51, BagInfo.Manage().FindGoodsListByID(1, 2001).Last().GMID);
+		Assert.Equal("[ffffff]铁盔", Fixture.Label(item + "Name"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void VipWindowLeadsToTheVipCardsAndShowsThePaidDays()
 	{
 		Fixture.StartAndLogin(() => Reply(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB, 1,
