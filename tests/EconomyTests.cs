@@ -376,8 +376,8 @@ public class EconomyTests
 		Fixture.Click("Main_UI/MainUI/Top/BtnVip");
 		Fixture.Wait(0.5f);
 		Assert.Equal("您还不是VIP", Fixture.Label("VIP_VIPUINew/Camera/Layer1/VipData/Label_NotVip"));
-		Assert.Equal("每日赠送符石\n扫荡\n好友上限\n产量加成\n体力上限\n掠夺刷新\n购买体力\n魔晶兑换次数\n", Fixture.Label("VIP_VIPUINew/Camera/VipList/Items/0/Labels/left_lbl"));
-		Assert.Equal("10符石\n\n+5\n+5%\n+10\n1次\n1次\n+1\n", Fixture.Label("VIP_VIPUINew/Camera/VipList/Items/0/Labels/right_lbl"));
+		Assert.Equal("每日赠送符石\n稀有掉落\n扫荡\n好友上限\n掠夺加成\n产量加成\n体力上限\n掠夺刷新\n购买体力\n魔晶兑换次数\n免费改名\n", Fixture.Label("VIP_VIPUINew/Camera/VipList/Items/1/Labels/left_lbl"));
+		Assert.Equal("20符石\n\n\n+10\n+5%\n+10%\n+20\n2次\n2次\n+2\n1次\n", Fixture.Label("VIP_VIPUINew/Camera/VipList/Items/1/Labels/right_lbl"));
 		Fixture.Click("VIP_VIPUINew/Camera/Layer1/VipData/VipExp/BuyVip_btn");
 		Fixture.Wait(0.5f);
 		Assert.Null(Fixture.Label("VIP_VIPUINew/Camera/Layer1/VipData/Label_NotVip"));

@@ -7,7 +7,31 @@ public class TEServerTimer
 
 	int _record = 0;
 	float _recordLocal = 0;
-	Clock _clock = null;
+	Clock _clock;
+
+	//the countdowns that follow the server clock, once a second
+	class Clock : MonoBehaviour
+	{
+		void Start()
+		{
+			InvokeRepeating("Tick", 1f, 1f);
+		}
+
+		void Tick()
+		{
+			MJManager.GetManager().refreshMjUpTime();
+			TEHeroManger.getInstance().refreshHeroTrainedTime();
+			if (MagicPotionUI.m_Instance != null && MagicPotionUI.m_Instance.gameObject.activeSelf)
+			{
+				MagicPotionUI.m_Instance.refrshLBTime();
+			}
+			Transform secret = TESceneMagBase.GetManager().FindUI("Smithy_Secret");
+			if (secret != null && secret.gameObject.activeSelf)
+			{
+				secret.GetComponent<Smith_Secret>().EquipTimeRefresh();
+			}
+		}
+	}
 
 	//the unix time of the start of the server's day, and its day of the week, at login
 	public int TodayRecord = 0;
@@ -41,29 +65,5 @@ public class TEServerTimer
 	public int CurrentRecordLocal()
 	{
 		return _record + (int)(Time.realtimeSinceStartup - _recordLocal);
-	}
-
-	//the clock's tick, once a second: heroes in training, the potion being brewed, the crystal mine's upgrade, the merchant's next free refresh
-	class Clock : MonoBehaviour
-	{
-		void Start()
-		{
-			InvokeRepeating("Tick", 1f, 1f);
-		}
-
-		void Tick()
-		{
-			TEHeroManger.getInstance().refreshHeroTrainedTime();
-			MJManager.GetManager().refreshMjUpTime();
-			if (MagicPotionUI.m_Instance != null && MagicPotionUI.m_Instance.gameObject.activeSelf)
-			{
-				MagicPotionUI.m_Instance.refrshLBTime();
-			}
-			Transform secret = TESceneMagBase.GetManager().FindUI("Smithy_Secret");
-			if (secret != null && secret.gameObject.activeSelf)
-			{
-				secret.GetComponent<Smith_Secret>().EquipTimeRefresh();
-			}
-		}
 	}
 }
