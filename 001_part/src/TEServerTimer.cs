@@ -25,6 +25,11 @@ public class TEServerTimer
 			{
 				MagicPotionUI.m_Instance.refrshLBTime();
 			}
+			Transform secret = TESceneMagBase.GetManager().FindUI("Smithy_Secret");
+			if (secret != null && secret.gameObject.activeSelf)
+			{
+				secret.GetComponent<Smith_Secret>().EquipTimeRefresh();
+			}
 		}
 	}
 
