@@ -1,5 +1,4 @@
 using System;
-using Object = UnityEngine.Object;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -9,6 +8,7 @@ using ExitGames.Client.Photon;
 using TEProtocol;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 //the hero side of the city: potion lab, training ground, level gifts, rune stone, spar and heroes' managers
 public class HeroesTests
@@ -31,16 +31,12 @@ public class HeroesTests
 	}
 
 	//logs in with the host's login data changed by change
-	static void LoginWith(Action<JsonNode> change, Action before = null)
+	static void LoginWith(Action<JsonNode> change)
 	{
 		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
 		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
 		change(login);
-		Fixture.StartAndLogin(() =>
-		{
-			GameServerStandIn.AddReply(new GameServerStandIn.Reply { Op = (byte)TEOperationCode.UserLogin, Code = 1, Params = { { 0, login.ToJsonString() } } });
-			before?.Invoke();
-		});
+		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply { Op = (byte)TEOperationCode.UserLogin, Code = 1, Params = { { 0, login.ToJsonString() } } }));
 	}
 
 	//the archer (102) trains at the training ground (GMID 13) from 100 s before login until end s after it
@@ -52,11 +48,6 @@ public class HeroesTests
 		archer[7] = now - 100;
 		archer[8] = now + end;
 		archer[9] = now - 100;
-	}
-
-	static void OpenLab()
-	{
-		Enter("f4");
 	}
 
 	//the texts flying on the screen now
@@ -82,7 +73,7 @@ public class HeroesTests
 	public void PotionLabListsRecipesAndTheBag()
 	{
 		Fixture.StartAndLogin();
-		OpenLab();
+		Enter("f4");
 		Assert.Equal("[3ce63c]升级药剂配方", Fixture.Label(Lab + "SecondLayer/PaperScroll/UIGrid/0/Name"));
 		Assert.Equal("[3ce63c]升级药剂配方", Fixture.Label(Lab + "ZLayer5/SelectData/Name"));
 		Fixture.Click(Lab + "SecondLayer/PaperScroll/UIGrid/1");
@@ -98,7 +89,7 @@ public class HeroesTests
 	public void BrewingChargesMjShowsTheTimeLeftAndCancelGivesHalfBack()
 	{
 		Fixture.StartAndLogin();
-		OpenLab();
+		Enter("f4");
 		Brew();
 		Assert.Equal(11, Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Build).Single()[(byte)TEPublicParamCode.GMID]);
 		Assert.Equal(17000, JalralinAccount.Manager().mj);
@@ -117,7 +108,7 @@ public class HeroesTests
 	public void SpeedUpChargesFwbAndTheCollectedPotionIsInTheBag()
 	{
 		Fixture.StartAndLogin();
-		OpenLab();
+		Enter("f4");
 		Brew();
 		Fixture.Wait(1f);
 		int cost = int.Parse(Fixture.Label(Lab + "ThreeLayer/InTrained/speed/Label"));
@@ -141,7 +132,7 @@ public class HeroesTests
 	public void LevelPotionOnAHeroRaisesItsLevelAndEmptiesTheSlot()
 	{
 		Fixture.StartAndLogin();
-		OpenLab();
+		Enter("f4");
 		UseBagPotion(0);
 		Assert.Equal("药剂效果：英雄等级提升1级", Fixture.Label(Lab + "ZLayer2/Des/potionEffect"));
 		MyHeroInfo archer = JalralinConfig.shared.GetHeroInfoWithGMID(102);
@@ -159,7 +150,7 @@ public class HeroesTests
 	public void LevelPotionIsRefusedForAHeroAtThePlayersLevel()
 	{
 		Fixture.StartAndLogin();
-		OpenLab();
+		Enter("f4");
 		UseBagPotion(0);
 		MyHeroInfo knight = JalralinConfig.shared.GetHeroInfoWithGMID(101);
 		Fixture.Click(Lab + "ZLayer2/PotionScroll/UIGrid/" + JalralinConfig.shared.GetHeroInfo().IndexOf(knight));
@@ -174,7 +165,7 @@ public class HeroesTests
 	public void WeaponPotionIsPreviewedInTheItemDetailsAndEnchantsTheEquipment()
 	{
 		Fixture.StartAndLogin();
-		OpenLab();
+		Enter("f4");
 		UseBagPotion(1);
 		Assert.Equal("为[ffffff][铁盔][ffffff]附加攻击+5%", Fixture.Label(Lab + "ZLayer3/SecondRoot/Des"));
 		Fixture.Click(Lab + "ZLayer3/SecondRoot/BtnPreview");
@@ -197,7 +188,7 @@ public class HeroesTests
 	{
 		LoginWith(login => ArcherTraining(login, 1000));
 		MyHeroInfo archer = JalralinConfig.shared.GetHeroInfoWithGMID(102);
-		OpenLab();
+		Enter("f4");
 		UseBagPotion(2);
 		Assert.Equal("[3c8cff]训练加速药剂", Fixture.Label(Lab + "ZLayer4/Name"));
 		Fixture.Click(Lab + "ZLayer4/BtnSure");
@@ -231,7 +222,7 @@ public class HeroesTests
 	public void SellingAPotionAsksFirstThenRefundsItsCost()
 	{
 		Fixture.StartAndLogin();
-		OpenLab();
+		Enter("f4");
 		Fixture.Click(Lab + "FirstLayer/BagScroll/UIGrid/0");
 		Assert.Equal("+3000", Fixture.Label(Lab + "InfoLayer/InfoBG/Data/Build/removeMenu/Cost"));
 		Fixture.Click(Lab + "InfoLayer/InfoBG/Data/Build/removeMenu");
@@ -249,7 +240,7 @@ public class HeroesTests
 	public void BrewingWithoutMoneyChargesAndSendsNothing()
 	{
 		Fixture.StartAndLogin();
-		OpenLab();
+		Enter("f4");
 		JalralinAccount.Manager().mj = 100;
 		JalralinAccount.Manager().fwb = 0;
 		Brew();
@@ -265,7 +256,7 @@ public class HeroesTests
 	public void SpeedUpWithoutFwbChargesAndSendsNothing()
 	{
 		Fixture.StartAndLogin();
-		OpenLab();
+		Enter("f4");
 		Brew();
 		JalralinAccount.Manager().fwb = 0;
 		Fixture.Click(Lab + "ThreeLayer/InTrained/speed");
@@ -280,7 +271,7 @@ public class HeroesTests
 	public void BrewingShortOfMjExchangesFwbForTheRestOnce()
 	{
 		Fixture.StartAndLogin();
-		OpenLab();
+		Enter("f4");
 		JalralinAccount.Manager().mj = 1000;
 		Brew();
 		Assert.Equal(string.Format(TELocalization.Localize("MoneyManager", "1"), 4), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
