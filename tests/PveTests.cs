@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using EldaTix;
 using ExitGames.Client.Photon;
 using TEProtocol;
@@ -10,6 +13,25 @@ public class PveTests
 	const string Map = "CheckpointUI_CheckpointUI/";
 	const string Stage = Map + "3dCamera/parent/SecondLayer/";
 	const string Frame = Stage + "right_content/dot/frame/";
+
+	//logs in with the host's login JSON changed by change (the player record is "2", the fight record "11")
+	static void LoginWith(Action<JsonNode> change)
+	{
+		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
+		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
+		change(login);
+		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply
+		{
+			Op = (byte)TEOperationCode.UserLogin,
+			Code = 1,
+			Params = { { (byte)TEPublicParamCode.ObjectData, login.ToJsonString() } }
+		}));
+	}
+
+	static string FlyText()
+	{
+		return Fixture.Show("TESceneMain/wait_ChrysanthemumUI/Camera/Anchor");
+	}
 
 	//the hub from the main window, then one of its buttons
 	static void OpenFromHub(string button)
@@ -71,5 +93,92 @@ public class PveTests
 		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
 		Assert.Equal(1001, TESceneMagBase.GetManager().GetFubenID());
 		Assert.True(FightManger.getInstance().IsBattleServered);
+	}
+
+	const string Raids = Map + "3dCamera/parent/Raids/PanelRaids/";
+
+	[Fact]
+	public void SweepRunsTheChosenCountEveryFewSecondsAndListsEachResult()
+	{
+		Fixture.StartAndLogin();
+		OpenStage(0);
+		Fixture.Click(Frame + "BtnRaids");
+		Assert.Equal("扫荡", Fixture.Label(Raids + "LabelTitle"));
+		Assert.Equal("2", Fixture.Label(Raids + "Before/Input/Label"));
+		Fixture.Click(Raids + "Before/Btn+");
+		Fixture.Click(Raids + "Before/Btn+");
+		Fixture.Click(Raids + "Before/Btn-");
+		Assert.Equal("3", Fixture.Label(Raids + "Before/Input/Label"));
+		Assert.Equal("消耗体力: 3/10", Fixture.Label(Raids + "Before/LabelJuan"));
+
+		Fixture.Click(Raids + "BG/BtnStar");
+		Assert.Equal("停止扫荡", Fixture.Label(Raids + "BG/BtnStar/Label"));
+		Assert.Equal("剩余3次", Fixture.Label(Raids + "After/LabelSurplus"));
+		Fixture.Wait(0.5f);
+		Assert.Empty(Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_RaidBattle));
+		Fixture.Wait(0.7f);
+		var raid = Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_RaidBattle).Single();
+		Assert.Equal(1001, raid.Parameters[(byte)TEVisitParamCode.visitID]);
+		Assert.Equal("剩余2次", Fixture.Label(Raids + "After/LabelSurplus"));
+		string row = Fixture.Show(Raids + "After/Items/0");
+		Assert.Contains("LabelName: [ffffff]魔晶", row);
+		Assert.Contains("LabelGNum: x200", row);
+		Fixture.Wait(4);
+		Assert.Equal(3, Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_RaidBattle).Length);
+		Assert.Equal("扫荡完成", Fixture.Label(Raids + "After/LabelSurplus"));
+		Assert.Equal(7, FightManger.getInstance().FightData.Strength);
+		Assert.Equal(20600, JalralinAccount.Manager().mj);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void SweepOfATwoStarStageNeedsVipThreeFromTheLogin()
+	{
+		Fixture.StartAndLogin();
+		OpenStage(1);
+		Fixture.Click(Frame + "BtnRaids");
+		Assert.Contains("三星通关或VIP3以上才能扫荡", FlyText());
+		Assert.DoesNotContain("PanelRaids", Fixture.Show(Map + "3dCamera/parent"));
+
+		LoginWith(login => login["2"][22] = 3);
+		OpenStage(1);
+		Fixture.Click(Frame + "BtnRaids");
+		Assert.Equal("扫荡", Fixture.Label(Raids + "LabelTitle"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	const string Chests = "CheckpointUI_starReward/Camera/RewardList/UIGrid/";
+
+	[Fact]
+	public void StarChestWithEnoughStarsIsClaimedOnce()
+	{
+		LoginWith(login => login["10"][2] = "3|3|3|3|3|0");
+		OpenFromHub("CheckpointUI/CheckpointUI");
+		Fixture.Click(Map + "Camera/TR/IconN");
+		Assert.Equal("15/15", Fixture.Label(Chests + "0/Progress"));
+		Assert.Equal("15/45", Fixture.Label(Chests + "1/Progress"));
+		Assert.Equal("X20", Fixture.Label(Chests + "0/RewardItem/0/Num"));
+		Fixture.Click(Chests + "0/Btn");
+		var claim = Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_PveGetReward).Single();
+		Assert.Equal(0, claim.Parameters[(byte)TEVisitParamCode.Difficult]);
+		Assert.Equal(15, claim.Parameters[(byte)TEVisitParamCode.Stars]);
+		Fixture.Wait(0.5f);
+		Assert.Equal("已领取", Fixture.Label(Chests + "0/Statue"));
+		Assert.DoesNotContain("Btn", Fixture.Show(Chests + "0"));
+		Assert.Equal(520, JalralinAccount.Manager().fwb);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void StarChestLackingStarsOnlySaysSo()
+	{
+		Fixture.StartAndLogin();
+		OpenFromHub("CheckpointUI/CheckpointUI");
+		Fixture.Click(Map + "Camera/TR/IconN");
+		Assert.Equal("5/15", Fixture.Label(Chests + "0/Progress"));
+		Fixture.Click(Chests + "0/Btn");
+		Assert.Contains("星星数量不足", FlyText());
+		Assert.Empty(Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_PveGetReward));
+		Assert.Empty(EngineLoop.Exceptions);
 	}
 }

@@ -121,7 +121,7 @@ public class FightManger
 		info.BuyTerrace = (int)data[Key(TEFightDataParamCode.BuyTerrace)];
 		info.HeroHandelLevel = (int)data[Key(TEFightDataParamCode.HeroHandleLevel)];
 		info.HeroHandelLevelDBID = info.HeroHandelLevel;
-		info.LastHandeLevel = FightData.LastHandeLevel;
+		info.LastHandeLevel = FightData.LastHandeLevel > 0 ? FightData.LastHandeLevel : info.HeroHandelLevel;
 		info.NextFreeStrength = (int)data[Key(TEFightDataParamCode.NextFreeStrength)];
 		info.UnionMJCostLimit = (int)data[Key(TEFightDataParamCode.UnionMJCostLimit)];
 		info.UnionFwbCostLimit = (int)data[Key(TEFightDataParamCode.UnionFwbCostLimit)];
@@ -275,11 +275,23 @@ public class FightManger
 		FinishMessage = new BattleFinishMessage();
 	}
 
-	//扫荡
+	//扫荡: 成功时扣体力, 奖励(ObjectData [[id, 数量], ..])入账并记入扫荡结果
 	public void sendVisitRaidFinishBattleAction(int levelId, ResponseDelegate callback)
 	{
 		TEServerAPI.VisitRaidBattleAPI(JalralinAccount.Manager().UserID, levelId, delegate(TEOperationCode code, TEResponse response)
 		{
+			if (IsOK(response))
+			{
+				FightData.Strength -= PveDataInfo.Instance().GetPveParam(levelId).strength;
+				BattleFinishInfo info = new BattleFinishInfo();
+				info.isWin = true;
+				JsonData data = ObjectData(response);
+				if (data != null)
+				{
+					info.goodsInfo = ActivityManger.Instance().GetRewardobjectFromServer(data, false, "扫荡", true);
+				}
+				_finishInfoList.Add(info);
+			}
 			if (callback != null)
 			{
 				callback(response);
@@ -297,6 +309,15 @@ public class FightManger
 			if (IsOK(response))
 			{
 				FightData.PveGetReward.Add(difficulty + "_" + starNum);
+				JsonData data = ObjectData(response);
+				if (data != null)
+				{
+					ActivityManger.Instance().GetRewardobjectFromServer(data, true, "评星奖励", true);
+				}
+				if (starRewardUI.m_instance != null)
+				{
+					starRewardUI.m_instance.StarGetrewardCalled();
+				}
 			}
 			else
 			{
