@@ -181,4 +181,38 @@ public class PveTests
 		Assert.Empty(Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_PveGetReward));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
+
+	const string Monsters = "CheckpointUI_MonsterUI/Camera/";
+
+	[Fact]
+	public void StageMonstersAreShownOneByOne()
+	{
+		Fixture.StartAndLogin();
+		OpenStage(0);
+		Fixture.Click(Frame + "BtnSM");
+		Assert.Equal("水晶岛", Fixture.Label(Monsters + "LabelTitle"));
+		Assert.Equal("史莱姆", Fixture.Label(Monsters + "Move/Items/0/LabelName"));
+		Assert.Equal("骨盾: 减少受到的物理伤害", Fixture.Label(Monsters + "Move/Items/1/LabelSkilldes"));
+		Assert.Equal(Color.white, Program.Find(Monsters + "Dot/0").GetComponent<UILabel>().color);
+		Fixture.Click(Monsters + "BtnN");
+		Assert.Equal(Color.white, Program.Find(Monsters + "Dot/1").GetComponent<UILabel>().color);
+		Assert.NotEqual(Color.white, Program.Find(Monsters + "Dot/0").GetComponent<UILabel>().color);
+		Fixture.Click(Monsters + "BtnClose");
+		Assert.Null(TEWindowManager.isOpen(WindowModel.MonsterUI));
+		Fixture.Click(Frame + "BtnGo");
+		Assert.Single(Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_EnterBattle));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void StageRewardItemOpensItsDetails()
+	{
+		Fixture.StartAndLogin();
+		OpenStage(2);
+		Fixture.Click(Stage + "right_content/dot/Scroll/UIGrid/2");
+		Fixture.Wait(0.3f);
+		Assert.NotNull(TEWindowManager.isOpen(WindowModel.Desc_Info));
+		Assert.Equal(2001, ((GoodsInfo)DescInfoUI.s_itemsObject).ID);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
 }

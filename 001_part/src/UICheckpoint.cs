@@ -1866,7 +1866,7 @@ public class UICheckpoint : JalralinUICtrl
     {
         UIButton button = UIButton.current;
         int index = int.Parse(button.name);
-        if (index > _selectedItemsList.Count)
+        if (index >= _selectedItemsList.Count)
         {
             return;
         }

@@ -158,10 +158,12 @@ namespace UnityEngine
 				object del = Activator.CreateInstance(type, target, method);
 				if (arg != null)
 				{
-					//an NGUI EventDelegate's parameter set in the inspector: `node:Method(argNode)`
+					//an NGUI EventDelegate's parameter set in the inspector: `node:Method(argNode)` or `node:Method(argNode.member)`
 					object p = ((Array)type.GetProperty("parameters").GetValue(del)).GetValue(0);
 					var expected = (Type)p.GetType().GetField("expectedType").GetValue(p);
-					p.GetType().GetField("obj").SetValue(p, Convert(expected, arg, root, path));
+					int dot = arg.LastIndexOf('.');
+					if (dot >= 0) p.GetType().GetField("field").SetValue(p, arg.Substring(dot + 1));
+					p.GetType().GetField("obj").SetValue(p, dot >= 0 ? Node(root, arg.Substring(0, dot), false) : Convert(expected, arg, root, path));
 				}
 				return del;
 			}
