@@ -215,4 +215,23 @@ public class PveTests
 		Assert.Equal(2001, ((GoodsInfo)DescInfoUI.s_itemsObject).ID);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
+
+	const string Trial = "HeroHandle_ui/Camera/";
+
+	[Fact]
+	public void HeroTrialShowsItsFloorAndStartsItsFight()
+	{
+		Fixture.StartAndLogin();
+		OpenFromHub("HeroHandle/ui");
+		Assert.Equal("试炼第1层", Fixture.Label(Trial + "LevelData/Title"));
+		Assert.Equal("lv.2", Fixture.Label(Trial + "LevelData/MonsterList/1/LV"));
+		Assert.Equal("魔晶", Fixture.Label(Trial + "LevelData/Reward/RewardItem/UIGrid/0/Name"));
+		Assert.DoesNotContain("MaxLevel", Fixture.Show("HeroHandle_ui"));
+		Fixture.Click(Trial + "LevelData/BtnStartFight");
+		Assert.NotNull(TEWindowManager.isOpen(WindowModel.Loding_UI));
+		Assert.Empty(EngineLoop.Exceptions);
+		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
+		Assert.Equal(-3, TESceneMagBase.GetManager().GetFubenID());
+		Assert.Null(TEWindowManager.isOpen(WindowModel.None));
+	}
 }
