@@ -15,17 +15,21 @@ public class PveTests
 	const string Frame = Stage + "right_content/dot/frame/";
 
 	//logs in with the host's login JSON changed by change (the player record is "2", the fight record "11")
-	static void LoginWith(Action<JsonNode> change)
+	static void LoginWith(Action<JsonNode> change, string replies = null)
 	{
 		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
 		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
 		change(login);
-		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply
+		Fixture.StartAndLogin(() =>
 		{
-			Op = (byte)TEOperationCode.UserLogin,
-			Code = 1,
-			Params = { { (byte)TEPublicParamCode.ObjectData, login.ToJsonString() } }
-		}));
+			if (replies != null) GameServerStandIn.AddReplies(replies);
+			GameServerStandIn.AddReply(new GameServerStandIn.Reply
+			{
+				Op = (byte)TEOperationCode.UserLogin,
+				Code = 1,
+				Params = { { (byte)TEPublicParamCode.ObjectData, login.ToJsonString() } }
+			});
+		});
 	}
 
 	static string FlyText()
@@ -233,5 +237,117 @@ public class PveTests
 		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
 		Assert.Equal(-3, TESceneMagBase.GetManager().GetFubenID());
 		Assert.Null(TEWindowManager.isOpen(WindowModel.None));
+	}
+
+	const string Limited = "Limited_ui/Camera/";
+
+	[Fact]
+	public void LimitedListShowsTriesAndTimesAndStartsTheBoxFight()
+	{
+		Fixture.StartAndLogin();
+		OpenFromHub("Limited/ui");
+		Assert.Equal("x0", Fixture.Label(Limited + "Key/Num"));
+		Assert.Equal("2/2", Fixture.Label(Limited + "Move/Items/0/Num"));
+		Assert.Equal("周一周三周五", Fixture.Label(Limited + "Move/Items/1/Day"));
+		Assert.Equal("0:00-23:30", Fixture.Label(Limited + "Move/Items/2/Day"));
+		Assert.Equal("需要钥匙", Fixture.Label(Limited + "Move/Items/2/Num"));
+		Assert.Equal("x500", Fixture.Label(Limited + "Move/Items/0/Rew/Items/0/Num"));
+		Fixture.Click(Limited + "Move/Items/2/BtnGo");
+		Assert.Contains("钥匙不足", FlyText());
+
+		Fixture.Click(Limited + "Move/Items/0/BtnGo");
+		Assert.NotNull(TEWindowManager.isOpen(WindowModel.Loding_UI));
+		var boxes = LimitActivityInfoMan.Manger().limitMjFight;
+		Assert.InRange(boxes.Count, 2, 3);
+		Assert.All(boxes, b => Assert.Equal((8101001, 1, 100, 500), (b.MonsterId, b.RewardType, b.MinReward, b.MaxReward)));
+		Assert.Equal(boxes.Count, boxes.Select(b => b.MonsterPos).Distinct().Count());
+		Assert.Empty(EngineLoop.Exceptions);
+		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
+		Assert.Equal(-8, TESceneMagBase.GetManager().GetFubenID());
+	}
+
+	[Fact]
+	public void LimitedWithoutTriesBuysOneWithFwbThenFights()
+	{
+		LoginWith(login => { login["11"][28] = "2|2"; login["2"][1] = 50; });
+		OpenFromHub("Limited/ui");
+		Assert.Equal("100", Fixture.Label(Limited + "Move/Items/1/BtnGo/Buy/Num"));
+		Fixture.Click(Limited + "Move/Items/1/BtnGo");
+		Assert.Equal("是否花费100功勋币购买一次挑战次数?", Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Assert.Empty(Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_BuyFubenAtkTimes));
+		Assert.Equal(50, JalralinAccount.Manager().fwb);
+
+		LoginWith(login => login["11"][28] = "2|2");
+		OpenFromHub("Limited/ui");
+		Fixture.Click(Limited + "Move/Items/1/BtnGo");
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Assert.Equal(2, Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_BuyFubenAtkTimes).Single().Parameters[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(400, JalralinAccount.Manager().fwb);
+		Fixture.Wait(0.1f);
+		Assert.Equal(new[] { "1", "1" }, FightManger.getInstance().FightData.ActivityFubenBuy);
+		Assert.Empty(EngineLoop.Exceptions);
+		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
+		Assert.Equal(-9, TESceneMagBase.GetManager().GetFubenID());
+	}
+	const string Boss = "Boss_ui/Camera/Root/";
+
+	[Fact]
+	public void WorldBossIsPolledEveryThreeSecondsAndAttackStartsItsFight()
+	{
+		Fixture.StartAndLogin();
+		OpenFromHub("Limited/ui");
+		Fixture.Click(Limited + "Move/Items/3/BtnGo");
+		Assert.Null(TESceneMagBase.GetManager().GetCurrentScene().transform.Find("Limited_ui"));
+		Fixture.Wait(0.6f);
+		Assert.Single(Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_BossData));
+		Assert.Equal("深渊魔龙", Fixture.Label(Boss + "Boss/Name"));
+		Assert.Equal("75%", Fixture.Label(Boss + "Boss/Blood"));
+		Assert.Equal("我的排名: 2", Fixture.Label(Boss + "My/Ranking"));
+		Assert.Equal("我的伤害: 1K", Fixture.Label(Boss + "My/Hurt"));
+		Assert.Contains("Label: 免费挑战", Fixture.Show(Boss + "Attack"));
+		Fixture.Wait(3);
+		Assert.Equal(2, Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_BossData).Length);
+
+		Fixture.Click(Boss + "Attack/Btn");
+		Assert.Single(Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightStart));
+		Fixture.Wait(0.1f);
+		Assert.NotNull(TEWindowManager.isOpen(WindowModel.Loding_UI));
+		Assert.Empty(EngineLoop.Exceptions);
+		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
+		Assert.Equal(-7, TESceneMagBase.GetManager().GetFubenID());
+		Assert.Null(TEWindowManager.isOpen(WindowModel.BossUI));
+	}
+
+	//the boss data with the player's next free attack 800 s away, and a fight start that costs 20 fwb
+	const string BossCooldown = """
+		{"replies":[{"op":23,"when":{"12":19},"code":1,"params":{"0":"[[\"1735686000\",\"1735743600\",\"9001\",\"0\",\"7_7500_10000_39001\",\"\"],{\"key\":[],\"value\":{}},[1735689000,1735690400,0]]"}},
+		{"op":23,"when":{"12":20},"code":1,"params":{"0":"[0]","3":20}}]}
+		""";
+
+	[Fact]
+	public void WorldBossCooldownIsPaidWithFwbOnlyWhenThereIsEnough()
+	{
+		LoginWith(login => login["2"][1] = 10, BossCooldown);
+		OpenFromHub("Limited/ui");
+		Fixture.Click(Limited + "Move/Items/3/BtnGo");
+		Fixture.Wait(0.6f);
+		Assert.Equal("20", Fixture.Label(Boss + "Attack/Btn/PurchaseAtk/Num"));
+		Assert.Equal("我的排名: 未上榜", Fixture.Label(Boss + "My/Ranking"));
+		Fixture.Click(Boss + "Attack/Btn");
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Assert.Empty(Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightStart));
+		Assert.Equal(10, JalralinAccount.Manager().fwb);
+
+		LoginWith(login => { }, BossCooldown);
+		OpenFromHub("Limited/ui");
+		Fixture.Click(Limited + "Move/Items/3/BtnGo");
+		Fixture.Wait(0.6f);
+		Fixture.Click(Boss + "Attack/Btn");
+		Assert.Single(Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightStart));
+		Fixture.Wait(0.1f);
+		Assert.Equal(480, JalralinAccount.Manager().fwb);
+		Assert.Empty(EngineLoop.Exceptions);
 	}
 }

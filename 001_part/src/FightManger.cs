@@ -389,6 +389,11 @@ public class FightManger
 				return;
 			}
 			worldBossData = ObjectData(response);
+			object cost;
+			if (response.responseData.TryGetValue((byte)TEPublicParamCode.CostFwb, out cost))
+			{
+				JalralinAccount.Manager().UserMjOrFWB(0, -(int)cost, "世界BOSS冷却");
+			}
 			TEWindow win = TEWindowManager.isOpen(WindowModel.BossUI);
 			if (win != null)
 			{
