@@ -239,6 +239,22 @@ public class PveTests
 		Assert.Null(TEWindowManager.isOpen(WindowModel.None));
 	}
 
+	[Fact]
+	public void EmptyTeamIsConfirmedInTheTeamWindowBeforeTheTrialFight()
+	{
+		LoginWith(login => { login["4"][0][10] = "0_0"; login["4"][1][10] = "0_0"; });
+		OpenFromHub("HeroHandle/ui");
+		Fixture.Click(Trial + "LevelData/BtnStartFight");
+		Assert.Equal("出战阵容", Fixture.Label("EditUI_EditHero/Camera/Title"));
+		Assert.Null(TEWindowManager.isOpen(WindowModel.Loding_UI));
+		Fixture.Click("EditUI_EditHero/Camera/BtnFight");
+		Assert.Null(TEWindowManager.isOpen(WindowModel.EditHero));
+		Assert.NotNull(TEWindowManager.isOpen(WindowModel.Loding_UI));
+		Assert.Empty(EngineLoop.Exceptions);
+		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
+		Assert.Equal(-3, TESceneMagBase.GetManager().GetFubenID());
+	}
+
 	const string Limited = "Limited_ui/Camera/";
 
 	[Fact]
@@ -348,6 +364,24 @@ public class PveTests
 		Assert.Single(Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightStart));
 		Fixture.Wait(0.1f);
 		Assert.Equal(480, JalralinAccount.Manager().fwb);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+	const string Guide = "Guide_ui/Camera/Section/root/";
+
+	[Fact]
+	public void FirstStageTutorialLeadsFromTheIslandToTheFight()
+	{
+		LoginWith(login => login["2"][18] = "");
+		OpenFromHub("CheckpointUI/CheckpointUI");
+		Assert.Equal("这里是水晶岛, 点击岛屿可以看到它的关卡", Fixture.Label(Guide + "Kind1/root/Info/Chat/Label"));
+		Fixture.Click(Guide + "Kind1/Press");
+		Fixture.Click(Map + "Camera/PanelScrollView/Items/0");
+		Assert.Equal("第2关", Fixture.Label(Frame + "level_name"));
+		Assert.DoesNotContain("Kind1", Fixture.Show("Guide_ui"));
+		Assert.Empty(Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_EnterBattle));
+		Fixture.Click(Guide + "Kind4/dianji");
+		var enter = Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_EnterBattle).Single();
+		Assert.Equal(1, enter.Parameters[(byte)TEVisitParamCode.visitID]);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }
