@@ -60,7 +60,7 @@ public class StartTests
 		Assert.Equal((false, 5), (knight.IsLock, knight.Level));
 		Assert.True(JalralinConfig.shared.GetHeroInfoWithGMID(103).IsLock);
 		Assert.Equal(2001, BagInfo.Manage().GetKindAllGoods(1).Single().ID);
-		Assert.Equal(3, BuildingGM.Manager()._FuncBuildings.Count + BuildingGM.Manager()._ProBuildings.Count);
+		Assert.Equal(13, BuildingGM.Manager()._FuncBuildings.Count + BuildingGM.Manager()._ProBuildings.Count);
 
 		GameServerStandIn.Drop();
 		Fixture.RunUntil(() => JalralinAccount.Manager().fwb == 800);
@@ -133,7 +133,7 @@ public class StartTests
 		Assert.Equal(TESceneMagBase.SceneState.Starting, TESceneMagBase.GetManager().state);
 		Fixture.Login();
 		Assert.Equal("Tester", Fixture.Label("Main_UI/MainUI/Top/Name"));
-		Assert.Equal(3, TESceneMagBase.GetManager().GetScene().childCount);
+		Assert.Equal(16, TESceneMagBase.GetManager().GetScene().GetComponentsInChildren<JalralinModel>().Length);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }
