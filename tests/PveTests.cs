@@ -240,6 +240,16 @@ public class PveTests
 	}
 
 	[Fact]
+	public void HeroTrialPastTheLastFloorShowsItIsAllDone()
+	{
+		LoginWith(login => login["11"][17] = 251);
+		OpenFromHub("HeroHandle/ui");
+		Assert.Equal("已通过全部试炼", Fixture.Label(Trial + "MaxLevel/Label"));
+		Assert.DoesNotContain("LevelData", Fixture.Show("HeroHandle_ui"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void EmptyTeamIsConfirmedInTheTeamWindowBeforeTheTrialFight()
 	{
 		LoginWith(login => { login["4"][0][10] = "0_0"; login["4"][1][10] = "0_0"; });
