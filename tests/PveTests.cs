@@ -228,7 +228,7 @@ public class PveTests
 		Fixture.StartAndLogin();
 		OpenFromHub("HeroHandle/ui");
 		Assert.Equal("试炼第1层", Fixture.Label(Trial + "LevelData/Title"));
-		Assert.Equal("lv.2", Fixture.Label(Trial + "LevelData/MonsterList/1/LV"));
+		Assert.Equal("lv.2", Fixture.Label(Trial + "LevelData/MonsterList/0/LV"));
 		Assert.Equal("魔晶", Fixture.Label(Trial + "LevelData/Reward/RewardItem/UIGrid/0/Name"));
 		Assert.DoesNotContain("MaxLevel", Fixture.Show("HeroHandle_ui"));
 		Fixture.Click(Trial + "LevelData/BtnStartFight");
@@ -236,7 +236,8 @@ public class PveTests
 		Assert.Empty(EngineLoop.Exceptions);
 		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
 		Assert.Equal(-3, TESceneMagBase.GetManager().GetFubenID());
-		Assert.Null(TEWindowManager.isOpen(WindowModel.None));
+		Assert.Null(TESceneMagBase.GetManager().FindUI("HeroHandle_ui"));
+		Assert.Null(TESceneMagBase.GetManager().FindUI("FightEnter_ui"));
 	}
 
 	[Fact]
