@@ -215,8 +215,7 @@ public class PveTests
 		OpenStage(2);
 		Fixture.Click(Stage + "right_content/dot/Scroll/UIGrid/2");
 		Fixture.Wait(0.3f);
-		Assert.NotNull(TEWindowManager.isOpen(WindowModel.Desc_Info));
-		Assert.Equal(2001, ((GoodsInfo)DescInfoUI.s_itemsObject).ID);
+		Assert.Equal("[ffffff]铁盔", Fixture.Label("DescInfo_DescInfoUI/Camera/Info/Name"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
