@@ -117,6 +117,32 @@ public class UIMain : JalralinUICtrl
 		SetActive(_friendNoti, friends.GetUnReadChatCount() > 0 || friends.GetApplyAgift().Count > 0 || friends.GetFriend(false).Exists(f => f.GiveEquipCount > 0));
 	}
 
+	//下方菜单: 商店, 联盟商店; 上方: 充值, VIP
+	public void BtnShop()
+	{
+		OpenWindow("Shop/ShopUI");
+	}
+
+	public void BtnFactionShop()
+	{
+		OpenWindow("Faction/FactionShop");
+	}
+
+	public void BtnResBuy()
+	{
+		OpenWindow("ResBuy/UIResBuy");
+	}
+
+	public void BtnVip()
+	{
+		OpenWindow("VIP/VIPUINew");
+	}
+
+	private static void OpenWindow(string path)
+	{
+		EldaTix.TEWindowManager.OpenWindow(null, path, TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
+	}
+
 	public void showStrengthTips(bool show)
 	{
 		SetActive(_strengthTips, show);
@@ -139,6 +165,22 @@ public class UIMain : JalralinUICtrl
 	public void SetOtherMenu(bool show)
 	{
 		SetActive(_otherMenu, show);
+	}
+
+	//每日答题, 幸运轮盘, GM工具
+	public void BtnQandA()
+	{
+		EldaTix.TEWindowManager.OpenWindow(null, "QandA/ui", TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
+	}
+
+	public void BtnRotary()
+	{
+		EldaTix.TEWindowManager.OpenWindow(null, "Rotary/ui", TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
+	}
+
+	public void BtnAdmin()
+	{
+		EldaTix.TEWindowManager.OpenWindow(null, "Admin/ui", TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
 	}
 
 	//收起更多菜单, 不影响下方菜单
