@@ -59,7 +59,7 @@ namespace UnityEngine
 				if (!Invokes.Contains(t)) continue;
 				if (t.repeat > 0) t.at += t.repeat; else Invokes.Remove(t);
 				if (t.owner.destroyed) Invokes.Remove(t);
-				else if (t.owner.go.activeInHierarchy && !Messages.Call(t.owner, t.name, null)) Debug.LogError("Trying to Invoke method: " + t.name + " couldn't be called.");
+				else if (!Messages.Call(t.owner, t.name, null)) Debug.LogError("Trying to Invoke method: " + t.name + " couldn't be called.");
 			}
 			foreach (var c in Coroutines.ToList()) if (!c.done && !(c.wait is WaitForEndOfFrame) && Ready(c)) Resume(c);
 			Each("LateUpdate");
