@@ -21,12 +21,17 @@ public static class Program
 		{ "hold", (arg, output) => Hold(arg, output) },
 		{ "show", (arg, output) => Show(arg, output) },
 		{ "key", (arg, output) => Key(arg, output) },
+		{ "drag", (arg, output) => Drag(arg, output) },
 	};
+
+	//the PHP stand-in's answers (a path from the repository's root, as the replies file's)
+	public const string PhpReplies = "stubs/PhpServer/replies.json";
 
 	public static int Main(string[] args)
 	{
 		GameServerStandIn.LoadReplies(args[0]);
 		PhpServerStandIn.Start();
+		if (File.Exists(PhpReplies)) PhpServerStandIn.LoadReplies(PhpReplies);
 		EngineLoop.BasePath = Path.Combine(AppContext.BaseDirectory, "PlayerData");
 		StartScene();
 		return Run(Console.In, Console.Out);
@@ -106,6 +111,15 @@ public static class Program
 			held += EngineLoop.FrameTime;
 		}
 		EasyTouch.LongTap(go, held, true);
+	}
+
+	//a one-finger drag on the scene object at path by dx, dy screen pixels
+	static void Drag(string arg, TextWriter output)
+	{
+		string[] parts = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		GameObject go = parts.Length == 3 ? Find(parts[0]) : null;
+		if (go == null) output.WriteLine("not found: " + arg);
+		else EasyTouch.Drag(go, new Vector2(float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture)));
 	}
 
 	static void Type(string arg, TextWriter output)

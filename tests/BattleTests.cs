@@ -89,7 +89,8 @@ public class BattleTests
 
 		Fixture.Command("hold Fight/Left/h2 1");
 		Assert.Equal("弓手", Fixture.Label(Hud + "Panel/HeroInfo/Name"));
-		Assert.Equal("480/480", Fixture.Label(Hud + "Panel/HeroInfo/Life"));
+		JalralinBtLogicCharactor archer = Unit("Fight/Left/h2");
+		Assert.Equal(archer.life + "/" + archer.btNode.maxLife, Fixture.Label(Hud + "Panel/HeroInfo/Life"));
 
 		Fixture.Click(Hud + "Panel/BtnNextTurn");
 		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/OpState") == "敌方回合");

@@ -139,6 +139,7 @@ public class TESceneMagBase : MonoBehaviour
 			fubenID = id;
 			ShowMainUI(false);
 			ShowCity(false);
+			TEMusicManger.Instance().addFightMusic();
 			GameObject prefab = Resources.Load("Fight/Battle", typeof(GameObject)) as GameObject;
 			fightRoot = (GameObject)Instantiate(prefab);
 			fightRoot.name = "Fight";
@@ -150,6 +151,18 @@ public class TESceneMagBase : MonoBehaviour
 		else
 		{
 			fubenID = 0;
+			if (JalralinPlayerCtrl.shared != null)
+			{
+				JalralinPlayerCtrl.shared.SetBuildEffect();
+			}
+			if (newState == SceneState.Starting)
+			{
+				TEMusicManger.AddLoadInMusic();
+			}
+			else
+			{
+				TEMusicManger.Instance().addBGMusic("Normal", true);
+			}
 			//战斗后回到一直在的主城: 没有要加载的
 			if (oldState == SceneState.Fight && newState == SceneState.MyCity)
 			{

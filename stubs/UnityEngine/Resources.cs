@@ -70,7 +70,7 @@ namespace UnityEngine
 					{
 						var t = FindType(name);
 						if (t == null || !typeof(Component).IsAssignableFrom(t)) throw new InvalidDataException("View " + path + ": no component type " + name);
-						if (t != typeof(Transform) && node.GetComponent(t) == null) node.AddRaw(t);
+						if (t != typeof(Transform) && node.GetComponent(t) == null) GC.SuppressFinalize(node.AddRaw(t)); //a view's scripts never run, nor their finalizers
 					}
 			}
 			foreach (var line in fields)
@@ -137,7 +137,7 @@ namespace UnityEngine
 			}
 			if (type.IsEnum) return Enum.Parse(type, value, true);
 			if (type == typeof(bool)) return bool.Parse(value);
-			if (type == typeof(LayerMask)) return (LayerMask)int.Parse(value);
+			if (type == typeof(LayerMask)) return (LayerMask)int.Parse(value, CultureInfo.InvariantCulture);
 			if (type.IsPrimitive) return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 			if (type == typeof(Vector2) || type == typeof(Vector3) || type == typeof(Vector4) || type == typeof(Color))
 			{
@@ -159,10 +159,12 @@ namespace UnityEngine
 				object del = Activator.CreateInstance(type, target, method);
 				if (arg != null)
 				{
-					//an NGUI EventDelegate's parameter set in the inspector: `node:Method(argNode)`
+					//an NGUI EventDelegate's parameter set in the inspector: `node:Method(argNode)` or `node:Method(argNode.member)`
 					object p = ((Array)type.GetProperty("parameters").GetValue(del)).GetValue(0);
 					var expected = (Type)p.GetType().GetField("expectedType").GetValue(p);
-					p.GetType().GetField("obj").SetValue(p, Convert(expected, arg, root, path));
+					int dot = arg.LastIndexOf('.');
+					if (dot >= 0) p.GetType().GetField("field").SetValue(p, arg.Substring(dot + 1));
+					p.GetType().GetField("obj").SetValue(p, dot >= 0 ? Node(root, arg.Substring(0, dot), false) : Convert(expected, arg, root, path));
 				}
 				return del;
 			}
