@@ -235,4 +235,53 @@ public class BattleTests
 		Assert.Equal("Tester", Fixture.Label("Main_UI/MainUI/Top/Name"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
+
+	const string TaskWin = "FinishUI_ui/Camera/Layer/";
+
+	//the server's list of tasks with task 5 done, pushed after a fight
+	static void PushFinishedTask()
+	{
+		Assert.True(GameServerStandIn.Push((byte)TEEventCode.BattleFinish, new Dictionary<byte, object> { { 1, "[[5,10001,1,1,1,1,0,1]]" } }));
+		Fixture.RunUntil(() => Fixture.Label(TaskWin + "TitleCon/TaskString") != null);
+	}
+
+	[Fact]
+	public void AFinishedTasksRewardsAreClaimedFromItsWindow()
+	{
+		Fixture.StartAndLogin();
+		PushFinishedTask();
+		Assert.Equal("通关第1关\n", Fixture.Label(TaskWin + "TitleCon/TaskString"));
+		string rewards = Fixture.Show(TaskWin + "RewardCon/RewardList/UIGrid");
+		Assert.Contains("Name: [ffffff]魔晶", rewards);
+		Assert.Contains("Num: X200", rewards);
+		Fixture.Click(TaskWin + "BtnSure");
+		Fixture.RunUntil(() => FinishUI.m_Instance == null);
+		Assert.Equal("5", Sent(TEOperationCode.TaskAction, (int)TETaskParamCode.Task_FinishMutilTask).Single().Parameters[(byte)TEPublicParamCode.ObjectData]);
+		Assert.Equal(20200, JalralinAccount.Manager().mj);
+		Assert.Empty(AchievementData.Manager().SaveTaskData);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ATaskRewardIntoAFullBagIsRefusedWithATip()
+	{
+		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
+		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
+		JsonArray goods = new JsonArray();
+		for (int i = 1; i <= JalralinConfig.shared.MaxBagCount; i++)
+		{
+			JsonNode item = login["1"][0].DeepClone();
+			item[0] = i;
+			goods.Add(item);
+		}
+		login["1"] = goods;
+		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply { Op = 0, Code = 1, Params = { { 0, login.ToJsonString() } } }));
+		PushFinishedTask();
+		Fixture.Click(TaskWin + "BtnSure");
+		Assert.Contains("FlyWord: " + TELocalization.Localize("UIPublic", "92"), Fixture.Show());
+		Assert.Empty(Sent(TEOperationCode.TaskAction, (int)TETaskParamCode.Task_FinishMutilTask));
+		Fixture.Wait(0.5f);
+		Assert.True(FinishUI.m_Instance == null);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
 }

@@ -167,6 +167,7 @@ public class TESceneMagBase : MonoBehaviour
 			if (oldState == SceneState.Fight && newState == SceneState.MyCity)
 			{
 				ClientEvent.singleton().sendEvent(EventId.LoadingStartEnd, new LoadingEndEvent(1, 1));
+				TaskManger.getInstance().ShowFinishedTasks();
 			}
 		}
 	}

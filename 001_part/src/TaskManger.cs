@@ -44,6 +44,23 @@ public class TaskManger
 		{
 			AchievementData.Manager().SaveTaskData.Add(finishList);
 		}
+		ShowFinishedTasks();
+	}
+
+	//在主城时弹出最早一批完成的任务(FinishUI)领取奖励
+	public void ShowFinishedTasks()
+	{
+		TESceneManager manager = TESceneMagBase.GetManager();
+		List<List<TaskInfo>> saved = AchievementData.Manager().SaveTaskData;
+		if (saved.Count == 0 || FinishUI.m_Instance != null || manager == null || manager.state != SceneState.MyCity)
+		{
+			return;
+		}
+		List<TaskInfo> tasks = saved[0];
+		EldaTix.TEWindowManager.OpenWindow(manager.GetCurrentScene(), "FinishUI/ui", TEWindow.WindowLayer.Dialog, delegate(TEWindow win)
+		{
+			win.GetComponent<FinishUI>().refreshTaskListCalled(tasks);
+		}, EldaTix.WindowModel.None);
 	}
 
 	private static bool IsFinish(JsonData task)
@@ -83,6 +100,10 @@ public class TaskManger
 			if (response.responseData.TryGetValue((byte)TEPublicParamCode.ObjectData, out rewards) && rewards is string)
 			{
 				ActivityManger.Instance().GetRewardobjectFromServer(JsonMapper.ToObject((string)rewards), false, "任务奖励", true);
+			}
+			if (FinishUI.m_Instance != null)
+			{
+				TEPublicFunc.CloseWindow(FinishUI.m_Instance.gameObject);
 			}
 		});
 	}
