@@ -262,26 +262,58 @@ public class BattleTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
-	[Fact]
-	public void ATaskRewardIntoAFullBagIsRefusedWithATip()
+	//logs in with the host's login data changed
+	static void StartAndLoginWith(System.Action<JsonNode> change)
 	{
 		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
 		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
-		JsonArray goods = new JsonArray();
-		for (int i = 1; i <= JalralinConfig.shared.MaxBagCount; i++)
-		{
-			JsonNode item = login["1"][0].DeepClone();
-			item[0] = i;
-			goods.Add(item);
-		}
-		login["1"] = goods;
+		change(login);
 		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply { Op = 0, Code = 1, Params = { { 0, login.ToJsonString() } } }));
+	}
+
+	[Fact]
+	public void ATaskRewardIntoAFullBagIsRefusedWithATip()
+	{
+		StartAndLoginWith(login =>
+		{
+			JsonArray goods = new JsonArray();
+			for (int i = 1; i <= JalralinConfig.shared.MaxBagCount; i++)
+			{
+				JsonNode item = login["1"][0].DeepClone();
+				item[0] = i;
+				goods.Add(item);
+			}
+			login["1"] = goods;
+		});
 		PushFinishedTask();
 		Fixture.Click(TaskWin + "BtnSure");
 		Assert.Contains("FlyWord: " + TELocalization.Localize("UIPublic", "92"), Fixture.Show());
 		Assert.Empty(Sent(TEOperationCode.TaskAction, (int)TETaskParamCode.Task_FinishMutilTask));
 		Fixture.Wait(0.5f);
 		Assert.True(FinishUI.m_Instance == null);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void GuildTrainingSpendsCrystalsAndContributionAndTellsTheServer()
+	{
+		const string skill = "Faction_FChatRoom/Camera/Skill/";
+		StartAndLoginWith(login => login["2"][15] = 120);
+		Fixture.Click("n3");
+		Fixture.Wait(1);
+		Fixture.Click("Main_UI/BuildOp/BtnEnter");
+		Fixture.RunUntil(() => Fixture.Label("Faction_FChatRoom/Camera/Members/Grid/0/Name") != null);
+		Fixture.Click("Faction_FChatRoom/Camera/Tabs/BtnSkill");
+		Assert.Equal(new[] { "生命修炼", "防御修炼" }, new[] { Fixture.Label(skill + "Wrap/0/Name"), Fixture.Label(skill + "Wrap/1/Name") });
+		Assert.Equal(("修炼等级: 0/10", "0/30", "生命加成", "20"), (Fixture.Label(skill + "Cur/Lv"), Fixture.Label(skill + "Cur/ProgressText"), Fixture.Label(skill + "Cur/ParamOne/Info"), Fixture.Label(skill + "Cur/ParamOne/Next")));
+
+		Fixture.Click(skill + "Cur/BtnOne");
+		Fixture.Click(skill + "Cur/BtnTen");
+		Fixture.Wait(0.5f);
+		var sent = Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_UpgradeUnionSkill);
+		Assert.Equal(new[] { (1, 1), (1, 10) }, sent.Select(r => ((int)r.Parameters[(byte)TEPublicParamCode.GMID], (int)r.Parameters[(byte)TEPublicParamCode.ObjectData])));
+		Assert.Equal((20000 - 11 * 200, 120 - 11 * 5), (JalralinAccount.Manager().mj, JalralinAccount.Manager().MyInfo.CContribute));
+		Assert.Equal(("修炼等级: 1/10", "25/40", "Lv1"), (Fixture.Label(skill + "Cur/Lv"), Fixture.Label(skill + "Cur/ProgressText"), Fixture.Label(skill + "Wrap/0/Lv")));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }
