@@ -316,4 +316,22 @@ public class BattleTests
 		Assert.Equal(("修炼等级: 1/10", "25/40", "Lv1"), (Fixture.Label(skill + "Cur/Lv"), Fixture.Label(skill + "Cur/ProgressText"), Fixture.Label(skill + "Wrap/0/Lv")));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
+
+	[Fact]
+	public void ARevengeFightOpensWithTheVersusWindowAndTheUnpaidBonus()
+	{
+		Fixture.StartAndLogin();
+		TESceneMagBase.GetManager().RecordPlayer(new PlayerInfo { UserID = 20002, Name = "Alice", Level = 6 });
+		TESceneMagBase.GetManager().RecordVisitData(RivalData());
+		TESceneMagBase.GetManager().LoadSceneByState(TESceneMagBase.SceneState.Fight, -4);
+		Fixture.RunUntil(() => Fixture.Label("FightVS_ui/Camera/Root/Right/Name") != null);
+		Assert.Equal(("Tester", "Lv5", "Alice", "Lv6"), (Fixture.Label("FightVS_ui/Camera/Root/Left/Name"), Fixture.Label("FightVS_ui/Camera/Root/Left/Level"),
+			Fixture.Label("FightVS_ui/Camera/Root/Right/Name"), Fixture.Label("FightVS_ui/Camera/Root/Right/Level")));
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == "1/30");
+		Assert.Null(TEWindowManager.isOpen(WindowModel.FightVS));
+		int wl = new HeroPm(JalralinConfig.shared.GetHeroInfoWithGMID(101)).wl;
+		Assert.False(FightManger.getInstance().getIsCostFwbRevenge);
+		Assert.Equal((int)(wl * 1.02f), Unit("Fight/Left/h1").btNode.BaseP.wl);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
 }
