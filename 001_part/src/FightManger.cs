@@ -121,7 +121,7 @@ public class FightManger
 		info.BuyTerrace = (int)data[Key(TEFightDataParamCode.BuyTerrace)];
 		info.HeroHandelLevel = (int)data[Key(TEFightDataParamCode.HeroHandleLevel)];
 		info.HeroHandelLevelDBID = info.HeroHandelLevel;
-		info.LastHandeLevel = FightData.LastHandeLevel;
+		info.LastHandeLevel = FightData.LastHandeLevel > 0 ? FightData.LastHandeLevel : info.HeroHandelLevel;
 		info.NextFreeStrength = (int)data[Key(TEFightDataParamCode.NextFreeStrength)];
 		info.UnionMJCostLimit = (int)data[Key(TEFightDataParamCode.UnionMJCostLimit)];
 		info.UnionFwbCostLimit = (int)data[Key(TEFightDataParamCode.UnionFwbCostLimit)];
@@ -350,11 +350,23 @@ public class FightManger
 		}, WindowModel.None);
 	}
 
-	//扫荡
+	//扫荡: 成功时扣体力, 奖励(ObjectData [[id, 数量], ..])入账并记入扫荡结果
 	public void sendVisitRaidFinishBattleAction(int levelId, ResponseDelegate callback)
 	{
 		TEServerAPI.VisitRaidBattleAPI(JalralinAccount.Manager().UserID, levelId, delegate(TEOperationCode code, TEResponse response)
 		{
+			if (IsOK(response))
+			{
+				FightData.Strength -= PveDataInfo.Instance().GetPveParam(levelId).strength;
+				BattleFinishInfo info = new BattleFinishInfo();
+				info.isWin = true;
+				JsonData data = ObjectData(response);
+				if (data != null)
+				{
+					info.goodsInfo = ActivityManger.Instance().GetRewardobjectFromServer(data, false, "扫荡", true);
+				}
+				_finishInfoList.Add(info);
+			}
 			if (callback != null)
 			{
 				callback(response);
@@ -372,6 +384,15 @@ public class FightManger
 			if (IsOK(response))
 			{
 				FightData.PveGetReward.Add(difficulty + "_" + starNum);
+				JsonData data = ObjectData(response);
+				if (data != null)
+				{
+					ActivityManger.Instance().GetRewardobjectFromServer(data, true, "评星奖励", true);
+				}
+				if (starRewardUI.m_instance != null)
+				{
+					starRewardUI.m_instance.StarGetrewardCalled();
+				}
 			}
 			else
 			{
@@ -443,6 +464,11 @@ public class FightManger
 				return;
 			}
 			worldBossData = ObjectData(response);
+			object cost;
+			if (response.responseData.TryGetValue((byte)TEPublicParamCode.CostFwb, out cost))
+			{
+				JalralinAccount.Manager().UserMjOrFWB(0, -(int)cost, "世界BOSS冷却");
+			}
 			TEWindow win = TEWindowManager.isOpen(WindowModel.BossUI);
 			if (win != null)
 			{
