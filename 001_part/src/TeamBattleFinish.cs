@@ -31,7 +31,7 @@ public class TeamBattleFinish : JalralinUICtrl
 		ShowCards();
 	}
 
-	//Camera/Root/Cards/1 free cards, /2 paid cards; each shows who took it
+	//Camera/Root/Cards/1/<i> free cards, /2/<i> paid cards; a card taken shows who took it
 	private void ShowCards()
 	{
 		TETeamRoomInfo room = TeamBattleManger.getInstance().TeamRoomInfo;
@@ -39,11 +39,12 @@ public class TeamBattleFinish : JalralinUICtrl
 		ShowTaken(room.battleGetpurchaseRewardList, transform.Find("Camera/Root/Cards/2"));
 	}
 
+	//taken: (player name, card index) pairs
 	private void ShowTaken(List<object> taken, Transform cards)
 	{
-		for (int i = 0; i < cards.childCount; i++)
+		for (int i = 0; i + 1 < taken.Count; i += 2)
 		{
-			TEPublicFunc.FillLabel(cards.GetChild(i), "Name", 2 * i < taken.Count ? (string)taken[2 * i] : string.Empty);
+			TEPublicFunc.FillLabel(cards, taken[i + 1] + "/Name", (string)taken[i]);
 		}
 	}
 

@@ -63,6 +63,34 @@ public class TeamEditorUI : JalralinUICtrl
 				TEPublicFunc.FillLabel(slot, "Hero/Owner", owner != null ? owner.ActorName : string.Empty);
 			}
 		}
+
+		//my heroes at Heros/<i>, my friends at Friends/<i>
+		List<MyHeroInfo> heros = JalralinConfig.shared.GetHeroInfo();
+		Transform rows = transform.Find("Camera/Root/Heros");
+		for (int i = 0; i < rows.childCount; i++)
+		{
+			rows.GetChild(i).gameObject.SetActive(i < heros.Count);
+			if (i < heros.Count)
+			{
+				TEPublicFunc.FillLabel(rows.GetChild(i), "Name", HeroHearInfo.Instance().GetHeroHearParam(heros[i].HeroStaticGMID).name);
+			}
+		}
+		List<FriendInfo> friends = Friends();
+		rows = transform.Find("Camera/Root/Friends");
+		for (int i = 0; i < rows.childCount; i++)
+		{
+			rows.GetChild(i).gameObject.SetActive(i < friends.Count);
+			if (i < friends.Count)
+			{
+				TEPublicFunc.FillLabel(rows.GetChild(i), "Name", friends[i].Name);
+			}
+		}
+	}
+
+	//the friend list without the system's mailbox (user -1)
+	private List<FriendInfo> Friends()
+	{
+		return FriendData.Manager().GetFriend(false).FindAll(delegate(FriendInfo f) { return f.UserId > 0; });
 	}
 
 	private TETeamRoomActor Me()
@@ -121,12 +149,13 @@ public class TeamEditorUI : JalralinUICtrl
 		TeamBattleManger.getInstance().sendTeamBattleUpStatueTeam(1, heroData, new HeroPm(hero).ToString());
 	}
 
-	//my hero of slot Slots/<i> goes out
+	//my hero of the picked slot goes out
 	public void BtnHeroDown()
 	{
 		List<object> hero = null;
-		TeamBattleManger.getInstance().TeamRoomInfo.InStatueList.TryGetValue(int.Parse(UIButton.current.transform.parent.name), out hero);
-		if (hero != null && (int)hero[0] == JalralinAccount.Manager().UserID)
+		TeamBattleManger.getInstance().TeamRoomInfo.InStatueList.TryGetValue(_moveSlot, out hero);
+		_moveSlot = -1;
+		if (hero != null)
 		{
 			TeamBattleManger.getInstance().sendTeamBattleUpStatueTeam(-1, hero[1] + "|" + hero[2] + "|" + hero[3] + "|" + hero[4], hero[5].ToString());
 		}
@@ -155,10 +184,11 @@ public class TeamEditorUI : JalralinUICtrl
 		}
 	}
 
-	//the friend whose user id names the row
+	//the friend of row Friends/<i>
 	public void BtnInviteFriend()
 	{
-		TeamBattleManger.getInstance().sendTeamBattleInviteFriend(int.Parse(UIButton.current.transform.parent.name));
+		FriendInfo friend = Friends()[int.Parse(UIButton.current.transform.parent.name)];
+		TeamBattleManger.getInstance().sendTeamBattleInviteFriend(friend.UserId);
 	}
 
 	public void BtnInviteWorld()

@@ -11,6 +11,7 @@ public class TeamUI : JalralinUICtrl
 	public override void InstanceSelf()
 	{
 		base.InstanceSelf();
+		TEPublicFunc.FillLabel(transform, "Camera/Root/Boss", PveDataInfo.Instance().GetPveParam(_bossID).name);
 		UpdateSelf();
 	}
 
