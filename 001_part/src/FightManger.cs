@@ -81,7 +81,7 @@ public class FightManger
 
 	public List<BattleFinishInfo> _finishInfoList = new List<BattleFinishInfo>();
 
-	public BattleFinishInfo finishBattleInfo;
+	public BattleFinishInfo finishBattleInfo = new BattleFinishInfo();
 
 	public Dictionary<string, int> _battleReward = new Dictionary<string, int>();
 

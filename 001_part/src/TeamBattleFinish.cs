@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using EldaTix;
 
 //TeamBattle/TeamBattleFinish: the result of a team boss fight and its reward cards
 public class TeamBattleFinish : JalralinUICtrl
@@ -59,7 +58,7 @@ public class TeamBattleFinish : JalralinUICtrl
 		TeamBattleManger.getInstance().sendTeamBattleChoiceReward(cardType, int.Parse(UIButton.current.name), false);
 	}
 
-	//back to the city; a won fight's free card is taken for the player who took none
+	//back to the city as from the battle's result; a won fight's free card is taken for the player who took none
 	public void BtnClose()
 	{
 		if (TeamBattleManger.getInstance().TeamRoomInfo.battleFinishData != null && !_freeTaken)
@@ -67,7 +66,6 @@ public class TeamBattleFinish : JalralinUICtrl
 			TeamBattleManger.getInstance().sendTeamBattleChoiceReward(1, 0, true);
 		}
 		TEPublicFunc.CloseWindow(gameObject, true);
-		TEWindowManager.CloseGroupWindws("Fight");
-		TESceneMagBase.GetManager().LoadSceneByState(TESceneMagBase.SceneState.MyCity);
+		UIBattle.shared.BtnBackCity();
 	}
 }
