@@ -4,7 +4,7 @@ using UnityEngine;
 //TeamBattle/TeamEditorUI: the team boss room (players, 15 hero slots, chat)
 public class TeamEditorUI : JalralinUICtrl
 {
-	//the slot picked to move a hero, -1 for none
+	//the slot picked to move its hero or take it down, -1 for none
 	private int _moveSlot = -1;
 
 	public override void InstanceSelf()
