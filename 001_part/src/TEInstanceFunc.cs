@@ -78,15 +78,21 @@ public class TEInstanceFunc
 		ShowIcon(parent, item, pos, type, delay, null, string.Empty, string.Empty);
 	}
 
-	//物品说明窗口; target 与 func 给出时显示按钮, 点下后向 target 发送 func
+	//物品说明窗口; target 与 func 给出时显示按钮, 点下后向 target 发送 func;
+	//打造成功的装备在装备说明窗口(DescEQ/ui)中显示, 打开后向 parent 及其上层回报 ForgeSuccessBack
 	public void ShowIcon(Transform parent, object item, Vector3 pos, int type, float delay, GameObject target, string func, string btnText)
 	{
 		DescInfoUI.s_itemsObject = item;
+		bool forged = type == (int)ShowIconType.ForgeSucceed;
 		TweenCallback open = delegate()
 		{
 			TEScene scene = TESceneMagBase.GetManager().GetCurrentScene();
-			TEWindowManager.OpenWindow(scene, "DescInfo/DescInfoUI", TEWindow.WindowLayer.Dialog, delegate(TEWindow win)
+			TEWindowManager.OpenWindow(scene, forged ? "DescEQ/ui" : "DescInfo/DescInfoUI", TEWindow.WindowLayer.Dialog, delegate(TEWindow win)
 			{
+				if (forged)
+				{
+					parent.SendMessageUpwards("ForgeSuccessBack", win, SendMessageOptions.DontRequireReceiver);
+				}
 				if (target != null && !string.IsNullOrEmpty(func))
 				{
 					win.GetComponent<DescInfoUI>().setBuyMenu(parent, true, btnText, delegate
@@ -152,7 +158,7 @@ public class TEInstanceFunc
 		return ManagerMoney(target, func, buyFunc, type, cost, string.Empty);
 	}
 
-	//检查货币(1 功勋币, 2 魔晶)是否足够; 魔晶不足时可用功勋币兑换, 兑换后向 target 发送 func;
+	//检查货币(1 功勋币, 2 魔晶)是否足够; 魔晶不足而功勋币够兑换时, 确定后向 target 发送 func(由它兑换);
 	//功勋币不足时提示, 确定后向 target 发送 buyFunc(去充值)
 	public bool ManagerMoney(GameObject target, string func, string buyFunc, int type, int cost, string reason)
 	{
@@ -170,7 +176,7 @@ public class TEInstanceFunc
 			{
 				TEWindowManager.DialogBox(null, scene, notice, TELocalization.Localize("UIPublic", "1"), delegate(TEDialog dialog, TEDialog.Action act)
 				{
-					if (act == TEDialog.Action.OK && account.ResChange(cost, reason) && target != null && !string.IsNullOrEmpty(func))
+					if (act == TEDialog.Action.OK && target != null && !string.IsNullOrEmpty(func))
 					{
 						target.SendMessage(func, SendMessageOptions.DontRequireReceiver);
 					}

@@ -139,6 +139,7 @@ public class TESceneMagBase : MonoBehaviour
 			fubenID = id;
 			ShowMainUI(false);
 			ShowCity(false);
+			TEMusicManger.Instance().addFightMusic();
 			GameObject prefab = Resources.Load("Fight/Battle", typeof(GameObject)) as GameObject;
 			fightRoot = (GameObject)Instantiate(prefab);
 			fightRoot.name = "Fight";
@@ -158,6 +159,14 @@ public class TESceneMagBase : MonoBehaviour
 			if (oldState == SceneState.Fight && newState == SceneState.MyCity)
 			{
 				ClientEvent.singleton().sendEvent(EventId.LoadingStartEnd, new LoadingEndEvent(1, 1));
+			}
+			if (newState == SceneState.Starting)
+			{
+				TEMusicManger.AddLoadInMusic();
+			}
+			else
+			{
+				TEMusicManger.Instance().addBGMusic("Normal", true);
 			}
 		}
 	}

@@ -1,0 +1,598 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using EldaTix;
+using ExitGames.Client.Photon;
+using TEProtocol;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+//the hero side of the city: potion lab, training ground, level gifts, rune stone, spar and heroes' managers
+public class HeroesTests
+{
+	const string Lab = "MagicPotion_MagicPotionUI/Camera/";
+
+	//the requests of one operation and sub-action sent so far
+	static List<Dictionary<byte, object>> Sent(TEOperationCode op, object action)
+	{
+		return GameServerStandIn.Requests.Where(r => r.Code == (byte)op && r.Parameters[(byte)TEPublicParamCode.Action].Equals((int)action)).Select(r => r.Parameters).ToList();
+	}
+
+	//taps a building of the city and its ring's Enter
+	static void Enter(string building)
+	{
+		Fixture.Click(building);
+		Fixture.Wait(1);
+		Fixture.Click("Main_UI/BuildOp/BtnEnter");
+		Fixture.Wait(0.5f);
+	}
+
+	//logs in with the host's login data changed by change
+	static void LoginWith(Action<JsonNode> change)
+	{
+		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
+		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
+		change(login);
+		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply { Op = (byte)TEOperationCode.UserLogin, Code = 1, Params = { { 0, login.ToJsonString() } } }));
+	}
+
+	//the archer (102) trains at the training ground (GMID 13) from 100 s before login until end s after it
+	static void ArcherTraining(JsonNode login, int end)
+	{
+		int now = (int)login["0"][1];
+		JsonNode archer = login["4"][1];
+		archer[6] = 13;
+		archer[7] = now - 100;
+		archer[8] = now + end;
+		archer[9] = now - 100;
+	}
+
+	//the texts flying on the screen now
+	static List<string> Flying()
+	{
+		return Object.FindObjectsOfType<TEPublicFunc.FlyWord>().Select(f => f.GetComponent<UILabel>().text).ToList();
+	}
+
+	//picks the bag's potion at index and presses use
+	static void UseBagPotion(int index)
+	{
+		Fixture.Click(Lab + "FirstLayer/BagScroll/UIGrid/" + index);
+		Fixture.Click(Lab + "InfoLayer/InfoBG/Data/Build/useMenu");
+	}
+
+	static void Brew()
+	{
+		Fixture.Click(Lab + "ZLayer5/improveMenu");
+		Fixture.Wait(0.5f);
+	}
+
+	[Fact]
+	public void PotionLabListsRecipesAndTheBag()
+	{
+		Fixture.StartAndLogin();
+		Enter("f4");
+		Assert.Equal("[3ce63c]升级药剂配方", Fixture.Label(Lab + "SecondLayer/PaperScroll/UIGrid/0/Name"));
+		Assert.Equal("[3ce63c]升级药剂配方", Fixture.Label(Lab + "ZLayer5/SelectData/Name"));
+		Fixture.Click(Lab + "SecondLayer/PaperScroll/UIGrid/1");
+		Assert.Equal("[3ce63c]力量药剂配方", Fixture.Label(Lab + "ZLayer5/SelectData/Name"));
+		Assert.Equal("2000", Fixture.Label(Lab + "ZLayer5/Cost/need"));
+		Assert.Equal("30分", Fixture.Label(Lab + "ZLayer5/Cost/time"));
+		Assert.Equal("[3c8cff]锋刃药剂", Fixture.Label(Lab + "FirstLayer/BagScroll/UIGrid/1/Name"));
+		Assert.Null(Fixture.Label(Lab + "FirstLayer/BagScroll/UIGrid/3/Name"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void BrewingChargesMjShowsTheTimeLeftAndCancelGivesHalfBack()
+	{
+		Fixture.StartAndLogin();
+		Enter("f4");
+		Brew();
+		Assert.Equal(11, Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Build).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(17000, JalralinAccount.Manager().mj);
+		Assert.Equal("正在炼制[3ce63c][升级药剂] ", Fixture.Label(Lab + "ThreeLayer/InTrained/Name"));
+		Assert.StartsWith("剩余时间：59分", Fixture.Label(Lab + "ThreeLayer/InTrained/Time"));
+		Assert.Equal("+1500", Fixture.Label(Lab + "ThreeLayer/InTrained/cancel/Label"));
+
+		Fixture.Click(Lab + "ThreeLayer/InTrained/cancel");
+		Assert.Equal(21, Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Delete).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(18500, JalralinAccount.Manager().mj);
+		Assert.Null(Fixture.Label(Lab + "ThreeLayer/InTrained/Name"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void SpeedUpChargesFwbAndTheCollectedPotionIsInTheBag()
+	{
+		Fixture.StartAndLogin();
+		Enter("f4");
+		Brew();
+		Fixture.Wait(1f);
+		int cost = int.Parse(Fixture.Label(Lab + "ThreeLayer/InTrained/speed/Label"));
+		Fixture.Click(Lab + "ThreeLayer/InTrained/speed");
+		Assert.Equal(500 - cost, JalralinAccount.Manager().fwb);
+		Assert.Equal(21, Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Speed).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Contains("potion_18_3", Fixture.Show(Lab + "ThreeLayer/PotionMode"));
+		Fixture.Wait(4f);
+		Assert.DoesNotContain("potion_18_3", Fixture.Show(Lab + "ThreeLayer/PotionMode"));
+		Assert.Equal("[3ce63c]升级药剂", Fixture.Label(Lab + "ZLayer/InfoData/Title"));
+
+		Fixture.Click(Lab + "ZLayer/BtnCollect");
+		Assert.Equal(21, Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Collect).Single()[(byte)TEPublicParamCode.GMID]);
+		Fixture.Wait(0.5f);
+		Assert.Equal(21, MagicPotionManger.getInstance().PotionList.Last().DBID);
+		Assert.Equal("[3ce63c]升级药剂", Fixture.Label(Lab + "FirstLayer/BagScroll/UIGrid/3/Name"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void LevelPotionOnAHeroRaisesItsLevelAndEmptiesTheSlot()
+	{
+		Fixture.StartAndLogin();
+		Enter("f4");
+		UseBagPotion(0);
+		Assert.Equal("药剂效果：英雄等级提升1级", Fixture.Label(Lab + "ZLayer2/Des/potionEffect"));
+		MyHeroInfo archer = JalralinConfig.shared.GetHeroInfoWithGMID(102);
+		Fixture.Click(Lab + "ZLayer2/PotionScroll/UIGrid/" + JalralinConfig.shared.GetHeroInfo().IndexOf(archer));
+		Assert.Equal("弓手已使用的药剂", Fixture.Label(Lab + "ZLayer2/Des/Des"));
+		Fixture.Click(Lab + "ZLayer2/BtnSure");
+		Assert.Equal(4, archer.Level);
+		var use = Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Use).Single();
+		Assert.Equal((13, 102, 1), (use[(byte)TEPublicParamCode.GMID], use[(byte)TEPotionParamCode.users], use[(byte)TEPotionParamCode.userType]));
+		Assert.Equal("[3c8cff]锋刃药剂", Fixture.Label(Lab + "FirstLayer/BagScroll/UIGrid/0/Name"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void LevelPotionIsRefusedForAHeroAtThePlayersLevel()
+	{
+		Fixture.StartAndLogin();
+		Enter("f4");
+		UseBagPotion(0);
+		MyHeroInfo knight = JalralinConfig.shared.GetHeroInfoWithGMID(101);
+		Fixture.Click(Lab + "ZLayer2/PotionScroll/UIGrid/" + JalralinConfig.shared.GetHeroInfo().IndexOf(knight));
+		Fixture.Click(Lab + "ZLayer2/BtnSure");
+		Assert.Contains(TELocalization.Localize("UIMagicPotion", "27"), Flying());
+		Assert.Equal(5, knight.Level);
+		Assert.Empty(Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Use));
+		Assert.Equal(3, MagicPotionManger.getInstance().PotionList.Count);
+	}
+
+	[Fact]
+	public void WeaponPotionIsPreviewedInTheItemDetailsAndEnchantsTheEquipment()
+	{
+		Fixture.StartAndLogin();
+		Enter("f4");
+		UseBagPotion(1);
+		Assert.Equal("为[ffffff][铁盔][ffffff]附加攻击+5%", Fixture.Label(Lab + "ZLayer3/SecondRoot/Des"));
+		Fixture.Click(Lab + "ZLayer3/SecondRoot/BtnPreview");
+		Fixture.Wait(0.5f);
+		Assert.Equal("[ffffff]铁盔", Fixture.Label("DescInfo_DescInfoUI/Camera/Info/Name"));
+		Assert.Equal("物理防御:  20", Fixture.Label("DescInfo_DescInfoUI/Camera/Info/Des"));
+		Assert.Equal("确定", Fixture.Label("DescInfo_DescInfoUI/Camera/BuyMenu/Label"));
+		Fixture.Click("DescInfo_DescInfoUI/Camera/BuyMenu");
+		Assert.Null(TEWindowManager.isOpen(WindowModel.Desc_Info));
+		GoodsInfo helmet = BagInfo.Manage().GetKindAllGoods(1).Single();
+		Assert.Equal(new[] { "20104" }, helmet.PotionList);
+		Assert.Equal(500, MagicPotionManger.getInstance().getEquipPotionEffect(helmet, PotionType.Atk));
+		var use = Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Use).Single();
+		Assert.Equal((14, 1, 2), (use[(byte)TEPublicParamCode.GMID], use[(byte)TEPotionParamCode.users], use[(byte)TEPotionParamCode.userType]));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void PlayerPotionTakesEffectForItsTimeAndSpeedsTraining()
+	{
+		LoginWith(login => ArcherTraining(login, 1000));
+		MyHeroInfo archer = JalralinConfig.shared.GetHeroInfoWithGMID(102);
+		Enter("f4");
+		UseBagPotion(2);
+		Assert.Equal("[3c8cff]训练加速药剂", Fixture.Label(Lab + "ZLayer4/Name"));
+		Fixture.Click(Lab + "ZLayer4/BtnSure");
+		int now = TEServerTimer.Instance().CurrentRecordLocal();
+		MagicPotionInfo used = MagicPotionManger.getInstance().getPotionInfo(PotionUserType.Players, 10001, PotionType.Pt_HeroTrainning);
+		Assert.Equal(now + 3600, used.endTime);
+		var use = Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Use).Single();
+		Assert.Equal((15, 10001, 4), (use[(byte)TEPublicParamCode.GMID], use[(byte)TEPotionParamCode.users], use[(byte)TEPotionParamCode.userType]));
+		int left = TEHeroManger.getInstance().getLastTrainedTime(archer, now);
+		Fixture.Wait(10);
+		Assert.Equal(left - 20, TEHeroManger.getInstance().getLastTrainedTime(archer, now + 10));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TrainingTimeUpRaisesTheLevelOnTheClock()
+	{
+		LoginWith(login => ArcherTraining(login, 3));
+		MyHeroInfo archer = JalralinConfig.shared.GetHeroInfoWithGMID(102);
+		Assert.Equal((3, 1), (archer.Level, JalralinConfig.shared.CurrentTrainingC));
+		Assert.Same(archer, BuildingGM.Manager().GetIndexTrainingHero(0));
+		Fixture.Wait(4);
+		Assert.Null(BuildingGM.Manager().GetIndexTrainingHero(0));
+		Assert.Equal((4, 0), (archer.Level, JalralinConfig.shared.CurrentTrainingC));
+		Assert.Equal(-1, archer.EndTraningTime);
+		Assert.Equal(102, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_UpdateStatue).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void SellingAPotionAsksFirstThenRefundsItsCost()
+	{
+		Fixture.StartAndLogin();
+		Enter("f4");
+		Fixture.Click(Lab + "FirstLayer/BagScroll/UIGrid/0");
+		Assert.Equal("+3000", Fixture.Label(Lab + "InfoLayer/InfoBG/Data/Build/removeMenu/Cost"));
+		Fixture.Click(Lab + "InfoLayer/InfoBG/Data/Build/removeMenu");
+		Assert.Equal(TELocalization.Localize("UIMagicPotion", "57"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Assert.Equal(23000, JalralinAccount.Manager().mj);
+		Assert.Equal(13, Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Delete).Single()[(byte)TEPublicParamCode.GMID]);
+		Fixture.Wait(1.5f);
+		Assert.Equal("[3c8cff]锋刃药剂", Fixture.Label(Lab + "FirstLayer/BagScroll/UIGrid/0/Name"));
+		Assert.Equal(1, PlayerPrefs.GetInt("remindMagicPotion"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void BrewingWithoutMoneyChargesAndSendsNothing()
+	{
+		Fixture.StartAndLogin();
+		Enter("f4");
+		JalralinAccount.Manager().mj = 100;
+		JalralinAccount.Manager().fwb = 0;
+		Brew();
+		Assert.Equal(TELocalization.Localize("MoneyManager", "2"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Assert.Equal((100, 0), (JalralinAccount.Manager().mj, JalralinAccount.Manager().fwb));
+		Assert.DoesNotContain(GameServerStandIn.Requests, r => r.Code == (byte)TEOperationCode.PotionAction);
+		Assert.False(TEWindowManager.isOpen(WindowModel.MagicPotion).transform.Find("Camera/ThreeLayer/PotionMode").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void SpeedUpWithoutFwbChargesAndSendsNothing()
+	{
+		Fixture.StartAndLogin();
+		Enter("f4");
+		Brew();
+		JalralinAccount.Manager().fwb = 0;
+		Fixture.Click(Lab + "ThreeLayer/InTrained/speed");
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Assert.Empty(Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Speed));
+		Assert.Equal(0, JalralinAccount.Manager().fwb);
+		Assert.True(MagicPotionManger.getInstance().BeTrained.endTime > TEServerTimer.Instance().CurrentRecordLocal());
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void BrewingShortOfMjExchangesFwbForTheRestOnce()
+	{
+		Fixture.StartAndLogin();
+		Enter("f4");
+		JalralinAccount.Manager().mj = 1000;
+		Brew();
+		Assert.Equal(string.Format(TELocalization.Localize("MoneyManager", "1"), 4), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Fixture.Wait(0.5f);
+		Assert.Equal((0, 496), (JalralinAccount.Manager().mj, JalralinAccount.Manager().fwb));
+		Assert.Single(Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Build));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	const string Gifts = "LevelGift_LevelGiftReward/Camera/RewardList/UIGrid/";
+
+	[Fact]
+	public void LevelGiftsNotTakenAreListedAndTakingOneRemovesItsRow()
+	{
+		Fixture.StartAndLogin();
+		Fixture.Click("Main_UI/MainUI/Down/BtnLevelGift");
+		Assert.Equal("当前等级5，4级可领取", Fixture.Label(Gifts + "0/Title"));
+		Assert.Equal("[ffffff]魔晶", Fixture.Label(Gifts + "0/RewardItem/0/name"));
+		Assert.Equal("X2000", Fixture.Label(Gifts + "0/RewardItem/0/Num"));
+		Assert.Equal(22, LevelGiftReward.m_instance._starRewardTabel.transform.Cast<Transform>().Count(c => c.gameObject.activeSelf));
+
+		Fixture.Click(Gifts + "0/GetMenu");
+		Assert.Equal(1, Sent(TEOperationCode.ActivityAction, TEActivityParamCode.Activity_LevelGiftReward).Single()[(byte)TEPublicParamCode.GMID]);
+		Fixture.Wait(0.5f);
+		Assert.Equal((21000, 510), (JalralinAccount.Manager().mj, JalralinAccount.Manager().fwb));
+		Assert.Equal("当前等级5，6级可领取", Fixture.Label(Gifts + "0/Title"));
+		Assert.Equal(21, LevelGiftReward.m_instance._starRewardTabel.transform.Cast<Transform>().Count(c => c.gameObject.activeSelf));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void LevelGiftAboveThePlayersLevelIsNotSent()
+	{
+		Fixture.StartAndLogin();
+		Fixture.Click("Main_UI/MainUI/Down/BtnLevelGift");
+		Fixture.Click(Gifts + "1/GetMenu");
+		Assert.Contains(TELocalization.Localize("UIActivity", "42"), Flying());
+		Assert.Empty(Sent(TEOperationCode.ActivityAction, TEActivityParamCode.Activity_LevelGiftReward));
+	}
+
+	[Fact]
+	public void LevelGiftPotionShowsItsDetails()
+	{
+		Fixture.StartAndLogin();
+		Fixture.Click("Main_UI/MainUI/Down/BtnLevelGift");
+		Fixture.Click(Gifts + "1/RewardItem/2");
+		Assert.Equal("[3ce63c]力量药剂", Fixture.Label("DescInfo_DescInfoUI/Camera/Info/Name"));
+		Assert.Equal("英雄攻击+50", Fixture.Label("DescInfo_DescInfoUI/Camera/Info/Des"));
+		Assert.Null(Fixture.Label("DescInfo_DescInfoUI/Camera/BuyMenu/Label"));
+		Fixture.Click("DescInfo_DescInfoUI/Camera/BtnClose");
+		Assert.Null(TEWindowManager.isOpen(WindowModel.Desc_Info));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void RuneDescriptionListsSetBonusesAndRuneStats()
+	{
+		Fixture.StartAndLogin();
+		Enter("f5");
+		Fixture.Click("RunePillar_ui/Camera/ZLayer/BtnRuneDesc");
+		const string desc = "RunePillar_ui/Camera/RuneDesc/";
+		Assert.Equal("[3ce63c]绿色符文套装(2/2)", Fixture.Label(desc + "Right/0/Act"));
+		Assert.Equal("装备2个[3ce63c]绿色及以上品质的符文激活", Fixture.Label(desc + "Right/0/ActDesc"));
+		Assert.Equal("攻击+5%", Fixture.Label(desc + "Right/0/Info"));
+		Assert.Equal("[3c8cff]蓝色符文套装(1/4)   [878787]未激活", Fixture.Label(desc + "Right/1/Act"));
+		string stats = Fixture.Label(desc + "Left");
+		Assert.Contains("生命:  200\n攻击:  30\n护甲:  0\n吸血:  1.5%", stats);
+		Fixture.Click(desc + "BtnClose");
+		Assert.Null(Fixture.Label(desc + "Left"));
+		Assert.Contains("BtnRuneDesc", Fixture.Show("RunePillar_ui/Camera"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void LoginSparFillTheBagAndTheHeroesStats()
+	{
+		Fixture.StartAndLogin();
+		MagicSparManger spar = MagicSparManger.getInstance();
+		Assert.Equal(40101, spar.SparList.Single().ID);
+		MyHeroInfo knight = JalralinConfig.shared.GetHeroInfoWithGMID(101);
+		Assert.Equal(40001, knight.SparList.Single().ID);
+		Assert.Equal(84 + 20 + 30, knight.Atk);
+		Assert.Equal(96 + 30, JalralinConfig.shared.GetHeroInfoWithGMID(102).Atk);
+	}
+
+	[Fact]
+	public void SparDrawAddsTheDrawnSparAndItsCost()
+	{
+		Fixture.StartAndLogin();
+		MagicSparManger.getInstance().randomTrainSpar(1, false);
+		Fixture.Wait(0.5f);
+		var draw = Sent(TEOperationCode.SparAction, TESparParamCode.Spar_Build).Single();
+		Assert.Equal((1, false), (draw[(byte)TESparParamCode.id], draw[(byte)TEPublicParamCode.ObjectData]));
+		Assert.Equal(new[] { 2, 3 }, MagicSparManger.getInstance().SparList.Select(p => p.DBID).OrderBy(d => d));
+		Assert.Equal(400, JalralinAccount.Manager().fwb);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void SparUpgradeRaisesItsLevelUpToTheTop()
+	{
+		Fixture.StartAndLogin();
+		MagicSparInfo equipped = MagicSparManger.getInstance().BeUsedList.Single();
+		Assert.True(MagicSparManger.getInstance().strengthSparAction(equipped, 0));
+		Assert.Equal((40002, 2, 40), (equipped.ID, equipped.LV, equipped.Effect));
+		Assert.Equal(1, Sent(TEOperationCode.SparAction, TESparParamCode.Spar_UpLV).Single()[(byte)TEPublicParamCode.GMID]);
+		equipped.LV = MagicSparManger.getInstance().MaxSparLV;
+		Assert.False(MagicSparManger.getInstance().strengthSparAction(equipped, 0));
+		Assert.Single(Sent(TEOperationCode.SparAction, TESparParamCode.Spar_UpLV));
+	}
+
+	[Fact]
+	public void SparEquippedOnAHeroLeavesTheBag()
+	{
+		Fixture.StartAndLogin();
+		MagicSparManger spar = MagicSparManger.getInstance();
+		spar.useSparAction(spar.SparList.Single(), 102);
+		Assert.Empty(spar.SparList);
+		var use = Sent(TEOperationCode.SparAction, TESparParamCode.Spar_Use).Single();
+		Assert.Equal((2, 102), (use[(byte)TEPublicParamCode.GMID], use[(byte)TESparParamCode.UserID]));
+		var list = new List<MagicSparInfo>();
+		spar.GetHeroSparList(10001, 102, ref list);
+		Assert.Equal(40101, list.Single().ID);
+	}
+
+	[Fact]
+	public void RecruitingAHeroUnlocksItForTheTeams()
+	{
+		Fixture.StartAndLogin();
+		MyHeroInfo mage = TEHeroManger.getInstance().HeroBearAction(103, 0, true);
+		Assert.Equal((false, 1, 1), (mage.IsLock, mage.Pz, mage.Star));
+		Assert.Equal(103, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_Build).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Contains(FightTeamManager.GetManager().QueueHeroByKind(1), t => t.Hero == mage);
+	}
+
+	[Fact]
+	public void SoulDrawPaysMjAndMayBringANewHero()
+	{
+		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply
+		{
+			Op = (byte)TEOperationCode.HeroAction,
+			When = { { (byte)TEPublicParamCode.Action, (int)TEHeroPParamCode.Hero_ExtralSoul } },
+			Code = 1,
+			Params = { { (byte)ParameterCode.mj, -500 }, { (byte)ParameterCode.EndSlipFreeTime, 1735700000 }, { (byte)ParameterCode.QH, 103 } }
+		}));
+		TEHeroManger.getInstance().HeroHearExtralSoul(TEServerTimer.Instance().CurrentRecordLocal(), 103);
+		Fixture.Wait(0.5f);
+		Assert.Equal(103, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_ExtralSoul).Single()[(byte)TEHeroPParamCode.ID]);
+		Assert.Equal(0, JalralinAccount.Manager().fwb);
+		Assert.Equal(1735700000, FightManger.getInstance().FightData.HeroExtralSoulTime);
+		Assert.False(JalralinConfig.shared.GetHeroInfoWithGMID(103).IsLock);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void QualityUpIsSentWithTheHeroesPower()
+	{
+		Fixture.StartAndLogin();
+		TEHeroManger.getInstance().HeroPZUpAction(JalralinConfig.shared.GetHeroInfoWithGMID(101));
+		var up = Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_PZUp).Single();
+		Assert.Equal(101, up[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(TEPublicFunc.getMaxPowerFromHeros(), up[(byte)TEPublicParamCode.ObjectData]);
+	}
+
+	[Fact]
+	public void TeamOrderMovesAndRemovesAHero()
+	{
+		Fixture.StartAndLogin();
+		FightTeamManager team = FightTeamManager.GetManager();
+		TEHeroManger.getInstance().HeroTeamOrderAction(101, 3);
+		Assert.Equal(3, team.FightHeroByKind(1).Single(t => t.Hero.HeroStaticGMID == 101).HeroFightPos);
+		TEHeroManger.getInstance().HeroTeamOrderAction(101, 0);
+		Assert.DoesNotContain(team.FightHeroByKind(1), t => t.Hero.HeroStaticGMID == 101);
+		Assert.Equal(new object[] { 3, 0 }, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_SetFightPos).Select(r => r[(byte)TEHeroPParamCode.FightPos]));
+	}
+
+	[Fact]
+	public void PlayerLevelUpLiftsMercenariesAndMarksTheTavern()
+	{
+		LoginWith(login =>
+		{
+			login["2"][8] = 4;
+			login["4"].AsArray().Add(JsonNode.Parse("[3,10001,103,3,1,1,-1,0,0,0,\"0_0\",\"\",0,0,10,0,0]"));
+		});
+		Fixture.Wait(1.5f);
+		Assert.False(TESceneMagBase.GetManager().GetScene().Find("f1/ef").gameObject.activeSelf);
+		JalralinAccount.Manager().GetExp(2000);
+		Fixture.Wait(1.5f);
+		Assert.Equal(5, JalralinAccount.Manager().Level);
+		Assert.Equal(5, JalralinConfig.shared.GetHeroInfoWithGMID(103).Level);
+		Assert.Equal(3, JalralinConfig.shared.GetHeroInfoWithGMID(102).Level);
+		Assert.True(TESceneMagBase.GetManager().GetScene().Find("f1/ef").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	const string Ground = "Training_TrainingUI/Camera/";
+
+	//the hero list's item of a hero
+	static string HeroItem(int gmid)
+	{
+		return Ground + "FirstLayer/Scroll View/Scroll View/UIGrid/" + JalralinConfig.shared.GetHeroInfo().IndexOf(JalralinConfig.shared.GetHeroInfoWithGMID(gmid));
+	}
+
+	[Fact]
+	public void TrainingGroundListsHeroesAndSlotsAndALockedHeroOffersTheTavern()
+	{
+		Fixture.StartAndLogin();
+		Enter("n4");
+		Assert.Equal("Lv.5", Fixture.Label(HeroItem(101) + "/bkBG/LV"));
+		Assert.Equal("Lv.3", Fixture.Label(HeroItem(102) + "/bkBG/LV"));
+		Assert.Null(Fixture.Label(HeroItem(103) + "/bkBG/LV"));
+		Assert.Contains("buy", Fixture.Show(Ground + "FirstLayer/Btm/1/lockRoot"));
+		Assert.Equal("8级解锁", Fixture.Label(Ground + "FirstLayer/Btm/3/lockRoot/lock/Label"));
+
+		Fixture.Click(HeroItem(103));
+		Assert.Equal("前往酒馆", Fixture.Label("Desc_HeroDesc/Camera/Btn/Label"));
+		Fixture.Click("Desc_HeroDesc/Camera/Btn");
+		Fixture.Wait(0.5f);
+		Assert.Null(TEWindowManager.isOpen(WindowModel.Training));
+		Assert.NotNull(TEWindowManager.isOpen(WindowModel.HeroBear_UI));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TrainingPreviewShowsTheNextLevelsStats()
+	{
+		Fixture.StartAndLogin();
+		Enter("n4");
+		Fixture.Click(HeroItem(102));
+		Fixture.Click(Ground + "FirstLayer/InfoMenu");
+		Assert.Equal("[3c8cff]弓手", Fixture.Label(Ground + "SecondLayer/HeroInfo/HeroName"));
+		Assert.Equal(("3", "4"), (Fixture.Label(Ground + "SecondLayer/HeroLVData/LvNum"), Fixture.Label(Ground + "SecondLayer/HeroLVData/Lv1Num")));
+		Assert.Equal(("96", "+8"), (Fixture.Label(Ground + "SecondLayer/ProbList/Atk/basePro/baseLB"), Fixture.Label(Ground + "SecondLayer/ProbList/Atk/basePro/addLB")));
+		Assert.Equal(("480", "+40"), (Fixture.Label(Ground + "SecondLayer/ProbList/Blood/basePro/baseLB"), Fixture.Label(Ground + "SecondLayer/ProbList/Blood/basePro/addLB")));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TrainingChargesMjAndCancelGivesHalfBack()
+	{
+		Fixture.StartAndLogin();
+		Enter("n4");
+		Fixture.Click(HeroItem(102));
+		Assert.Equal("[83e610]4000", Fixture.Label(Ground + "FirstLayer/TraingMenus/trainingMenu/Label"));
+		Fixture.Click(Ground + "FirstLayer/TraingMenus/trainingMenu");
+		Assert.Equal(16000, JalralinAccount.Manager().mj);
+		var up = Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_LVUp).Single();
+		Assert.Equal((102, 13), (up[(byte)TEPublicParamCode.GMID], up[(byte)TEHeroPParamCode.InTrained]));
+		Assert.Equal("2000", Fixture.Label(Ground + "FirstLayer/TraingMenus/cancelTraining/Label"));
+		MyHeroInfo archer = JalralinConfig.shared.GetHeroInfoWithGMID(102);
+		Assert.Equal(2400, archer.EndTraningTime - archer.CurrentTrainingTime);
+
+		Fixture.Click(Ground + "FirstLayer/TraingMenus/cancelTraining");
+		Assert.Equal(TELocalization.Localize("UITraining", "3"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Assert.Equal(18000, JalralinAccount.Manager().mj);
+		Assert.Equal(102, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_CancelLVUp).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal((3, -1L, 0), (archer.Level, archer.EndTraningTime, JalralinConfig.shared.CurrentTrainingC));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void SpeedingUpTrainingRaisesTheLevelAtOnce()
+	{
+		Fixture.StartAndLogin();
+		Enter("n4");
+		Fixture.Click(HeroItem(102));
+		Fixture.Click(Ground + "FirstLayer/TraingMenus/trainingMenu");
+		Assert.Equal("免费", Fixture.Label(Ground + "FirstLayer/TraingMenus/speedUpTraining/Info/Label"));
+		Fixture.Click(Ground + "FirstLayer/TraingMenus/speedUpTraining");
+		MyHeroInfo archer = JalralinConfig.shared.GetHeroInfoWithGMID(102);
+		Assert.Equal((4, -1L), (archer.Level, archer.EndTraningTime));
+		Assert.Equal(102, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_SpeedLVUp).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(500, JalralinAccount.Manager().fwb);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TrainingAHeroAtThePlayersLevelIsRefused()
+	{
+		Fixture.StartAndLogin();
+		Enter("n4");
+		Fixture.Click(HeroItem(101));
+		Fixture.Click(Ground + "FirstLayer/TraingMenus/trainingMenu");
+		Assert.Contains(TELocalization.Localize("UITraining", "4"), Flying());
+		Assert.Empty(Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_LVUp));
+		Assert.Equal(20000, JalralinAccount.Manager().mj);
+	}
+
+	[Fact]
+	public void UnlockingASlotLevelsTheGroundUpAndIsCharged()
+	{
+		Fixture.StartAndLogin();
+		Enter("n4");
+		Fixture.Click(Ground + "FirstLayer/Btm/1");
+		Assert.Equal("[83e610]100", Fixture.Label(Ground + "FirstLayer/TraingMenus/BtnUnlock/Label"));
+		Fixture.Click(Ground + "FirstLayer/TraingMenus/BtnUnlock");
+		Assert.Equal(string.Format(TELocalization.Localize("UITraining", "24"), 100, TELocalization.Localize("UIPublic", "10")), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Fixture.Wait(0.5f);
+		Assert.Equal(13, Sent(TEOperationCode.BuildingAction, TEBuildParamCode.Building_LevelUp).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(2, BuildingGM.Manager().g_TrainingModel.g_buyTrainingCount);
+		Assert.Equal(400, JalralinAccount.Manager().fwb);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void UnlockingASlotWithoutFwbChargesAndSendsNothing()
+	{
+		Fixture.StartAndLogin();
+		Enter("n4");
+		JalralinAccount.Manager().fwb = 50;
+		Fixture.Click(Ground + "FirstLayer/Btm/1");
+		Fixture.Click(Ground + "FirstLayer/TraingMenus/BtnUnlock");
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Fixture.Wait(0.5f);
+		Assert.Equal(TELocalization.Localize("MoneyManager", "2"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Assert.DoesNotContain(GameServerStandIn.Requests, r => r.Code == (byte)TEOperationCode.BuildingAction);
+		Assert.Equal((50, 1), (JalralinAccount.Manager().fwb, BuildingGM.Manager().g_TrainingModel.g_buyTrainingCount));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+}
