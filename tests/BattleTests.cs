@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using EldaTix;
 using ExitGames.Client.Photon;
 using TEProtocol;
@@ -51,6 +54,185 @@ public class BattleTests
 		Assert.Null(UIBattle.shared);
 		Assert.Equal("Tester", Fixture.Label("Main_UI/MainUI/Top/Name"));
 		Assert.Null(TESceneMagBase.GetManager().transform.Find("Fight"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	static float Fill(string path)
+	{
+		return Program.Find(path).GetComponent<UISprite>().fillAmount;
+	}
+
+	//ends the player's turns (the enemy's turns between) until done holds
+	static void EndTurnsUntil(System.Func<bool> done)
+	{
+		for (int turn = JalralinBattleCtrl.shared.TurnNum + 2; !done(); turn += 2)
+		{
+			Fixture.Click(Hud + "Panel/BtnNextTurn");
+			Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == turn + "/30");
+		}
+	}
+
+	[Fact]
+	public void OnItsTurnThePlayerMovesAHeroReadsItsStatsAndEndsTheTurn()
+	{
+		Fixture.StartAndLogin();
+		StartStageFight();
+		Assert.Equal(0.7f, Fill(Hud + "Panel/Magic0"), 3);
+		Fixture.Click("Fight/Left/h1");
+		Assert.Equal("骑士", Fixture.Label(Hud + "Panel/Select/Frame/Name"));
+		Assert.Contains("move", Fixture.Show("Fight/Map/20"));
+		Assert.DoesNotContain("move", Fixture.Show("Fight/Map/21"));
+		Fixture.Click("Fight/Map/20");
+		Fixture.Wait(2);
+		Assert.Equal(Program.Find("Fight/Map/20").transform.position, Program.Find("Fight/Left/h1").transform.position);
+		Assert.Equal(0.6f, Fill(Hud + "Panel/Magic0"), 3);
+
+		Fixture.Command("hold Fight/Left/h2 1");
+		Assert.Equal("弓手", Fixture.Label(Hud + "Panel/HeroInfo/Name"));
+		JalralinBtLogicCharactor archer = Unit("Fight/Left/h2");
+		Assert.Equal(archer.life + "/" + archer.btNode.maxLife, Fixture.Label(Hud + "Panel/HeroInfo/Life"));
+
+		Fixture.Click(Hud + "Panel/BtnNextTurn");
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/OpState") == "敌方回合");
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/OpState") == "我方回合");
+		JalralinBtLogicCharactor enemy = Unit("Fight/Right/m32");
+		EndTurnsUntil(() => enemy.life < enemy.btNode.maxLife);
+		Assert.Equal(enemy.life * 1f / enemy.btNode.maxLife, enemy.uiItem.sprite.fillAmount, 3);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	static JalralinBtLogicCharactor Unit(string path)
+	{
+		return Program.Find(path).GetComponent<JalralinBtLogicCharactor>();
+	}
+
+	[Fact]
+	public void FullEnergyArmsAnInstantSkillOrOneOnAMarkedTarget()
+	{
+		Fixture.StartAndLogin();
+		StartStageFight();
+		string knight = Hud + "Panel/Skills/" + Unit("Fight/Left/h1").GetInstanceID();
+		Assert.Equal(0.3f, Fill(knight + "/Energy"), 3);
+		EndTurnsUntil(() => Fill(knight + "/Energy") == 1);
+		Fixture.Click(knight);
+		Assert.Contains("Active", Fixture.Show(knight));
+		Assert.Equal(0f, Fill(knight + "/Energy"));
+
+		var enemies = JalralinBattleCtrl.shared.units[1];
+		int life = enemies.Sum(u => u.life);
+		Fixture.Click(Hud + "Panel/Skills/" + Unit("Fight/Left/h2").GetInstanceID());
+		Assert.Equal(enemies.Count, Program.Find("Fight").transform.Cast<Transform>().Count(t => t.name == "pb-tgMagic" && t.gameObject.activeSelf));
+		Fixture.Click("Fight/pb-tgMagic");
+		Fixture.RunUntil(() => enemies.Sum(u => u.life) < life);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	//the player record (with its guild-fight skill after it) and the heroes of the host's login, as a rival's data
+	static string RivalData()
+	{
+		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
+		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
+		JsonArray player = login["2"].DeepClone().AsArray();
+		player.Add(0);
+		return new JsonObject { ["2"] = player, ["4"] = login["4"].DeepClone(), ["15"] = new JsonArray() }.ToJsonString();
+	}
+
+	static void PushMate(TEOperationCode command, Dictionary<byte, object> data)
+	{
+		data[(byte)TEPublicParamCode.Action] = (int)command;
+		Assert.True(GameServerStandIn.Push((byte)TEEventCode.MateBattleAction, data));
+	}
+
+	static string[] Rounds()
+	{
+		return Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightRound).Select(r => (string)r.Parameters[(byte)TEMateBattleParamCode.BattleMessage]).ToArray();
+	}
+
+	[Fact]
+	public void DuelTurnsGoToTheServerAndTheRivalsTurnIsReplayedMirrored()
+	{
+		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply
+		{
+			Op = (byte)TEOperationCode.MateBattleAction,
+			When = { { (byte)TEPublicParamCode.Action, (int)TEMateBattleParamCode.MateBattle_JoinRoom } },
+			Code = 1,
+			Params = { { (byte)TEMateBattleParamCode.BattleFriendID, 20002 }, { (byte)TEPublicParamCode.ObjectData, RivalData() } }
+		}));
+		PushMate(TEOperationCode.BattleMateAgreeNotification, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 20002 } });
+		Fixture.RunUntil(() => JalralinBtNetCtrl.shared != null && Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_InWait).Length == 1);
+		Assert.Equal("0", Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_InWait)[0].Parameters[(byte)TEMateBattleParamCode.BattleMessage]);
+		Fixture.Wait(3);
+		Assert.Null(Fixture.Label(Hud + "Panel/Turn"));
+
+		PushMate(TEOperationCode.BattleFightReady, new Dictionary<byte, object> { { 0, "" }, { 15, 1234 }, { 16, 1 } });
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == "1/30");
+		Assert.Equal("我方回合", Fixture.Label(Hud + "Panel/OpState"));
+		int knight = Unit("Fight/Left/h1")._gmId;
+		Fixture.Click("Fight/Left/h1");
+		Fixture.Click("Fight/Map/20");
+		Fixture.Wait(2);
+		Fixture.Click(Hud + "Panel/BtnNextTurn");
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == "2/30");
+		Assert.Equal(new[] { "2_1_" + knight + "_1_2_2_2", "1_1" }, Rounds());
+		Assert.Equal("敌方回合", Fixture.Label(Hud + "Panel/OpState"));
+
+		JalralinBtLogicCharactor rival = Unit("Fight/Right/h1");
+		Assert.Same(Program.Find("Fight/Map/25").GetComponent<JalralinTileNode>(), rival.naviUnit.node);
+		PushMate(TEOperationCode.BattleMateStateUpdate, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 20002 }, { 0, "2_2_" + rival._gmId + "_1_2_2_2" } });
+		PushMate(TEOperationCode.BattleMateStateUpdate, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 20002 }, { 0, "1_2" } });
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == "3/30");
+		Assert.Same(Program.Find("Fight/Map/24").GetComponent<JalralinTileNode>(), rival.naviUnit.node);
+		Assert.Equal("我方回合", Fixture.Label(Hud + "Panel/OpState"));
+		Assert.Equal(2, Rounds().Length);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	static GameServerStandIn.Reply Boss(TEWorldBossParamCode action, string data, bool? isEnd = null)
+	{
+		GameServerStandIn.Reply reply = new GameServerStandIn.Reply { Op = (byte)TEOperationCode.BossBattleAction, Code = 1, Params = { { 0, data } } };
+		reply.When[(byte)TEPublicParamCode.Action] = (int)action;
+		if (isEnd != null)
+		{
+			reply.When[(byte)TEWorldBossParamCode.WorldBoss_Param1] = isEnd.Value;
+		}
+		return reply;
+	}
+
+	[Fact]
+	public void WorldBossDamageIsReportedEachRoundAndTheResultShowsTheRank()
+	{
+		Fixture.StartAndLogin(() =>
+		{
+			GameServerStandIn.AddReply(Boss(TEWorldBossParamCode.WorldBoss_FightStart, "[\"0\",\"0\",\"9001\",\"0\",\"7_7500_10000_39001\",\"\"]"));
+			GameServerStandIn.AddReply(Boss(TEWorldBossParamCode.WorldBoss_FightEnd, "7_4000_0_0", false));
+			GameServerStandIn.AddReply(Boss(TEWorldBossParamCode.WorldBoss_FightEnd, "[1,0,[[102,300]],\"第3名\"]", true));
+		});
+		FightManger.getInstance().sendBossBattleFightAction();
+		Fixture.RunUntil(() => FightManger.getInstance().worldBossData != null);
+		TESceneMagBase.GetManager().LoadSceneByState(TESceneMagBase.SceneState.Fight, -7);
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == "1/30");
+		JalralinBtLogicCharactor boss = Unit("Fight/Right/m39");
+		Assert.Equal(10000, boss.life);
+
+		Fixture.Click(Hud + "Panel/BtnNextTurn");
+		Fixture.RunUntil(() => boss.life == 4000);
+		var reports = Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightEnd);
+		Assert.Equal(new object[] { false, false }, reports.Select(r => r.Parameters[(byte)TEWorldBossParamCode.WorldBoss_Param1]));
+
+		Fixture.Click(Hud + "Panel/TopRight/btnAuto");
+		Fixture.RunUntil(() => Fixture.Label("BossFinish_ui/Camera/Root/Label") != null, 300);
+		GameServerStandIn.Request end = Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightEnd).Last();
+		Assert.Equal(true, end.Parameters[(byte)TEWorldBossParamCode.WorldBoss_Param1]);
+		int damage = Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightEnd).Select(r => (string)r.Parameters[(byte)TEWorldBossParamCode.WorldBoss_Param3])
+			.Where(m => m.Length > 0).Sum(m => int.Parse(m.Split('_')[1]));
+		Assert.True(damage > 0);
+		Assert.Equal(damage, end.Parameters[(byte)TEWorldBossParamCode.WorldBoss_Param2]);
+		Assert.Equal("第3名", Fixture.Label("BossFinish_ui/Camera/Root/Label"));
+		Fixture.Wait(2);
+		Assert.Contains("Name: [ffffff]魔晶", Fixture.Show("BossFinish_ui/Camera/Root/Win/Items"));
+		Fixture.Click("BossFinish_ui/BossFinish_ui_shadeNode");
+		Fixture.RunUntil(() => TEWindowManager.isOpen(WindowModel.Loding_UI) == null && TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.MyCity);
+		Assert.Equal("Tester", Fixture.Label("Main_UI/MainUI/Top/Name"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }

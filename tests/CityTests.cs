@@ -456,8 +456,8 @@ public class CityTests
 		Fixture.Click("CheckpointUI_CheckpointUI/Camera/PanelScrollView/Items/0");
 		Fixture.Wait(1.5f);
 		Fixture.Click("CheckpointUI_CheckpointUI/3dCamera/parent/SecondLayer/right_content/dot/frame/BtnGo");
-		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
 		TEMusicManger music = TEMusicManger.Instance();
+		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight && music.GetAudioSourceBySubName("FightMusic") != null);
 		Assert.Equal("FightMusic_Normal1", music.GetAudioSourceBySubName("FightMusic").clip.name);
 		Assert.True(music.GetAudioSourceBySubName("FightMusic").isPlaying);
 		Assert.DoesNotContain(music.GetComponents<AudioSource>(), a => a.clip.name.StartsWith("BGMusic") && a.isPlaying);

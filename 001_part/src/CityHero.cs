@@ -25,6 +25,7 @@ public class CityHero : JalralinCityRole
 		heroInfo = hero;
 		if(fbxModel != null)
 		{
+			fbxModel.loadSkinByLv(hero.Pj);
 			fbxModel.LoadParticleByLv(hero.Pj, TEInstanceFunc.Instance()._gameQuality.isDisplayHeroEffect);
 		}
 	}

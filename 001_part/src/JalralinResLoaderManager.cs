@@ -25,9 +25,9 @@ public class JalralinResLoaderManager
 	//加载包bundle中的资源assetName(为空时加载整个包), 完成后回调done; isCache为false时资源不留在缓存中; isAsyn时在下一帧完成
 	public static void LoadAssetBundle(string bundle, string assetName, bool isCache, bool isAsyn, Type type, OnSynDone done)
 	{
-		if (isAsyn)
+		if (isAsyn && JalralinDirector.dirShared != null)
 		{
-			DG.Tweening.DOVirtual.DelayedCall(0f, () => LoadAssetBundle(bundle, assetName, isCache, false, type, done));
+			JalralinDirector.dirShared.StartCoroutine(LoadNextFrame(bundle, assetName, isCache, type, done));
 			return;
 		}
 		JalralinResLoaderManager mgr = Shared();
@@ -49,6 +49,12 @@ public class JalralinResLoaderManager
 		{
 			done(asset);
 		}
+	}
+
+	private static System.Collections.IEnumerator LoadNextFrame(string bundle, string assetName, bool isCache, Type type, OnSynDone done)
+	{
+		yield return null;
+		LoadAssetBundle(bundle, assetName, isCache, false, type, done);
 	}
 
 	private Dictionary<string, UnityEngine.Object> Bundle(string bundle)
@@ -87,9 +93,10 @@ public class JalralinResLoaderManager
 		if (!assets.TryGetValue(assetName, out asset) || asset == null || !type.IsInstanceOfType(asset))
 		{
 			asset = Resources.Load(bundle + "/" + assetName, type);
-			//声音按序号逐个查找, 包中没有的文件即没有这个声音
-			string dir = Path.GetDirectoryName(Path.Combine(Resources.Root, bundle, assetName));
-			if (asset is AudioClip && (!Directory.Exists(dir) || Directory.GetFiles(dir, Path.GetFileName(assetName) + ".*").Length == 0))
+			//声音按序号逐个查找: 有目录的包中没有的声音文件即没有这个声音
+			string file = Path.Combine(Resources.Root, bundle, assetName);
+			if (asset is AudioClip && Directory.Exists(Path.Combine(Resources.Root, bundle))
+				&& (!Directory.Exists(Path.GetDirectoryName(file)) || Directory.GetFiles(Path.GetDirectoryName(file), Path.GetFileName(file) + ".*").Length == 0))
 			{
 				asset = null;
 			}

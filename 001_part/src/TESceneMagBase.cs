@@ -155,11 +155,6 @@ public class TESceneMagBase : MonoBehaviour
 			{
 				JalralinPlayerCtrl.shared.SetBuildEffect();
 			}
-			//战斗后回到一直在的主城: 没有要加载的
-			if (oldState == SceneState.Fight && newState == SceneState.MyCity)
-			{
-				ClientEvent.singleton().sendEvent(EventId.LoadingStartEnd, new LoadingEndEvent(1, 1));
-			}
 			if (newState == SceneState.Starting)
 			{
 				TEMusicManger.AddLoadInMusic();
@@ -167,6 +162,11 @@ public class TESceneMagBase : MonoBehaviour
 			else
 			{
 				TEMusicManger.Instance().addBGMusic("Normal", true);
+			}
+			//战斗后回到一直在的主城: 没有要加载的
+			if (oldState == SceneState.Fight && newState == SceneState.MyCity)
+			{
+				ClientEvent.singleton().sendEvent(EventId.LoadingStartEnd, new LoadingEndEvent(1, 1));
 			}
 		}
 	}
