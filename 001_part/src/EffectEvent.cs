@@ -1,6 +1,6 @@
 using UnityEngine;
 
-//处理加载界面特效的事件: PathEffect 同名特效只保留一个, PathPosEffect 每次新加一个
+//处理加载界面特效的事件: PathEffect 同名特效只保留一个(新的替换旧的), PathPosEffect 每次新加一个
 public class EffectEvent
 {
 	private static EffectEvent instance = null;
@@ -26,24 +26,26 @@ public class EffectEvent
 		{
 			return;
 		}
-		GameObject obj = null;
-		Transform old = e._parent.Find(e._name);
+		//窗口的特效放在它的特效摄像机下
+		Transform parent = e._parent.Find("effectCamera/effectAnchor");
+		if (parent == null)
+		{
+			parent = e._parent;
+		}
+		Transform old = parent.Find(e._name);
 		if (eve == EventId.PathEffect && old != null)
 		{
-			obj = old.gameObject;
-			obj.SetActive(true);
+			old.parent = null;
+			Object.Destroy(old.gameObject);
 		}
-		else
+		GameObject prefab = Resources.Load(e._path, typeof(GameObject)) as GameObject;
+		if (prefab == null)
 		{
-			GameObject prefab = Resources.Load(e._path, typeof(GameObject)) as GameObject;
-			if (prefab == null)
-			{
-				return;
-			}
-			obj = (GameObject)Object.Instantiate(prefab);
-			obj.name = e._name;
-			obj.transform.parent = e._parent;
+			return;
 		}
+		GameObject obj = (GameObject)Object.Instantiate(prefab);
+		obj.name = e._name;
+		obj.transform.parent = parent;
 		obj.transform.localPosition = e._pos;
 		obj.transform.localScale = e._scale;
 		obj.transform.localEulerAngles = e._rotation;
