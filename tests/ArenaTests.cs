@@ -1,0 +1,293 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using EldaTix;
+using ExitGames.Client.Photon;
+using TEProtocol;
+using UnityEngine;
+using Xunit;
+
+public class ArenaTests
+{
+	const string Arena = "Arena_ui/Camera/";
+	const string Rank = Arena + "PanelMove/PanelRank/Move/Items/";
+
+	//logs in with the host's login reply changed, then adds the replies of before (they win over the file's)
+	internal static void LoginWith(Action<JsonNode> change, Action before = null)
+	{
+		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
+		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
+		change(login);
+		Fixture.StartAndLogin(() =>
+		{
+			before?.Invoke();
+			GameServerStandIn.AddReply(new GameServerStandIn.Reply { Op = 0, Code = 1, Params = { { 0, login.ToJsonString() } } });
+		});
+	}
+
+	//the player's arena record: stars, honour, today's wins
+	internal static void LoginWithRace(int star, int honour, int todayWins, Action before = null)
+	{
+		LoginWith(l => { l["13"][4] = star; l["13"][5] = honour; l["13"][9] = todayWins; }, before);
+	}
+
+	internal static GameServerStandIn.Reply Reply(TEOperationCode op, int action, short code, Dictionary<byte, object> values)
+	{
+		var reply = new GameServerStandIn.Reply { Op = (byte)op, Code = code, When = { { (byte)TEPublicParamCode.Action, action } } };
+		foreach (var v in values) reply.Params[v.Key] = v.Value;
+		GameServerStandIn.AddReply(reply);
+		return reply;
+	}
+
+	//the hub of the main window, then one of its buttons
+	internal static void OpenFromHub(string view)
+	{
+		Fixture.Click("Main_UI/MainUI/Down/DownLeft/root/btnPve");
+		Fixture.Click("FightEnter_ui/Camera/Wins/" + view);
+		Fixture.Wait(0.5f);
+	}
+
+	internal static GameServerStandIn.Request[] Sent(TEOperationCode op, int action)
+	{
+		return GameServerStandIn.Requests.Where(r => r.Code == (byte)op && (int)r.Parameters[(byte)TEPublicParamCode.Action] == action).ToArray();
+	}
+
+	internal static string[] FlyTexts()
+	{
+		Transform anchor = TESceneMain.GetManager().transform.Find("wait_ChrysanthemumUI/Camera/Anchor");
+		return anchor.Cast<Transform>().Where(t => t.name == "FlyWord").Select(t => t.GetComponent<UILabel>().text).ToArray();
+	}
+
+	static bool Active(string path)
+	{
+		return Program.Find(path) != null;
+	}
+
+	static string Sprite(string path)
+	{
+		return Program.Find(path).GetComponent<UISprite>().spriteName;
+	}
+
+	[Fact]
+	public void ArenaShowsHonourRankTopListAndMedalAndClaimsTheWinReward()
+	{
+		LoginWithRace(5, 100, 1);
+		OpenFromHub("Arena/ui");
+		Assert.Single(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_RewardList));
+		Assert.Single(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_RankList));
+		Assert.Equal("100", Fixture.Label(Arena + "PanelBottom/BtmRight/LabelHonor"));
+		Assert.Equal("3", Fixture.Label(Arena + "PanelBottom/BtmLeift/LabelRank"));
+		Assert.Equal(("Carl", "钻石 4星", "Arena_sprite_1"), (Fixture.Label(Rank + "0/LabelName"), Fixture.Label(Rank + "0/LabelGrade"), Sprite(Rank + "0/SpriteCrown")));
+		Assert.Equal(("Alice", "白银V"), (Fixture.Label(Rank + "1/LabelName"), Fixture.Label(Rank + "1/LabelGrade")));
+		Assert.True(Active(Rank + "2/SpriteSel"));
+		Assert.False(Active(Rank + "1/SpriteSel"));
+		Assert.Equal(("Arena_sprite_qt_s", "Arena_sprite_n4", "2"), (Sprite(Arena + "PanelFront/SpriteMedal"), Sprite(Arena + "PanelFront/SpriteNum"), Fixture.Label(Arena + "PanelFront/LabelStar")));
+		ArenaGradeData silver = BattleMateManger.getInstance().RankRewardList[1];
+		Assert.Equal(("白银V", 50), (silver.Name, silver.Credits));
+		Assert.True(Active(Arena + "PanelBack0/Bottom/SpriteFirst"));
+		Assert.Equal("今日胜利1场可领取", Fixture.Label(Arena + "PanelBack0/Bottom/LabelFactor"));
+
+		Fixture.Click(Arena + "PanelBack0/Bottom/BtnFirst");
+		Fixture.Wait(0.2f);
+		Assert.Equal(1, Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_GetWinReward).Single().Parameters[(byte)TEMateBattleParamCode.BattleRewardTimes]);
+		Assert.Equal("105", Fixture.Label(Arena + "PanelBottom/BtmRight/LabelHonor"));
+		Assert.Contains("领取成功", FlyTexts());
+		Assert.False(Active(Arena + "PanelBack0/Bottom/SpriteFirst"));
+		Assert.Equal(("今日胜利3场可领取", "x10"), (Fixture.Label(Arena + "PanelBack0/Bottom/LabelFactor"), Fixture.Label(Arena + "PanelBack0/Bottom/LabelFirstReward")));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void WinRewardIsRefusedUntilTheWinsAreReached()
+	{
+		Fixture.StartAndLogin();
+		OpenFromHub("Arena/ui");
+		Fixture.Click(Arena + "PanelBack0/Bottom/BtnFirst");
+		Assert.Contains("胜场不足，还不能领取", FlyTexts());
+		Assert.Empty(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_GetWinReward));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void SeasonEndGrantsHonourInADialogAndResetsTheMedal()
+	{
+		GameServerStandIn.Reply rankList = null;
+		LoginWithRace(20, 100, 0, () => rankList = Reply(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_RankList, 1, new Dictionary<byte, object>
+		{
+			{ 0, "{\"key\":[\"10001\"],\"value\":{\"10001\":[10001,\"Tester\",20]}}" }, { 18, 30 }, { 24, 1735600000 }
+		}));
+		Fixture.Click("Main_UI/MainUI/Down/DownLeft/root/btnPve");
+		Fixture.Click("FightEnter_ui/Camera/Wins/Arena/ui");
+		rankList.Params[18] = -1;
+		Fixture.Wait(0.5f);
+		Assert.Equal("赛季结束，获得荣誉30", Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Assert.Equal("130", Fixture.Label(Arena + "PanelBottom/BtmRight/LabelHonor"));
+		Assert.Equal((0, 1735600000), (BattleMateManger.getInstance().playerRaceP.Star, BattleMateManger.getInstance().playerRaceP.SeasontStartTime));
+		Assert.Equal("无段位", Fixture.Label(Rank + "0/LabelGrade"));
+		Assert.False(Active(Arena + "PanelFront/GoupStar"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void MatchingShowsItsTimerAndCancelBringsThePanelBack()
+	{
+		Fixture.StartAndLogin();
+		OpenFromHub("Arena/ui");
+		Fixture.Click(Arena + "BtnMatch");
+		Fixture.Wait(3.1f);
+		Assert.Single(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_ToMate));
+		Assert.False(Active(Arena + "BtnMatch") || Active(Arena + "PanelFront"));
+		Assert.True(Active("Arena_ui/effectCamera/effectAnchor/PanelEffect"));
+		Assert.Equal("正在匹配 2秒", Fixture.Label(Arena + "PanelBack0/BtnCancel/LabelTime"));
+
+		Fixture.Click(Arena + "PanelBack0/BtnCancel");
+		Fixture.Wait(0.2f);
+		Assert.Single(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_Ended));
+		Assert.True(Active(Arena + "BtnMatch") && Active(Arena + "PanelFront"));
+		Assert.False(Active(Arena + "PanelBack0/BtnCancel"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	static void Push(int command, int sendID)
+	{
+		Assert.True(GameServerStandIn.Push((byte)TEEventCode.MateBattleAction, new Dictionary<byte, object> { { 12, command }, { 14, sendID } }));
+	}
+
+	//matching, then the server's match found: the room is joined and the arena fight starts
+	static void MatchAndFight()
+	{
+		OpenFromHub("Arena/ui");
+		Fixture.Click(Arena + "BtnMatch");
+		Fixture.Wait(0.5f);
+		Push((int)TEOperationCode.BattleMateSystemNotification, 10002);
+		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
+	}
+
+	[Fact]
+	public void AFoundMatchJoinsTheRoomAndStartsTheArenaFight()
+	{
+		Fixture.StartAndLogin();
+		MatchAndFight();
+		Assert.Equal(10002, Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_JoinRoom).Single().Parameters[(byte)TEMateBattleParamCode.BattleFriendID]);
+		Assert.Equal(-5, TESceneMagBase.GetManager().GetFubenID());
+		Assert.Equal((int)RACE_MATE_TYPE.BOTH, BattleMateManger.getInstance().roomInfo.IsRaceType);
+		Assert.Contains("Alice", TESceneMagBase.GetManager().GetRecordVisitData());
+		Assert.Null(TESceneMagBase.GetManager().FindUI("Arena_ui"));
+		Assert.Null(TESceneMagBase.GetManager().FindUI("FightEnter_ui"));
+	}
+
+	[Fact]
+	public void AMatchingTimeoutBringsThePanelBack()
+	{
+		Fixture.StartAndLogin();
+		OpenFromHub("Arena/ui");
+		Fixture.Click(Arena + "BtnMatch");
+		Fixture.Wait(0.5f);
+		Push((int)TEOperationCode.BattleMateSystemNotification, -1);
+		Fixture.Wait(0.5f);
+		Assert.True(Active(Arena + "BtnMatch"));
+		Assert.False(Active(Arena + "PanelBack0/BtnCancel"));
+		Assert.Empty(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_JoinRoom));
+		Assert.Equal(TESceneMagBase.SceneState.MyCity, TESceneMagBase.GetManager().state);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	static void ConfirmExchange(string item)
+	{
+		Fixture.Click(Arena + "PanelBottom/BtnExchange");
+		Fixture.Click(Arena + "PanelMove2/PanelExchange/Move/Items/" + item + "/BtnSpriteExchange");
+		Fixture.Wait(0.3f);
+		Assert.Equal("兑换", Fixture.Label("DescInfo_DescInfoUI/Camera/BuyMenu/Label"));
+		Fixture.Click("DescInfo_DescInfoUI/Camera/BuyMenu");
+		Fixture.Wait(0.2f);
+	}
+
+	[Fact]
+	public void ExchangeSpendsHonourForTheItem()
+	{
+		LoginWithRace(0, 100, 0);
+		OpenFromHub("Arena/ui");
+		Assert.Equal("x50", Fixture.Label(Arena + "PanelMove2/PanelExchange/Move/Items/2001/LabelMoney"));
+		Assert.Equal("青铜II可兑换", Fixture.Label(Arena + "PanelMove2/PanelExchange/Move/Items/103/LabelMoney"));
+		ConfirmExchange("2001");
+		Assert.Equal(201, Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_Exchange).Single().Parameters[(byte)TEMateBattleParamCode.ExchangeID]);
+		Assert.Equal("50", Fixture.Label(Arena + "PanelBottom/BtmRight/LabelHonor"));
+		Assert.Contains(BagInfo.Manage().GetKindAllGoods(1), g => g.GMID == 90);
+		Assert.Contains("兑换成功", FlyTexts());
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ExchangeWithoutEnoughHonourSendsNothing()
+	{
+		Fixture.StartAndLogin();
+		OpenFromHub("Arena/ui");
+		ConfirmExchange("2001");
+		Assert.Contains("荣誉不足", FlyTexts());
+		Assert.Empty(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_Exchange));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ArenaFightEndShowsStarsGradeAndTitleInTheSettlement()
+	{
+		Fixture.StartAndLogin();
+		MatchAndFight();
+		BattleMateManger.getInstance().sendBattleMateFightEndMessage("0", "101_5");
+		Fixture.Wait(0.2f);
+		System.Console.WriteLine(string.Join("\n", EngineLoop.Exceptions)+string.Join("\n", GameServerStandIn.Requests.Select(r => r.Code + ":" + string.Join(",", r.Parameters.Select(p => p.Key + "=" + p.Value))))+ BattleMateManger.getInstance().roomInfo.IsRaceType);
+		var end = Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightEnd).Single();
+		Assert.Equal(("0", "101_5"), (end.Parameters[(byte)TEMateBattleParamCode.BattleMessage], end.Parameters[(byte)TEPublicParamCode.HeroCostEnergy]));
+		Assert.True(Active("Arena_UISettlement/Camera/Root/Win"));
+		Assert.False(Active("Arena_UISettlement/Camera/Root/Lose"));
+		Assert.Equal(("青铜IV", "1", "60"), (Fixture.Label("Arena_UISettlement/Camera/Root/Grade"), Fixture.Label("Arena_UISettlement/Camera/Root/Star"), Fixture.Label("Arena_UISettlement/Camera/Root/Honor")));
+		Assert.Equal("青铜斗士", JalralinAccount.Manager().MyInfo.FightTitle);
+		Assert.False(BattleMateManger.getInstance().roomInfo.InRoom);
+
+		Fixture.Click("Arena_UISettlement/Camera/Root/BtnClose");
+		Assert.Equal(TESceneMagBase.SceneState.MyCity, TESceneMagBase.GetManager().state);
+	}
+
+	[Fact]
+	public void DuelInvitationShowsTheBadgeAndItsEndTheDuelResult()
+	{
+		Fixture.StartAndLogin(() => Reply(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightEnd, 1, new Dictionary<byte, object>
+		{
+			{ 0, "-1" }, { 15, 1 }, { 16, 1 }, { 17, 0 }, { 18, 0 }
+		}));
+		Assert.True(GameServerStandIn.Push((byte)TEEventCode.MateBattleAction, new Dictionary<byte, object>
+		{
+			{ 12, (int)TEOperationCode.BattleMateNotification }, { 14, 10002 }, { 0, "[\"Alice\",17,2]" }
+		}));
+		Fixture.Wait(0.2f);
+		Assert.Equal(("Alice", "17"), (Fixture.Label("Main_UI/MainUI/BattleMate/View/Name"), Fixture.Label("Main_UI/MainUI/BattleMate/View/Star")));
+		Assert.Contains("收到切磋邀请", FlyTexts());
+
+		EngineLoop.Log = System.Console.Out; BattleMateManger.getInstance().sendBattleMateFightEndMessage("0", "");
+		Fixture.Wait(0.2f);
+		System.Console.WriteLine(string.Join("\n", EngineLoop.Exceptions)+string.Join("\n", GameServerStandIn.Requests.Select(r => r.Code + ":" + string.Join(",", r.Parameters.Select(p => p.Key + "=" + p.Value))))+ BattleMateManger.getInstance().roomInfo.IsRaceType);
+		Assert.True(Active("FightPVPEnd_ui/Camera/Root/Draw"));
+		Assert.False(Active("FightPVPEnd_ui/Camera/Root/Win") || Active("FightPVPEnd_ui/Camera/Root/Reward"));
+		Assert.False(Active("Main_UI/MainUI/BattleMate/View"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void RoomStatusAfterAReloginRestoresTheRoom()
+	{
+		Fixture.StartAndLogin(() => Reply(TEOperationCode.GuideAction, (int)TEGuideParamCode.Guide_RecordGameStatue, 1, new Dictionary<byte, object>
+		{
+			{ 0, "{\"BattleMate\":{\"0\":\"[[10002,1,0],[10001,1,1]]\",\"17\":2},\"TeamBattle\":[]}" }
+		}));
+		BattleMateManger.getInstance().sendBattleMateRoomStatueAPI("2");
+		Fixture.Wait(0.2f);
+		var sent = GameServerStandIn.Requests.Last();
+		Assert.Equal(((byte)TEOperationCode.GuideAction, "2", ""), (sent.Code, sent.Parameters[0], sent.Parameters[19]));
+		Assert.True(BattleMateManger.getInstance().roomInfo.InRoom);
+		Assert.Equal((int)RACE_MATE_TYPE.BOTH, BattleMateManger.getInstance().roomInfo.IsRaceType);
+		Assert.True(Active("Main_UI/MainUI/BattleMate/View"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+}
