@@ -136,11 +136,7 @@ namespace UnityEngine
 			}
 			if (type.IsEnum) return Enum.Parse(type, value, true);
 			if (type == typeof(bool)) return bool.Parse(value);
-<<<<<<< HEAD
-			if (type == typeof(LayerMask)) return (LayerMask)int.Parse(value);
-=======
 			if (type == typeof(LayerMask)) return (LayerMask)int.Parse(value, CultureInfo.InvariantCulture);
->>>>>>> f761231
 			if (type.IsPrimitive) return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 			if (type == typeof(Vector2) || type == typeof(Vector3) || type == typeof(Vector4) || type == typeof(Color))
 			{
