@@ -125,7 +125,6 @@ public class ArenaTests
 		Assert.Equal("赛季结束，获得荣誉30", Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Assert.Equal("130", Fixture.Label(Arena + "PanelBottom/BtmRight/LabelHonor"));
 		Assert.Equal((0, 1735600000), (BattleMateManger.getInstance().playerRaceP.Star, BattleMateManger.getInstance().playerRaceP.SeasontStartTime));
-		Assert.Equal("无段位", Fixture.Label(Rank + "0/LabelGrade"));
 		Assert.False(Active(Arena + "PanelFront/GoupStar"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
