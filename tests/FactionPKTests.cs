@@ -1,0 +1,182 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using EldaTix;
+using ExitGames.Client.Photon;
+using TEProtocol;
+using UnityEngine;
+using Xunit;
+
+public class FactionPKTests
+{
+	const string Root = "FactionPK_ui/Camera/Root/";
+	const int Now = 1735689600;
+
+	static GameServerStandIn.Request[] Sent(TEUnionBattleParamCode action)
+	{
+		return ArenaTests.Sent(TEOperationCode.UnionBattleAction, (int)action);
+	}
+
+	//the altar war at login: the holding guild, its time span, the end of the round and the reward times taken
+	static void LoginWithAltar(int holder, string name, int start, int end, int roundEnd, string taken = "0,0,0")
+	{
+		ArenaTests.LoginWith(l => l["16"][1] = new JsonArray(holder, name, start, end, roundEnd, 1, taken));
+		JalralinAccount.Manager().MyInfo.FactionGMID = 501;
+		FactionData.Manager().GetMyFactionInfo = new FactionInfo { GMID = 501 };
+		ArenaTests.OpenFromHub("FactionPK/ui");
+	}
+
+	static void Push(TEUnionBattleParamCode command)
+	{
+		Assert.True(GameServerStandIn.Push((byte)TEEventCode.UnionBattleAction, new Dictionary<byte, object> { { 12, (int)command }, { 14, 10009 } }));
+	}
+
+	[Fact]
+	public void AltarShowsItsHolderItsTimeAndTheGuildsEnergy()
+	{
+		LoginWithAltar(777, "苍狼", Now - 3600, Now + 7200, Now + 7200);
+		Assert.StartsWith("祭坛被【苍狼】占领\nTime: ", Fixture.Label(Root + "Occupy/Label"));
+		Assert.Equal("祭坛已被【苍狼】占领", Fixture.Label(Root + "Tips"));
+		Assert.Equal("0/100", Fixture.Label(Root + "Energy"));
+		Assert.Equal("开始挑战", Fixture.Label(Root + "BtnPK/Label"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void BeforeTheWarTheTimerCountsDownToItsStart()
+	{
+		LoginWithAltar(0, "", Now + 125, Now + 3600, Now + 86400);
+		Assert.Null(Program.Find(Root + "Occupy"));
+		string first = Fixture.Label(Root + "Tips");
+		Assert.StartsWith("距离祭坛开放还有", first);
+		Fixture.Wait(2);
+		Assert.NotEqual(first, Fixture.Label(Root + "Tips"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void MatchingCountsDownAndASecondPressCancelsIt()
+	{
+		LoginWithAltar(0, "", Now - 600, Now + 3000, Now + 86400);
+		Assert.StartsWith("祭坛开放中，剩余", Fixture.Label(Root + "Tips"));
+		Fixture.Click(Root + "BtnPK");
+		Fixture.Wait(2.2f);
+		Assert.Single(Sent(TEUnionBattleParamCode.UnionBattle_ToMate));
+		Assert.Equal("取消匹配", Fixture.Label(Root + "BtnPK/Label"));
+		Assert.Equal("正在匹配对手 29", Fixture.Label(Root + "Tips"));
+		Animator ball = Program.Find("FactionPK_ui/Camera/HeroIcon/scene/ball").GetComponent<Animator>();
+		Assert.True(ball.GetBool("startM"));
+
+		Fixture.Click(Root + "BtnPK");
+		Fixture.Wait(0.2f);
+		Assert.Single(Sent(TEUnionBattleParamCode.UnionBattle_Ended));
+		Assert.Equal("开始挑战", Fixture.Label(Root + "BtnPK/Label"));
+		Assert.False(ball.GetBool("startM"));
+		Assert.Single(Sent(TEUnionBattleParamCode.UnionBattle_ToMate));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void NoOpponentInTimeAddsAnEnergyOrb()
+	{
+		LoginWithAltar(0, "", Now - 600, Now + 3000, Now + 86400);
+		Fixture.Click(Root + "BtnPK");
+		Fixture.Wait(1);
+		Push(TEUnionBattleParamCode.UnionBattle_FailEnded);
+		Fixture.Wait(0.3f);
+		Assert.Contains("没有匹配到对手，联盟能量+1", ArenaTests.FlyTexts());
+		Assert.Equal("1/100", Fixture.Label(Root + "Energy"));
+		Assert.Equal("开始挑战", Fixture.Label(Root + "BtnPK/Label"));
+		Fixture.Wait(2.5f);
+		Assert.NotNull(Program.Find("FactionPK_ui/Camera/HeroIcon/scene/jt/nl_0/FSpar_0"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AFoundOpponentStartsTheAltarFight()
+	{
+		LoginWithAltar(0, "", Now - 600, Now + 3000, Now + 86400);
+		Fixture.Click(Root + "BtnPK");
+		Fixture.Wait(1);
+		Push(TEUnionBattleParamCode.UnionBattle_ToMate);
+		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
+		Assert.Equal(-11, TESceneMagBase.GetManager().GetFubenID());
+		Assert.True(FactionPKService.GetManager().roomInfo.InRoom);
+		Assert.Null(TESceneMagBase.GetManager().FindUI("FactionPK_ui"));
+	}
+
+	[Fact]
+	public void TheHoldingGuildRecruitsTheAltarHeroOnce()
+	{
+		LoginWithAltar(501, "晨星", Now - 3600, Now + 7200, Now + 7200);
+		Assert.Equal("招募美杜莎", Fixture.Label(Root + "BtnPK/Label"));
+		Fixture.Click(Root + "BtnPK");
+		Fixture.Wait(0.2f);
+		Assert.Equal(2, Sent(TEUnionBattleParamCode.UnionBattle_GetBattleReward).Single().Parameters[(byte)TEUnionBattleParamCode.Param1]);
+		Assert.Equal("已招募", Fixture.Label(Root + "BtnPK/Label"));
+		Assert.Equal(Now.ToString(), FactionPKData.GetManager().unionRewardGetStatue[2]);
+
+		Fixture.Click(Root + "BtnPK");
+		Assert.Contains("本轮的祭坛英雄已经招募过了", ArenaTests.FlyTexts());
+		Assert.Single(Sent(TEUnionBattleParamCode.UnionBattle_GetBattleReward));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void RewardRecordsListTheRanksAndPayMyReward()
+	{
+		LoginWithAltar(777, "苍狼", Now - 3600, Now + 7200, Now + 7200);
+		Fixture.Click(Root + "BtnReward");
+		Fixture.Wait(0.2f);
+		const string Board = "FactionPK_FUI/Camera/";
+		Assert.Equal(0, Sent(TEUnionBattleParamCode.UnionBattle_RankList).Single().Parameters[(byte)TEUnionBattleParamCode.Param1]);
+		Assert.Equal("Alice", Fixture.Label(Board + "PanelMove/items/0/LabelName"));
+		Assert.Equal("积分: 900", Fixture.Label(Board + "PanelMove/items/0/LabelDesc"));
+		Assert.Equal("X2", Fixture.Label(Board + "PanelMove/items/1/List/0/Num"));
+		Assert.Equal("我的排名: 2", Fixture.Label(Board + "PublicBG/Label"));
+		Assert.NotNull(Program.Find(Board + "PanelMove/GetReward/List/0"));
+
+		Fixture.Click(Board + "PanelMove/GetReward/BtnGet");
+		Fixture.Wait(0.2f);
+		Assert.Equal(0, Sent(TEUnionBattleParamCode.UnionBattle_GetBattleReward).Single().Parameters[(byte)TEUnionBattleParamCode.Param1]);
+		Assert.Contains(BagInfo.Manage().GetKindAllGoods(1), g => g.GMID == 92);
+		Assert.Null(Program.Find(Board + "PanelMove/GetReward"));
+
+		Fixture.Click(Board + "Buttons/1");
+		Fixture.Wait(0.2f);
+		Assert.Equal(1, Sent(TEUnionBattleParamCode.UnionBattle_RankList).Last().Parameters[(byte)TEUnionBattleParamCode.Param1]);
+		Assert.Equal(("Carl", "积分: 1200"), (Fixture.Label(Board + "PanelMove/items/0/LabelName"), Fixture.Label(Board + "PanelMove/items/0/LabelDesc")));
+		Assert.Equal("我的排名: 3", Fixture.Label(Board + "PublicBG/Label"));
+
+		Fixture.Click(Board + "Buttons/2");
+		Assert.Null(Program.Find(Board + "PublicBG/Label"));
+		Assert.Equal("美杜莎祭坛已被【苍狼】联盟占领", Fixture.Label(Board + "PanelMove/Rward/info/desc"));
+		Assert.Equal("攻击 +10%", Fixture.Label(Board + "PanelMove/Rward/info/Label_up"));
+		Assert.Equal("攻击 +5%  防御 +8%", Fixture.Label(Board + "PanelMove/Rward/info/Label_mid"));
+		Assert.Equal("产量加成 1% 2% 3% 4% 5%", Fixture.Label(Board + "PanelMove/Rward/info/Label_down"));
+		Assert.Equal("Alice", Fixture.Label(Board + "PanelMove/Rward/info/name"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void RewardRecordsNeedAHeldAltar()
+	{
+		LoginWithAltar(0, "", Now - 600, Now + 3000, Now + 86400);
+		Fixture.Click(Root + "BtnReward");
+		Assert.Contains("祭坛还没有被占领", ArenaTests.FlyTexts());
+		Assert.Null(TESceneMagBase.GetManager().FindUI("FactionPK_FUI"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	//the window's Start reads the guild's energy, which a player without a guild has not: that error is the client's own
+	[Fact]
+	public void WithoutAGuildTheFightButtonOnlySaysSo()
+	{
+		ArenaTests.LoginWith(l => { l["2"][12] = 0; l["16"][0] = new JsonArray(); });
+		ArenaTests.OpenFromHub("FactionPK/ui");
+		Fixture.Click(Root + "BtnPK");
+		Assert.Contains("你还没有加入联盟", ArenaTests.FlyTexts());
+		Assert.DoesNotContain(GameServerStandIn.Requests, r => r.Code == (byte)TEOperationCode.UnionBattleAction);
+		Assert.All(EngineLoop.Exceptions, e => Assert.Contains("FactionPK.SetEnergyNumber", e.StackTrace));
+	}
+}
