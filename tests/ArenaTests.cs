@@ -27,10 +27,10 @@ public class ArenaTests
 		});
 	}
 
-	//the player's arena record: stars, honour, today's wins
+	//the player's arena record: stars, honour, today's wins (until the next midnight)
 	internal static void LoginWithRace(int star, int honour, int todayWins, Action before = null)
 	{
-		LoginWith(l => { l["13"][4] = star; l["13"][5] = honour; l["13"][9] = todayWins; }, before);
+		LoginWith(l => { l["13"][4] = star; l["13"][5] = honour; l["13"][8] = 1735747200; l["13"][9] = todayWins; }, before);
 	}
 
 	internal static GameServerStandIn.Reply Reply(TEOperationCode op, int action, short code, Dictionary<byte, object> values)
@@ -96,6 +96,9 @@ public class ArenaTests
 		Assert.Contains("领取成功", FlyTexts());
 		Assert.False(Active(Arena + "PanelBack0/Bottom/SpriteFirst"));
 		Assert.Equal(("今日胜利3场可领取", "x10"), (Fixture.Label(Arena + "PanelBack0/Bottom/LabelFactor"), Fixture.Label(Arena + "PanelBack0/Bottom/LabelFirstReward")));
+
+		Fixture.Click(Arena + "PanelFront/SpriteMedal");
+		Assert.NotNull(TEWindowManager.isOpen(WindowModel.Arena_Grade));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -107,6 +110,17 @@ public class ArenaTests
 		Fixture.Click(Arena + "PanelBack0/Bottom/BtnFirst");
 		Assert.Contains("胜场不足，还不能领取", FlyTexts());
 		Assert.Empty(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_GetWinReward));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TodaysWinsAndTakenRewardsEndAtMidnight()
+	{
+		LoginWith(l => { l["13"][8] = 1735689602; l["13"][9] = 4; l["13"][10] = "1"; });
+		TEPlayerRaceP race = BattleMateManger.getInstance().playerRaceP;
+		Assert.Equal((4, 1), (race.TodayWinTimes, race.TodayGetRewardsList.Count));
+		Fixture.Wait(3);
+		Assert.Equal((0, 0, 1735747200), (race.TodayWinTimes, race.TodayGetRewardsList.Count, race.ZeroTime));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -236,7 +250,6 @@ public class ArenaTests
 		MatchAndFight();
 		BattleMateManger.getInstance().sendBattleMateFightEndMessage("0", "101_5");
 		Fixture.Wait(0.2f);
-		System.Console.WriteLine(string.Join("\n", EngineLoop.Exceptions)+string.Join("\n", GameServerStandIn.Requests.Select(r => r.Code + ":" + string.Join(",", r.Parameters.Select(p => p.Key + "=" + p.Value))))+ BattleMateManger.getInstance().roomInfo.IsRaceType);
 		var end = Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightEnd).Single();
 		Assert.Equal(("0", "101_5"), (end.Parameters[(byte)TEMateBattleParamCode.BattleMessage], end.Parameters[(byte)TEPublicParamCode.HeroCostEnergy]));
 		Assert.True(Active("Arena_UISettlement/Camera/Root/Win"));
@@ -264,9 +277,8 @@ public class ArenaTests
 		Assert.Equal(("Alice", "17"), (Fixture.Label("Main_UI/MainUI/BattleMate/View/Name"), Fixture.Label("Main_UI/MainUI/BattleMate/View/Star")));
 		Assert.Contains("收到切磋邀请", FlyTexts());
 
-		EngineLoop.Log = System.Console.Out; BattleMateManger.getInstance().sendBattleMateFightEndMessage("0", "");
+		BattleMateManger.getInstance().sendBattleMateFightEndMessage("0", "");
 		Fixture.Wait(0.2f);
-		System.Console.WriteLine(string.Join("\n", EngineLoop.Exceptions)+string.Join("\n", GameServerStandIn.Requests.Select(r => r.Code + ":" + string.Join(",", r.Parameters.Select(p => p.Key + "=" + p.Value))))+ BattleMateManger.getInstance().roomInfo.IsRaceType);
 		Assert.True(Active("FightPVPEnd_ui/Camera/Root/Draw"));
 		Assert.False(Active("FightPVPEnd_ui/Camera/Root/Win") || Active("FightPVPEnd_ui/Camera/Root/Reward"));
 		Assert.False(Active("Main_UI/MainUI/BattleMate/View"));

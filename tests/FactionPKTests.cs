@@ -55,6 +55,16 @@ public class FactionPKTests
 	}
 
 	[Fact]
+	public void AtTheWarsEndTheTimerTurnsToTheNextStart()
+	{
+		LoginWithAltar(0, "", Now - 600, Now + 3, Now + 86400);
+		Assert.StartsWith("祭坛开放中，剩余", Fixture.Label(Root + "Tips"));
+		Fixture.Wait(6);
+		Assert.StartsWith("距离祭坛开放还有23小时59分", Fixture.Label(Root + "Tips"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void MatchingCountsDownAndASecondPressCancelsIt()
 	{
 		LoginWithAltar(0, "", Now - 600, Now + 3000, Now + 86400);

@@ -36,6 +36,12 @@ public class RankingsTests
 		Assert.False(Program.Find(Root + "List/6/Button").GetComponent<BoxCollider>().enabled);
 		Assert.Equal(530, JalralinAccount.Manager().fwb);
 		Assert.Equal("1", Fixture.Label(Root + "BtnInfo/Message/Label"));
+
+		Fixture.Click(Root + "BtnAward");
+		Assert.NotNull(TEWindowManager.isOpen(WindowModel.Rankings_Detail));
+		Fixture.Click("Rankings_Detail/Camera/BtnClose");
+		Fixture.Click(Root + "BtnLeaderboard");
+		Assert.NotNull(TEWindowManager.isOpen(WindowModel.Rankings_Leaderboard));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

@@ -9,7 +9,7 @@ public class TEServerTimer
 	float _recordLocal = 0;
 	Clock _clock;
 
-	//the countdowns that follow the server clock, once a second
+	//the countdowns that follow the server clock, once a second (the arena's day, the altar war's end)
 	class Clock : MonoBehaviour
 	{
 		void Start()
@@ -20,6 +20,11 @@ public class TEServerTimer
 		void Tick()
 		{
 			MJManager.GetManager().refreshMjUpTime();
+			BattleMateManger.getInstance().refreshBattleMateData();
+			if (FactionPK.M_Instanse != null && FactionPK.M_Instanse.gameObject.activeSelf)
+			{
+				FactionPK.M_Instanse.UpdateEndTime();
+			}
 		}
 	}
 
