@@ -20,6 +20,16 @@ public class TEServerTimer
 		void Tick()
 		{
 			MJManager.GetManager().refreshMjUpTime();
+			TEHeroManger.getInstance().refreshHeroTrainedTime();
+			if (MagicPotionUI.m_Instance != null && MagicPotionUI.m_Instance.gameObject.activeSelf)
+			{
+				MagicPotionUI.m_Instance.refrshLBTime();
+			}
+			Transform secret = TESceneMagBase.GetManager().FindUI("Smithy_Secret");
+			if (secret != null && secret.gameObject.activeSelf)
+			{
+				secret.GetComponent<Smith_Secret>().EquipTimeRefresh();
+			}
 			BattleMateManger.getInstance().refreshBattleMateData();
 			if (FactionPK.M_Instanse != null && FactionPK.M_Instanse.gameObject.activeSelf)
 			{

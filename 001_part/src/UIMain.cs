@@ -110,11 +110,37 @@ public class UIMain : JalralinUICtrl
 	{
 	}
 
-	//好友红点: 未读私聊或好友申请
+	//好友红点: 未读私聊, 好友申请或未读邮件
 	public void SetFriendNoti()
 	{
 		FriendData friends = FriendData.Manager();
-		SetActive(_friendNoti, friends.GetUnReadChatCount() > 0 || friends.GetApplyAgift().Count > 0);
+		SetActive(_friendNoti, friends.GetUnReadChatCount() > 0 || friends.GetApplyAgift().Count > 0 || friends.GetFriend(false).Exists(f => f.GiveEquipCount > 0));
+	}
+
+	//下方菜单: 商店, 联盟商店; 上方: 充值, VIP
+	public void BtnShop()
+	{
+		OpenWindow("Shop/ShopUI");
+	}
+
+	public void BtnFactionShop()
+	{
+		OpenWindow("Faction/FactionShop");
+	}
+
+	public void BtnResBuy()
+	{
+		OpenWindow("ResBuy/UIResBuy");
+	}
+
+	public void BtnVip()
+	{
+		OpenWindow("VIP/VIPUINew");
+	}
+
+	private static void OpenWindow(string path)
+	{
+		EldaTix.TEWindowManager.OpenWindow(null, path, TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
 	}
 
 	public void showStrengthTips(bool show)
@@ -139,6 +165,22 @@ public class UIMain : JalralinUICtrl
 	public void SetOtherMenu(bool show)
 	{
 		SetActive(_otherMenu, show);
+	}
+
+	//每日答题, 幸运轮盘, GM工具
+	public void BtnQandA()
+	{
+		EldaTix.TEWindowManager.OpenWindow(null, "QandA/ui", TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
+	}
+
+	public void BtnRotary()
+	{
+		EldaTix.TEWindowManager.OpenWindow(null, "Rotary/ui", TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
+	}
+
+	public void BtnAdmin()
+	{
+		EldaTix.TEWindowManager.OpenWindow(null, "Admin/ui", TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
 	}
 
 	//收起更多菜单, 不影响下方菜单
