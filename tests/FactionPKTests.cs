@@ -119,7 +119,7 @@ public class FactionPKTests
 	public void TheHoldingGuildRecruitsTheAltarHeroOnce()
 	{
 		LoginWithAltar(501, "晨星", Now - 3600, Now + 7200, Now + 7200);
-		Assert.Equal("招募美杜莎", Fixture.Label(Root + "BtnPK/Label"));
+		Assert.Equal("招募美杜莎祭坛英雄", Fixture.Label(Root + "BtnPK/Label"));
 		Fixture.Click(Root + "BtnPK");
 		Fixture.Wait(0.2f);
 		Assert.Equal(2, Sent(TEUnionBattleParamCode.UnionBattle_GetBattleReward).Single().Parameters[(byte)TEUnionBattleParamCode.Param1]);
