@@ -21,8 +21,6 @@ public class FactionPKTests
 	static void LoginWithAltar(int holder, string name, int start, int end, int roundEnd, string taken = "0,0,0")
 	{
 		ArenaTests.LoginWith(l => l["16"][1] = new JsonArray(holder, name, start, end, roundEnd, 1, taken));
-		JalralinAccount.Manager().MyInfo.FactionGMID = 501;
-		FactionData.Manager().GetMyFactionInfo = new FactionInfo { GMID = 501 };
 		ArenaTests.OpenFromHub("FactionPK/ui");
 	}
 
