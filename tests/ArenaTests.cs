@@ -248,10 +248,11 @@ public class ArenaTests
 	{
 		Fixture.StartAndLogin();
 		MatchAndFight();
-		BattleMateManger.getInstance().sendBattleMateFightEndMessage("0", "101_5");
-		Fixture.Wait(0.2f);
+		Fixture.RunUntil(() => JalralinBattleCtrl.shared != null && Fixture.Label("FightUI_ui/Camera/Panel/Turn") == "1/30");
+		JalralinBattleCtrl.shared.SendBattleFinishMessage(BtEndType.WIN_SUCCEED);
+		Fixture.RunUntil(() => TEWindowManager.isOpen(WindowModel.Arena_Settlement) != null);
 		var end = Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightEnd).Single();
-		Assert.Equal(("0", "101_5"), (end.Parameters[(byte)TEMateBattleParamCode.BattleMessage], end.Parameters[(byte)TEPublicParamCode.HeroCostEnergy]));
+		Assert.Equal("0", end.Parameters[(byte)TEMateBattleParamCode.BattleMessage]);
 		Assert.True(Active("Arena_UISettlement/Camera/Root/Win"));
 		Assert.False(Active("Arena_UISettlement/Camera/Root/Lose"));
 		Assert.Equal(("青铜IV", "1", "60"), (Fixture.Label("Arena_UISettlement/Camera/Root/Grade"), Fixture.Label("Arena_UISettlement/Camera/Root/Star"), Fixture.Label("Arena_UISettlement/Camera/Root/Honor")));
@@ -259,7 +260,9 @@ public class ArenaTests
 		Assert.False(BattleMateManger.getInstance().roomInfo.InRoom);
 
 		Fixture.Click("Arena_UISettlement/Camera/Root/BtnClose");
+		Fixture.RunUntil(() => TEWindowManager.isOpen(WindowModel.Loding_UI) == null);
 		Assert.Equal(TESceneMagBase.SceneState.MyCity, TESceneMagBase.GetManager().state);
+		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]

@@ -256,10 +256,16 @@ public class FightManger
 		switch (msg.fubenID)
 		{
 			case -2:
-				BattleMateManger.getInstance().sendBattleMateFightEndMessage(msg.battleMessage, msg.heroCostEnergy);
-				break;
 			case -5:
-				BattleMateManger.getInstance().sendBattleMateRobotFightEndAction(msg.battleMessage, msg.heroCostEnergy);
+				//机器人对手(系统匹配)的竞技场战斗走机器人结算
+				if (BattleMateManger.getInstance().roomInfo.IsRaceType == (int)RACE_MATE_TYPE.SYSTEM)
+				{
+					BattleMateManger.getInstance().sendBattleMateRobotFightEndAction(msg.battleMessage, msg.heroCostEnergy);
+				}
+				else
+				{
+					BattleMateManger.getInstance().sendBattleMateFightEndMessage(msg.battleMessage, msg.heroCostEnergy);
+				}
 				break;
 			case -6:
 				TeamBattleManger.getInstance().sendTeamBattleEndFight(msg.battleMessage, msg.heroCostEnergy);
