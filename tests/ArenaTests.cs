@@ -176,6 +176,7 @@ public class ArenaTests
 		Fixture.Wait(0.5f);
 		Push((int)TEOperationCode.BattleMateSystemNotification, 10002);
 		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
+		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
@@ -248,7 +249,7 @@ public class ArenaTests
 	{
 		Fixture.StartAndLogin();
 		MatchAndFight();
-		Fixture.RunUntil(() => JalralinBattleCtrl.shared != null && Fixture.Label("FightUI_ui/Camera/Panel/Turn") == "1/30");
+		Fixture.RunUntil(() => Fixture.Label("FightUI_ui/Camera/Panel/Turn") == "1/30");
 		JalralinBattleCtrl.shared.SendBattleFinishMessage(BtEndType.WIN_SUCCEED);
 		Fixture.RunUntil(() => TEWindowManager.isOpen(WindowModel.Arena_Settlement) != null);
 		var end = Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightEnd).Single();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using EldaTix;
@@ -24,9 +25,16 @@ public class FactionPKTests
 		ArenaTests.OpenFromHub("FactionPK/ui");
 	}
 
+	//the server's word on the matching; a found opponent comes with his data (as the arena's room reply brings it)
 	static void Push(TEUnionBattleParamCode command)
 	{
-		Assert.True(GameServerStandIn.Push((byte)TEEventCode.UnionBattleAction, new Dictionary<byte, object> { { 12, (int)command }, { 14, 10009 } }));
+		var values = new Dictionary<byte, object> { { 12, (int)command }, { 14, 10002 } };
+		if (command == TEUnionBattleParamCode.UnionBattle_ToMate)
+		{
+			JsonArray replies = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"].AsArray();
+			values[0] = (string)replies.First(r => (int)r["op"] == 18 && (int?)r["when"]?["12"] == 28)["params"]["0"];
+		}
+		Assert.True(GameServerStandIn.Push((byte)TEEventCode.UnionBattleAction, values));
 	}
 
 	[Fact]
@@ -108,9 +116,11 @@ public class FactionPKTests
 		Fixture.Wait(1);
 		Push(TEUnionBattleParamCode.UnionBattle_ToMate);
 		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
+		Assert.Empty(EngineLoop.Exceptions);
 		Assert.Equal(-11, TESceneMagBase.GetManager().GetFubenID());
 		Assert.True(FactionPKService.GetManager().roomInfo.InRoom);
 		Assert.Null(TESceneMagBase.GetManager().FindUI("FactionPK_ui"));
+		Assert.Contains("Alice", TESceneMagBase.GetManager().GetRecordVisitData());
 	}
 
 	[Fact]

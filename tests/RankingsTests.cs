@@ -69,6 +69,7 @@ public class RankingsTests
 		LoginWithPoints(5, 0, 500);
 		Fixture.Click(Root + "List/3/Button");
 		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
+		Assert.Empty(EngineLoop.Exceptions);
 		var start = Sent((int)TERankParamCode.Rank_BattleStart).Single();
 		Assert.Equal((10024, 10), (start.Parameters[(byte)TERankParamCode.RankerID], start.Parameters[(byte)TERankParamCode.RankerIndex]));
 		Assert.Equal(-1, TESceneMagBase.GetManager().GetFubenID());

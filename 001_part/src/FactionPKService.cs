@@ -71,10 +71,11 @@ public class FactionPKService
 	public void reciverBattleMateServerMessage(Dictionary<byte, object> responseData)
 	{
 		int commandType = (int)responseData[(byte)RECEIVE_KEY.COMMAND_CODE];
-		//matched
+		//matched: the opponent and his data for the fight
 		if (commandType == (int)TEUnionBattleParamCode.UnionBattle_ToMate)
 		{
 			int sendID = (int)responseData[(byte)RECEIVE_KEY.SEND_ID];
+			TESceneMagBase.GetManager().RecordVisitData((string)responseData[(byte)RECEIVE_KEY.BATTLE_ROOM_INFO]);
 			roomInfo.InRoom = true;
 			roomInfo.IsRaceType = (int)RACE_MATE_TYPE.SYSTEM;
 			roomInfo.addActorWithFactor(sendID, true, false);
