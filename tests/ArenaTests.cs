@@ -110,6 +110,11 @@ public class ArenaTests
 		Fixture.Click(Arena + "PanelBack0/Bottom/BtnFirst");
 		Assert.Contains("胜场不足，还不能领取", FlyTexts());
 		Assert.Empty(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_GetWinReward));
+
+		Fixture.Click(Arena + "BtnBack");
+		Fixture.Wait(0.1f);
+		Assert.Null(TESceneMagBase.GetManager().FindUI("Arena_ui"));
+		Assert.Null(TESceneMagBase.GetManager().FindUI("FightEnter_ui"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -160,6 +165,21 @@ public class ArenaTests
 		Assert.Single(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_Ended));
 		Assert.True(Active(Arena + "BtnMatch") && Active(Arena + "PanelFront"));
 		Assert.False(Active(Arena + "PanelBack0/BtnCancel"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AnEmptyTeamIsSetInTheTeamWindowBeforeMatching()
+	{
+		LoginWith(l => { l["4"][0][10] = "0_0"; l["4"][1][10] = "0_0"; });
+		OpenFromHub("Arena/ui");
+		Fixture.Click(Arena + "BtnMatch");
+		Assert.Empty(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_ToMate));
+		Fixture.Click("EditUI_EditHero/Camera/BtnFight");
+		Fixture.Wait(0.2f);
+		Assert.Single(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_ToMate));
+		Assert.True(Active(Arena + "PanelBack0/BtnCancel"));
+		Assert.False(FightTeamManager.GetManager().IsFormEdit);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

@@ -45,6 +45,11 @@ public class FactionPKTests
 		Assert.Equal("祭坛已被【苍狼】占领", Fixture.Label(Root + "Tips"));
 		Assert.Equal("0/100", Fixture.Label(Root + "Energy"));
 		Assert.Equal("开始挑战", Fixture.Label(Root + "BtnPK/Label"));
+
+		Fixture.Click(Root + "BtnRule");
+		Assert.Equal("击败其他联盟的挑战者为联盟积攒能量，能量满后占领祭坛，招募美杜莎祭坛英雄", Fixture.Label("FactionPK_ui/Camera/Second/root/HeroDescribe/Label"));
+		Fixture.Click("FactionPK_ui/Camera/Second/BtnClose");
+		Assert.Null(Program.Find("FactionPK_ui/Camera/Second"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

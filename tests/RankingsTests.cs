@@ -60,6 +60,8 @@ public class RankingsTests
 		Assert.Null(Program.Find(Root + "BtnInfo/Message"));
 		Fixture.Click("Rankings_ui/Camera/Second/BtnClose");
 		Assert.Null(Program.Find("Rankings_ui/Camera/Second"));
+		Fixture.Click("Rankings_ui/Camera/BtnClose");
+		Assert.Null(TEWindowManager.getQueneWindowList().FirstOrDefault(w => w.name == "Rankings_ui"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
