@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using EldaTix;
 
 //TeamBattle/TeamBattleFinish: the result of a team boss fight and its reward cards
 public class TeamBattleFinish : JalralinUICtrl
@@ -31,7 +30,7 @@ public class TeamBattleFinish : JalralinUICtrl
 		ShowCards();
 	}
 
-	//Camera/Root/Cards/1 free cards, /2 paid cards; each shows who took it
+	//Camera/Root/Cards/1/<i> free cards, /2/<i> paid cards; a card taken shows who took it
 	private void ShowCards()
 	{
 		TETeamRoomInfo room = TeamBattleManger.getInstance().TeamRoomInfo;
@@ -39,11 +38,12 @@ public class TeamBattleFinish : JalralinUICtrl
 		ShowTaken(room.battleGetpurchaseRewardList, transform.Find("Camera/Root/Cards/2"));
 	}
 
+	//taken: (player name, card index) pairs
 	private void ShowTaken(List<object> taken, Transform cards)
 	{
-		for (int i = 0; i < cards.childCount; i++)
+		for (int i = 0; i + 1 < taken.Count; i += 2)
 		{
-			TEPublicFunc.FillLabel(cards.GetChild(i), "Name", 2 * i < taken.Count ? (string)taken[2 * i] : string.Empty);
+			TEPublicFunc.FillLabel(cards, taken[i + 1] + "/Name", (string)taken[i]);
 		}
 	}
 
@@ -58,7 +58,7 @@ public class TeamBattleFinish : JalralinUICtrl
 		TeamBattleManger.getInstance().sendTeamBattleChoiceReward(cardType, int.Parse(UIButton.current.name), false);
 	}
 
-	//back to the city; a won fight's free card is taken for the player who took none
+	//back to the city as from the battle's result; a won fight's free card is taken for the player who took none
 	public void BtnClose()
 	{
 		if (TeamBattleManger.getInstance().TeamRoomInfo.battleFinishData != null && !_freeTaken)
@@ -66,7 +66,6 @@ public class TeamBattleFinish : JalralinUICtrl
 			TeamBattleManger.getInstance().sendTeamBattleChoiceReward(1, 0, true);
 		}
 		TEPublicFunc.CloseWindow(gameObject, true);
-		TEWindowManager.CloseGroupWindws("Fight");
-		TESceneMagBase.GetManager().LoadSceneByState(TESceneMagBase.SceneState.MyCity);
+		UIBattle.shared.BtnBackCity();
 	}
 }
