@@ -148,8 +148,8 @@ public class BattleTests
 		return Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightRound).Select(r => (string)r.Parameters[(byte)TEMateBattleParamCode.BattleMessage]).ToArray();
 	}
 
-	[Fact]
-	public void DuelTurnsGoToTheServerAndTheRivalsTurnIsReplayedMirrored()
+	//a friend agrees to a duel: the room is joined and the duel's fight loaded
+	static void StartDuel()
 	{
 		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply
 		{
@@ -159,6 +159,17 @@ public class BattleTests
 			Params = { { (byte)TEMateBattleParamCode.BattleFriendID, 20002 }, { (byte)TEPublicParamCode.ObjectData, RivalData() } }
 		}));
 		PushMate(TEOperationCode.BattleMateAgreeNotification, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 20002 } });
+	}
+
+	static void PushRivalRound(string message)
+	{
+		PushMate(TEOperationCode.BattleMateStateUpdate, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 20002 }, { 0, message } });
+	}
+
+	[Fact]
+	public void DuelTurnsGoToTheServerAndTheRivalsTurnIsReplayedMirrored()
+	{
+		StartDuel();
 		Fixture.RunUntil(() => JalralinBtNetCtrl.shared != null && Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_InWait).Length == 1);
 		Assert.Equal("0", Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_InWait)[0].Parameters[(byte)TEMateBattleParamCode.BattleMessage]);
 		Fixture.Wait(3);
@@ -178,8 +189,8 @@ public class BattleTests
 
 		JalralinBtLogicCharactor rival = Unit("Fight/Right/h1");
 		Assert.Same(Program.Find("Fight/Map/25").GetComponent<JalralinTileNode>(), rival.naviUnit.node);
-		PushMate(TEOperationCode.BattleMateStateUpdate, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 20002 }, { 0, "2_2_" + rival._gmId + "_1_2_2_2" } });
-		PushMate(TEOperationCode.BattleMateStateUpdate, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 20002 }, { 0, "1_2" } });
+		PushRivalRound("2_2_" + rival._gmId + "_1_2_2_2");
+		PushRivalRound("1_2");
 		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == "3/30");
 		Assert.Same(Program.Find("Fight/Map/24").GetComponent<JalralinTileNode>(), rival.naviUnit.node);
 		Assert.Equal("我方回合", Fixture.Label(Hud + "Panel/OpState"));
@@ -332,6 +343,26 @@ public class BattleTests
 		int wl = new HeroPm(JalralinConfig.shared.GetHeroInfoWithGMID(101)).wl;
 		Assert.False(FightManger.getInstance().getIsCostFwbRevenge);
 		Assert.Equal((int)(wl * 1.02f), Unit("Fight/Left/h1").btNode.BaseP.wl);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ADuelWithoutHitsEndsAsADrawAtTheTurnLimit()
+	{
+		StartDuel();
+		Fixture.RunUntil(() => JalralinBtNetCtrl.shared != null);
+		Fixture.Wait(1);
+		PushMate(TEOperationCode.BattleFightReady, new Dictionary<byte, object> { { 0, "" }, { 15, 1234 }, { 16, 1 } });
+		for (int turn = 1; turn < BattleConfig.maxTurnNum; turn += 2)
+		{
+			Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == turn + "/30");
+			Fixture.Click(Hud + "Panel/BtnNextTurn");
+			Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == turn + 1 + "/30");
+			PushRivalRound("1_" + (turn + 1));
+		}
+		Fixture.RunUntil(() => Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightEnd).Length == 1);
+		Assert.Equal("-1", Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightEnd)[0].Parameters[(byte)TEMateBattleParamCode.BattleMessage]);
+		Assert.Equal(4, JalralinBattleCtrl.shared.units[0].Count + JalralinBattleCtrl.shared.units[1].Count);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }
