@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using EldaTix;
 using ExitGames.Client.Photon;
 using TEProtocol;
@@ -14,55 +12,10 @@ public class ArenaTests
 	const string Arena = "Arena_ui/Camera/";
 	const string Rank = Arena + "PanelMove/PanelRank/Move/Items/";
 
-	//logs in with the host's login reply changed, then adds the replies of before (they win over the file's)
-	internal static void LoginWith(Action<JsonNode> change, Action before = null)
-	{
-		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
-		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
-		change(login);
-		Fixture.StartAndLogin(() =>
-		{
-			before?.Invoke();
-			GameServerStandIn.AddReply(new GameServerStandIn.Reply { Op = 0, Code = 1, Params = { { 0, login.ToJsonString() } } });
-		});
-	}
-
 	//the player's arena record: stars, honour, today's wins (until the next midnight)
-	internal static void LoginWithRace(int star, int honour, int todayWins, Action before = null)
+	static void LoginWithRace(int star, int honour, int todayWins, Action before = null)
 	{
-		LoginWith(l => { l["13"][4] = star; l["13"][5] = honour; l["13"][8] = 1735747200; l["13"][9] = todayWins; }, before);
-	}
-
-	internal static GameServerStandIn.Reply Reply(TEOperationCode op, int action, short code, Dictionary<byte, object> values)
-	{
-		var reply = new GameServerStandIn.Reply { Op = (byte)op, Code = code, When = { { (byte)TEPublicParamCode.Action, action } } };
-		foreach (var v in values) reply.Params[v.Key] = v.Value;
-		GameServerStandIn.AddReply(reply);
-		return reply;
-	}
-
-	//the hub of the main window, then one of its buttons
-	internal static void OpenFromHub(string view)
-	{
-		Fixture.Click("Main_UI/MainUI/Down/DownLeft/root/btnPve");
-		Fixture.Click("FightEnter_ui/Camera/Wins/" + view);
-		Fixture.Wait(0.5f);
-	}
-
-	internal static GameServerStandIn.Request[] Sent(TEOperationCode op, int action)
-	{
-		return GameServerStandIn.Requests.Where(r => r.Code == (byte)op && (int)r.Parameters[(byte)TEPublicParamCode.Action] == action).ToArray();
-	}
-
-	internal static string[] FlyTexts()
-	{
-		Transform anchor = TESceneMain.GetManager().transform.Find("wait_ChrysanthemumUI/Camera/Anchor");
-		return anchor.Cast<Transform>().Where(t => t.name == "FlyWord").Select(t => t.GetComponent<UILabel>().text).ToArray();
-	}
-
-	static bool Active(string path)
-	{
-		return Program.Find(path) != null;
+		Fixture.LoginWith(l => { l["13"][4] = star; l["13"][5] = honour; l["13"][8] = 1735747200; l["13"][9] = todayWins; }, before);
 	}
 
 	static string Sprite(string path)
@@ -74,27 +27,27 @@ public class ArenaTests
 	public void ArenaShowsHonourRankTopListAndMedalAndClaimsTheWinReward()
 	{
 		LoginWithRace(5, 100, 1);
-		OpenFromHub("Arena/ui");
-		Assert.Single(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_RewardList));
-		Assert.Single(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_RankList));
+		Fixture.OpenFromHub("Arena/ui");
+		Assert.Single(Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_RewardList));
+		Assert.Single(Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_RankList));
 		Assert.Equal("100", Fixture.Label(Arena + "PanelBottom/BtmRight/LabelHonor"));
 		Assert.Equal("3", Fixture.Label(Arena + "PanelBottom/BtmLeift/LabelRank"));
 		Assert.Equal(("Carl", "钻石 4星", "Arena_sprite_1"), (Fixture.Label(Rank + "0/LabelName"), Fixture.Label(Rank + "0/LabelGrade"), Sprite(Rank + "0/SpriteCrown")));
 		Assert.Equal(("Alice", "白银V"), (Fixture.Label(Rank + "1/LabelName"), Fixture.Label(Rank + "1/LabelGrade")));
-		Assert.True(Active(Rank + "2/SpriteSel"));
-		Assert.False(Active(Rank + "1/SpriteSel"));
+		Assert.True(Fixture.Shown(Rank + "2/SpriteSel"));
+		Assert.False(Fixture.Shown(Rank + "1/SpriteSel"));
 		Assert.Equal(("Arena_sprite_qt_s", "Arena_sprite_n4", "2"), (Sprite(Arena + "PanelFront/SpriteMedal"), Sprite(Arena + "PanelFront/SpriteNum"), Fixture.Label(Arena + "PanelFront/LabelStar")));
 		ArenaGradeData silver = BattleMateManger.getInstance().RankRewardList[1];
 		Assert.Equal(("白银V", 50), (silver.Name, silver.Credits));
-		Assert.True(Active(Arena + "PanelBack0/Bottom/SpriteFirst"));
+		Assert.True(Fixture.Shown(Arena + "PanelBack0/Bottom/SpriteFirst"));
 		Assert.Equal("今日胜利1场可领取", Fixture.Label(Arena + "PanelBack0/Bottom/LabelFactor"));
 
 		Fixture.Click(Arena + "PanelBack0/Bottom/BtnFirst");
 		Fixture.Wait(0.2f);
-		Assert.Equal(1, Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_GetWinReward).Single().Parameters[(byte)TEMateBattleParamCode.BattleRewardTimes]);
+		Assert.Equal(1, Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_GetWinReward).Single().Parameters[(byte)TEMateBattleParamCode.BattleRewardTimes]);
 		Assert.Equal("105", Fixture.Label(Arena + "PanelBottom/BtmRight/LabelHonor"));
-		Assert.Contains("领取成功", FlyTexts());
-		Assert.False(Active(Arena + "PanelBack0/Bottom/SpriteFirst"));
+		Assert.Contains("领取成功", Fixture.FlyTexts());
+		Assert.False(Fixture.Shown(Arena + "PanelBack0/Bottom/SpriteFirst"));
 		Assert.Equal(("今日胜利3场可领取", "x10"), (Fixture.Label(Arena + "PanelBack0/Bottom/LabelFactor"), Fixture.Label(Arena + "PanelBack0/Bottom/LabelFirstReward")));
 
 		Fixture.Click(Arena + "PanelFront/SpriteMedal");
@@ -106,10 +59,10 @@ public class ArenaTests
 	public void WinRewardIsRefusedUntilTheWinsAreReached()
 	{
 		Fixture.StartAndLogin();
-		OpenFromHub("Arena/ui");
+		Fixture.OpenFromHub("Arena/ui");
 		Fixture.Click(Arena + "PanelBack0/Bottom/BtnFirst");
-		Assert.Contains("胜场不足，还不能领取", FlyTexts());
-		Assert.Empty(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_GetWinReward));
+		Assert.Contains("胜场不足，还不能领取", Fixture.FlyTexts());
+		Assert.Empty(Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_GetWinReward));
 
 		Fixture.Click(Arena + "BtnBack");
 		Fixture.Wait(0.1f);
@@ -121,7 +74,7 @@ public class ArenaTests
 	[Fact]
 	public void TodaysWinsAndTakenRewardsEndAtMidnight()
 	{
-		LoginWith(l => { l["13"][8] = 1735689602; l["13"][9] = 4; l["13"][10] = "1"; });
+		Fixture.LoginWith(l => { l["13"][8] = 1735689602; l["13"][9] = 4; l["13"][10] = "1"; });
 		TEPlayerRaceP race = BattleMateManger.getInstance().playerRaceP;
 		Assert.Equal((4, 1), (race.TodayWinTimes, race.TodayGetRewardsList.Count));
 		Fixture.Wait(3);
@@ -133,10 +86,8 @@ public class ArenaTests
 	public void SeasonEndGrantsHonourInADialogAndResetsTheMedal()
 	{
 		GameServerStandIn.Reply rankList = null;
-		LoginWithRace(20, 100, 0, () => rankList = Reply(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_RankList, 1, new Dictionary<byte, object>
-		{
-			{ 0, "{\"key\":[\"10001\"],\"value\":{\"10001\":[10001,\"Tester\",20]}}" }, { 18, 30 }, { 24, 1735600000 }
-		}));
+		LoginWithRace(20, 100, 0, () => rankList = Fixture.Reply(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_RankList, 1,
+			(0, "{\"key\":[\"10001\"],\"value\":{\"10001\":[10001,\"Tester\",20]}}"), (18, 30), (24, 1735600000)));
 		Fixture.Click("Main_UI/MainUI/Down/DownLeft/root/btnPve");
 		Fixture.Click("FightEnter_ui/Camera/Wins/Arena/ui");
 		rankList.Params[18] = -1;
@@ -144,7 +95,7 @@ public class ArenaTests
 		Assert.Equal("赛季结束，获得荣誉30", Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Assert.Equal("130", Fixture.Label(Arena + "PanelBottom/BtmRight/LabelHonor"));
 		Assert.Equal((0, 1735600000), (BattleMateManger.getInstance().playerRaceP.Star, BattleMateManger.getInstance().playerRaceP.SeasontStartTime));
-		Assert.False(Active(Arena + "PanelFront/GoupStar"));
+		Assert.False(Fixture.Shown(Arena + "PanelFront/GoupStar"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -152,33 +103,33 @@ public class ArenaTests
 	public void MatchingShowsItsTimerAndCancelBringsThePanelBack()
 	{
 		Fixture.StartAndLogin();
-		OpenFromHub("Arena/ui");
+		Fixture.OpenFromHub("Arena/ui");
 		Fixture.Click(Arena + "BtnMatch");
 		Fixture.Wait(3.1f);
-		Assert.Single(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_ToMate));
-		Assert.False(Active(Arena + "BtnMatch") || Active(Arena + "PanelFront"));
-		Assert.True(Active("Arena_ui/effectCamera/effectAnchor/PanelEffect"));
+		Assert.Single(Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_ToMate));
+		Assert.False(Fixture.Shown(Arena + "BtnMatch") || Fixture.Shown(Arena + "PanelFront"));
+		Assert.True(Fixture.Shown("Arena_ui/effectCamera/effectAnchor/PanelEffect"));
 		Assert.Equal("正在匹配 2秒", Fixture.Label(Arena + "PanelBack0/BtnCancel/LabelTime"));
 
 		Fixture.Click(Arena + "PanelBack0/BtnCancel");
 		Fixture.Wait(0.2f);
-		Assert.Single(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_Ended));
-		Assert.True(Active(Arena + "BtnMatch") && Active(Arena + "PanelFront"));
-		Assert.False(Active(Arena + "PanelBack0/BtnCancel"));
+		Assert.Single(Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_Ended));
+		Assert.True(Fixture.Shown(Arena + "BtnMatch") && Fixture.Shown(Arena + "PanelFront"));
+		Assert.False(Fixture.Shown(Arena + "PanelBack0/BtnCancel"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
 	public void AnEmptyTeamIsSetInTheTeamWindowBeforeMatching()
 	{
-		LoginWith(l => { l["4"][0][10] = "0_0"; l["4"][1][10] = "0_0"; });
-		OpenFromHub("Arena/ui");
+		Fixture.LoginWith(l => { l["4"][0][10] = "0_0"; l["4"][1][10] = "0_0"; });
+		Fixture.OpenFromHub("Arena/ui");
 		Fixture.Click(Arena + "BtnMatch");
-		Assert.Empty(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_ToMate));
+		Assert.Empty(Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_ToMate));
 		Fixture.Click("EditUI_EditHero/Camera/BtnFight");
 		Fixture.Wait(0.2f);
-		Assert.Single(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_ToMate));
-		Assert.True(Active(Arena + "PanelBack0/BtnCancel"));
+		Assert.Single(Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_ToMate));
+		Assert.True(Fixture.Shown(Arena + "PanelBack0/BtnCancel"));
 		Assert.False(FightTeamManager.GetManager().IsFormEdit);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -191,7 +142,7 @@ public class ArenaTests
 	//matching, then the server's match found: the room is joined and the arena fight starts
 	static void MatchAndFight()
 	{
-		OpenFromHub("Arena/ui");
+		Fixture.OpenFromHub("Arena/ui");
 		Fixture.Click(Arena + "BtnMatch");
 		Fixture.Wait(0.5f);
 		Push((int)TEOperationCode.BattleMateSystemNotification, 10002);
@@ -204,7 +155,7 @@ public class ArenaTests
 	{
 		Fixture.StartAndLogin();
 		MatchAndFight();
-		Assert.Equal(10002, Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_JoinRoom).Single().Parameters[(byte)TEMateBattleParamCode.BattleFriendID]);
+		Assert.Equal(10002, Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_JoinRoom).Single().Parameters[(byte)TEMateBattleParamCode.BattleFriendID]);
 		Assert.Equal(-5, TESceneMagBase.GetManager().GetFubenID());
 		Assert.Equal((int)RACE_MATE_TYPE.BOTH, BattleMateManger.getInstance().roomInfo.IsRaceType);
 		Assert.Contains("Alice", TESceneMagBase.GetManager().GetRecordVisitData());
@@ -216,14 +167,14 @@ public class ArenaTests
 	public void AMatchingTimeoutBringsThePanelBack()
 	{
 		Fixture.StartAndLogin();
-		OpenFromHub("Arena/ui");
+		Fixture.OpenFromHub("Arena/ui");
 		Fixture.Click(Arena + "BtnMatch");
 		Fixture.Wait(0.5f);
 		Push((int)TEOperationCode.BattleMateSystemNotification, -1);
 		Fixture.Wait(0.5f);
-		Assert.True(Active(Arena + "BtnMatch"));
-		Assert.False(Active(Arena + "PanelBack0/BtnCancel"));
-		Assert.Empty(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_JoinRoom));
+		Assert.True(Fixture.Shown(Arena + "BtnMatch"));
+		Assert.False(Fixture.Shown(Arena + "PanelBack0/BtnCancel"));
+		Assert.Empty(Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_JoinRoom));
 		Assert.Equal(TESceneMagBase.SceneState.MyCity, TESceneMagBase.GetManager().state);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -242,14 +193,14 @@ public class ArenaTests
 	public void ExchangeSpendsHonourForTheItem()
 	{
 		LoginWithRace(0, 100, 0);
-		OpenFromHub("Arena/ui");
+		Fixture.OpenFromHub("Arena/ui");
 		Assert.Equal("x50", Fixture.Label(Arena + "PanelMove2/PanelExchange/Move/Items/2001/LabelMoney"));
 		Assert.Equal("青铜II可兑换", Fixture.Label(Arena + "PanelMove2/PanelExchange/Move/Items/103/LabelMoney"));
 		ConfirmExchange("2001");
-		Assert.Equal(201, Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_Exchange).Single().Parameters[(byte)TEMateBattleParamCode.ExchangeID]);
+		Assert.Equal(201, Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_Exchange).Single().Parameters[(byte)TEMateBattleParamCode.ExchangeID]);
 		Assert.Equal("50", Fixture.Label(Arena + "PanelBottom/BtmRight/LabelHonor"));
 		Assert.Contains(BagInfo.Manage().GetKindAllGoods(1), g => g.GMID == 90);
-		Assert.Contains("兑换成功", FlyTexts());
+		Assert.Contains("兑换成功", Fixture.FlyTexts());
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -257,10 +208,10 @@ public class ArenaTests
 	public void ExchangeWithoutEnoughHonourSendsNothing()
 	{
 		Fixture.StartAndLogin();
-		OpenFromHub("Arena/ui");
+		Fixture.OpenFromHub("Arena/ui");
 		ConfirmExchange("2001");
-		Assert.Contains("荣誉不足", FlyTexts());
-		Assert.Empty(Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_Exchange));
+		Assert.Contains("荣誉不足", Fixture.FlyTexts());
+		Assert.Empty(Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_Exchange));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -272,10 +223,10 @@ public class ArenaTests
 		Fixture.RunUntil(() => Fixture.Label("FightUI_ui/Camera/Panel/Turn") == "1/30");
 		JalralinBattleCtrl.shared.SendBattleFinishMessage(BtEndType.WIN_SUCCEED);
 		Fixture.RunUntil(() => TEWindowManager.isOpen(WindowModel.Arena_Settlement) != null);
-		var end = Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightEnd).Single();
+		var end = Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightEnd).Single();
 		Assert.Equal("0", end.Parameters[(byte)TEMateBattleParamCode.BattleMessage]);
-		Assert.True(Active("Arena_UISettlement/Camera/Root/Win"));
-		Assert.False(Active("Arena_UISettlement/Camera/Root/Lose"));
+		Assert.True(Fixture.Shown("Arena_UISettlement/Camera/Root/Win"));
+		Assert.False(Fixture.Shown("Arena_UISettlement/Camera/Root/Lose"));
 		Assert.Equal(("青铜IV", "1", "60"), (Fixture.Label("Arena_UISettlement/Camera/Root/Grade"), Fixture.Label("Arena_UISettlement/Camera/Root/Star"), Fixture.Label("Arena_UISettlement/Camera/Root/Honor")));
 		Assert.Equal("青铜斗士", JalralinAccount.Manager().MyInfo.FightTitle);
 		Assert.False(BattleMateManger.getInstance().roomInfo.InRoom);
@@ -289,40 +240,35 @@ public class ArenaTests
 	[Fact]
 	public void DuelInvitationShowsTheBadgeAndItsEndTheDuelResult()
 	{
-		Fixture.StartAndLogin(() => Reply(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightEnd, 1, new Dictionary<byte, object>
-		{
-			{ 0, "-1" }, { 15, 1 }, { 16, 1 }, { 17, 0 }, { 18, 0 }
-		}));
-		Assert.True(GameServerStandIn.Push((byte)TEEventCode.MateBattleAction, new Dictionary<byte, object>
+		Fixture.StartAndLogin(() => Fixture.Reply(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightEnd, 1,
+			(0, "-1"), (15, 1), (16, 1), (17, 0), (18, 0)));
+		Fixture.Push(TEEventCode.MateBattleAction, new Dictionary<byte, object>
 		{
 			{ 12, (int)TEOperationCode.BattleMateNotification }, { 14, 10002 }, { 0, "[\"Alice\",17,2]" }
-		}));
-		Fixture.Wait(0.2f);
+		});
 		Assert.Equal(("Alice", "17"), (Fixture.Label("Main_UI/MainUI/BattleMate/View/Name"), Fixture.Label("Main_UI/MainUI/BattleMate/View/Star")));
-		Assert.Contains("收到切磋邀请", FlyTexts());
+		Assert.Contains("收到切磋邀请", Fixture.FlyTexts());
 
 		BattleMateManger.getInstance().sendBattleMateFightEndMessage("0", "");
 		Fixture.Wait(0.2f);
-		Assert.True(Active("FightPVPEnd_ui/Camera/Root/Draw"));
-		Assert.False(Active("FightPVPEnd_ui/Camera/Root/Win") || Active("FightPVPEnd_ui/Camera/Root/Reward"));
-		Assert.False(Active("Main_UI/MainUI/BattleMate/View"));
+		Assert.True(Fixture.Shown("FightPVPEnd_ui/Camera/Root/Draw"));
+		Assert.False(Fixture.Shown("FightPVPEnd_ui/Camera/Root/Win") || Fixture.Shown("FightPVPEnd_ui/Camera/Root/Reward"));
+		Assert.False(Fixture.Shown("Main_UI/MainUI/BattleMate/View"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
 	public void RoomStatusAfterAReloginRestoresTheRoom()
 	{
-		Fixture.StartAndLogin(() => Reply(TEOperationCode.GuideAction, (int)TEGuideParamCode.Guide_RecordGameStatue, 1, new Dictionary<byte, object>
-		{
-			{ 0, "{\"BattleMate\":{\"0\":\"[[10002,1,0],[10001,1,1]]\",\"17\":2},\"TeamBattle\":[]}" }
-		}));
+		Fixture.StartAndLogin(() => Fixture.Reply(TEOperationCode.GuideAction, (int)TEGuideParamCode.Guide_RecordGameStatue, 1,
+			(0, "{\"BattleMate\":{\"0\":\"[[10002,1,0],[10001,1,1]]\",\"17\":2},\"TeamBattle\":[]}")));
 		BattleMateManger.getInstance().sendBattleMateRoomStatueAPI("2");
 		Fixture.Wait(0.2f);
 		var sent = GameServerStandIn.Requests.Last();
 		Assert.Equal(((byte)TEOperationCode.GuideAction, "2", ""), (sent.Code, sent.Parameters[0], sent.Parameters[19]));
 		Assert.True(BattleMateManger.getInstance().roomInfo.InRoom);
 		Assert.Equal((int)RACE_MATE_TYPE.BOTH, BattleMateManger.getInstance().roomInfo.IsRaceType);
-		Assert.True(Active("Main_UI/MainUI/BattleMate/View"));
+		Assert.True(Fixture.Shown("Main_UI/MainUI/BattleMate/View"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }

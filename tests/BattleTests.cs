@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using EldaTix;
@@ -12,18 +11,11 @@ public class BattleTests
 {
 	const string Hud = "FightUI_ui/Camera/";
 
-	static GameServerStandIn.Request[] Sent(TEOperationCode op, int action)
-	{
-		return GameServerStandIn.Requests.Where(r => r.Code == (byte)op && (int)r.Parameters[(byte)TEPublicParamCode.Action] == action).ToArray();
-	}
-
 	//the first stage from the stage map, as the player starts it, until the first turn is up
 	static void StartStageFight()
 	{
 		const string stage = "CheckpointUI_CheckpointUI/3dCamera/parent/SecondLayer/";
-		Fixture.Click("Main_UI/MainUI/Down/DownLeft/root/btnPve");
-		Fixture.Click("FightEnter_ui/Camera/Wins/CheckpointUI/CheckpointUI");
-		Fixture.Wait(0.5f);
+		Fixture.OpenFromHub("CheckpointUI/CheckpointUI");
 		Fixture.Click("CheckpointUI_CheckpointUI/Camera/PanelScrollView/Items/0");
 		Fixture.Click(stage + "left_content/Move/Normal/NormalView/Items/0");
 		Fixture.Wait(1.5f);
@@ -41,7 +33,7 @@ public class BattleTests
 
 		Fixture.Click(Hud + "Panel/TopRight/btnAuto");
 		Fixture.RunUntil(() => Fixture.Label(Hud + "Result/Title") != null, 300);
-		var finish = Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_FinishBattle).Single();
+		var finish = Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_FinishBattle).Single();
 		Assert.Equal(1001, finish.Parameters[(byte)TEVisitParamCode.visitID]);
 		Assert.Equal(true, finish.Parameters[(byte)TEVisitParamCode.Stars + 1]);
 		Assert.Equal("战斗胜利", Fixture.Label(Hud + "Result/Title"));
@@ -130,8 +122,7 @@ public class BattleTests
 	//the player record (with its guild-fight skill after it) and the heroes of the host's login, as a rival's data
 	static string RivalData()
 	{
-		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
-		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
+		JsonNode login = Fixture.HostLogin();
 		JsonArray player = login["2"].DeepClone().AsArray();
 		player.Add(0);
 		return new JsonObject { ["2"] = player, ["4"] = login["4"].DeepClone(), ["15"] = new JsonArray() }.ToJsonString();
@@ -145,19 +136,14 @@ public class BattleTests
 
 	static string[] Rounds()
 	{
-		return Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightRound).Select(r => (string)r.Parameters[(byte)TEMateBattleParamCode.BattleMessage]).ToArray();
+		return Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightRound).Select(r => (string)r.Parameters[(byte)TEMateBattleParamCode.BattleMessage]).ToArray();
 	}
 
 	//a friend agrees to a duel: the room is joined and the duel's fight loaded
 	static void StartDuel()
 	{
-		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply
-		{
-			Op = (byte)TEOperationCode.MateBattleAction,
-			When = { { (byte)TEPublicParamCode.Action, (int)TEMateBattleParamCode.MateBattle_JoinRoom } },
-			Code = 1,
-			Params = { { (byte)TEMateBattleParamCode.BattleFriendID, 20002 }, { (byte)TEPublicParamCode.ObjectData, RivalData() } }
-		}));
+		Fixture.StartAndLogin(() => Fixture.Reply(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_JoinRoom, 1,
+			((byte)TEMateBattleParamCode.BattleFriendID, 20002), ((byte)TEPublicParamCode.ObjectData, RivalData())));
 		PushMate(TEOperationCode.BattleMateAgreeNotification, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 20002 } });
 	}
 
@@ -170,8 +156,8 @@ public class BattleTests
 	public void DuelTurnsGoToTheServerAndTheRivalsTurnIsReplayedMirrored()
 	{
 		StartDuel();
-		Fixture.RunUntil(() => JalralinBtNetCtrl.shared != null && Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_InWait).Length == 1);
-		Assert.Equal("0", Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_InWait)[0].Parameters[(byte)TEMateBattleParamCode.BattleMessage]);
+		Fixture.RunUntil(() => JalralinBtNetCtrl.shared != null && Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_InWait).Length == 1);
+		Assert.Equal("0", Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_InWait)[0].Parameters[(byte)TEMateBattleParamCode.BattleMessage]);
 		Fixture.Wait(3);
 		Assert.Null(Fixture.Label(Hud + "Panel/Turn"));
 
@@ -198,15 +184,13 @@ public class BattleTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
-	static GameServerStandIn.Reply Boss(TEWorldBossParamCode action, string data, bool? isEnd = null)
+	static void Boss(TEWorldBossParamCode action, string data, bool? isEnd = null)
 	{
-		GameServerStandIn.Reply reply = new GameServerStandIn.Reply { Op = (byte)TEOperationCode.BossBattleAction, Code = 1, Params = { { 0, data } } };
-		reply.When[(byte)TEPublicParamCode.Action] = (int)action;
+		GameServerStandIn.Reply reply = Fixture.Reply(TEOperationCode.BossBattleAction, (int)action, 1, (0, data));
 		if (isEnd != null)
 		{
 			reply.When[(byte)TEWorldBossParamCode.WorldBoss_Param1] = isEnd.Value;
 		}
-		return reply;
 	}
 
 	[Fact]
@@ -214,9 +198,9 @@ public class BattleTests
 	{
 		Fixture.StartAndLogin(() =>
 		{
-			GameServerStandIn.AddReply(Boss(TEWorldBossParamCode.WorldBoss_FightStart, "[\"0\",\"0\",\"9001\",\"0\",\"7_7500_10000_39001\",\"\"]"));
-			GameServerStandIn.AddReply(Boss(TEWorldBossParamCode.WorldBoss_FightEnd, "7_4000_0_0", false));
-			GameServerStandIn.AddReply(Boss(TEWorldBossParamCode.WorldBoss_FightEnd, "[1,0,[[102,300]],\"第3名\"]", true));
+			Boss(TEWorldBossParamCode.WorldBoss_FightStart, "[\"0\",\"0\",\"9001\",\"0\",\"7_7500_10000_39001\",\"\"]");
+			Boss(TEWorldBossParamCode.WorldBoss_FightEnd, "7_4000_0_0", false);
+			Boss(TEWorldBossParamCode.WorldBoss_FightEnd, "[1,0,[[102,300]],\"第3名\"]", true);
 		});
 		FightManger.getInstance().sendBossBattleFightAction();
 		Fixture.RunUntil(() => FightManger.getInstance().worldBossData != null);
@@ -227,14 +211,14 @@ public class BattleTests
 
 		Fixture.Click(Hud + "Panel/BtnNextTurn");
 		Fixture.RunUntil(() => boss.life == 4000);
-		var reports = Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightEnd);
+		var reports = Fixture.Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightEnd);
 		Assert.Equal(new object[] { false, false }, reports.Select(r => r.Parameters[(byte)TEWorldBossParamCode.WorldBoss_Param1]));
 
 		Fixture.Click(Hud + "Panel/TopRight/btnAuto");
 		Fixture.RunUntil(() => Fixture.Label("BossFinish_ui/Camera/Root/Label") != null, 300);
-		GameServerStandIn.Request end = Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightEnd).Last();
+		GameServerStandIn.Request end = Fixture.Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightEnd).Last();
 		Assert.Equal(true, end.Parameters[(byte)TEWorldBossParamCode.WorldBoss_Param1]);
-		int damage = Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightEnd).Select(r => (string)r.Parameters[(byte)TEWorldBossParamCode.WorldBoss_Param3])
+		int damage = Fixture.Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightEnd).Select(r => (string)r.Parameters[(byte)TEWorldBossParamCode.WorldBoss_Param3])
 			.Where(m => m.Length > 0).Sum(m => int.Parse(m.Split('_')[1]));
 		Assert.True(damage > 0);
 		Assert.Equal(damage, end.Parameters[(byte)TEWorldBossParamCode.WorldBoss_Param2]);
@@ -267,25 +251,16 @@ public class BattleTests
 		Assert.Contains("Num: X200", rewards);
 		Fixture.Click(TaskWin + "BtnSure");
 		Fixture.RunUntil(() => FinishUI.m_Instance == null);
-		Assert.Equal("5", Sent(TEOperationCode.TaskAction, (int)TETaskParamCode.Task_FinishMutilTask).Single().Parameters[(byte)TEPublicParamCode.ObjectData]);
+		Assert.Equal("5", Fixture.Sent(TEOperationCode.TaskAction, (int)TETaskParamCode.Task_FinishMutilTask).Single().Parameters[(byte)TEPublicParamCode.ObjectData]);
 		Assert.Equal(20200, JalralinAccount.Manager().mj);
 		Assert.Empty(AchievementData.Manager().SaveTaskData);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
-	//logs in with the host's login data changed
-	static void StartAndLoginWith(System.Action<JsonNode> change)
-	{
-		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
-		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
-		change(login);
-		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply { Op = 0, Code = 1, Params = { { 0, login.ToJsonString() } } }));
-	}
-
 	[Fact]
 	public void ATaskRewardIntoAFullBagIsRefusedWithATip()
 	{
-		StartAndLoginWith(login =>
+		Fixture.LoginWith(login =>
 		{
 			JsonArray goods = new JsonArray();
 			for (int i = 1; i <= JalralinConfig.shared.MaxBagCount; i++)
@@ -299,7 +274,7 @@ public class BattleTests
 		PushFinishedTask();
 		Fixture.Click(TaskWin + "BtnSure");
 		Assert.Contains("FlyWord: " + TELocalization.Localize("UIPublic", "92"), Fixture.Show());
-		Assert.Empty(Sent(TEOperationCode.TaskAction, (int)TETaskParamCode.Task_FinishMutilTask));
+		Assert.Empty(Fixture.Sent(TEOperationCode.TaskAction, (int)TETaskParamCode.Task_FinishMutilTask));
 		Fixture.Wait(0.5f);
 		Assert.True(FinishUI.m_Instance == null);
 		Assert.Empty(EngineLoop.Exceptions);
@@ -309,7 +284,7 @@ public class BattleTests
 	public void GuildTrainingSpendsCrystalsAndContributionAndTellsTheServer()
 	{
 		const string skill = "Faction_FChatRoom/Camera/Skill/";
-		StartAndLoginWith(login => login["2"][15] = 120);
+		Fixture.LoginWith(login => login["2"][15] = 120);
 		Fixture.Click("n3");
 		Fixture.Wait(1);
 		Fixture.Click("Main_UI/BuildOp/BtnEnter");
@@ -321,7 +296,7 @@ public class BattleTests
 		Fixture.Click(skill + "Cur/BtnOne");
 		Fixture.Click(skill + "Cur/BtnTen");
 		Fixture.Wait(0.5f);
-		var sent = Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_UpgradeUnionSkill);
+		var sent = Fixture.Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_UpgradeUnionSkill);
 		Assert.Equal(new[] { (1, 1), (1, 10) }, sent.Select(r => ((int)r.Parameters[(byte)TEPublicParamCode.GMID], (int)r.Parameters[(byte)TEPublicParamCode.ObjectData])));
 		Assert.Equal((20000 - 11 * 200, 120 - 11 * 5), (JalralinAccount.Manager().mj, JalralinAccount.Manager().MyInfo.CContribute));
 		Assert.Equal(("修炼等级: 1/10", "25/40", "Lv1"), (Fixture.Label(skill + "Cur/Lv"), Fixture.Label(skill + "Cur/ProgressText"), Fixture.Label(skill + "Wrap/0/Lv")));
@@ -360,8 +335,8 @@ public class BattleTests
 			Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == turn + 1 + "/30");
 			PushRivalRound("1_" + (turn + 1));
 		}
-		Fixture.RunUntil(() => Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightEnd).Length == 1);
-		Assert.Equal("-1", Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightEnd)[0].Parameters[(byte)TEMateBattleParamCode.BattleMessage]);
+		Fixture.RunUntil(() => Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightEnd).Length == 1);
+		Assert.Equal("-1", Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightEnd)[0].Parameters[(byte)TEMateBattleParamCode.BattleMessage]);
 		Assert.Equal(4, JalralinBattleCtrl.shared.units[0].Count + JalralinBattleCtrl.shared.units[1].Count);
 		Assert.Empty(EngineLoop.Exceptions);
 	}

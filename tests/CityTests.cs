@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using EldaTix;
 using ExitGames.Client.Photon;
 using TEProtocol;
@@ -23,12 +21,6 @@ public class CityTests
 	{
 		Fixture.Click(building);
 		Fixture.Wait(1);
-	}
-
-	//the building requests of that sub-action sent so far
-	static GameServerStandIn.Request[] Sent(TEBuildParamCode action)
-	{
-		return GameServerStandIn.Requests.Where(r => r.Code == (byte)TEOperationCode.BuildingAction && (int)r.Parameters[(byte)TEPublicParamCode.Action] == (int)action).ToArray();
 	}
 
 	static JalralinModel Building(string name)
@@ -82,12 +74,12 @@ public class CityTests
 		Assert.Equal("1000", Fixture.Label("BuildInfo_ui/Camera/Root/Button/MjUp/Label"));
 		Fixture.Click("BuildInfo_ui/Camera/Root/Button");
 		Fixture.Wait(1);
-		Assert.Equal(3, Sent(TEBuildParamCode.Building_LevelUp).Single().Parameters[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(3, Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_LevelUp).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Assert.Equal(19000, JalralinAccount.Manager().mj);
 		Assert.StartsWith("升级到2级还需", Fixture.Label("BuildInfo_ui/Camera/Root/Tips"));
 
 		Fixture.Wait(60);
-		Assert.Single(Sent(TEBuildParamCode.Building_UpdateStatue));
+		Assert.Single(Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_UpdateStatue));
 		Assert.Equal("2", Fixture.Label("BuildInfo_ui/Camera/Root/Now/Lv"));
 		Assert.Equal("需要玩家等级10", Fixture.Label("BuildInfo_ui/Camera/Root/Tips"));
 		Assert.Empty(EngineLoop.Exceptions);
@@ -102,8 +94,8 @@ public class CityTests
 		Fixture.Wait(1);
 		Fixture.Click("BuildInfo_ui/Camera/Root/Button");
 		Fixture.Wait(2);
-		Assert.Single(Sent(TEBuildParamCode.Building_SpeedLevelUp));
-		Assert.Empty(Sent(TEBuildParamCode.Building_UpdateStatue));
+		Assert.Single(Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_SpeedLevelUp));
+		Assert.Empty(Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_UpdateStatue));
 		Assert.Equal(499, JalralinAccount.Manager().fwb);
 		Assert.Equal(2, Building("r1").mjLevel);
 		Assert.Empty(EngineLoop.Exceptions);
@@ -118,7 +110,7 @@ public class CityTests
 		Fixture.Click("BuildInfo_ui/Camera/Root/Button");
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 		Fixture.Wait(1);
-		Assert.Single(Sent(TEBuildParamCode.Building_LevelUp));
+		Assert.Single(Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_LevelUp));
 		Assert.Equal(0, JalralinAccount.Manager().mj);
 		Assert.Equal(500 - JalralinAccount.Manager().ResChangeFWB(600), JalralinAccount.Manager().fwb);
 		Assert.Empty(EngineLoop.Exceptions);
@@ -135,7 +127,7 @@ public class CityTests
 		Assert.Equal(TELocalization.Localize("MoneyManager", "2"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 		Fixture.Wait(1);
-		Assert.Empty(Sent(TEBuildParamCode.Building_LevelUp));
+		Assert.Empty(Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_LevelUp));
 		Assert.Equal((0, 0, 1), (JalralinAccount.Manager().mj, JalralinAccount.Manager().fwb, Building("r1").mjLevel));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -151,7 +143,7 @@ public class CityTests
 		Select("r1");
 		Fixture.Click(Ring + "BtnCollect");
 		Fixture.Wait(1);
-		Assert.Equal(3, Sent(TEBuildParamCode.Building_Collect).Single().Parameters[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(3, Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Collect).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Assert.Equal(20000 + made, JalralinAccount.Manager().mj);
 		Assert.Empty(Raised());
 		Assert.Empty(EngineLoop.Exceptions);
@@ -165,12 +157,12 @@ public class CityTests
 		Assert.Equal("", Fixture.Command("drag f1 192 0"));
 		Fixture.Wait(1);
 		Assert.Equal((13, 4), (Building("f1").unitTopL.x, Building("f1").unitTopL.y));
-		Assert.Equal("13_4", Sent(TEBuildParamCode.Building_Move).Single().Parameters[16]);
+		Assert.Equal("13_4", Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Move).Single().Parameters[16]);
 
 		Fixture.Command("drag f1 -2000 0");
 		Fixture.Wait(1);
 		Assert.Equal((13, 4), (Building("f1").unitTopL.x, Building("f1").unitTopL.y));
-		Assert.Single(Sent(TEBuildParamCode.Building_Move));
+		Assert.Single(Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Move));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -183,7 +175,7 @@ public class CityTests
 		Assert.Equal("确定出售花坛吗？可获得50魔晶", Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 		Fixture.Wait(2);
-		Assert.Equal(15, Sent(TEBuildParamCode.Building_Sell).Single().Parameters[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(15, Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Sell).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Assert.Equal(20050, JalralinAccount.Manager().mj);
 		Assert.Null(TESceneMagBase.GetManager().GetScene().Find("d1"));
 		Assert.Empty(EngineLoop.Exceptions);
@@ -197,7 +189,7 @@ public class CityTests
 		Assert.Equal("50", Fixture.Label(Ring + "BtnClear/Sprite/Num"));
 		Fixture.Click(Ring + "BtnClear");
 		Fixture.Wait(2);
-		Assert.Equal(14, Sent(TEBuildParamCode.Building_Sell).Single().Parameters[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(14, Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Sell).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Assert.Equal(505, JalralinAccount.Manager().fwb);
 		Assert.Null(TESceneMagBase.GetManager().GetScene().Find("c1"));
 		Assert.Contains(TEMusicManger.Instance().GetComponents<AudioSource>(), s => s.clip.name == "base_clear_stone");
@@ -239,7 +231,7 @@ public class CityTests
 		Select("z1");
 		Fixture.Click(Ring + "BtnRoate");
 		Fixture.Wait(1);
-		Assert.Equal(45, Sent(TEBuildParamCode.Building_Move).Single().Parameters[17]);
+		Assert.Equal(45, Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Move).Single().Parameters[17]);
 		Assert.Equal(45, Mathf.RoundToInt(Building("z1").transform.Find("Animation/z1").localEulerAngles.y));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -253,12 +245,12 @@ public class CityTests
 		Assert.True(shade.activeSelf);
 		Fixture.Click(Ring + "BtnFWS");
 		Fixture.Wait(1);
-		Assert.Equal(0, Sent(TEBuildParamCode.Building_Active).Last().Parameters[18]);
+		Assert.Equal(0, Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Active).Last().Parameters[18]);
 		Assert.False(shade.activeSelf);
 		Assert.Equal("MainUI_FWS", UIOperate.shared.btnFWS.Find("Sprite").GetComponent<UISprite>().spriteName);
 		Fixture.Click(Ring + "BtnFWS");
 		Fixture.Wait(1);
-		Assert.Equal(1, Sent(TEBuildParamCode.Building_Active).Last().Parameters[18]);
+		Assert.Equal(1, Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Active).Last().Parameters[18]);
 		Assert.True(shade.activeSelf);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -385,11 +377,6 @@ public class CityTests
 		Fixture.Wait(1);
 	}
 
-	static GameServerStandIn.Request[] SentVisit(TEVisitParamCode action)
-	{
-		return GameServerStandIn.Requests.Where(r => r.Code == (byte)TEOperationCode.VisitPlayerAction && (int)r.Parameters[(byte)TEPublicParamCode.Action] == (int)action).ToArray();
-	}
-
 	[Fact]
 	public void StrengthOutsideTheFreeHoursIsBoughtWithRunestones()
 	{
@@ -400,7 +387,7 @@ public class CityTests
 		Assert.Equal("今日还可购买5次", Fixture.Label("FreeStrength_ui/Camera/Buy/LabelTimes"));
 		Fixture.Click("FreeStrength_ui/Camera/BtnGet");
 		Fixture.Wait(1);
-		Assert.Single(SentVisit(TEVisitParamCode.Visit_BuyStrength));
+		Assert.Single(Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_BuyStrength));
 		Assert.Equal((450, 20, 1), (JalralinAccount.Manager().fwb, FightManger.getInstance().FightData.Strength, FightManger.getInstance().FightData.BuyStrength));
 		Assert.Equal("20/50", Fixture.Label("CheckpointUI_CheckpointUI/Camera/TR/Strength/Num"));
 		Assert.Null(TEWindowManager.isOpen(WindowModel.FreeStrength));
@@ -417,7 +404,7 @@ public class CityTests
 		Assert.Equal(TELocalization.Localize("MoneyManager", "2"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 		Fixture.Wait(1);
-		Assert.Empty(SentVisit(TEVisitParamCode.Visit_BuyStrength));
+		Assert.Empty(Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_BuyStrength));
 		Assert.Equal((10, 10), (JalralinAccount.Manager().fwb, FightManger.getInstance().FightData.Strength));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -425,23 +412,15 @@ public class CityTests
 	[Fact]
 	public void StrengthInTheFreeHoursIsFetchedFromTheServer()
 	{
-		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
-		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
 		long noon = TEStaticDataManger.UNIX_TIMESTAMP(new DateTime(2025, 1, 1, 12, 30, 0, DateTimeKind.Local));
-		login["0"][1] = noon;
-		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply
-		{
-			Op = (byte)TEOperationCode.UserLogin,
-			Code = 1,
-			Params = { { (byte)TEPublicParamCode.ObjectData, login.ToJsonString() } }
-		}));
+		Fixture.LoginWith(login => login["0"][1] = noon);
 		OpenStrength();
 		Assert.Null(Program.Find("FreeStrength_ui/Camera/Buy"));
 		Assert.Equal("x10", Fixture.Label("FreeStrength_ui/Camera/Layer/BG2/Num"));
 		Assert.Equal("12:00 - 13:00", Fixture.Label("FreeStrength_ui/Camera/Layer/BG1/Label1"));
 		Fixture.Click("FreeStrength_ui/Camera/BtnGet");
 		Fixture.Wait(1);
-		Assert.True((int)SentVisit(TEVisitParamCode.Visit_FreeStrength).Single().Parameters[(byte)TEPublicParamCode.ClientTime] >= noon);
+		Assert.True((int)Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_FreeStrength).Single().Parameters[(byte)TEPublicParamCode.ClientTime] >= noon);
 		Assert.Equal(20, FightManger.getInstance().FightData.Strength);
 		Assert.Equal(500, JalralinAccount.Manager().fwb);
 		Assert.Empty(EngineLoop.Exceptions);

@@ -11,35 +11,6 @@ using Xunit;
 
 public class EconomyTests
 {
-	//a reply of the game server stand-in to op with the sub-action (and more conditions), taken before the file's
-	static void Reply(TEOperationCode op, int action, short code, params (byte key, object value)[] values)
-	{
-		var reply = new GameServerStandIn.Reply { Op = (byte)op, Code = code };
-		reply.When[(byte)TEPublicParamCode.Action] = action;
-		foreach (var (key, value) in values)
-		{
-			reply.Params[key] = value;
-		}
-		GameServerStandIn.AddReply(reply);
-	}
-
-	//logs in with the host's login JSON changed by change, after the replies of before
-	static void LoginWith(Action<JsonNode> change, Action before = null)
-	{
-		JsonNode login = JsonNode.Parse((string)JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0]["params"]["0"]);
-		change(login);
-		Fixture.StartAndLogin(() =>
-		{
-			before?.Invoke();
-			GameServerStandIn.AddReply(new GameServerStandIn.Reply { Op = (byte)TEOperationCode.UserLogin, Code = 1, Params = { { 0, login.ToJsonString() } } });
-		});
-	}
-
-	static GameServerStandIn.Request[] Sent(TEOperationCode op, int action)
-	{
-		return GameServerStandIn.Requests.Where(r => r.Code == (byte)op && Equals(r.Parameters[(byte)TEPublicParamCode.Action], action)).ToArray();
-	}
-
 	static int Fwb => JalralinAccount.Manager().fwb;
 
 	//the purchase records kept on the device, decrypted
@@ -68,11 +39,11 @@ public class EconomyTests
 	[Fact]
 	public void TopUpSellsTheMonthCardThenPaysOutTheCardAndTheFirstRechargeGift()
 	{
-		Fixture.StartAndLogin(() => Reply(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB, 1,
+		Fixture.StartAndLogin(() => Fixture.Reply(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB, 1,
 			(3, 300), (14, 10001), (17, "success;googlePay;0008;30;9a1e;成功"), (0, "1")));
 		Fixture.Click("Main_UI/MainUI/Top/BtnResBuy");
 		Fixture.Wait(0.5f);
-		Assert.Single(Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_PayList));
+		Assert.Single(Fixture.Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_PayList));
 		Assert.Equal(("月卡(共3000符石)", "每天领取100符石\n首充再送100符石", "$4.99"), (Fixture.Label(ResBuy + "Move/Itmes/0/name"),
 			Fixture.Label(ResBuy + "Move/Itmes/0/text"), Fixture.Label(ResBuy + "Move/Itmes/0/rmb")));
 		Assert.Equal(new[] { "60符石", "300符石", "680符石" }, new[] { 1, 2, 3 }.Select(i => Fixture.Label(ResBuy + "Move/Itmes/" + i + "/name")));
@@ -87,13 +58,13 @@ public class EconomyTests
 
 		Fixture.Click(ResBuy + "Move/Itmes/0/BtnGet");
 		Fixture.Wait(0.5f);
-		Assert.Single(Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_MCReward));
+		Assert.Single(Fixture.Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_MCReward));
 		Assert.Equal(900, Fwb);
 		Assert.Equal("今日已领取", Fixture.Label(ResBuy + "Move/Itmes/0/BtnGet/Label"));
 
 		Fixture.Click(ResBuy + "FirstRecharge/BtnGetRew");
 		Fixture.Wait(0.5f);
-		Assert.Single(Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_FirstRushReward));
+		Assert.Single(Fixture.Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_FirstRushReward));
 		Assert.Equal((1000, 25000), (Fwb, JalralinAccount.Manager().mj));
 		Assert.Null(Fixture.Label(ResBuy + "FirstRecharge/BtnGetRew/Label"));
 		Assert.Empty(EngineLoop.Exceptions);
@@ -110,7 +81,7 @@ public class EconomyTests
 		Assert.StartsWith("Pay 300符石 价值30符石 1-30-0002-10001 4.98", Sdk.Records.Last(r => r.StartsWith("Pay")));
 		Assert.Contains("FlyWord: payment not completed", Fixture.Show());
 		Assert.Null(PurchaseFile());
-		Assert.Empty(Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB));
+		Assert.Empty(Fixture.Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB));
 		Assert.Equal(500, Fwb);
 		Assert.Equal("300符石", Fixture.Label(ResBuy + "Move/Itmes/2/name"));
 		Assert.Empty(EngineLoop.Exceptions);
@@ -119,12 +90,12 @@ public class EconomyTests
 	[Fact]
 	public void APaidPackIsKeptSentAndCreditedWhenTheServerConfirmsItAfterAReconnect()
 	{
-		Fixture.StartAndLogin(() => Reply(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB, 3));
+		Fixture.StartAndLogin(() => Fixture.Reply(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB, 3));
 		Fixture.Click("Main_UI/MainUI/Top/BtnResBuy");
 		Fixture.Wait(0.5f);
 		Paying(() => Fixture.Click(ResBuy + "Move/Itmes/1"));
 		Fixture.Wait(0.5f);
-		var sent = Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB).Single().Parameters;
+		var sent = Fixture.Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB).Single().Parameters;
 		string receipt = (string)sent[(byte)TEDealSystemParamCode.logMessage];
 		Assert.StartsWith("success;googlePay;0001;6;", receipt);
 		Assert.Equal("googlePay", sent[(byte)TEDealSystemParamCode.platformName]);
@@ -132,11 +103,11 @@ public class EconomyTests
 		Assert.Equal(500, Fwb);
 
 		GameServerStandIn.Clear();
-		Reply(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB, 1, (3, 60), (14, 10001), (17, receipt));
+		Fixture.Reply(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB, 1, (3, 60), (14, 10001), (17, receipt));
 		GameServerStandIn.LoadReplies(Fixture.HostReplies);
 		GameServerStandIn.Drop();
 		Fixture.RunUntil(() => Fwb == 560);
-		Assert.Equal(receipt, Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB).Single().Parameters[17]);
+		Assert.Equal(receipt, Fixture.Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB).Single().Parameters[17]);
 		Assert.Equal("成功充值, 获得60符石", Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Assert.Equal("", PurchaseFile());
 		Assert.Empty(EngineLoop.Exceptions);
@@ -176,7 +147,7 @@ public class EconomyTests
 		Assert.Equal("今日还可兑换10次", Fixture.Label(Coin + "MJ/0/Label"));
 		Fixture.Click(Coin + "MJ/0/MenuBG/Sprite");
 		Fixture.Wait(0.5f);
-		Assert.Equal("0", Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_MJ).Single().Parameters[(byte)TEDealSystemParamCode.payCode]);
+		Assert.Equal("0", Fixture.Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_MJ).Single().Parameters[(byte)TEDealSystemParamCode.payCode]);
 		Assert.Equal((490, 35000), (Fwb, JalralinAccount.Manager().mj));
 		Assert.Equal("兑换成功, 获得15000魔晶", Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Assert.Equal("今日还可兑换9次", Fixture.Label(Coin + "MJ/0/Label"));
@@ -185,7 +156,7 @@ public class EconomyTests
 		Fixture.Click(Coin + "MJ/3/MenuBG/Sprite");
 		Fixture.Wait(0.5f);
 		Assert.Contains("FlyWord: 符石不足", Fixture.Show());
-		Assert.Single(Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_MJ));
+		Assert.Single(Fixture.Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_MJ));
 		Assert.Equal(490, Fwb);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -198,14 +169,14 @@ public class EconomyTests
 		Assert.Equal(("VIP2礼包", "200"), (Fixture.Label(Coin + "VIP/1/lbName"), Fixture.Label(Coin + "VIP/1/MenuBG/Sprite/Label")));
 		Fixture.Click(Coin + "VIP/1/MenuBG/Sprite");
 		Fixture.Wait(0.5f);
-		var sent = Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_BuyVipPacket).Single().Parameters;
+		var sent = Fixture.Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_BuyVipPacket).Single().Parameters;
 		Assert.Equal((8302, ""), (sent[(byte)TEPublicParamCode.GMID], sent[(byte)TEPublicParamCode.ObjectData]));
 		Assert.Equal((300, 40000), (Fwb, JalralinAccount.Manager().mj));
 
 		Fixture.Click(Coin + "VIP/1/MenuBG/Sprite");
 		Fixture.Wait(0.5f);
 		Assert.Contains("FlyWord: 已经购买过该礼包", Fixture.Show());
-		Assert.Single(Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_BuyVipPacket));
+		Assert.Single(Fixture.Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_BuyVipPacket));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -222,7 +193,7 @@ public class EconomyTests
 	[Fact]
 	public void SmithyForgesAnOwnedBlueprintFromItsMaterials()
 	{
-		LoginWith(login => login["1"] = JsonNode.Parse("[[1,10001,-1,1,3101,\"\",\"\",\"\"],[2,10001,-1,4,5001,\"\",\"\",\"\"]]"));
+		Fixture.LoginWith(login => login["1"] = JsonNode.Parse("[[1,10001,-1,1,3101,\"\",\"\",\"\"],[2,10001,-1,4,5001,\"\",\"\",\"\"]]"));
 		EnterBuilding("f6");
 		Assert.Equal("[3ce63c]铁剑图纸", Fixture.Label(Forge + "Left/Scroll View/UIGrid/0/Label"));
 		Fixture.Click(Forge + "Left/Scroll View/UIGrid/0");
@@ -231,7 +202,7 @@ public class EconomyTests
 
 		Fixture.Click(Forge + "RightFunc/ForgeBtn");
 		Fixture.Wait(6);
-		Assert.Equal(3101, Sent(TEOperationCode.EquipAction, (int)TEEquipParamCode.Equip_Forge).Single().Parameters[21]);
+		Assert.Equal(3101, Fixture.Sent(TEOperationCode.EquipAction, (int)TEEquipParamCode.Equip_Forge).Single().Parameters[21]);
 		Assert.Equal(1, BagInfo.Manage().FindGoodsListByID(9, 5001).Single().Num);
 		Assert.Equal(31, BagInfo.Manage().FindGoodsListByID(1, 1101).Single().GMID);
 		Assert.Equal("[3ce63c]铁剑", Fixture.Label("DescEQ_ui/Camera/Info/Name"));
@@ -254,16 +225,16 @@ public class EconomyTests
 		Assert.Null(TESceneMagBase.GetManager().FindUI("Smithy_Forge"));
 		Assert.Null(Fixture.Label(Secret + "EquipList/UIGrid/0/Name"));
 		Fixture.Wait(1.5f);
-		Assert.Equal(false, Sent(TEOperationCode.EquipAction, (int)TEEquipParamCode.Equip_Secret).Single().Parameters[0]);
+		Assert.Equal(false, Fixture.Sent(TEOperationCode.EquipAction, (int)TEEquipParamCode.Equip_Secret).Single().Parameters[0]);
 		Assert.Equal(("[ffffff]铁矿石", "X3", "500", "Sprite_MJS"), (Fixture.Label(Secret + "EquipList/UIGrid/1/Name"), Fixture.Label(Secret + "EquipList/UIGrid/1/Num"),
 			Fixture.Label(Secret + "EquipList/UIGrid/1/Buy/Need"), Program.Find(Secret + "EquipList/UIGrid/1/Buy/Sprite").GetComponent<UISprite>().spriteName));
 		Fixture.Wait(1);
 		Assert.EndsWith("后免费刷新", Fixture.Label(Secret + "Attention/LastTime"));
-		Assert.Single(Sent(TEOperationCode.EquipAction, (int)TEEquipParamCode.Equip_Secret));
+		Assert.Single(Fixture.Sent(TEOperationCode.EquipAction, (int)TEEquipParamCode.Equip_Secret));
 
 		Fixture.Click(Secret + "EquipList/UIGrid/1/Buy");
 		Fixture.Wait(0.5f);
-		Assert.Equal(1, Sent(TEOperationCode.EquipAction, (int)TEEquipParamCode.Equip_SecretBuy).Single().Parameters[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(1, Fixture.Sent(TEOperationCode.EquipAction, (int)TEEquipParamCode.Equip_SecretBuy).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Assert.Equal(19500, JalralinAccount.Manager().mj);
 		Assert.Equal(3, BagInfo.Manage().FindGoodsListByID(9, 5001).Single().Num);
 		Assert.NotNull(Fixture.Label(Secret + "EquipList/UIGrid/1/Name"));
@@ -279,26 +250,26 @@ public class EconomyTests
 	{
 		Fixture.StartAndLogin();
 		EnterBuilding("f7");
-		Assert.Single(Sent(TEOperationCode.AuctionsAction, (int)TEAuctionsParamCode.Auctions_UserSells));
+		Assert.Single(Fixture.Sent(TEOperationCode.AuctionsAction, (int)TEAuctionsParamCode.Auctions_UserSells));
 		Assert.Null(Fixture.Label(Auctions + "Sells/Items/0/Time"));
 		Assert.Equal("[ffffff]铁盔 Lv.1", Fixture.Label(Auctions + "Bag/Items/0/Name"));
 		Fixture.Type(Auctions + "Bag/Price", "500");
 		Fixture.Click(Auctions + "Bag/Items/0/BtnSell");
 		Fixture.Wait(0.5f);
-		var sell = Sent(TEOperationCode.AuctionsAction, (int)TEAuctionsParamCode.Auctions_OnSell).Single().Parameters;
+		var sell = Fixture.Sent(TEOperationCode.AuctionsAction, (int)TEAuctionsParamCode.Auctions_OnSell).Single().Parameters;
 		Assert.Equal((1, 1, 2, 500, "铁盔"), (sell[13], sell[17], sell[18], sell[16], sell[21]));
 		Assert.Empty(BagInfo.Manage().GetKindAllGoods(1));
 		Assert.Equal(("[3ce63c]皮甲", "[ffffff]铁盔"), (Fixture.Label(Auctions + "Sells/Items/0/Name"), Fixture.Label(Auctions + "Sells/Items/1/Name")));
 
 		Fixture.Click(Auctions + "Sells/Items/1/BtnUp");
 		Fixture.Wait(0.5f);
-		Assert.Equal(8, Sent(TEOperationCode.AuctionsAction, (int)TEAuctionsParamCode.Auctions_UpSell).Single().Parameters[13]);
+		Assert.Equal(8, Fixture.Sent(TEOperationCode.AuctionsAction, (int)TEAuctionsParamCode.Auctions_UpSell).Single().Parameters[13]);
 		Assert.Equal(2001, BagInfo.Manage().GetKindAllGoods(1).Single().ID);
 		Assert.Null(Fixture.Label(Auctions + "Sells/Items/1/Name"));
 
 		Fixture.Click(Auctions + "Sells/Items/0/BtnReSell");
 		Fixture.Wait(0.5f);
-		Assert.Equal(7, Sent(TEOperationCode.AuctionsAction, (int)TEAuctionsParamCode.Auctions_ReOnSell).Single().Parameters[13]);
+		Assert.Equal(7, Fixture.Sent(TEOperationCode.AuctionsAction, (int)TEAuctionsParamCode.Auctions_ReOnSell).Single().Parameters[13]);
 		Assert.NotNull(Fixture.Label(Auctions + "Sells/Items/0/Time"));
 		Assert.Null(Program.Find(Auctions + "Sells/Items/0/BtnReSell"));
 		Assert.Empty(EngineLoop.Exceptions);
@@ -312,7 +283,7 @@ public class EconomyTests
 		Assert.Equal(("Alice", "120"), (Fixture.Label(Auctions + "Reports/Items/0/Buyer"), Fixture.Label(Auctions + "Reports/Items/0/Price")));
 		Fixture.Click(Auctions + "Reports/Items/0/BtnGet");
 		Fixture.Wait(0.5f);
-		Assert.Equal(9, Sent(TEOperationCode.AuctionsAction, (int)TEAuctionsParamCode.Auctions_GetReport).Single().Parameters[13]);
+		Assert.Equal(9, Fixture.Sent(TEOperationCode.AuctionsAction, (int)TEAuctionsParamCode.Auctions_GetReport).Single().Parameters[13]);
 		Assert.Equal(620, Fwb);
 		Assert.Null(Fixture.Label(Auctions + "Reports/Items/0/Buyer"));
 
@@ -332,28 +303,28 @@ public class EconomyTests
 	[Fact]
 	public void GuildShopExchangesFlagsForGoods()
 	{
-		LoginWith(login => login["2"][17] = 90);
+		Fixture.LoginWith(login => login["2"][17] = 90);
 		Fixture.Click("Main_UI/MainUI/Down/BtnFactionShop");
 		Fixture.Wait(0.5f);
 		Assert.Equal("90", Fixture.Label(FactionShop + "Attention/Label"));
 		Assert.Equal(("[ffffff]铁盔", "50"), (Fixture.Label(FactionShop + "EquipList/UIGrid/0/Name"), Fixture.Label(FactionShop + "EquipList/UIGrid/0/Buy/Need")));
 		Fixture.Click(FactionShop + "EquipList/UIGrid/0");
 		Fixture.Wait(0.5f);
-		Assert.Equal(901, Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_ExchangeEquip).Single().Parameters[15]);
+		Assert.Equal(901, Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_ExchangeEquip).Single().Parameters[15]);
 		Assert.Equal("40", Fixture.Label(FactionShop + "Attention/Label"));
 		Assert.Equal(51, BagInfo.Manage().FindGoodsListByID(1, 2001).Last().GMID);
 
 		Fixture.Click(FactionShop + "EquipList/UIGrid/0");
 		Fixture.Wait(0.5f);
 		Assert.Contains("FlyWord: 联盟旗帜不足", Fixture.Show());
-		Assert.Single(Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_ExchangeEquip));
+		Assert.Single(Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_ExchangeEquip));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
 	public void GuildHallShopTabExchangesFlags()
 	{
-		LoginWith(login => login["2"][17] = 90);
+		Fixture.LoginWith(login => login["2"][17] = 90);
 		EnterBuilding("n3");
 		Fixture.Click("Faction_FChatRoom/Camera/Tabs/BtnShop");
 		Fixture.Wait(0.1f);
@@ -361,7 +332,7 @@ public class EconomyTests
 		Assert.Equal(("[ffffff]铁盔", "50"), (Fixture.Label(item + "Name"), Fixture.Label(item + "Need")));
 		Fixture.Click("Faction_FChatRoom/Camera/Shop/Wrap/0");
 		Fixture.Wait(0.5f);
-		Assert.Equal(901, Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_ExchangeEquip).Single().Parameters[15]);
+		Assert.Equal(901, Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_ExchangeEquip).Single().Parameters[15]);
 		Assert.Equal("40", Fixture.Label("Faction_FChatRoom/Camera/Info/Flag"));
 		Assert.Equal(51, BagInfo.Manage().FindGoodsListByID(1, 2001).Last().GMID);
 		Assert.Equal("[ffffff]铁盔", Fixture.Label(item + "Name"));
@@ -371,7 +342,7 @@ public class EconomyTests
 	[Fact]
 	public void VipWindowLeadsToTheVipCardsAndShowsThePaidDays()
 	{
-		Fixture.StartAndLogin(() => Reply(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB, 1,
+		Fixture.StartAndLogin(() => Fixture.Reply(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB, 1,
 			(3, 300), (14, 10001), (17, "success;googlePay;0010;30;5f0c;成功")));
 		Fixture.Click("Main_UI/MainUI/Top/BtnVip");
 		Fixture.Wait(0.5f);
@@ -386,7 +357,7 @@ public class EconomyTests
 		Paying(() => Fixture.Click("Activity_ActivityUI/Camera/Kinds/8/0010"));
 		Fixture.Wait(0.5f);
 		Assert.StartsWith("Pay 一个月VIP 价值30符石 1-30-0010-10001", Sdk.Records.Last(r => r.StartsWith("Pay")));
-		Assert.StartsWith("success;googlePay;0010;30;", (string)Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB).Single().Parameters[17]);
+		Assert.StartsWith("success;googlePay;0010;30;", (string)Fixture.Sent(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_FWB).Single().Parameters[17]);
 		Assert.Equal(800, Fwb);
 		Assert.Equal(1735660800 + 30 * 86400, JalralinAccount.Manager().MyInfo.VipEndTime);
 

@@ -13,16 +13,11 @@ public class FactionPKTests
 	const string Root = "FactionPK_ui/Camera/Root/";
 	const int Now = 1735689600;
 
-	static GameServerStandIn.Request[] Sent(TEUnionBattleParamCode action)
-	{
-		return ArenaTests.Sent(TEOperationCode.UnionBattleAction, (int)action);
-	}
-
 	//the altar war at login: the holding guild, its time span, the end of the round and the reward times taken
 	static void LoginWithAltar(int holder, string name, int start, int end, int roundEnd, string taken = "0,0,0")
 	{
-		ArenaTests.LoginWith(l => l["16"][1] = new JsonArray(holder, name, start, end, roundEnd, 1, taken));
-		ArenaTests.OpenFromHub("FactionPK/ui");
+		Fixture.LoginWith(l => l["16"][1] = new JsonArray(holder, name, start, end, roundEnd, 1, taken));
+		Fixture.OpenFromHub("FactionPK/ui");
 	}
 
 	//the server's word on the matching; a found opponent comes with his data (as the arena's room reply brings it)
@@ -82,7 +77,7 @@ public class FactionPKTests
 		Assert.StartsWith("祭坛开放中，剩余", Fixture.Label(Root + "Tips"));
 		Fixture.Click(Root + "BtnPK");
 		Fixture.Wait(2.2f);
-		Assert.Single(Sent(TEUnionBattleParamCode.UnionBattle_ToMate));
+		Assert.Single(Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_ToMate));
 		Assert.Equal("取消匹配", Fixture.Label(Root + "BtnPK/Label"));
 		Assert.Equal("正在匹配对手 29", Fixture.Label(Root + "Tips"));
 		Animator ball = Program.Find("FactionPK_ui/Camera/HeroIcon/scene/ball").GetComponent<Animator>();
@@ -90,10 +85,10 @@ public class FactionPKTests
 
 		Fixture.Click(Root + "BtnPK");
 		Fixture.Wait(0.2f);
-		Assert.Single(Sent(TEUnionBattleParamCode.UnionBattle_Ended));
+		Assert.Single(Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_Ended));
 		Assert.Equal("开始挑战", Fixture.Label(Root + "BtnPK/Label"));
 		Assert.False(ball.GetBool("startM"));
-		Assert.Single(Sent(TEUnionBattleParamCode.UnionBattle_ToMate));
+		Assert.Single(Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_ToMate));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -105,7 +100,7 @@ public class FactionPKTests
 		Fixture.Wait(1);
 		Push(TEUnionBattleParamCode.UnionBattle_FailEnded);
 		Fixture.Wait(0.3f);
-		Assert.Contains("没有匹配到对手，联盟能量+1", ArenaTests.FlyTexts());
+		Assert.Contains("没有匹配到对手，联盟能量+1", Fixture.FlyTexts());
 		Assert.Equal("1/100", Fixture.Label(Root + "Energy"));
 		Assert.Equal("开始挑战", Fixture.Label(Root + "BtnPK/Label"));
 		Fixture.Wait(2.5f);
@@ -135,13 +130,13 @@ public class FactionPKTests
 		Assert.Equal("招募美杜莎祭坛英雄", Fixture.Label(Root + "BtnPK/Label"));
 		Fixture.Click(Root + "BtnPK");
 		Fixture.Wait(0.2f);
-		Assert.Equal(2, Sent(TEUnionBattleParamCode.UnionBattle_GetBattleReward).Single().Parameters[(byte)TEUnionBattleParamCode.Param1]);
+		Assert.Equal(2, Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_GetBattleReward).Single().Parameters[(byte)TEUnionBattleParamCode.Param1]);
 		Assert.Equal("已招募", Fixture.Label(Root + "BtnPK/Label"));
 		Assert.Equal(Now.ToString(), FactionPKData.GetManager().unionRewardGetStatue[2]);
 
 		Fixture.Click(Root + "BtnPK");
-		Assert.Contains("本轮的祭坛英雄已经招募过了", ArenaTests.FlyTexts());
-		Assert.Single(Sent(TEUnionBattleParamCode.UnionBattle_GetBattleReward));
+		Assert.Contains("本轮的祭坛英雄已经招募过了", Fixture.FlyTexts());
+		Assert.Single(Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_GetBattleReward));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -152,7 +147,7 @@ public class FactionPKTests
 		Fixture.Click(Root + "BtnReward");
 		Fixture.Wait(0.2f);
 		const string Board = "FactionPK_FUI/Camera/";
-		Assert.Equal(0, Sent(TEUnionBattleParamCode.UnionBattle_RankList).Single().Parameters[(byte)TEUnionBattleParamCode.Param1]);
+		Assert.Equal(0, Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_RankList).Single().Parameters[(byte)TEUnionBattleParamCode.Param1]);
 		Assert.Equal("Alice", Fixture.Label(Board + "PanelMove/items/0/LabelName"));
 		Assert.Equal("积分: 900", Fixture.Label(Board + "PanelMove/items/0/LabelDesc"));
 		Assert.Equal("X2", Fixture.Label(Board + "PanelMove/items/1/List/0/Num"));
@@ -161,13 +156,13 @@ public class FactionPKTests
 
 		Fixture.Click(Board + "PanelMove/GetReward/BtnGet");
 		Fixture.Wait(0.2f);
-		Assert.Equal(0, Sent(TEUnionBattleParamCode.UnionBattle_GetBattleReward).Single().Parameters[(byte)TEUnionBattleParamCode.Param1]);
+		Assert.Equal(0, Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_GetBattleReward).Single().Parameters[(byte)TEUnionBattleParamCode.Param1]);
 		Assert.Contains(BagInfo.Manage().GetKindAllGoods(1), g => g.GMID == 92);
 		Assert.Null(Program.Find(Board + "PanelMove/GetReward"));
 
 		Fixture.Click(Board + "Buttons/1");
 		Fixture.Wait(0.2f);
-		Assert.Equal(1, Sent(TEUnionBattleParamCode.UnionBattle_RankList).Last().Parameters[(byte)TEUnionBattleParamCode.Param1]);
+		Assert.Equal(1, Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_RankList).Last().Parameters[(byte)TEUnionBattleParamCode.Param1]);
 		Assert.Equal(("Carl", "积分: 1200"), (Fixture.Label(Board + "PanelMove/items/0/LabelName"), Fixture.Label(Board + "PanelMove/items/0/LabelDesc")));
 		Assert.Equal("我的排名: 3", Fixture.Label(Board + "PublicBG/Label"));
 
@@ -186,7 +181,7 @@ public class FactionPKTests
 	{
 		LoginWithAltar(0, "", Now - 600, Now + 3000, Now + 86400);
 		Fixture.Click(Root + "BtnReward");
-		Assert.Contains("祭坛还没有被占领", ArenaTests.FlyTexts());
+		Assert.Contains("祭坛还没有被占领", Fixture.FlyTexts());
 		Assert.Null(TESceneMagBase.GetManager().FindUI("FactionPK_FUI"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -195,10 +190,10 @@ public class FactionPKTests
 	[Fact]
 	public void WithoutAGuildTheFightButtonOnlySaysSo()
 	{
-		ArenaTests.LoginWith(l => { l["2"][12] = 0; l["16"][0] = new JsonArray(); });
-		ArenaTests.OpenFromHub("FactionPK/ui");
+		Fixture.LoginWith(l => { l["2"][12] = 0; l["16"][0] = new JsonArray(); });
+		Fixture.OpenFromHub("FactionPK/ui");
 		Fixture.Click(Root + "BtnPK");
-		Assert.Contains("你还没有加入联盟", ArenaTests.FlyTexts());
+		Assert.Contains("你还没有加入联盟", Fixture.FlyTexts());
 		Assert.DoesNotContain(GameServerStandIn.Requests, r => r.Code == (byte)TEOperationCode.UnionBattleAction);
 		Assert.All(EngineLoop.Exceptions, e => Assert.Contains("FactionPK.SetEnergyNumber", e.StackTrace));
 	}

@@ -5,10 +5,13 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text.Json.Nodes;
 using EldaTix;
 using ExitGames.Client.Photon;
 using PhpServer;
+using TEProtocol;
 using UnityEngine;
+using Xunit;
 
 //The shared start of the tests: a fresh program (engine, the client's statics, the stand-ins, the player's folder),
 //started as the host starts it, logged in until the city's main window is open; the helpers go through the host's commands.
@@ -150,6 +153,81 @@ public static class Fixture
 	public static string Label(string path)
 	{
 		return Program.Label(path);
+	}
+
+	public static bool Shown(string path)
+	{
+		return Program.Find(path) != null;
+	}
+
+	//the login JSON of the host's login reply
+	public static JsonNode HostLogin()
+	{
+		JsonNode reply = JsonNode.Parse(File.ReadAllText(HostReplies))["replies"][0];
+		return JsonNode.Parse((string)reply["params"]["0"]);
+	}
+
+	//logs in with the host's login JSON changed by change, after the replies of before (they win over the file's)
+	public static void LoginWith(Action<JsonNode> change, Action before = null)
+	{
+		JsonNode login = HostLogin();
+		change(login);
+		StartAndLogin(() =>
+		{
+			before?.Invoke();
+			GameServerStandIn.AddReply(new GameServerStandIn.Reply { Op = (byte)TEOperationCode.UserLogin, Code = 1, Params = { { (byte)TEPublicParamCode.ObjectData, login.ToJsonString() } } });
+		});
+	}
+
+	//a reply of the game server stand-in to op with the sub-action (added in a before of Start, it wins over the file's)
+	public static GameServerStandIn.Reply Reply(TEOperationCode op, int action, short code, params (byte key, object value)[] values)
+	{
+		GameServerStandIn.Reply reply = new GameServerStandIn.Reply { Op = (byte)op, Code = code, When = { { (byte)TEPublicParamCode.Action, action } } };
+		foreach (var (key, value) in values) reply.Params[key] = value;
+		GameServerStandIn.AddReply(reply);
+		return reply;
+	}
+
+	//the requests of op with the sub-action sent so far
+	public static GameServerStandIn.Request[] Sent(TEOperationCode op, int action)
+	{
+		return GameServerStandIn.Requests.Where(r => r.Code == (byte)op && (int)r.Parameters[(byte)TEPublicParamCode.Action] == action).ToArray();
+	}
+
+	//an event of the game server, then a few frames
+	public static void Push(TEEventCode code, Dictionary<byte, object> data)
+	{
+		Assert.True(GameServerStandIn.Push((byte)code, data));
+		Wait(0.2f);
+	}
+
+	//the fight hub of the main window, then one of its buttons
+	public static void OpenFromHub(string view)
+	{
+		Click("Main_UI/MainUI/Down/DownLeft/root/btnPve");
+		Click("FightEnter_ui/Camera/Wins/" + view);
+		Wait(0.5f);
+	}
+
+	//taps a building of the city and its ring's Enter
+	public static void Enter(string building)
+	{
+		Click(building);
+		Wait(1);
+		Click("Main_UI/BuildOp/BtnEnter");
+		Wait(0.5f);
+	}
+
+	//the texts flying on the screen now
+	public static string[] FlyTexts()
+	{
+		return UnityEngine.Object.FindObjectsOfType<TEPublicFunc.FlyWord>().Select(f => f.GetComponent<UILabel>().text).ToArray();
+	}
+
+	//a text of the sheet's key (filled with args) flies on the screen
+	public static void AssertFly(string sheet, string key, params object[] args)
+	{
+		Assert.Contains("FlyWord: " + string.Format(TELocalization.Localize(sheet, key), args) + "\n", Show());
 	}
 
 	static void Quiet(string output)

@@ -17,35 +17,6 @@ public class HelpTests
 	//the login reply's midnight (its server day starts there) and noon
 	const int Noon = 1735660800 + 12 * 3600;
 
-	//the host's login reply with some of its sections changed
-	static Action LoginWith(Action<JsonNode> change)
-	{
-		return () =>
-		{
-			JsonNode login = JsonNode.Parse((string)JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0]["params"]["0"]);
-			change(login);
-			GameServerStandIn.AddReply(new GameServerStandIn.Reply { Op = 0, Code = 1, Params = { { 0, login.ToJsonString() } } });
-		};
-	}
-
-	static bool Shown(string path)
-	{
-		return Program.Find(path) != null;
-	}
-
-	static List<GameServerStandIn.Request> Sent(TEOperationCode op, int action)
-	{
-		return GameServerStandIn.Requests.Where(r => r.Code == (byte)op && (int)r.Parameters[12] == action).ToList();
-	}
-
-	static void OpenHelp()
-	{
-		Fixture.Click("base");
-		Fixture.Wait(1);
-		Fixture.Click("Main_UI/BuildOp/BtnEnter");
-		Fixture.Wait(0.5f);
-	}
-
 	static void Open(string button)
 	{
 		Fixture.Click("Main_UI/MainUI/Down/" + button);
@@ -56,21 +27,21 @@ public class HelpTests
 	public void AncientHallEnterOpensHelpOnTheSecondTabAndTabsOpenAndClose()
 	{
 		Fixture.StartAndLogin();
-		OpenHelp();
+		Fixture.Enter("base");
 		Assert.Equal("How/ui", TEWindowManager.isOpen(WindowModel.HowToPlay).path);
-		Assert.Equal("base0", Sent(TEOperationCode.TaskAction, (int)TETaskParamCode.Task_EnterBuildStatue).Single().Parameters[0]);
-		Assert.Equal((false, true, false), (Shown(View + "Mission"), Shown(View + "Strong"), Shown(View + "Question")));
+		Assert.Equal("base0", Fixture.Sent(TEOperationCode.TaskAction, (int)TETaskParamCode.Task_EnterBuildStatue).Single().Parameters[0]);
+		Assert.Equal((false, true, false), (Fixture.Shown(View + "Mission"), Fixture.Shown(View + "Strong"), Fixture.Shown(View + "Question")));
 
 		Fixture.Click(Tags + "T1");
 		Fixture.Wait(0.5f);
-		Assert.Equal((true, false), (Shown(View + "Mission"), Shown(View + "Strong")));
+		Assert.Equal((true, false), (Fixture.Shown(View + "Mission"), Fixture.Shown(View + "Strong")));
 		Assert.Equal(167 - 305, Program.Find(Tags + "T2").transform.localPosition.y, 2);
 		Fixture.Click(Tags + "T1");
 		Fixture.Wait(0.5f);
-		Assert.False(Shown(View + "Mission") || Shown(View + "Strong") || Shown(Tags + "Move/Sprite"));
+		Assert.False(Fixture.Shown(View + "Mission") || Fixture.Shown(View + "Strong") || Fixture.Shown(Tags + "Move/Sprite"));
 		Fixture.Click(Tags + "T4");
 		Fixture.Wait(0.5f);
-		Assert.True(Shown(View + "Question"));
+		Assert.True(Fixture.Shown(View + "Question"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -78,7 +49,7 @@ public class HelpTests
 	public void QuestionTabListsTheFaqAndFindKeepsTheRowsHoldingTheKeyword()
 	{
 		Fixture.StartAndLogin();
-		OpenHelp();
+		Fixture.Enter("base");
 		Fixture.Click(Tags + "T4");
 		Assert.Contains("5. 如何加入联盟？\n在联盟大厅申请加入一个联盟。\n", Fixture.Label(View + "Question/issue"));
 		Fixture.Type(View + "Question/Input", "魔晶");
@@ -92,7 +63,7 @@ public class HelpTests
 	public void GuideOpensItsPageOnThePhpHostAndCloses()
 	{
 		Fixture.StartAndLogin();
-		OpenHelp();
+		Fixture.Enter("base");
 		Fixture.Click(Tags + "T1");
 		Fixture.Click(View + "Mission/1");
 		TEWebView web = Program.Find("How_ui/Camera/Layer2").GetComponent<TEWebView>();
@@ -107,7 +78,7 @@ public class HelpTests
 	public void GotoClosesHelpAndOpensTheBuildingsWindow()
 	{
 		Fixture.StartAndLogin();
-		OpenHelp();
+		Fixture.Enter("base");
 		Fixture.Click(View + "Strong/1");
 		Fixture.Wait(0.5f);
 		Assert.Null(TEWindowManager.isOpen(WindowModel.HowToPlay));
@@ -118,8 +89,8 @@ public class HelpTests
 	[Fact]
 	public void GotoABuildingNotInTheCityShowsWhatToBuild()
 	{
-		Fixture.StartAndLogin(LoginWith(d => d["3"].AsArray().Remove(d["3"].AsArray().First(b => (string)b[2] == "f6"))));
-		OpenHelp();
+		Fixture.LoginWith(d => d["3"].AsArray().Remove(d["3"].AsArray().First(b => (string)b[2] == "f6")));
+		Fixture.Enter("base");
 		Fixture.Click(View + "Strong/2");
 		Fixture.Wait(0.5f);
 		Assert.Contains("FlyWord: 请先建造铁匠铺", Fixture.Show());
@@ -130,11 +101,11 @@ public class HelpTests
 	[Fact]
 	public void QuizAtNoonRunsTenQuestionsOfTenClassesAndTenRightEarnTheGift()
 	{
-		Fixture.StartAndLogin(LoginWith(d => d["0"][1] = Noon + 600));
+		Fixture.LoginWith(d => d["0"][1] = Noon + 600);
 		Open("BtnQandA");
 		Fixture.Click("QandA_ui/Camera/Start/BtnStart");
 		Fixture.Wait(0.1f);
-		string[] started = ((string)Sent(TEOperationCode.ActivityAction, 45).Single().Parameters[29]).Split(',');
+		string[] started = ((string)Fixture.Sent(TEOperationCode.ActivityAction, 45).Single().Parameters[29]).Split(',');
 		Assert.Equal(new[] { "0", "0", "0" }, new[] { started[1], started[2], started[4] });
 		Assert.InRange(int.Parse(started[0]), Noon + 600, Noon + 610);
 		Assert.Matches("^剩余时间 (30:00|29:5\\d)$", Fixture.Label(Quiz + "LabelTime"));
@@ -152,13 +123,13 @@ public class HelpTests
 			Fixture.Wait(3.2f);
 		}
 		Assert.Equal(10, classes.Count);
-		Assert.Equal(11, Sent(TEOperationCode.ActivityAction, 45).Count);
-		Assert.StartsWith(started[0] + ",10,10,", (string)Sent(TEOperationCode.ActivityAction, 45).Last().Parameters[29]);
+		Assert.Equal(11, Fixture.Sent(TEOperationCode.ActivityAction, 45).Length);
+		Assert.StartsWith(started[0] + ",10,10,", (string)Fixture.Sent(TEOperationCode.ActivityAction, 45).Last().Parameters[29]);
 		Assert.Equal("恭喜十题全部答对，快领取智慧礼包吧", Fixture.Label(Quiz + "Finish/LabelExplain"));
 
 		Fixture.Click(Quiz + "Reward/BtnWise");
 		Fixture.Wait(2);
-		Assert.Single(Sent(TEOperationCode.ActivityAction, 46));
+		Assert.Single(Fixture.Sent(TEOperationCode.ActivityAction, 46));
 		Assert.EndsWith("魔晶", Fixture.Label("QandA_ui/Camera/PanelReward/0/Name"));
 		Assert.Equal("X5000", Fixture.Label("QandA_ui/Camera/PanelReward/0/Num"));
 		Assert.Equal(25000, JalralinAccount.Manager().mj);
@@ -172,39 +143,36 @@ public class HelpTests
 		Open("BtnQandA");
 		Fixture.Click("QandA_ui/Camera/Start/BtnStart");
 		Assert.Equal("答题时间为每天12:00-13:00、18:00-19:00，请准时参加", Fixture.Label("QandA_ui/Camera/End/LabelExplain"));
-		Assert.False(Shown(Quiz + "LabelIssue"));
-		Assert.Empty(Sent(TEOperationCode.ActivityAction, 45));
+		Assert.False(Fixture.Shown(Quiz + "LabelIssue"));
+		Assert.Empty(Fixture.Sent(TEOperationCode.ActivityAction, 45));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
 	public void GiftBeforeTenAnswersIsRefusedAndNothingIsSent()
 	{
-		Fixture.StartAndLogin(LoginWith(d => d["0"][1] = Noon + 600));
+		Fixture.LoginWith(d => d["0"][1] = Noon + 600);
 		Open("BtnQandA");
 		Fixture.Click("QandA_ui/Camera/Start/BtnStart");
 		Fixture.Click(Quiz + "Reward/BtnWise");
 		Assert.Contains("FlyWord: 答完十道题才能领取智慧礼包", Fixture.Show());
-		Assert.Empty(Sent(TEOperationCode.ActivityAction, 46));
+		Assert.Empty(Fixture.Sent(TEOperationCode.ActivityAction, 46));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
 	public void FreeSpinStopsOnTheWonItemAndShowsIt()
 	{
-		Fixture.StartAndLogin(() =>
-		{
-			GameServerStandIn.AddReplies("{\"replies\":[{\"op\":15,\"when\":{\"12\":54},\"code\":1,\"params\":{\"13\":2,\"36\":\"1,1,2,0,1\",\"0\":\"[[2001,1,77]]\"}}]}");
-			LoginWith(d => d["14"][23] = "0,0,3,0,0")();
-		});
+		Fixture.LoginWith(d => d["14"][23] = "0,0,3,0,0", () => GameServerStandIn.AddReplies(
+			"{\"replies\":[{\"op\":15,\"when\":{\"12\":54},\"code\":1,\"params\":{\"13\":2,\"36\":\"1,1,2,0,1\",\"0\":\"[[2001,1,77]]\"}}]}"));
 		Open("BtnRotary");
 		Assert.Equal(new[] { "x20", "x500", "x1", "x1000" }, Enumerable.Range(0, 4).Select(i => Fixture.Label(Wheel + "Func/Rotary/List/" + i + "/Num")));
 		Assert.Equal("x3", Fixture.Label(Wheel + "Func/Rotary/List/11/Num"));
-		Assert.Equal(("免费次数：3", false), (Fixture.Label(Wheel + "Func/LabelTimes"), Shown(Wheel + "Func/BtnGO/Coin")));
+		Assert.Equal(("免费次数：3", false), (Fixture.Label(Wheel + "Func/LabelTimes"), Fixture.Shown(Wheel + "Func/BtnGO/Coin")));
 
 		Fixture.Click(Wheel + "Func/BtnGO/Free");
 		Fixture.Wait(4);
-		Assert.InRange((int)Sent(TEOperationCode.ActivityAction, 54).Single().Parameters[8], TEServerTimer.Instance().Record, TEServerTimer.Instance().Record + 9);
+		Assert.InRange((int)Fixture.Sent(TEOperationCode.ActivityAction, 54).Single().Parameters[8], TEServerTimer.Instance().Record, TEServerTimer.Instance().Record + 9);
 		Assert.Equal(300, Program.Find(Wheel + "Func/Pointer").transform.localEulerAngles.z, 1);
 		Assert.EndsWith("]铁盔", Fixture.Label("DescInfo_DescInfoUI/Camera/Info/Name"));
 		Assert.Contains(BagInfo.Manage().GetKindAllGoods(1), g => g.GMID == 77);
@@ -217,13 +185,13 @@ public class HelpTests
 	{
 		Fixture.StartAndLogin();
 		Open("BtnRotary");
-		Assert.Equal(("50", false), (Fixture.Label(Wheel + "Func/BtnGO/Coin/Num"), Shown(Wheel + "Func/BtnGO/Free")));
+		Assert.Equal(("50", false), (Fixture.Label(Wheel + "Func/BtnGO/Coin/Num"), Fixture.Shown(Wheel + "Func/BtnGO/Free")));
 		Fixture.Click(Wheel + "Func/BtnGO/Coin");
 		Fixture.Wait(4);
 		Assert.Equal(("魔晶", "x1000"), (Fixture.Label(Wheel + "PanelInfo/info/Name"), Fixture.Label(Wheel + "PanelInfo/info/Icon/Num")));
 		Assert.Equal((450, 20000), (JalralinAccount.Manager().fwb, JalralinAccount.Manager().mj));
 		Fixture.Click(Wheel + "BlurBK");
-		Assert.False(Shown(Wheel + "PanelInfo"));
+		Assert.False(Fixture.Shown(Wheel + "PanelInfo"));
 		Assert.Equal(21000, JalralinAccount.Manager().mj);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -236,7 +204,7 @@ public class HelpTests
 		Fixture.Click(Wheel + "Func/Rotary/List/1");
 		Assert.Equal(("魔晶", "x500"), (Fixture.Label(Wheel + "PanelInfo/info/Name"), Fixture.Label(Wheel + "PanelInfo/info/Icon/Num")));
 		Fixture.Click(Wheel + "BlurBK");
-		Assert.False(Shown(Wheel + "PanelInfo"));
+		Assert.False(Fixture.Shown(Wheel + "PanelInfo"));
 		Assert.Equal((20000, 500), (JalralinAccount.Manager().mj, JalralinAccount.Manager().fwb));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -244,13 +212,13 @@ public class HelpTests
 	[Fact]
 	public void PaidSpinShortOfFwbAsksToTopUpAndSendsNothing()
 	{
-		Fixture.StartAndLogin(LoginWith(d => d["2"][1] = 10));
+		Fixture.LoginWith(d => d["2"][1] = 10);
 		Open("BtnRotary");
 		Fixture.Click(Wheel + "Func/BtnGO/Coin");
 		Assert.Equal(TELocalization.Localize("MoneyManager", "2"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 		Fixture.Wait(3);
-		Assert.Empty(Sent(TEOperationCode.ActivityAction, 54));
+		Assert.Empty(Fixture.Sent(TEOperationCode.ActivityAction, 54));
 		Assert.Equal(10, JalralinAccount.Manager().fwb);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -258,15 +226,15 @@ public class HelpTests
 	[Fact]
 	public void SpinWithAFullBagShowsWhichBagAndSendsNothing()
 	{
-		Fixture.StartAndLogin(LoginWith(d =>
+		Fixture.LoginWith(d =>
 		{
 			JsonArray goods = d["1"].AsArray();
 			for (int i = 2; i <= 30; i++) goods.Add(new JsonArray(i, 10001, 0, 1, 2001, "", "", ""));
-		}));
+		});
 		Open("BtnRotary");
 		Fixture.Click(Wheel + "Func/BtnGO/Coin");
 		Assert.Contains("FlyWord: 背包已满，请先整理", Fixture.Show());
-		Assert.Empty(Sent(TEOperationCode.ActivityAction, 54));
+		Assert.Empty(Fixture.Sent(TEOperationCode.ActivityAction, 54));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -277,7 +245,7 @@ public class HelpTests
 		Fixture.Type(Admin + "Login/UserName", "gm");
 		Fixture.Type(Admin + "Login/Password", "secret");
 		Fixture.Click(Admin + "Login/BtnLogin");
-		UntilPhpAnswers(() => !Shown(Admin + "Login"));
+		UntilPhpAnswers(() => !Fixture.Shown(Admin + "Login"));
 	}
 
 	//frames until done, giving the PHP stand-in's thread time to answer
@@ -310,7 +278,7 @@ public class HelpTests
 		Fixture.Click(Admin + "Func/0/BtnType");
 		Assert.Equal("英雄皮肤", Fixture.Label(Admin + "SelectLayer/List/14/Title"));
 		Fixture.Click(Admin + "SelectLayer/List/3");
-		Assert.Equal(("武器", "铁盔,lv:1", false), (Fixture.Label(Admin + "Func/0/BtnType/Label"), Fixture.Label(Admin + "Func/0/BtnGood/Label"), Shown(Admin + "SelectLayer")));
+		Assert.Equal(("武器", "铁盔,lv:1", false), (Fixture.Label(Admin + "Func/0/BtnType/Label"), Fixture.Label(Admin + "Func/0/BtnGood/Label"), Fixture.Shown(Admin + "SelectLayer")));
 		for (int i = 0; i < 6; i++) Fixture.Click(Admin + "Func/0/BtnAdd");
 		Assert.Contains("FlyWord: 最多添加5件物品", Fixture.Show());
 		Assert.Equal("铁盔,lv:1(X1)", Fixture.Label(Admin + "Func/0/Goods/Table/4/Title"));
@@ -318,12 +286,12 @@ public class HelpTests
 		Fixture.Type(Admin + "Func/0/Start", "20130702");
 		Fixture.Type(Admin + "Func/0/End", "20130710");
 		Fixture.Click(Admin + "Func/0/BtnSend");
-		UntilPhpAnswers(() => Sent(TEOperationCode.GMAction, 21).Count > 0);
+		UntilPhpAnswers(() => Fixture.Sent(TEOperationCode.GMAction, 21).Length > 0);
 
 		var send = PhpServerStandIn.Requests.Last().Fields;
 		Assert.Equal(("[2001_1_2001_1_2001_1_2001_1_2001_1]", "2013-7-2", "2013-7-10", "0", "1"),
 			(send["currentTrops"], send["begintime"], send["endtime"], send["sendID"], send["sendTrops"]));
-		Assert.Equal(0, Sent(TEOperationCode.GMAction, 21).Single().Parameters[13]);
+		Assert.Equal(0, Fixture.Sent(TEOperationCode.GMAction, 21).Single().Parameters[13]);
 		Assert.Contains("FlyWord: success", Fixture.Show());
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -337,12 +305,12 @@ public class HelpTests
 		Fixture.Type(Admin + "Func/2/Message", "今晚维护");
 		Fixture.Click(Admin + "Func/2/BtnSend");
 		Fixture.Wait(0.5f);
-		Assert.Equal("[ffff00] 系统：今晚维护", Sent(TEOperationCode.GMAction, 17).Single().Parameters[15]);
+		Assert.Equal("[ffff00] 系统：今晚维护", Fixture.Sent(TEOperationCode.GMAction, 17).Single().Parameters[15]);
 		Fixture.Click(Admin + "Menu/Table/3");
 		Fixture.Type(Admin + "Func/3/UserID", "10002");
 		Fixture.Click(Admin + "Func/3/BtnSend");
 		Fixture.Wait(0.5f);
-		Assert.Equal(10002, Sent(TEOperationCode.GMAction, 21).Single().Parameters[13]);
+		Assert.Equal(10002, Fixture.Sent(TEOperationCode.GMAction, 21).Single().Parameters[13]);
 		Assert.Equal(2, Fixture.Show().Split('\n').Count(l => l.Contains("FlyWord: 发送成功")));
 		Assert.Empty(EngineLoop.Exceptions);
 	}

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using EldaTix;
@@ -8,36 +6,11 @@ using ExitGames.Client.Photon;
 using TEProtocol;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 //the hero side of the city: potion lab, training ground, level gifts, rune stone, spar and heroes' managers
 public class HeroesTests
 {
 	const string Lab = "MagicPotion_MagicPotionUI/Camera/";
-
-	//the requests of one operation and sub-action sent so far
-	static List<Dictionary<byte, object>> Sent(TEOperationCode op, object action)
-	{
-		return GameServerStandIn.Requests.Where(r => r.Code == (byte)op && r.Parameters[(byte)TEPublicParamCode.Action].Equals((int)action)).Select(r => r.Parameters).ToList();
-	}
-
-	//taps a building of the city and its ring's Enter
-	static void Enter(string building)
-	{
-		Fixture.Click(building);
-		Fixture.Wait(1);
-		Fixture.Click("Main_UI/BuildOp/BtnEnter");
-		Fixture.Wait(0.5f);
-	}
-
-	//logs in with the host's login data changed by change
-	static void LoginWith(Action<JsonNode> change)
-	{
-		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
-		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
-		change(login);
-		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply { Op = (byte)TEOperationCode.UserLogin, Code = 1, Params = { { 0, login.ToJsonString() } } }));
-	}
 
 	//the archer (102) trains at the training ground (GMID 13) from 100 s before login until end s after it
 	static void ArcherTraining(JsonNode login, int end)
@@ -48,12 +21,6 @@ public class HeroesTests
 		archer[7] = now - 100;
 		archer[8] = now + end;
 		archer[9] = now - 100;
-	}
-
-	//the texts flying on the screen now
-	static List<string> Flying()
-	{
-		return Object.FindObjectsOfType<TEPublicFunc.FlyWord>().Select(f => f.GetComponent<UILabel>().text).ToList();
 	}
 
 	//picks the bag's potion at index and presses use
@@ -73,7 +40,7 @@ public class HeroesTests
 	public void PotionLabListsRecipesAndTheBag()
 	{
 		Fixture.StartAndLogin();
-		Enter("f4");
+		Fixture.Enter("f4");
 		Assert.Equal("[3ce63c]升级药剂配方", Fixture.Label(Lab + "SecondLayer/PaperScroll/UIGrid/0/Name"));
 		Assert.Equal("[3ce63c]升级药剂配方", Fixture.Label(Lab + "ZLayer5/SelectData/Name"));
 		Fixture.Click(Lab + "SecondLayer/PaperScroll/UIGrid/1");
@@ -89,16 +56,16 @@ public class HeroesTests
 	public void BrewingChargesMjShowsTheTimeLeftAndCancelGivesHalfBack()
 	{
 		Fixture.StartAndLogin();
-		Enter("f4");
+		Fixture.Enter("f4");
 		Brew();
-		Assert.Equal(11, Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Build).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(11, Fixture.Sent(TEOperationCode.PotionAction, (int)TEPotionParamCode.Potion_Build).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Assert.Equal(17000, JalralinAccount.Manager().mj);
 		Assert.Equal("正在炼制[3ce63c][升级药剂] ", Fixture.Label(Lab + "ThreeLayer/InTrained/Name"));
 		Assert.StartsWith("剩余时间：59分", Fixture.Label(Lab + "ThreeLayer/InTrained/Time"));
 		Assert.Equal("+1500", Fixture.Label(Lab + "ThreeLayer/InTrained/cancel/Label"));
 
 		Fixture.Click(Lab + "ThreeLayer/InTrained/cancel");
-		Assert.Equal(21, Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Delete).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(21, Fixture.Sent(TEOperationCode.PotionAction, (int)TEPotionParamCode.Potion_Delete).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Assert.Equal(18500, JalralinAccount.Manager().mj);
 		Assert.Null(Fixture.Label(Lab + "ThreeLayer/InTrained/Name"));
 		Assert.Empty(EngineLoop.Exceptions);
@@ -108,20 +75,20 @@ public class HeroesTests
 	public void SpeedUpChargesFwbAndTheCollectedPotionIsInTheBag()
 	{
 		Fixture.StartAndLogin();
-		Enter("f4");
+		Fixture.Enter("f4");
 		Brew();
 		Fixture.Wait(1f);
 		int cost = int.Parse(Fixture.Label(Lab + "ThreeLayer/InTrained/speed/Label"));
 		Fixture.Click(Lab + "ThreeLayer/InTrained/speed");
 		Assert.Equal(500 - cost, JalralinAccount.Manager().fwb);
-		Assert.Equal(21, Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Speed).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(21, Fixture.Sent(TEOperationCode.PotionAction, (int)TEPotionParamCode.Potion_Speed).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Assert.Contains("potion_18_3", Fixture.Show(Lab + "ThreeLayer/PotionMode"));
 		Fixture.Wait(4f);
 		Assert.DoesNotContain("potion_18_3", Fixture.Show(Lab + "ThreeLayer/PotionMode"));
 		Assert.Equal("[3ce63c]升级药剂", Fixture.Label(Lab + "ZLayer/InfoData/Title"));
 
 		Fixture.Click(Lab + "ZLayer/BtnCollect");
-		Assert.Equal(21, Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Collect).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(21, Fixture.Sent(TEOperationCode.PotionAction, (int)TEPotionParamCode.Potion_Collect).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Fixture.Wait(0.5f);
 		Assert.Equal(21, MagicPotionManger.getInstance().PotionList.Last().DBID);
 		Assert.Equal("[3ce63c]升级药剂", Fixture.Label(Lab + "FirstLayer/BagScroll/UIGrid/3/Name"));
@@ -132,7 +99,7 @@ public class HeroesTests
 	public void LevelPotionOnAHeroRaisesItsLevelAndEmptiesTheSlot()
 	{
 		Fixture.StartAndLogin();
-		Enter("f4");
+		Fixture.Enter("f4");
 		UseBagPotion(0);
 		Assert.Equal("药剂效果：英雄等级提升1级", Fixture.Label(Lab + "ZLayer2/Des/potionEffect"));
 		MyHeroInfo archer = JalralinConfig.shared.GetHeroInfoWithGMID(102);
@@ -140,7 +107,7 @@ public class HeroesTests
 		Assert.Equal("弓手已使用的药剂", Fixture.Label(Lab + "ZLayer2/Des/Des"));
 		Fixture.Click(Lab + "ZLayer2/BtnSure");
 		Assert.Equal(4, archer.Level);
-		var use = Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Use).Single();
+		var use = Fixture.Sent(TEOperationCode.PotionAction, (int)TEPotionParamCode.Potion_Use).Single().Parameters;
 		Assert.Equal((13, 102, 1), (use[(byte)TEPublicParamCode.GMID], use[(byte)TEPotionParamCode.users], use[(byte)TEPotionParamCode.userType]));
 		Assert.Equal("[3c8cff]锋刃药剂", Fixture.Label(Lab + "FirstLayer/BagScroll/UIGrid/0/Name"));
 		Assert.Empty(EngineLoop.Exceptions);
@@ -150,14 +117,14 @@ public class HeroesTests
 	public void LevelPotionIsRefusedForAHeroAtThePlayersLevel()
 	{
 		Fixture.StartAndLogin();
-		Enter("f4");
+		Fixture.Enter("f4");
 		UseBagPotion(0);
 		MyHeroInfo knight = JalralinConfig.shared.GetHeroInfoWithGMID(101);
 		Fixture.Click(Lab + "ZLayer2/PotionScroll/UIGrid/" + JalralinConfig.shared.GetHeroInfo().IndexOf(knight));
 		Fixture.Click(Lab + "ZLayer2/BtnSure");
-		Assert.Contains(TELocalization.Localize("UIMagicPotion", "27"), Flying());
+		Assert.Contains(TELocalization.Localize("UIMagicPotion", "27"), Fixture.FlyTexts());
 		Assert.Equal(5, knight.Level);
-		Assert.Empty(Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Use));
+		Assert.Empty(Fixture.Sent(TEOperationCode.PotionAction, (int)TEPotionParamCode.Potion_Use));
 		Assert.Equal(3, MagicPotionManger.getInstance().PotionList.Count);
 	}
 
@@ -165,7 +132,7 @@ public class HeroesTests
 	public void WeaponPotionIsPreviewedInTheItemDetailsAndEnchantsTheEquipment()
 	{
 		Fixture.StartAndLogin();
-		Enter("f4");
+		Fixture.Enter("f4");
 		UseBagPotion(1);
 		Assert.Equal("为[ffffff][铁盔][ffffff]附加攻击+5%", Fixture.Label(Lab + "ZLayer3/SecondRoot/Des"));
 		Fixture.Click(Lab + "ZLayer3/SecondRoot/BtnPreview");
@@ -178,7 +145,7 @@ public class HeroesTests
 		GoodsInfo helmet = BagInfo.Manage().GetKindAllGoods(1).Single();
 		Assert.Equal(new[] { "20104" }, helmet.PotionList);
 		Assert.Equal(500, MagicPotionManger.getInstance().getEquipPotionEffect(helmet, PotionType.Atk));
-		var use = Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Use).Single();
+		var use = Fixture.Sent(TEOperationCode.PotionAction, (int)TEPotionParamCode.Potion_Use).Single().Parameters;
 		Assert.Equal((14, 1, 2), (use[(byte)TEPublicParamCode.GMID], use[(byte)TEPotionParamCode.users], use[(byte)TEPotionParamCode.userType]));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -186,16 +153,16 @@ public class HeroesTests
 	[Fact]
 	public void PlayerPotionTakesEffectForItsTimeAndSpeedsTraining()
 	{
-		LoginWith(login => ArcherTraining(login, 1000));
+		Fixture.LoginWith(login => ArcherTraining(login, 1000));
 		MyHeroInfo archer = JalralinConfig.shared.GetHeroInfoWithGMID(102);
-		Enter("f4");
+		Fixture.Enter("f4");
 		UseBagPotion(2);
 		Assert.Equal("[3c8cff]训练加速药剂", Fixture.Label(Lab + "ZLayer4/Name"));
 		Fixture.Click(Lab + "ZLayer4/BtnSure");
 		int now = TEServerTimer.Instance().CurrentRecordLocal();
 		MagicPotionInfo used = MagicPotionManger.getInstance().getPotionInfo(PotionUserType.Players, 10001, PotionType.Pt_HeroTrainning);
 		Assert.Equal(now + 3600, used.endTime);
-		var use = Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Use).Single();
+		var use = Fixture.Sent(TEOperationCode.PotionAction, (int)TEPotionParamCode.Potion_Use).Single().Parameters;
 		Assert.Equal((15, 10001, 4), (use[(byte)TEPublicParamCode.GMID], use[(byte)TEPotionParamCode.users], use[(byte)TEPotionParamCode.userType]));
 		int left = TEHeroManger.getInstance().getLastTrainedTime(archer, now);
 		Fixture.Wait(10);
@@ -206,7 +173,7 @@ public class HeroesTests
 	[Fact]
 	public void TrainingTimeUpRaisesTheLevelOnTheClock()
 	{
-		LoginWith(login => ArcherTraining(login, 3));
+		Fixture.LoginWith(login => ArcherTraining(login, 3));
 		MyHeroInfo archer = JalralinConfig.shared.GetHeroInfoWithGMID(102);
 		Assert.Equal((3, 1), (archer.Level, JalralinConfig.shared.CurrentTrainingC));
 		Assert.Same(archer, BuildingGM.Manager().GetIndexTrainingHero(0));
@@ -214,7 +181,7 @@ public class HeroesTests
 		Assert.Null(BuildingGM.Manager().GetIndexTrainingHero(0));
 		Assert.Equal((4, 0), (archer.Level, JalralinConfig.shared.CurrentTrainingC));
 		Assert.Equal(-1, archer.EndTraningTime);
-		Assert.Equal(102, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_UpdateStatue).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(102, Fixture.Sent(TEOperationCode.HeroAction, (int)TEHeroPParamCode.Hero_UpdateStatue).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -222,14 +189,14 @@ public class HeroesTests
 	public void SellingAPotionAsksFirstThenRefundsItsCost()
 	{
 		Fixture.StartAndLogin();
-		Enter("f4");
+		Fixture.Enter("f4");
 		Fixture.Click(Lab + "FirstLayer/BagScroll/UIGrid/0");
 		Assert.Equal("+3000", Fixture.Label(Lab + "InfoLayer/InfoBG/Data/Build/removeMenu/Cost"));
 		Fixture.Click(Lab + "InfoLayer/InfoBG/Data/Build/removeMenu");
 		Assert.Equal(TELocalization.Localize("UIMagicPotion", "57"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 		Assert.Equal(23000, JalralinAccount.Manager().mj);
-		Assert.Equal(13, Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Delete).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(13, Fixture.Sent(TEOperationCode.PotionAction, (int)TEPotionParamCode.Potion_Delete).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Fixture.Wait(1.5f);
 		Assert.Equal("[3c8cff]锋刃药剂", Fixture.Label(Lab + "FirstLayer/BagScroll/UIGrid/0/Name"));
 		Assert.Equal(1, PlayerPrefs.GetInt("remindMagicPotion"));
@@ -240,7 +207,7 @@ public class HeroesTests
 	public void BrewingWithoutMoneyChargesAndSendsNothing()
 	{
 		Fixture.StartAndLogin();
-		Enter("f4");
+		Fixture.Enter("f4");
 		JalralinAccount.Manager().mj = 100;
 		JalralinAccount.Manager().fwb = 0;
 		Brew();
@@ -256,12 +223,12 @@ public class HeroesTests
 	public void SpeedUpWithoutFwbChargesAndSendsNothing()
 	{
 		Fixture.StartAndLogin();
-		Enter("f4");
+		Fixture.Enter("f4");
 		Brew();
 		JalralinAccount.Manager().fwb = 0;
 		Fixture.Click(Lab + "ThreeLayer/InTrained/speed");
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
-		Assert.Empty(Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Speed));
+		Assert.Empty(Fixture.Sent(TEOperationCode.PotionAction, (int)TEPotionParamCode.Potion_Speed));
 		Assert.Equal(0, JalralinAccount.Manager().fwb);
 		Assert.True(MagicPotionManger.getInstance().BeTrained.endTime > TEServerTimer.Instance().CurrentRecordLocal());
 		Assert.Empty(EngineLoop.Exceptions);
@@ -271,14 +238,14 @@ public class HeroesTests
 	public void BrewingShortOfMjExchangesFwbForTheRestOnce()
 	{
 		Fixture.StartAndLogin();
-		Enter("f4");
+		Fixture.Enter("f4");
 		JalralinAccount.Manager().mj = 1000;
 		Brew();
 		Assert.Equal(string.Format(TELocalization.Localize("MoneyManager", "1"), 4), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 		Fixture.Wait(0.5f);
 		Assert.Equal((0, 496), (JalralinAccount.Manager().mj, JalralinAccount.Manager().fwb));
-		Assert.Single(Sent(TEOperationCode.PotionAction, TEPotionParamCode.Potion_Build));
+		Assert.Single(Fixture.Sent(TEOperationCode.PotionAction, (int)TEPotionParamCode.Potion_Build));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -295,7 +262,7 @@ public class HeroesTests
 		Assert.Equal(22, LevelGiftReward.m_instance._starRewardTabel.transform.Cast<Transform>().Count(c => c.gameObject.activeSelf));
 
 		Fixture.Click(Gifts + "0/GetMenu");
-		Assert.Equal(1, Sent(TEOperationCode.ActivityAction, TEActivityParamCode.Activity_LevelGiftReward).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(1, Fixture.Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_LevelGiftReward).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Fixture.Wait(0.5f);
 		Assert.Equal((21000, 510), (JalralinAccount.Manager().mj, JalralinAccount.Manager().fwb));
 		Assert.Equal("当前等级5，6级可领取", Fixture.Label(Gifts + "0/Title"));
@@ -309,8 +276,8 @@ public class HeroesTests
 		Fixture.StartAndLogin();
 		Fixture.Click("Main_UI/MainUI/Down/BtnLevelGift");
 		Fixture.Click(Gifts + "1/GetMenu");
-		Assert.Contains(TELocalization.Localize("UIActivity", "42"), Flying());
-		Assert.Empty(Sent(TEOperationCode.ActivityAction, TEActivityParamCode.Activity_LevelGiftReward));
+		Assert.Contains(TELocalization.Localize("UIActivity", "42"), Fixture.FlyTexts());
+		Assert.Empty(Fixture.Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_LevelGiftReward));
 	}
 
 	[Fact]
@@ -331,7 +298,7 @@ public class HeroesTests
 	public void RuneDescriptionListsSetBonusesAndRuneStats()
 	{
 		Fixture.StartAndLogin();
-		Enter("f5");
+		Fixture.Enter("f5");
 		Fixture.Click("RunePillar_ui/Camera/ZLayer/BtnRuneDesc");
 		const string desc = "RunePillar_ui/Camera/RuneDesc/";
 		Assert.Equal("[3ce63c]绿色符文套装(2/2)", Fixture.Label(desc + "Right/0/Act"));
@@ -364,7 +331,7 @@ public class HeroesTests
 		Fixture.StartAndLogin();
 		MagicSparManger.getInstance().randomTrainSpar(1, false);
 		Fixture.Wait(0.5f);
-		var draw = Sent(TEOperationCode.SparAction, TESparParamCode.Spar_Build).Single();
+		var draw = Fixture.Sent(TEOperationCode.SparAction, (int)TESparParamCode.Spar_Build).Single().Parameters;
 		Assert.Equal((1, false), (draw[(byte)TESparParamCode.id], draw[(byte)TEPublicParamCode.ObjectData]));
 		Assert.Equal(new[] { 2, 3 }, MagicSparManger.getInstance().SparList.Select(p => p.DBID).OrderBy(d => d));
 		Assert.Equal(400, JalralinAccount.Manager().fwb);
@@ -378,10 +345,10 @@ public class HeroesTests
 		MagicSparInfo equipped = MagicSparManger.getInstance().BeUsedList.Single();
 		Assert.True(MagicSparManger.getInstance().strengthSparAction(equipped, 0));
 		Assert.Equal((40002, 2, 40), (equipped.ID, equipped.LV, equipped.Effect));
-		Assert.Equal(1, Sent(TEOperationCode.SparAction, TESparParamCode.Spar_UpLV).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(1, Fixture.Sent(TEOperationCode.SparAction, (int)TESparParamCode.Spar_UpLV).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		equipped.LV = MagicSparManger.getInstance().MaxSparLV;
 		Assert.False(MagicSparManger.getInstance().strengthSparAction(equipped, 0));
-		Assert.Single(Sent(TEOperationCode.SparAction, TESparParamCode.Spar_UpLV));
+		Assert.Single(Fixture.Sent(TEOperationCode.SparAction, (int)TESparParamCode.Spar_UpLV));
 	}
 
 	[Fact]
@@ -391,7 +358,7 @@ public class HeroesTests
 		MagicSparManger spar = MagicSparManger.getInstance();
 		spar.useSparAction(spar.SparList.Single(), 102);
 		Assert.Empty(spar.SparList);
-		var use = Sent(TEOperationCode.SparAction, TESparParamCode.Spar_Use).Single();
+		var use = Fixture.Sent(TEOperationCode.SparAction, (int)TESparParamCode.Spar_Use).Single().Parameters;
 		Assert.Equal((2, 102), (use[(byte)TEPublicParamCode.GMID], use[(byte)TESparParamCode.UserID]));
 		var list = new List<MagicSparInfo>();
 		spar.GetHeroSparList(10001, 102, ref list);
@@ -404,23 +371,18 @@ public class HeroesTests
 		Fixture.StartAndLogin();
 		MyHeroInfo mage = TEHeroManger.getInstance().HeroBearAction(103, 0, true);
 		Assert.Equal((false, 1, 1), (mage.IsLock, mage.Pz, mage.Star));
-		Assert.Equal(103, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_Build).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(103, Fixture.Sent(TEOperationCode.HeroAction, (int)TEHeroPParamCode.Hero_Build).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Assert.Contains(FightTeamManager.GetManager().QueueHeroByKind(1), t => t.Hero == mage);
 	}
 
 	[Fact]
 	public void SoulDrawPaysMjAndMayBringANewHero()
 	{
-		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply
-		{
-			Op = (byte)TEOperationCode.HeroAction,
-			When = { { (byte)TEPublicParamCode.Action, (int)TEHeroPParamCode.Hero_ExtralSoul } },
-			Code = 1,
-			Params = { { (byte)ParameterCode.mj, -500 }, { (byte)ParameterCode.EndSlipFreeTime, 1735700000 }, { (byte)ParameterCode.QH, 103 } }
-		}));
+		Fixture.StartAndLogin(() => Fixture.Reply(TEOperationCode.HeroAction, (int)TEHeroPParamCode.Hero_ExtralSoul, 1,
+			((byte)ParameterCode.mj, -500), ((byte)ParameterCode.EndSlipFreeTime, 1735700000), ((byte)ParameterCode.QH, 103)));
 		TEHeroManger.getInstance().HeroHearExtralSoul(TEServerTimer.Instance().CurrentRecordLocal(), 103);
 		Fixture.Wait(0.5f);
-		Assert.Equal(103, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_ExtralSoul).Single()[(byte)TEHeroPParamCode.ID]);
+		Assert.Equal(103, Fixture.Sent(TEOperationCode.HeroAction, (int)TEHeroPParamCode.Hero_ExtralSoul).Single().Parameters[(byte)TEHeroPParamCode.ID]);
 		Assert.Equal(0, JalralinAccount.Manager().fwb);
 		Assert.Equal(1735700000, FightManger.getInstance().FightData.HeroExtralSoulTime);
 		Assert.False(JalralinConfig.shared.GetHeroInfoWithGMID(103).IsLock);
@@ -432,7 +394,7 @@ public class HeroesTests
 	{
 		Fixture.StartAndLogin();
 		TEHeroManger.getInstance().HeroPZUpAction(JalralinConfig.shared.GetHeroInfoWithGMID(101));
-		var up = Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_PZUp).Single();
+		var up = Fixture.Sent(TEOperationCode.HeroAction, (int)TEHeroPParamCode.Hero_PZUp).Single().Parameters;
 		Assert.Equal(101, up[(byte)TEPublicParamCode.GMID]);
 		Assert.Equal(TEPublicFunc.getMaxPowerFromHeros(), up[(byte)TEPublicParamCode.ObjectData]);
 	}
@@ -446,13 +408,13 @@ public class HeroesTests
 		Assert.Equal(3, team.FightHeroByKind(1).Single(t => t.Hero.HeroStaticGMID == 101).HeroFightPos);
 		TEHeroManger.getInstance().HeroTeamOrderAction(101, 0);
 		Assert.DoesNotContain(team.FightHeroByKind(1), t => t.Hero.HeroStaticGMID == 101);
-		Assert.Equal(new object[] { 3, 0 }, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_SetFightPos).Select(r => r[(byte)TEHeroPParamCode.FightPos]));
+		Assert.Equal(new object[] { 3, 0 }, Fixture.Sent(TEOperationCode.HeroAction, (int)TEHeroPParamCode.Hero_SetFightPos).Select(r => r.Parameters[(byte)TEHeroPParamCode.FightPos]));
 	}
 
 	[Fact]
 	public void PlayerLevelUpLiftsMercenariesAndMarksTheTavern()
 	{
-		LoginWith(login =>
+		Fixture.LoginWith(login =>
 		{
 			login["2"][8] = 4;
 			login["4"].AsArray().Add(JsonNode.Parse("[3,10001,103,3,1,1,-1,0,0,0,\"0_0\",\"\",0,0,10,0,0]"));
@@ -480,7 +442,7 @@ public class HeroesTests
 	public void TrainingGroundListsHeroesAndSlotsAndALockedHeroOffersTheTavern()
 	{
 		Fixture.StartAndLogin();
-		Enter("n4");
+		Fixture.Enter("n4");
 		Assert.Equal("Lv.5", Fixture.Label(HeroItem(101) + "/bkBG/LV"));
 		Assert.Equal("Lv.3", Fixture.Label(HeroItem(102) + "/bkBG/LV"));
 		Assert.Null(Fixture.Label(HeroItem(103) + "/bkBG/LV"));
@@ -500,7 +462,7 @@ public class HeroesTests
 	public void TrainingPreviewShowsTheNextLevelsStats()
 	{
 		Fixture.StartAndLogin();
-		Enter("n4");
+		Fixture.Enter("n4");
 		Fixture.Click(HeroItem(102));
 		Fixture.Click(Ground + "FirstLayer/InfoMenu");
 		Assert.Equal("[3c8cff]弓手", Fixture.Label(Ground + "SecondLayer/HeroInfo/HeroName"));
@@ -514,12 +476,12 @@ public class HeroesTests
 	public void TrainingChargesMjAndCancelGivesHalfBack()
 	{
 		Fixture.StartAndLogin();
-		Enter("n4");
+		Fixture.Enter("n4");
 		Fixture.Click(HeroItem(102));
 		Assert.Equal("[83e610]4000", Fixture.Label(Ground + "FirstLayer/TraingMenus/trainingMenu/Label"));
 		Fixture.Click(Ground + "FirstLayer/TraingMenus/trainingMenu");
 		Assert.Equal(16000, JalralinAccount.Manager().mj);
-		var up = Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_LVUp).Single();
+		var up = Fixture.Sent(TEOperationCode.HeroAction, (int)TEHeroPParamCode.Hero_LVUp).Single().Parameters;
 		Assert.Equal((102, 13), (up[(byte)TEPublicParamCode.GMID], up[(byte)TEHeroPParamCode.InTrained]));
 		Assert.Equal("2000", Fixture.Label(Ground + "FirstLayer/TraingMenus/cancelTraining/Label"));
 		MyHeroInfo archer = JalralinConfig.shared.GetHeroInfoWithGMID(102);
@@ -529,7 +491,7 @@ public class HeroesTests
 		Assert.Equal(TELocalization.Localize("UITraining", "3"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 		Assert.Equal(18000, JalralinAccount.Manager().mj);
-		Assert.Equal(102, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_CancelLVUp).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(102, Fixture.Sent(TEOperationCode.HeroAction, (int)TEHeroPParamCode.Hero_CancelLVUp).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Assert.Equal((3, -1L, 0), (archer.Level, archer.EndTraningTime, JalralinConfig.shared.CurrentTrainingC));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -538,14 +500,14 @@ public class HeroesTests
 	public void SpeedingUpTrainingRaisesTheLevelAtOnce()
 	{
 		Fixture.StartAndLogin();
-		Enter("n4");
+		Fixture.Enter("n4");
 		Fixture.Click(HeroItem(102));
 		Fixture.Click(Ground + "FirstLayer/TraingMenus/trainingMenu");
 		Assert.Equal("免费", Fixture.Label(Ground + "FirstLayer/TraingMenus/speedUpTraining/Info/Label"));
 		Fixture.Click(Ground + "FirstLayer/TraingMenus/speedUpTraining");
 		MyHeroInfo archer = JalralinConfig.shared.GetHeroInfoWithGMID(102);
 		Assert.Equal((4, -1L), (archer.Level, archer.EndTraningTime));
-		Assert.Equal(102, Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_SpeedLVUp).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(102, Fixture.Sent(TEOperationCode.HeroAction, (int)TEHeroPParamCode.Hero_SpeedLVUp).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Assert.Equal(500, JalralinAccount.Manager().fwb);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -554,11 +516,11 @@ public class HeroesTests
 	public void TrainingAHeroAtThePlayersLevelIsRefused()
 	{
 		Fixture.StartAndLogin();
-		Enter("n4");
+		Fixture.Enter("n4");
 		Fixture.Click(HeroItem(101));
 		Fixture.Click(Ground + "FirstLayer/TraingMenus/trainingMenu");
-		Assert.Contains(TELocalization.Localize("UITraining", "4"), Flying());
-		Assert.Empty(Sent(TEOperationCode.HeroAction, TEHeroPParamCode.Hero_LVUp));
+		Assert.Contains(TELocalization.Localize("UITraining", "4"), Fixture.FlyTexts());
+		Assert.Empty(Fixture.Sent(TEOperationCode.HeroAction, (int)TEHeroPParamCode.Hero_LVUp));
 		Assert.Equal(20000, JalralinAccount.Manager().mj);
 	}
 
@@ -566,14 +528,14 @@ public class HeroesTests
 	public void UnlockingASlotLevelsTheGroundUpAndIsCharged()
 	{
 		Fixture.StartAndLogin();
-		Enter("n4");
+		Fixture.Enter("n4");
 		Fixture.Click(Ground + "FirstLayer/Btm/1");
 		Assert.Equal("[83e610]100", Fixture.Label(Ground + "FirstLayer/TraingMenus/BtnUnlock/Label"));
 		Fixture.Click(Ground + "FirstLayer/TraingMenus/BtnUnlock");
 		Assert.Equal(string.Format(TELocalization.Localize("UITraining", "24"), 100, TELocalization.Localize("UIPublic", "10")), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 		Fixture.Wait(0.5f);
-		Assert.Equal(13, Sent(TEOperationCode.BuildingAction, TEBuildParamCode.Building_LevelUp).Single()[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(13, Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_LevelUp).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Assert.Equal(2, BuildingGM.Manager().g_TrainingModel.g_buyTrainingCount);
 		Assert.Equal(400, JalralinAccount.Manager().fwb);
 		Assert.Empty(EngineLoop.Exceptions);
@@ -583,7 +545,7 @@ public class HeroesTests
 	public void UnlockingASlotWithoutFwbChargesAndSendsNothing()
 	{
 		Fixture.StartAndLogin();
-		Enter("n4");
+		Fixture.Enter("n4");
 		JalralinAccount.Manager().fwb = 50;
 		Fixture.Click(Ground + "FirstLayer/Btm/1");
 		Fixture.Click(Ground + "FirstLayer/TraingMenus/BtnUnlock");

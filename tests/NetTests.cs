@@ -9,13 +9,6 @@ using Xunit;
 
 public class NetTests
 {
-	static GameServerStandIn.Reply Reply(TEOperationCode op, int action, short code, string debug, Dictionary<byte, object> data = null)
-	{
-		GameServerStandIn.Reply reply = new GameServerStandIn.Reply { Op = (byte)op, Code = code, Debug = debug, Params = data ?? new Dictionary<byte, object>() };
-		reply.When[(byte)TEPublicParamCode.Action] = action;
-		return reply;
-	}
-
 	static void ClickLogin()
 	{
 		Fixture.Start();
@@ -46,13 +39,8 @@ public class NetTests
 	public void ReplyReachesItsHandlerAndHandsOnWhatRidesOnIt()
 	{
 		Fixture.StartAndLogin();
-		GameServerStandIn.AddReply(Reply(TEOperationCode.GuideAction, (int)TEGuideParamCode.Guide_step, 1, "ok", new Dictionary<byte, object>
-		{
-			{ 0, "done" },
-			{ 1, "[[5,10001,1,1,3,3,0,1]]" },
-			{ 2, "{\"FirstExchangeTimes\":\"2\"}" },
-			{ 7, 40 },
-		}));
+		Fixture.Reply(TEOperationCode.GuideAction, (int)TEGuideParamCode.Guide_step, 1,
+			(0, "done"), (1, "[[5,10001,1,1,3,3,0,1]]"), (2, "{\"FirstExchangeTimes\":\"2\"}"), (7, 40)).Debug = "ok";
 		TEResponse response = null;
 		Assert.True(TEServerAPI.GuideStepAPI(10001, 3, 2, (code, r) => response = r));
 		Fixture.Wait(0.5f);
@@ -104,7 +92,7 @@ public class NetTests
 	public void SameCodeAnswersGoToTheHandlersInSendingOrder()
 	{
 		Fixture.StartAndLogin();
-		GameServerStandIn.AddReply(Reply(TEOperationCode.GuideAction, (int)TEGuideParamCode.Guide_step, 1, "a"));
+		Fixture.Reply(TEOperationCode.GuideAction, (int)TEGuideParamCode.Guide_step, 1).Debug = "a";
 		List<string> answers = new List<string>();
 		TEServerAPI.GuideStepAPI(10001, 1, 1, (code, r) =>
 		{
@@ -132,7 +120,7 @@ public class NetTests
 	public void ReturnCode24DropsWaitingHandlersAndLogsInAgain()
 	{
 		Fixture.StartAndLogin();
-		GameServerStandIn.AddReply(Reply(TEOperationCode.GuideAction, (int)TEGuideParamCode.Guide_step, (short)TEReturnCode.ClientTimeError, string.Empty));
+		Fixture.Reply(TEOperationCode.GuideAction, (int)TEGuideParamCode.Guide_step, (short)TEReturnCode.ClientTimeError).Debug = string.Empty;
 		bool answered = false;
 		TEServerAPI.GuideStepAPI(10001, 1, 1, null);
 		TEServerAPI.TaskEnterBuildAPI(10001, "f1", (code, r) => answered = true);

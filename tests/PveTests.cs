@@ -1,7 +1,4 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using EldaTix;
 using ExitGames.Client.Photon;
 using TEProtocol;
@@ -14,46 +11,10 @@ public class PveTests
 	const string Stage = Map + "3dCamera/parent/SecondLayer/";
 	const string Frame = Stage + "right_content/dot/frame/";
 
-	//logs in with the host's login JSON changed by change (the player record is "2", the fight record "11")
-	static void LoginWith(Action<JsonNode> change, string replies = null)
-	{
-		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
-		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
-		change(login);
-		Fixture.StartAndLogin(() =>
-		{
-			if (replies != null) GameServerStandIn.AddReplies(replies);
-			GameServerStandIn.AddReply(new GameServerStandIn.Reply
-			{
-				Op = (byte)TEOperationCode.UserLogin,
-				Code = 1,
-				Params = { { (byte)TEPublicParamCode.ObjectData, login.ToJsonString() } }
-			});
-		});
-	}
-
-	static string FlyText()
-	{
-		return Fixture.Show("TESceneMain/wait_ChrysanthemumUI/Camera/Anchor");
-	}
-
-	//the hub from the main window, then one of its buttons
-	static void OpenFromHub(string button)
-	{
-		Fixture.Click("Main_UI/MainUI/Down/DownLeft/root/btnPve");
-		Fixture.Click("FightEnter_ui/Camera/Wins/" + button);
-		Fixture.Wait(0.5f);
-	}
-
-	static GameServerStandIn.Request[] Sent(TEOperationCode op, int action)
-	{
-		return GameServerStandIn.Requests.Where(r => r.Code == (byte)op && (int)r.Parameters[(byte)TEPublicParamCode.Action] == action).ToArray();
-	}
-
 	//the first island's stage list, the stage at index picked
 	static void OpenStage(int index)
 	{
-		OpenFromHub("CheckpointUI/CheckpointUI");
+		Fixture.OpenFromHub("CheckpointUI/CheckpointUI");
 		Fixture.Click(Map + "Camera/PanelScrollView/Items/0");
 		Fixture.Click(Stage + "left_content/Move/Normal/NormalView/Items/" + index);
 		Fixture.Wait(1.5f);
@@ -63,7 +24,7 @@ public class PveTests
 	public void StageMapShowsIslandsStarsAndAStagesCostRewardsAndPower()
 	{
 		Fixture.StartAndLogin();
-		OpenFromHub("CheckpointUI/CheckpointUI");
+		Fixture.OpenFromHub("CheckpointUI/CheckpointUI");
 		Assert.Equal("水晶岛", Fixture.Label(Map + "Camera/PanelScrollView/Items/0/LabelName"));
 		Assert.Equal("5/90", Fixture.Label(Map + "Camera/PanelScrollView/Items/0/LabelGeneralStar"));
 		Assert.DoesNotContain("LabelGeneralStar", Fixture.Show(Map + "Camera/PanelScrollView/Items/1"));
@@ -89,7 +50,7 @@ public class PveTests
 		Fixture.StartAndLogin();
 		OpenStage(0);
 		Fixture.Click(Frame + "BtnGo");
-		var enter = Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_EnterBattle).Single();
+		var enter = Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_EnterBattle).Single();
 		Assert.Equal(1, enter.Parameters[(byte)TEVisitParamCode.visitID]);
 		Assert.Equal(0, enter.Parameters[(byte)TEVisitParamCode.Difficult]);
 		Assert.NotNull(TEWindowManager.isOpen(WindowModel.Loding_UI));
@@ -119,16 +80,16 @@ public class PveTests
 		Assert.Equal("停止扫荡", Fixture.Label(Raids + "BG/BtnStar/Label"));
 		Assert.Equal("剩余3次", Fixture.Label(Raids + "After/LabelSurplus"));
 		Fixture.Wait(0.5f);
-		Assert.Empty(Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_RaidBattle));
+		Assert.Empty(Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_RaidBattle));
 		Fixture.Wait(0.7f);
-		var raid = Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_RaidBattle).Single();
+		var raid = Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_RaidBattle).Single();
 		Assert.Equal(1001, raid.Parameters[(byte)TEVisitParamCode.visitID]);
 		Assert.Equal("剩余2次", Fixture.Label(Raids + "After/LabelSurplus"));
 		string row = Fixture.Show(Raids + "After/Items/0");
 		Assert.Contains("LabelName: [ffffff]魔晶", row);
 		Assert.Contains("LabelGNum: x200", row);
 		Fixture.Wait(4);
-		Assert.Equal(3, Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_RaidBattle).Length);
+		Assert.Equal(3, Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_RaidBattle).Length);
 		Assert.Equal("扫荡完成", Fixture.Label(Raids + "After/LabelSurplus"));
 		Assert.Equal(7, FightManger.getInstance().FightData.Strength);
 		Assert.Equal(20600, JalralinAccount.Manager().mj);
@@ -141,10 +102,10 @@ public class PveTests
 		Fixture.StartAndLogin();
 		OpenStage(1);
 		Fixture.Click(Frame + "BtnRaids");
-		Assert.Contains("三星通关或VIP3以上才能扫荡", FlyText());
+		Assert.Contains("三星通关或VIP3以上才能扫荡", Fixture.FlyTexts());
 		Assert.DoesNotContain("PanelRaids", Fixture.Show(Map + "3dCamera/parent"));
 
-		LoginWith(login => login["2"][22] = 3);
+		Fixture.LoginWith(login => login["2"][22] = 3);
 		OpenStage(1);
 		Fixture.Click(Frame + "BtnRaids");
 		Assert.Equal("扫荡", Fixture.Label(Raids + "LabelTitle"));
@@ -156,14 +117,14 @@ public class PveTests
 	[Fact]
 	public void StarChestWithEnoughStarsIsClaimedOnce()
 	{
-		LoginWith(login => login["10"][2] = "3|3|3|3|3|0");
-		OpenFromHub("CheckpointUI/CheckpointUI");
+		Fixture.LoginWith(login => login["10"][2] = "3|3|3|3|3|0");
+		Fixture.OpenFromHub("CheckpointUI/CheckpointUI");
 		Fixture.Click(Map + "Camera/TR/IconN");
 		Assert.Equal("15/15", Fixture.Label(Chests + "0/Progress"));
 		Assert.Equal("15/45", Fixture.Label(Chests + "1/Progress"));
 		Assert.Equal("X20", Fixture.Label(Chests + "0/RewardItem/0/Num"));
 		Fixture.Click(Chests + "0/Btn");
-		var claim = Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_PveGetReward).Single();
+		var claim = Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_PveGetReward).Single();
 		Assert.Equal(0, claim.Parameters[(byte)TEVisitParamCode.Difficult]);
 		Assert.Equal(15, claim.Parameters[(byte)TEVisitParamCode.Stars]);
 		Fixture.Wait(0.5f);
@@ -177,12 +138,12 @@ public class PveTests
 	public void StarChestLackingStarsOnlySaysSo()
 	{
 		Fixture.StartAndLogin();
-		OpenFromHub("CheckpointUI/CheckpointUI");
+		Fixture.OpenFromHub("CheckpointUI/CheckpointUI");
 		Fixture.Click(Map + "Camera/TR/IconN");
 		Assert.Equal("5/15", Fixture.Label(Chests + "0/Progress"));
 		Fixture.Click(Chests + "0/Btn");
-		Assert.Contains("星星数量不足", FlyText());
-		Assert.Empty(Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_PveGetReward));
+		Assert.Contains("星星数量不足", Fixture.FlyTexts());
+		Assert.Empty(Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_PveGetReward));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -204,7 +165,7 @@ public class PveTests
 		Fixture.Click(Monsters + "BtnClose");
 		Assert.Null(TEWindowManager.isOpen(WindowModel.MonsterUI));
 		Fixture.Click(Frame + "BtnGo");
-		Assert.Single(Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_EnterBattle));
+		Assert.Single(Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_EnterBattle));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -225,7 +186,7 @@ public class PveTests
 	public void HeroTrialShowsItsFloorAndStartsItsFight()
 	{
 		Fixture.StartAndLogin();
-		OpenFromHub("HeroHandle/ui");
+		Fixture.OpenFromHub("HeroHandle/ui");
 		Assert.Equal("试炼第1层", Fixture.Label(Trial + "LevelData/Title"));
 		Assert.Equal("lv.2", Fixture.Label(Trial + "LevelData/MonsterList/0/LV"));
 		Assert.Equal("魔晶", Fixture.Label(Trial + "LevelData/Reward/RewardItem/UIGrid/0/Name"));
@@ -242,8 +203,8 @@ public class PveTests
 	[Fact]
 	public void HeroTrialPastTheLastFloorShowsItIsAllDone()
 	{
-		LoginWith(login => login["11"][17] = 251);
-		OpenFromHub("HeroHandle/ui");
+		Fixture.LoginWith(login => login["11"][17] = 251);
+		Fixture.OpenFromHub("HeroHandle/ui");
 		Assert.Equal("已通过全部试炼", Fixture.Label(Trial + "MaxLevel/Label"));
 		Assert.DoesNotContain("LevelData", Fixture.Show("HeroHandle_ui"));
 		Assert.Empty(EngineLoop.Exceptions);
@@ -252,8 +213,8 @@ public class PveTests
 	[Fact]
 	public void EmptyTeamIsConfirmedInTheTeamWindowBeforeTheTrialFight()
 	{
-		LoginWith(login => { login["4"][0][10] = "0_0"; login["4"][1][10] = "0_0"; });
-		OpenFromHub("HeroHandle/ui");
+		Fixture.LoginWith(login => { login["4"][0][10] = "0_0"; login["4"][1][10] = "0_0"; });
+		Fixture.OpenFromHub("HeroHandle/ui");
 		Fixture.Click(Trial + "LevelData/BtnStartFight");
 		Assert.Equal("出战阵容", Fixture.Label("EditUI_EditHero/Camera/Title"));
 		Assert.Null(TEWindowManager.isOpen(WindowModel.Loding_UI));
@@ -271,7 +232,7 @@ public class PveTests
 	public void LimitedListShowsTriesAndTimesAndStartsTheBoxFight()
 	{
 		Fixture.StartAndLogin();
-		OpenFromHub("Limited/ui");
+		Fixture.OpenFromHub("Limited/ui");
 		Assert.Equal("x0", Fixture.Label(Limited + "Key/Num"));
 		Assert.Equal("2/2", Fixture.Label(Limited + "Move/Items/0/Num"));
 		Assert.Equal("周一周三周五", Fixture.Label(Limited + "Move/Items/1/Day"));
@@ -279,7 +240,7 @@ public class PveTests
 		Assert.Equal("需要钥匙", Fixture.Label(Limited + "Move/Items/2/Num"));
 		Assert.Equal("x500", Fixture.Label(Limited + "Move/Items/0/Rew/Items/0/Num"));
 		Fixture.Click(Limited + "Move/Items/2/BtnGo");
-		Assert.Contains("钥匙不足", FlyText());
+		Assert.Contains("钥匙不足", Fixture.FlyTexts());
 
 		Fixture.Click(Limited + "Move/Items/0/BtnGo");
 		Assert.NotNull(TEWindowManager.isOpen(WindowModel.Loding_UI));
@@ -295,21 +256,21 @@ public class PveTests
 	[Fact]
 	public void LimitedWithoutTriesBuysOneWithFwbThenFights()
 	{
-		LoginWith(login => { login["11"][28] = "2|2"; login["2"][1] = 50; });
-		OpenFromHub("Limited/ui");
+		Fixture.LoginWith(login => { login["11"][28] = "2|2"; login["2"][1] = 50; });
+		Fixture.OpenFromHub("Limited/ui");
 		Assert.Equal("100", Fixture.Label(Limited + "Move/Items/1/BtnGo/Buy/Num"));
 		Fixture.Click(Limited + "Move/Items/1/BtnGo");
 		Assert.Equal("是否花费100功勋币购买一次挑战次数?", Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
-		Assert.Empty(Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_BuyFubenAtkTimes));
+		Assert.Empty(Fixture.Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_BuyFubenAtkTimes));
 		Assert.Equal(50, JalralinAccount.Manager().fwb);
 
-		LoginWith(login => login["11"][28] = "2|2");
-		OpenFromHub("Limited/ui");
+		Fixture.LoginWith(login => login["11"][28] = "2|2");
+		Fixture.OpenFromHub("Limited/ui");
 		Fixture.Click(Limited + "Move/Items/1/BtnGo");
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
-		Assert.Equal(2, Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_BuyFubenAtkTimes).Single().Parameters[(byte)TEPublicParamCode.GMID]);
+		Assert.Equal(2, Fixture.Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_BuyFubenAtkTimes).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Assert.Equal(400, JalralinAccount.Manager().fwb);
 		Fixture.Wait(0.1f);
 		Assert.Equal(new[] { "1", "1" }, FightManger.getInstance().FightData.ActivityFubenBuy);
@@ -323,21 +284,21 @@ public class PveTests
 	public void WorldBossIsPolledEveryThreeSecondsAndAttackStartsItsFight()
 	{
 		Fixture.StartAndLogin();
-		OpenFromHub("Limited/ui");
+		Fixture.OpenFromHub("Limited/ui");
 		Fixture.Click(Limited + "Move/Items/3/BtnGo");
 		Assert.Null(TESceneMagBase.GetManager().GetCurrentScene().transform.Find("Limited_ui"));
 		Fixture.Wait(0.6f);
-		Assert.Single(Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_BossData));
+		Assert.Single(Fixture.Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_BossData));
 		Assert.Equal("深渊魔龙", Fixture.Label(Boss + "Boss/Name"));
 		Assert.Equal("75%", Fixture.Label(Boss + "Boss/Blood"));
 		Assert.Equal("我的排名: 2", Fixture.Label(Boss + "My/Ranking"));
 		Assert.Equal("我的伤害: 1K", Fixture.Label(Boss + "My/Hurt"));
 		Assert.Contains("Label: 免费挑战", Fixture.Show(Boss + "Attack"));
 		Fixture.Wait(3);
-		Assert.Equal(2, Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_BossData).Length);
+		Assert.Equal(2, Fixture.Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_BossData).Length);
 
 		Fixture.Click(Boss + "Attack/Btn");
-		Assert.Single(Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightStart));
+		Assert.Single(Fixture.Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightStart));
 		Fixture.Wait(0.1f);
 		Assert.NotNull(TEWindowManager.isOpen(WindowModel.Loding_UI));
 		Assert.Empty(EngineLoop.Exceptions);
@@ -355,23 +316,23 @@ public class PveTests
 	[Fact]
 	public void WorldBossCooldownIsPaidWithFwbOnlyWhenThereIsEnough()
 	{
-		LoginWith(login => login["2"][1] = 10, BossCooldown);
-		OpenFromHub("Limited/ui");
+		Fixture.LoginWith(login => login["2"][1] = 10, () => GameServerStandIn.AddReplies(BossCooldown));
+		Fixture.OpenFromHub("Limited/ui");
 		Fixture.Click(Limited + "Move/Items/3/BtnGo");
 		Fixture.Wait(0.6f);
 		Assert.Equal("20", Fixture.Label(Boss + "Attack/Btn/PurchaseAtk/Num"));
 		Assert.Equal("我的排名: 未上榜", Fixture.Label(Boss + "My/Ranking"));
 		Fixture.Click(Boss + "Attack/Btn");
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
-		Assert.Empty(Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightStart));
+		Assert.Empty(Fixture.Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightStart));
 		Assert.Equal(10, JalralinAccount.Manager().fwb);
 
-		LoginWith(login => { }, BossCooldown);
-		OpenFromHub("Limited/ui");
+		Fixture.LoginWith(login => { }, () => GameServerStandIn.AddReplies(BossCooldown));
+		Fixture.OpenFromHub("Limited/ui");
 		Fixture.Click(Limited + "Move/Items/3/BtnGo");
 		Fixture.Wait(0.6f);
 		Fixture.Click(Boss + "Attack/Btn");
-		Assert.Single(Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightStart));
+		Assert.Single(Fixture.Sent(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightStart));
 		Fixture.Wait(0.1f);
 		Assert.Equal(480, JalralinAccount.Manager().fwb);
 		Assert.Empty(EngineLoop.Exceptions);
@@ -381,16 +342,16 @@ public class PveTests
 	[Fact]
 	public void FirstStageTutorialLeadsFromTheIslandToTheFight()
 	{
-		LoginWith(login => login["2"][18] = "");
-		OpenFromHub("CheckpointUI/CheckpointUI");
+		Fixture.LoginWith(login => login["2"][18] = "");
+		Fixture.OpenFromHub("CheckpointUI/CheckpointUI");
 		Assert.Equal("这里是水晶岛, 点击岛屿可以看到它的关卡", Fixture.Label(Guide + "Kind1/root/Info/Chat/Label"));
 		Fixture.Click(Guide + "Kind1/Press");
 		Fixture.Click(Map + "Camera/PanelScrollView/Items/0");
 		Assert.Equal("第2关", Fixture.Label(Frame + "level_name"));
 		Assert.DoesNotContain("Kind1", Fixture.Show("Guide_ui"));
-		Assert.Empty(Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_EnterBattle));
+		Assert.Empty(Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_EnterBattle));
 		Fixture.Click(Guide + "Kind4/dianji");
-		var enter = Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_EnterBattle).Single();
+		var enter = Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_EnterBattle).Single();
 		Assert.Equal(1, enter.Parameters[(byte)TEVisitParamCode.visitID]);
 		Assert.Empty(EngineLoop.Exceptions);
 	}

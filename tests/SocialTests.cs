@@ -18,62 +18,32 @@ public class SocialTests
 		return $"[9,10001,{id},{kind},0,0,\"\",0,0,0,0,{online},1,{level},\"{name}\"]";
 	}
 
-	static void Reply(TEOperationCode op, int action, string json)
-	{
-		GameServerStandIn.AddReply(new GameServerStandIn.Reply { Op = (byte)op, When = { { (byte)TEPublicParamCode.Action, action } }, Code = 1, Params = { { (byte)TEPublicParamCode.ObjectData, json } } });
-	}
-
 	//the union_allData reply: my guild's record and its members [id, icon, level, post, name, contribution, online (1) or last time]
 	static void GuildReply(int count, string members)
 	{
-		Reply(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_allData, "[[501,\"晨星\",\"\",1,10002,\"Alice\",\"周末一起打联盟战\"," + count + ",20,800,2,0,0,0],[" + members + "]]");
-	}
-
-	static void Push(TEEventCode code, Dictionary<byte, object> data)
-	{
-		Assert.True(GameServerStandIn.Push((byte)code, data));
-		Fixture.Wait(0.2f);
+		Fixture.Reply(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_allData, 1, (0, "[[501,\"晨星\",\"\",1,10002,\"Alice\",\"周末一起打联盟战\"," + count + ",20,800,2,0,0,0],[" + members + "]]"));
 	}
 
 	static void PushFriend(TEEventCode code, string json)
 	{
-		Push(code, new Dictionary<byte, object> { { (byte)TEPublicParamCode.ObjectData, json } });
+		Fixture.Push(code, new Dictionary<byte, object> { { (byte)TEPublicParamCode.ObjectData, json } });
 	}
 
 	static void PushUnion(TEUnionParamCode action, params (TEUnionParamCode key, object value)[] data)
 	{
 		Dictionary<byte, object> p = new Dictionary<byte, object> { { (byte)TEPublicParamCode.Action, (int)action } };
 		foreach (var (key, value) in data) p.Add((byte)key, value);
-		Push(TEEventCode.union_Action, p);
-	}
-
-	static void AssertFly(string sheet, string key, params object[] args)
-	{
-		Assert.Contains("FlyWord: " + string.Format(TELocalization.Localize(sheet, key), args) + "\n", Fixture.Show());
-	}
-
-	static IEnumerable<GameServerStandIn.Request> Sent(TEOperationCode op, int action)
-	{
-		return GameServerStandIn.Requests.Where(r => r.Code == (byte)op && (int)r.Parameters[(byte)TEPublicParamCode.Action] == action);
-	}
-
-	//the player taps the building and its ring's Enter
-	static void Enter(string building)
-	{
-		Fixture.Click(building);
-		Fixture.Wait(1);
-		Fixture.Click("Main_UI/BuildOp/BtnEnter");
-		Fixture.Wait(0.5f);
+		Fixture.Push(TEEventCode.union_Action, p);
 	}
 
 	static void EnterMailbox()
 	{
-		Enter("n1");
+		Fixture.Enter("n1");
 	}
 
 	static void EnterGuildHall()
 	{
-		Enter("n3");
+		Fixture.Enter("n3");
 		Fixture.RunUntil(() => Fixture.Label(Hall + "Members/Grid/0/Name") != null);
 	}
 
@@ -85,7 +55,7 @@ public class SocialTests
 	[Fact]
 	public void LoginLoadsFriendsAndSystemMailAndSendsTheLoginLogs()
 	{
-		Fixture.Start(() => Reply(TEOperationCode.FriendAction, (int)TESocialParamCode.Social_FriendList, "{\"FriendList\":[" + Friend(-1, "", 0) + "],\"GiftList\":[]}"));
+		Fixture.Start(() => Fixture.Reply(TEOperationCode.FriendAction, (int)TESocialParamCode.Social_FriendList, 1, (0, "{\"FriendList\":[" + Friend(-1, "", 0) + "],\"GiftList\":[]}")));
 		TKConfigurationRoot.Shared._verZone = GameVerZone.VerOn;
 		Fixture.Login();
 		int index = 0;
@@ -96,8 +66,8 @@ public class SocialTests
 			Fixture.Wait(0.1f);
 		}
 
-		Assert.Single(Sent(TEOperationCode.FriendAction, (int)TESocialParamCode.Social_FriendList));
-		Assert.Equal(-1, Sent(TEOperationCode.FriendChatAction, (int)TESocialChatParamCode.Social_Mail_GoodsList).Single().Parameters[(byte)TESocialChatParamCode.FriendID]);
+		Assert.Single(Fixture.Sent(TEOperationCode.FriendAction, (int)TESocialParamCode.Social_FriendList));
+		Assert.Equal(-1, Fixture.Sent(TEOperationCode.FriendChatAction, (int)TESocialChatParamCode.Social_Mail_GoodsList).Single().Parameters[(byte)TESocialChatParamCode.FriendID]);
 		FriendInfo system = FriendData.Manager().GetFriendByID(-1, ref index);
 		Assert.Equal(TELocalization.Localize("UIFriend", "82"), system.Name);
 		Assert.Equal(2, system.GiveEquipCount);
@@ -131,7 +101,7 @@ public class SocialTests
 
 		Fixture.Click(grid + "1");
 		Fixture.Wait(0.3f);
-		Assert.Equal(10002, Sent(TEOperationCode.FriendChatAction, (int)TESocialChatParamCode.Social_Mail_GoodsList).Last().Parameters[(byte)TESocialChatParamCode.FriendID]);
+		Assert.Equal(10002, Fixture.Sent(TEOperationCode.FriendChatAction, (int)TESocialChatParamCode.Social_Mail_GoodsList).Last().Parameters[(byte)TESocialChatParamCode.FriendID]);
 		Assert.Contains("Sel", Fixture.Show(grid + "1"));
 		Assert.Equal(TELocalization.Localize("UIFriend", "59"), Fixture.Label(Room + "MailList/UIGrid/0/Message"));
 		Assert.Null(Fixture.Label(Room + "MailList/UIGrid/1/Message"));
@@ -146,21 +116,21 @@ public class SocialTests
 		int requests = FriendData.Manager().GetApplyAgift().Count;
 
 		PushFriend(TEEventCode.FriendAsk, Friend(10007, "Fay", 3, kind: 1));
-		AssertFly("UIFriend", "61", "Fay");
+		Fixture.AssertFly("UIFriend", "61", "Fay");
 		PushFriend(TEEventCode.FriendGift, Friend(10003, "Carl", 30));
-		AssertFly("UIFriend", "62", "Carl");
+		Fixture.AssertFly("UIFriend", "62", "Carl");
 		PushFriend(TEEventCode.FriendNice, Friend(10004, "Dora", 9));
-		AssertFly("UIFriend", "79", "Dora");
+		Fixture.AssertFly("UIFriend", "79", "Dora");
 		var added = FriendData.Manager().GetApplyAgift().Skip(requests).Select(f => (f.UserId, f.Kind));
 		Assert.Equal(new[] { (10007, 1), (10003, 2), (10004, 3) }, added);
 
 		EnterMailbox();
 		PushFriend(TEEventCode.FriendAccept, Friend(10007, "Fay", 3));
-		AssertFly("UIFriend", "60", "Fay");
+		Fixture.AssertFly("UIFriend", "60", "Fay");
 		Assert.Equal("Fay", Fixture.Label(Room + "FriendList/UIGrid/4/Name"));
 
 		PushFriend(TEEventCode.FriendDelete, "[10004,\"Dora\"]");
-		AssertFly("UIFriend", "63", "Dora");
+		Fixture.AssertFly("UIFriend", "63", "Dora");
 		int index = 0;
 		Assert.Null(FriendData.Manager().GetFriendByID(10004, ref index));
 		Assert.DoesNotContain(FriendData.Manager().GetApplyAgift(), f => f.UserId == 10004);
@@ -175,10 +145,10 @@ public class SocialTests
 		Fixture.StartAndLogin();
 		EnterMailbox();
 		Fixture.RunUntil(() => Fixture.Label(Room + "FriendList/UIGrid/4/Name") == "Carl");
-		Push(TEEventCode.FriendStatue, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 10003 }, { (byte)TEPublicParamCode.ObjectData, 1 } });
+		Fixture.Push(TEEventCode.FriendStatue, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 10003 }, { (byte)TEPublicParamCode.ObjectData, 1 } });
 		Assert.Equal("Carl", Fixture.Label(Room + "FriendList/UIGrid/3/Name"));
 		Assert.Contains("OnLine", Fixture.Show(Room + "FriendList/UIGrid/3"));
-		Push(TEEventCode.FriendStatue, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 10002 }, { (byte)TEPublicParamCode.ObjectData, 0 } });
+		Fixture.Push(TEEventCode.FriendStatue, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 10002 }, { (byte)TEPublicParamCode.ObjectData, 0 } });
 		Assert.Equal("Alice", Fixture.Label(Room + "FriendList/UIGrid/4/Name"));
 		int index = 0;
 		Assert.InRange(FriendData.Manager().GetFriendByID(10002, ref index).LastTime, TEServerTimer.Instance().CurrentRecordLocal() - 1, TEServerTimer.Instance().CurrentRecordLocal());
@@ -196,7 +166,7 @@ public class SocialTests
 		Fixture.StartAndLogin();
 		int friends = FriendData.Manager().GetFriend(false).Count;
 		PushFriend(TEEventCode.FriendDelete, "[10099,\"Zed\"]");
-		AssertFly("UIFriend", "64", "Zed");
+		Fixture.AssertFly("UIFriend", "64", "Zed");
 		Assert.Equal(friends, FriendData.Manager().GetFriend(false).Count);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -219,7 +189,7 @@ public class SocialTests
 		Assert.Equal(3, JalralinAccount.Manager().MyInfo.FactionPost);
 
 		GameServerStandIn.Drop();
-		Fixture.RunUntil(() => Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_allData).Count() == 2);
+		Fixture.RunUntil(() => Fixture.Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_allData).Count() == 2);
 		Fixture.Wait(0.3f);
 		Assert.Equal("Tester", Fixture.Label(Hall + "Members/Grid/1/Name"));
 		Assert.Empty(EngineLoop.Exceptions);
@@ -233,7 +203,7 @@ public class SocialTests
 		GameServerStandIn.Clear();
 		GuildReply(4, "[10001,1,5,2,\"Tester\",120,1],[10002,3,6,1,\"Alice\",300,1],[10003,2,30,10,\"Carl\",40,1735600000],[10008,1,7,10,\"Hana\",0,1]");
 		PushUnion(TEUnionParamCode.union_accept, (TEUnionParamCode.TEUnionParamCode_ChatChannel, "[10008,1,7,10,\"Hana\",0,1,501,10]"));
-		AssertFly("UIFaction", "61", "Hana");
+		Fixture.AssertFly("UIFaction", "61", "Hana");
 		Fixture.RunUntil(() => Fixture.Label(Hall + "Members/Grid/3/Name") != null);
 		Assert.Equal(new[] { "Alice", "Tester", "Hana", "Carl" }, Rows(Hall + "Members/Grid/", "Name", 4));
 
@@ -245,7 +215,7 @@ public class SocialTests
 		Assert.True(FactionData.Manager().MyFactionMemberWithID(10003, ref index).IsOnLine);
 
 		PushUnion(TEUnionParamCode.union_kick, (TEUnionParamCode.memberID, 10003));
-		AssertFly("UIFaction", "63", "Carl");
+		Fixture.AssertFly("UIFaction", "63", "Carl");
 		PushUnion(TEUnionParamCode.union_Exit, (TEUnionParamCode.memberID, 10002));
 		Assert.Contains("FlyWord: Alice" + TELocalization.Localize("UIFaction", "65") + "\n", Fixture.Show());
 		Assert.Equal(new[] { "Tester", "Hana" }, Rows(Hall + "Members/Grid/", "Name", 2));
@@ -302,7 +272,7 @@ public class SocialTests
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 
 		PushUnion(TEUnionParamCode.union_accept, (TEUnionParamCode.TEUnionParamCode_ChatChannel, "[10001,1,5,10,\"Tester\",0,1,502,10]"));
-		AssertFly("UIFaction", "60");
+		Fixture.AssertFly("UIFaction", "60");
 		Assert.Equal((502, 10), (JalralinAccount.Manager().MyInfo.FactionGMID, JalralinAccount.Manager().MyInfo.FactionPost));
 		Assert.Empty(EngineLoop.Exceptions);
 	}

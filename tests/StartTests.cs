@@ -39,8 +39,7 @@ public class StartTests
 	//the host's login JSON with the player's fwb and the first hero's level changed
 	static string ChangedLogin(int fwb, int heroLevel)
 	{
-		JsonNode reply = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"][0];
-		JsonNode login = JsonNode.Parse((string)reply["params"]["0"]);
+		JsonNode login = Fixture.HostLogin();
 		login["2"][1] = fwb;
 		login["4"][0][4] = heroLevel;
 		return login.ToJsonString();
@@ -49,13 +48,7 @@ public class StartTests
 	[Fact]
 	public void PlayerDataIsLoadedAndReloadedAfterAReconnect()
 	{
-		Fixture.StartAndLogin(() => GameServerStandIn.AddReply(new GameServerStandIn.Reply
-		{
-			Op = (byte)TEOperationCode.UserLogin,
-			When = { { (byte)TEPublicParamCode.Action, (int)TELoginParamCode.OfflineConnectAction } },
-			Code = 1,
-			Params = { { (byte)TEPublicParamCode.ObjectData, ChangedLogin(800, 7) } }
-		}));
+		Fixture.StartAndLogin(() => Fixture.Reply(TEOperationCode.UserLogin, (int)TELoginParamCode.OfflineConnectAction, 1, (0, ChangedLogin(800, 7))));
 		MyHeroInfo knight = JalralinConfig.shared.GetHeroInfoWithGMID(101);
 		Assert.Equal((false, 5), (knight.IsLock, knight.Level));
 		Assert.True(JalralinConfig.shared.GetHeroInfoWithGMID(103).IsLock);
