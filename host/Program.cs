@@ -113,13 +113,16 @@ public static class Program
 		EasyTouch.LongTap(go, held, true);
 	}
 
-	//a one-finger drag on the scene object at path by dx, dy screen pixels
+	//a one-finger drag on the object at path by dx, dy screen pixels: a window's node gets UICamera.Drag, a scene object
+	//EasyTouch's, a frame after each step
 	static void Drag(string arg, TextWriter output)
 	{
 		string[] parts = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		GameObject go = parts.Length == 3 ? Find(parts[0]) : null;
+		Vector2 delta = go != null ? new Vector2(float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture)) : default;
 		if (go == null) output.WriteLine("not found: " + arg);
-		else EasyTouch.Drag(go, new Vector2(float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture)));
+		else if (go.GetComponentInParent<TEWindow>() == null) EasyTouch.Drag(go, delta, () => Wait(EngineLoop.FrameTime));
+		else if (!UICamera.Drag(go, delta)) output.WriteLine("not draggable: " + arg);
 	}
 
 	static void Type(string arg, TextWriter output)

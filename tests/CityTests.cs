@@ -152,16 +152,22 @@ public class CityTests
 	[Fact]
 	public void DraggingABuildingMovesItAndACollisionPutsItBack()
 	{
-		Fixture.StartAndLogin();
+		Fixture.StartAndLogin(() => PlayerPrefs.SetInt("GameQuality", 1));
 		Select("f1");
 		Assert.Equal("", Fixture.Command("drag f1 192 0"));
 		Fixture.Wait(1);
-		Assert.Equal((13, 4), (Building("f1").unitTopL.x, Building("f1").unitTopL.y));
-		Assert.Equal("13_4", Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Move).Single().Parameters[16]);
+		Assert.Equal((10, 4), (Building("f1").unitTopL.x, Building("f1").unitTopL.y));
+		Assert.Empty(Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Move));
+		Assert.Contains(TEMusicManger.Instance().GetComponents<AudioSource>(), s => s.clip.name == "base_PutBuild_no");
+
+		Fixture.Command("drag f1 -128 0");
+		Fixture.Wait(1);
+		Assert.Equal((8, 4), (Building("f1").unitTopL.x, Building("f1").unitTopL.y));
+		Assert.Equal("8_4", Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Move).Single().Parameters[16]);
 
 		Fixture.Command("drag f1 -2000 0");
 		Fixture.Wait(1);
-		Assert.Equal((13, 4), (Building("f1").unitTopL.x, Building("f1").unitTopL.y));
+		Assert.Equal((8, 4), (Building("f1").unitTopL.x, Building("f1").unitTopL.y));
 		Assert.Single(Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Move));
 		Assert.Empty(EngineLoop.Exceptions);
 	}

@@ -188,17 +188,16 @@ public class UITests
 	[Fact]
 	public void IslandTurnsWhenDraggedAndSwallowsThatClick()
 	{
-		Fixture.Reset();
-		GameObject island = new GameObject("Island");
-		island.AddComponent<BoxCollider>();
-		island.AddComponent<PointIsland>();
-		int clicks = 0;
-		UIEventListener.Get(island).onClick = go => clicks++;
-		Assert.True(UICamera.Drag(island, new Vector2(20, 0)));
-		Assert.Equal(350f, island.transform.localEulerAngles.y, 3);
-		Assert.Equal(0, clicks);
-		Assert.True(UICamera.Click(island));
-		Assert.Equal(1, clicks);
+		Fixture.StartAndLogin();
+		Fixture.OpenFromHub("CheckpointUI/CheckpointUI");
+		const string island = "CheckpointUI_CheckpointUI/Camera/PanelScrollView/Items/0", stages = "CheckpointUI_CheckpointUI/3dCamera/parent/SecondLayer/info";
+		Assert.Equal("", Fixture.Command("drag " + island + " 20 0"));
+		Fixture.Wait(1.5f);
+		Assert.Equal(350f, Program.Find(island).transform.localEulerAngles.y, 3);
+		Assert.False(Fixture.Shown(stages));
+		Fixture.Click(island);
+		Fixture.Wait(1.5f);
+		Assert.True(Fixture.Shown(stages));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }

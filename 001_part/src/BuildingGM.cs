@@ -48,7 +48,6 @@ public class BuildingGM
 
 	//地图格子: 0空 1建筑 3可跳过的装饰
 	public byte[] aStarTilesState;
-	private JalralinModel[] tileOwners;
 
 	//移动建筑时的底座格子
 	private GameObject titlePlane;
@@ -61,7 +60,6 @@ public class BuildingGM
 	private BuildingGM()
 	{
 		aStarTilesState = new byte[mapCol * mapRow];
-		tileOwners = new JalralinModel[mapCol * mapRow];
 	}
 
 	public int mapCol
@@ -140,7 +138,6 @@ public class BuildingGM
 				if (InMap(x, y))
 				{
 					aStarTilesState[x + y * mapCol] = 0;
-					tileOwners[x + y * mapCol] = null;
 				}
 			}
 		}
@@ -161,7 +158,6 @@ public class BuildingGM
 				if (InMap(x, y))
 				{
 					aStarTilesState[x + y * mapCol] = state;
-					tileOwners[x + y * mapCol] = model;
 				}
 			}
 		}

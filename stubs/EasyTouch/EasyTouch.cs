@@ -1,8 +1,8 @@
 // Stands in for EasyTouch (Hedgehog Team): no input of its own; the host's click on a scene object becomes a tap.
 // Host entry: EasyTouch.Tap(picked) makes picked what rays hit (EngineLoop.ClickTarget), then raises On_TouchStart,
 // On_TouchDown and On_TouchUp (one finger, a short tap, at the screen's centre) with picked as the gesture's pickObject;
-// EasyTouch.Drag(picked, delta) is a one-finger drag from the centre by delta pixels: TouchStart, DragStart, Drag in steps,
-// DragEnd, TouchUp; nothing while SetEnabled(false).
+// EasyTouch.Drag(picked, delta, frame) is a one-finger drag from the centre by delta pixels: TouchStart, DragStart, Drag in
+// steps, the last one twice as the finger rests (frame runs a frame after each), DragEnd, TouchUp; nothing while SetEnabled(false).
 #pragma warning disable CS0067
 using System.Collections.Generic;
 using UnityEngine;
@@ -60,15 +60,16 @@ public class EasyTouch
 		Raise(On_TouchUp, picked, 0.1f);
 	}
 
-	public static void Drag(GameObject picked, Vector2 delta)
+	public static void Drag(GameObject picked, Vector2 delta, System.Action frame = null)
 	{
 		if (!instance.enable) return;
 		EngineLoop.ClickTarget = picked;
 		Raise(On_TouchStart, picked, 0f);
 		Raise(On_DragStart, picked, 0f);
-		for (int i = 1; i <= 4; i++)
+		for (int i = 1; i <= 5; i++)
 		{
-			Raise(On_Drag, picked, 0.1f * i, delta * (i / 4f));
+			Raise(On_Drag, picked, 0.1f * i, delta * (Mathf.Min(i, 4) / 4f));
+			frame?.Invoke();
 		}
 		Raise(On_DragEnd, picked, 0.5f, delta);
 		Raise(On_TouchUp, picked, 0.5f, delta);

@@ -60,8 +60,9 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
+		bool trigger;
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
+		public bool isTrigger { get { return trigger; } set { trigger = value; if (value) Physics.Triggers.Add(this); } }
 		public PhysicMaterial material { get; set; }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the frame loop that the host (or a test) drives; not Unity API.
-// Step(dt) runs one frame: FixedUpdate steps, Start before a behaviour's first Update, Update, Invoke timers,
+// Step(dt) runs one frame: FixedUpdate steps, trigger messages, Start before a behaviour's first Update, Update, Invoke timers,
 // coroutines, animation events, LateUpdate, WaitForEndOfFrame coroutines, then the destroys that are due. Run(seconds) runs frames of
 // 1/30 s of game time. Reset() destroys every object at once and clears timers and coroutines (an empty scene).
 // BasePath holds the folders of Application.*Path; ClickTarget is what a ray hits; KeysDown/KeysUp/MouseDown/MouseUp/
@@ -51,6 +51,7 @@ namespace UnityEngine
 				fixedAccum -= Time.fixedDeltaTime;
 				Each("FixedUpdate");
 			}
+			Physics.Step();
 			foreach (var mb in Behaviours.ToArray())
 				if (!mb.started && mb.on && !mb.destroyed) { mb.started = true; Messages.Call(mb, "Start", null); }
 			Each("Update");

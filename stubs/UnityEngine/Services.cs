@@ -207,6 +207,35 @@ namespace UnityEngine
 		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(new Ray(origin, direction), layerMask, out var h) ? new[] { h } : new RaycastHit[0]; }
 		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(ray, layerMask, out var h) ? new[] { h } : new RaycastHit[0]; }
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { }
+
+		internal static readonly HashSet<Collider> Triggers = new HashSet<Collider>();
+		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+		//the frame's physics: OnTriggerEnter/OnTriggerExit(other) to both sides of each pair of box colliders that begins or
+		//ends overlapping (their boxes along the axes), one of them a trigger, one with a Rigidbody and not both on the same
+		internal static void Step()
+		{
+			Triggers.RemoveWhere(c => c.destroyed || !c.isTrigger);
+			if (Triggers.Count == 0 && touching.Count == 0) return;
+			var boxes = EngineLoop.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.comps.OfType<BoxCollider>()).Where(c => c.enabled).ToList();
+			var now = new HashSet<(Collider, Collider)>();
+			foreach (var t in Triggers.OfType<BoxCollider>().Where(boxes.Contains))
+				foreach (var c in boxes)
+				{
+					Rigidbody a = t.attachedRigidbody, b = c.attachedRigidbody;
+					if (c != t && (a != null || b != null) && a != b && Overlap(t, c)) now.Add(t.GetInstanceID() < c.GetInstanceID() ? (t, c) : (c, t));
+				}
+			foreach (var (x, y) in now.Except(touching)) { Messages.Send(x.gameObject, "OnTriggerEnter", y); Messages.Send(y.gameObject, "OnTriggerEnter", x); }
+			foreach (var (x, y) in touching.Except(now).Where(p => !p.Item1.destroyed && !p.Item2.destroyed)) { Messages.Send(x.gameObject, "OnTriggerExit", y); Messages.Send(y.gameObject, "OnTriggerExit", x); }
+			touching = now;
+		}
+
+		static bool Overlap(BoxCollider a, BoxCollider b)
+		{
+			Vector3 d = a.transform.TransformPoint(a.center) - b.transform.TransformPoint(b.center);
+			Vector3 s = (Vector3.Scale(a.size, a.transform.lossyScale) + Vector3.Scale(b.size, b.transform.lossyScale)) / 2;
+			return Mathf.Abs(d.x) < Mathf.Abs(s.x) && Mathf.Abs(d.y) < Mathf.Abs(s.y) && Mathf.Abs(d.z) < Mathf.Abs(s.z);
+		}
 	}
 
 	public static class PlayerPrefs
