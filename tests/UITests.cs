@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using EldaTix;
 using EldaTix.Scenes;
 using UnityEngine;
@@ -15,33 +16,26 @@ public class UITests
 	public void WindowOpensByPathIsFoundAndCloses()
 	{
 		Fixture.StartAndLogin();
-		Camera city = JalralinCamera.shared.mCamera, main = UIMain.shared.uiCamera;
-		int cityMask = city.cullingMask, mainMask = main.cullingMask;
-		TEWindow win = TEWindowManager.OpenWindow(Scene(), "Loading/ui", TEWindow.WindowLayer.Dialog, w => w.GetComponent<loading>().SetParam(2), WindowModel.Loding_UI);
-		loading ui = win.GetComponent<loading>();
-		Assert.Same(win.transform, Scene().transform.Find("Loading_ui"));
-		Assert.Same(win.transform.Find("Camera/Root"), ui.root);
-		Assert.True(ui._cnLogo.activeSelf);
-		Assert.False(ui._enLogo.activeSelf);
-		Assert.Same(win, TEWindowManager.isOpen(WindowModel.Loding_UI));
-		Fixture.Wait(1);
-		Assert.Equal(Screen.width + 20, ui.root.Find("BG").GetComponent<UISprite>().width);
-		Assert.Equal(0, city.cullingMask);
-		Assert.Equal(0, main.cullingMask);
+		Fixture.Enter("n2");
+		TEWindow win = TEWindowManager.isOpen(WindowModel.SoundControl);
+		SoundControlUI ui = win.GetComponent<SoundControlUI>();
+		Assert.Same(win.transform, Scene().transform.Find("SoundControl_SoundControlUI"));
+		Assert.Equal("SoundControl/SoundControlUI", win.path);
+		Assert.Same(win.transform.Find("Camera").GetComponent<TkUICamera>(), ui._tkUICamera);
+		Assert.Equal(TEMusicManger.Instance().BGMusicP / 100f, Program.Find("SoundControl_SoundControlUI/Camera/control/Music/Volume/silder").GetComponent<UISlider>().value);
 
-		Assert.Same(win, TEWindowManager.OpenWindow(Scene(), "Loading/ui", TEWindow.WindowLayer.Dialog, null, WindowModel.Loding_UI));
+		//no player's way: the open window covers what opened it, and no dialog opens over it
+		Assert.Same(win, TEWindowManager.OpenWindow(Scene(), "SoundControl/SoundControlUI", TEWindow.WindowLayer.Window, null, WindowModel.SoundControl));
 		int backOnTop = 0;
 		win._whenRecieveEvent = () => backOnTop++;
 		TEWindowManager.DialogBox(null, Scene(), "text");
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 		Assert.Equal(1, backOnTop);
 
-		ui.CloseUI();
-		Assert.Null(TEWindowManager.isOpen(WindowModel.Loding_UI));
-		Fixture.Wait(0.1f);
-		Assert.Null(Scene().transform.Find("Loading_ui"));
-		Assert.Equal(cityMask, city.cullingMask);
-		Assert.Equal(mainMask, main.cullingMask);
+		Fixture.Click("SoundControl_SoundControlUI/Camera/BlurBK");
+		Fixture.Wait(1);
+		Assert.Null(TEWindowManager.isOpen(WindowModel.SoundControl));
+		Assert.Null(Scene().transform.Find("SoundControl_SoundControlUI"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -49,24 +43,18 @@ public class UITests
 	public void DialogShowsTextAndCallsBackWithTheButtonClicked()
 	{
 		Fixture.StartAndLogin();
-		var acts = new List<TEDialog.Action>();
-		TEWindowManager.DialogBox(null, Scene(), "买吗?", TELocalization.Localize("UIPublic", "1"), (d, act) => acts.Add(act));
+		Fixture.Click("d1");
+		Fixture.Wait(1);
+		Fixture.Click("Main_UI/BuildOp/BtnSell");
 		Assert.Equal("提示", Fixture.Label("DialogBox_ui/Camera/Root/Title"));
-		Assert.Equal("买吗?", Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Assert.Equal("确定出售花坛吗？可获得50魔晶", Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Assert.Equal("确定", Fixture.Label("DialogBox_ui/Camera/Root/BtnOK/Label"));
 		Assert.Equal("取消", Fixture.Label("DialogBox_ui/Camera/Root/BtnCancel/Label"));
-		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
-		Assert.Equal(new[] { TEDialog.Action.OK }, acts);
-		Assert.Null(TEWindowManager.isOpen(WindowModel.DialogBox));
-
-		Fixture.Wait(0.1f);
-		TEWindowManager.DialogBox(null, Scene(), "买吗?", null, (d, act) => acts.Add(act));
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnCancel");
-		Assert.Equal(new[] { TEDialog.Action.OK, TEDialog.Action.Cancel }, acts);
-
-		Fixture.Wait(0.1f);
-		TEWindowManager.DialogBox(null, Scene(), "没钱了");
-		Assert.Null(Fixture.Label("DialogBox_ui/Camera/Root/BtnCancel/Label"));
+		Fixture.Wait(1);
+		Assert.Null(TEWindowManager.isOpen(WindowModel.DialogBox));
+		Assert.Empty(Fixture.Sent(TEProtocol.TEOperationCode.BuildingAction, (int)TEProtocol.TEBuildParamCode.Building_Sell));
+		Assert.NotNull(TESceneMagBase.GetManager().GetScene().Find("d1"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -94,30 +82,23 @@ public class UITests
 	[Fact]
 	public void LoadingShowsProgressAndClosesWhenLoadingEnds()
 	{
-		Fixture.StartAndLogin();
-		TESceneManager manager = TESceneMagBase.GetManager();
+		Fixture.Start();
 		LoadingFinishEvent finished = null;
 		ClientEvent.singleton().registerEvent(EventId.LoadingFinish, (e, data) => finished = (LoadingFinishEvent)data);
-		TEWindowManager.OpenWindow(Scene(), "Loading/ui", TEWindow.WindowLayer.Dialog, w => w.GetComponent<loading>().SetParam(1), WindowModel.Loding_UI);
-		const string label = "Loading_ui/Camera/RootTwo/Label";
-		Fixture.Wait(0.5f);
-		string early = Fixture.Label(label);
-		Fixture.Wait(3);
-		Assert.Equal("80%", Fixture.Label(label));
-		Assert.NotEqual("80%", early);
-		Assert.EndsWith("%", early);
-
-		manager.MaxLoadCountAdd(FristLoadEnum.UI, 2);
-		manager.LoadCountAdd(FristLoadEnum.UI);
-		Fixture.Wait(1);
-		Assert.NotNull(TEWindowManager.isOpen(WindowModel.Loding_UI));
-		manager.LoadCountAdd(FristLoadEnum.Building);
-		Fixture.Wait(0.3f);
-		Assert.Equal("100%", Fixture.Label(label));
-		Fixture.Wait(1);
-		Assert.Null(TEWindowManager.isOpen(WindowModel.Loding_UI));
+		Fixture.Type("Camera/Root/Account", "bob");
+		Fixture.Click("Camera/Root/BtnLogin");
+		var shown = new List<string>();
+		Fixture.RunUntil(() =>
+		{
+			string progress = Fixture.Label("Loading_ui/Camera/RootTwo/Label");
+			if (progress != null && !shown.Contains(progress)) shown.Add(progress);
+			return shown.Count > 0 && TEWindowManager.isOpen(WindowModel.Loding_UI) == null;
+		});
+		Assert.Equal("100%", shown.Last());
+		Assert.True(shown.Count > 2);
+		Assert.All(shown, p => Assert.EndsWith("%", p));
 		Assert.Null(Scene().transform.Find("Loading_ui"));
-		Assert.Equal(manager.OldState, finished.OldState);
+		Assert.Equal(TESceneMagBase.SceneState.Starting, finished.OldState);
 		Assert.True(TEPhotonClient.s_InloadingNoQuene);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -125,22 +106,18 @@ public class UITests
 	[Fact]
 	public void WaitShowsItsTextAndHidesOnStopWait()
 	{
-		Fixture.StartAndLogin();
-		Transform win = Scene().transform.Find("wait_ChrysanthemumUI");
-		Assert.True(Wait.startWait("正在购买..."));
-		Assert.True(win.Find("Camera/Anchor/Panel").gameObject.activeInHierarchy);
-		Assert.Equal("正在购买...", Fixture.Label("wait_ChrysanthemumUI/Camera/Anchor/Panel/Label"));
-		Assert.Same(win.GetComponent<TEWindow>(), TEWindowManager.isOpen(WindowModel.Chrysanthemum));
-
-		Assert.False(Wait.stopWait());
-		Fixture.Wait(0.3f);
-		Assert.True(win.Find("Camera/Anchor/Panel").gameObject.activeSelf);
-		Fixture.Wait(0.3f);
-		Assert.False(win.Find("Camera/Anchor/Panel").gameObject.activeSelf);
+		Fixture.Start();
+		Transform panel = Scene().transform.Find("wait_ChrysanthemumUI/Camera/Anchor/Panel");
+		const string label = "wait_ChrysanthemumUI/Camera/Anchor/Panel/Label";
+		Fixture.Type("Camera/Root/Account", "bob");
+		Fixture.Click("Camera/Root/BtnLogin");
+		Fixture.Wait(0.1f);
+		Assert.Equal(TELocalization.Localize("UIPublic", "100"), Fixture.Label(label));
+		Assert.Same(panel.GetComponentInParent<TEWindow>(), TEWindowManager.isOpen(WindowModel.Chrysanthemum));
+		Fixture.RunUntil(() => Fixture.Label(label) == TELocalization.Localize("UILogin", "2"));
+		Fixture.RunUntil(() => !panel.gameObject.activeSelf);
 		Assert.Null(TEWindowManager.isOpen(WindowModel.Chrysanthemum));
-
-		TEPublicFunc.FlyWord word = TEPublicFunc.AddFlySpriteAndLabel("+5");
-		Assert.Same(win.Find("Camera/Anchor"), word.transform.parent);
+		Fixture.RunUntil(() => TEWindowManager.isOpen(WindowModel.Main_UI) != null);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
