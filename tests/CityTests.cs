@@ -283,7 +283,7 @@ public class CityTests
 		const string Win = "SoundControl_SoundControlUI/Camera/control/";
 		Fixture.Click(Win + "Music/Volume/Plus");
 		Fixture.Click(Win + "Effect/Volume/Minus");
-		Program.Find(Win + "Effect/Volume/silder").GetComponent<UISlider>().value = 0.3f;
+		Assert.Equal("", Fixture.Command("drag " + Win + "Effect/Volume/silder -98 0"));
 		Fixture.Click(Win + "Music/Menu");
 		TEMusicManger music = TEMusicManger.Instance();
 		Assert.Equal((81, 30, true, false), (music.BGMusicP, music.EffectP, music.MuteMusic, music.MuteEffect));

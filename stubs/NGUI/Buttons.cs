@@ -173,4 +173,8 @@ public class UIProgressBar : UIWidgetContainer
 	}
 }
 
-public class UISlider : UIProgressBar { }
+//a drag moves the value by the drag's width over the slider's (its collider's)
+public class UISlider : UIProgressBar
+{
+	void OnDrag(Vector2 delta) { value += delta.x / GetComponent<BoxCollider>().size.x; }
+}
