@@ -364,11 +364,9 @@ public class CityTests
 	{
 		Fixture.StartAndLogin();
 		JalralinDragon dragon = UnityEngine.Object.FindObjectOfType<JalralinDragon>();
-		dragon.SendMessage("OnAnimDelegate", 2);
 		Assert.True(dragon.transform.Find("Dragon_0").gameObject.activeSelf);
-		dragon.SendMessage("OnAnimDelegate", 1);
-		Fixture.Wait(10.5f);
-		Assert.True(dragon.dragonAnim.GetBool("fly"));
+		Fixture.RunUntil(() => dragon.dragonAnim.GetBool("fly"), 15);
+		Fixture.Wait(1);
 		Assert.NotEqual(DragonyFlySytstem.shared.airSystem.pathPoints[0].position, dragon.transform.position);
 		Assert.Empty(EngineLoop.Exceptions);
 	}

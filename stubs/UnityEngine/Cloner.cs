@@ -24,6 +24,7 @@ namespace UnityEngine
 				{
 					CopyFields(c, kv.Value, map, 0);
 					if (c is Behaviour) enabledField.SetValue(kv.Value, enabledField.GetValue(c));
+					(kv.Value as Animator)?.Cloned();
 				}
 			if (parent != null) { copy.p = parent; parent.kids.Add(copy); }
 			if (pos.HasValue) { copy.position = pos.Value; copy.rotation = rot.Value; }

@@ -249,7 +249,9 @@ namespace UnityEngine
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		string state;
 		float stateStart;
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+		RuntimeAnimatorController controller;
+		//a controller set plays its state whose condition holds (as Unity its default state)
+		public RuntimeAnimatorController runtimeAnimatorController { get { return controller; } set { controller = value; Enter(); } }
 		public float speed { get; set; } = 1;
 		public bool applyRootMotion { get; set; }
 		public AnimatorCullingMode cullingMode { get; set; }
@@ -275,12 +277,19 @@ namespace UnityEngine
 		void Set(string name, object value)
 		{
 			parameters[name] = value;
+			Enter();
+		}
+
+		void Enter()
+		{
 			var st = runtimeAnimatorController?.Playing(parameters);
 			if (st == null || st.name == state) { if (st == null && runtimeAnimatorController != null) state = null; return; }
 			state = st.name; stateStart = Time.time; clipTime = 0; entered++;
 			events = st.events.OrderBy(e => e.time).ToList();
 			if (events.Count > 0 && !Playing.Contains(this)) Playing.Add(this);
 		}
+
+		internal void Cloned() { if (events != null && events.Count > 0) Playing.Add(this); }
 
 		internal static void Advance(float dt)
 		{
