@@ -36,19 +36,13 @@ public class NetTests
 	}
 
 	[Fact]
-	public void ReplyReachesItsHandlerAndHandsOnWhatRidesOnIt()
+	public void RequestGoesOutAndWhatRidesOnTheReplyIsHandedOn()
 	{
-		Fixture.StartAndLogin();
-		Fixture.Reply(TEOperationCode.GuideAction, (int)TEGuideParamCode.Guide_step, 1,
-			(0, "done"), (1, "[[5,10001,1,1,3,3,0,1]]"), (2, "{\"FirstExchangeTimes\":\"2\"}"), (7, 40)).Debug = "ok";
-		TEResponse response = null;
-		Assert.True(TEServerAPI.GuideStepAPI(10001, 3, 2, (code, r) => response = r));
-		Fixture.Wait(0.5f);
-
-		GameServerStandIn.Request request = GameServerStandIn.Requests.Last();
-		Assert.Equal((byte)TEOperationCode.GuideAction, request.Code);
-		Assert.Equal(new Dictionary<byte, object> { { 12, 20 }, { 14, 10001 }, { 15, 3 }, { 16, 2 }, { 9, 0 } }, request.Parameters);
-		Assert.Equal((1, "done", "ok"), (response.responseCode, response.responseData[0], response.responseDebug));
+		Fixture.StartAndLogin(() => Fixture.Reply(TEOperationCode.TaskAction, (int)TETaskParamCode.Task_EnterBuildStatue, 1,
+			(1, "[[5,10001,1,1,3,3,0,1]]"), (2, "{\"FirstExchangeTimes\":\"2\"}"), (7, 40)));
+		Fixture.Enter("base");
+		GameServerStandIn.Request request = Fixture.Sent(TEOperationCode.TaskAction, (int)TETaskParamCode.Task_EnterBuildStatue).Single();
+		Assert.Equal(new Dictionary<byte, object> { { 12, (int)TETaskParamCode.Task_EnterBuildStatue }, { 14, 10001 }, { 0, "base0" }, { 9, 0 } }, request.Parameters);
 		Assert.Equal(5, AchievementData.Manager().SaveTaskData.Last().Single().TaskID);
 		Assert.Equal("2", ActivityManger.Instance().FirstExchangeTimes);
 		Assert.Equal(40, JalralinAccount.Manager().MyInfo.VipExp);

@@ -91,10 +91,11 @@ public class StartTests
 	[Fact]
 	public void GraphicsQualityComesFromPlayerPrefs()
 	{
-		Fixture.Start(() => PlayerPrefs.SetInt("GameQuality", 1));
+		Fixture.StartAndLogin(() => PlayerPrefs.SetInt("GameQuality", 1));
 		TEInstanceFunc.GameQuality quality = TEInstanceFunc.Instance()._gameQuality;
 		Assert.False(quality.isDisplayCityHero || quality.isDisplayHeroEffect || quality.isUseBlurry);
 		Assert.True(quality.isSetResolution);
+		Assert.Null(TECityRoleManager.Manger().FindHero("h1"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
