@@ -62,20 +62,26 @@ public class UITests
 	public void DialogBackgroundTapCancelsOnlyWhenAsked()
 	{
 		Fixture.StartAndLogin();
-		var acts = new List<TEDialog.Action>();
-		TEWindowManager.DialogBox(null, Scene(), "a", "OK", (d, act) => acts.Add(act));
+		Fixture.Click("d1");
+		Fixture.Wait(1);
+		Fixture.Click("Main_UI/BuildOp/BtnSell");
 		Fixture.Wait(0.1f);
 		Fixture.Click("DialogBox_ui/DialogBox_ui_shadeNode");
-		Assert.Empty(acts);
 		Assert.NotNull(TEWindowManager.isOpen(WindowModel.DialogBox));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnCancel");
+		Fixture.Click("otherCompent/maincity");
 
-		TEPublicFunc.CloseWindow("DialogBox_ui");
-		Fixture.Wait(0.1f);
-		TEWindowManager.DialogBox(null, Scene(), "b", "OK", (d, act) => acts.Add(act), true);
+		//the training's cancel asks with a background tap that cancels
+		const string menus = "Training_TrainingUI/Camera/FirstLayer/TraingMenus/";
+		Fixture.Enter("n4");
+		Fixture.Click("Training_TrainingUI/Camera/FirstLayer/Scroll View/Scroll View/UIGrid/1");
+		Fixture.Click(menus + "trainingMenu");
+		Fixture.Click(menus + "cancelTraining");
 		Fixture.Wait(0.1f);
 		Fixture.Click("DialogBox_ui/DialogBox_ui_shadeNode");
-		Assert.Equal(new[] { TEDialog.Action.Cancel }, acts);
 		Assert.Null(TEWindowManager.isOpen(WindowModel.DialogBox));
+		Assert.Empty(Fixture.Sent(TEProtocol.TEOperationCode.HeroAction, (int)TEProtocol.TEHeroPParamCode.Hero_CancelLVUp));
+		Assert.Equal(16000, JalralinAccount.Manager().mj);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
