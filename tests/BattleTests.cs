@@ -200,7 +200,7 @@ public class BattleTests
 		{
 			Boss(TEWorldBossParamCode.WorldBoss_FightStart, "[\"0\",\"0\",\"9001\",\"0\",\"7_7500_10000_39001\",\"\"]");
 			Boss(TEWorldBossParamCode.WorldBoss_FightEnd, "7_4000_0_0", false);
-			Boss(TEWorldBossParamCode.WorldBoss_FightEnd, "[1,0,[[102,300]],\"第3名\"]", true);
+			Boss(TEWorldBossParamCode.WorldBoss_FightEnd, "[1,0,[[2,300]],\"第3名\"]", true);
 		});
 		FightManger.getInstance().sendBossBattleFightAction();
 		Fixture.RunUntil(() => FightManger.getInstance().worldBossData != null);

@@ -301,30 +301,38 @@ public class EconomyTests
 	const string FactionShop = "Faction_FactionShop/Camera/root/";
 
 	[Fact]
-	public void GuildShopExchangesFlagsForGoods()
+	public void GuildShopExchangesFlagsForGoodsAndAHero()
 	{
-		Fixture.LoginWith(login => login["2"][17] = 90);
+		Fixture.StartAndLogin();
 		Fixture.Click("Main_UI/MainUI/Down/BtnFactionShop");
 		Fixture.Wait(0.5f);
-		Assert.Equal("90", Fixture.Label(FactionShop + "Attention/Label"));
+		Assert.Equal("350", Fixture.Label(FactionShop + "Attention/Label"));
 		Assert.Equal(("[ffffff]铁盔", "50"), (Fixture.Label(FactionShop + "EquipList/UIGrid/0/Name"), Fixture.Label(FactionShop + "EquipList/UIGrid/0/Buy/Need")));
+		Assert.Equal(("[3c8cff]法师", "300"), (Fixture.Label(FactionShop + "EquipList/UIGrid/1/Name"), Fixture.Label(FactionShop + "EquipList/UIGrid/1/Buy/Need")));
+		Fixture.Click(FactionShop + "EquipList/UIGrid/1");
+		Fixture.Wait(0.5f);
+		Assert.Equal(902, Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_ExchangeEquip).Single().Parameters[15]);
+		Assert.False(JalralinConfig.shared.GetHeroInfoWithGMID(103).IsLock);
+		Assert.Null(Program.Find(FactionShop + "EquipList/UIGrid/1/Buy"));
+		Assert.NotNull(Program.Find(FactionShop + "EquipList/UIGrid/1/Statue"));
+
 		Fixture.Click(FactionShop + "EquipList/UIGrid/0");
 		Fixture.Wait(0.5f);
-		Assert.Equal(901, Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_ExchangeEquip).Single().Parameters[15]);
-		Assert.Equal("40", Fixture.Label(FactionShop + "Attention/Label"));
+		Assert.Equal(901, Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_ExchangeEquip).Last().Parameters[15]);
+		Assert.Equal("0", Fixture.Label(FactionShop + "Attention/Label"));
 		Assert.Equal(51, BagInfo.Manage().FindGoodsListByID(1, 2001).Last().GMID);
 
 		Fixture.Click(FactionShop + "EquipList/UIGrid/0");
 		Fixture.Wait(0.5f);
 		Assert.Contains("FlyWord: 联盟旗帜不足", Fixture.Show());
-		Assert.Single(Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_ExchangeEquip));
+		Assert.Equal(2, Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_ExchangeEquip).Length);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
 	public void GuildHallShopTabExchangesFlags()
 	{
-		Fixture.LoginWith(login => login["2"][17] = 90);
+		Fixture.StartAndLogin();
 		EnterBuilding("n3");
 		Fixture.Click("Faction_FChatRoom/Camera/Tabs/BtnShop");
 		Fixture.Wait(0.1f);
@@ -333,7 +341,7 @@ public class EconomyTests
 		Fixture.Click("Faction_FChatRoom/Camera/Shop/Wrap/0");
 		Fixture.Wait(0.5f);
 		Assert.Equal(901, Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_ExchangeEquip).Single().Parameters[15]);
-		Assert.Equal("40", Fixture.Label("Faction_FChatRoom/Camera/Info/Flag"));
+		Assert.Equal("300", Fixture.Label("Faction_FChatRoom/Camera/Info/Flag"));
 		Assert.Equal(51, BagInfo.Manage().FindGoodsListByID(1, 2001).Last().GMID);
 		Assert.Equal("[ffffff]铁盔", Fixture.Label(item + "Name"));
 		Assert.Empty(EngineLoop.Exceptions);

@@ -7,7 +7,7 @@ using TEProtocol;
 /// 活动和奖励.
 /// 奖励表reward: 列items为"物品ID,数量[,显示类型]|...", 物品ID为0时是条件(数量为需要的等级),
 /// 为-1时是特殊奖励"-1,类型,品质,是否自选"; need为条件等级时也可单独配置.
-/// 物品ID: 101呼噜币 102魔晶 103经验 104竞技币 105军团币 106VIP经验, 英雄静态ID, 时装ID, 物品ID, 药剂ID, 符咒ID.
+/// 物品ID: 1经验 2魔晶 3呼噜币(同GM工具) 4竞技币 5军团币 6VIP经验, 英雄静态ID, 时装ID, 物品ID, 药剂ID, 符咒ID.
 /// 一项奖励为 [物品对象, 图标, 数量, 品质, 显示类型].
 /// 服务器发来的奖励为JSON [[物品ID, 数量, 玩家物品GMID(物品才有)], ...].
 /// </summary>
@@ -23,12 +23,12 @@ public class ActivityManger
 		return instance;
 	}
 
-	public const int ResFwb = 101;
-	public const int ResMj = 102;
-	public const int ResExp = 103;
-	public const int ResJc = 104;
-	public const int ResUnionFlag = 105;
-	public const int ResVipExp = 106;
+	public const int ResExp = 1;
+	public const int ResMj = 2;
+	public const int ResFwb = 3;
+	public const int ResJc = 4;
+	public const int ResUnionFlag = 5;
+	public const int ResVipExp = 6;
 
 	//首充: 0未充值 1可领取 2已领取
 	public int FirstRushGift = 0;
@@ -200,7 +200,7 @@ public class ActivityManger
 	//一项奖励 [物品对象, 图标, 数量, 品质, 显示类型], 没有此物品时为null
 	private List<object> RewardEntry(int id, int count)
 	{
-		if (id >= ResFwb && id <= ResVipExp)
+		if (id >= ResExp && id <= ResVipExp)
 		{
 			return new List<object> { TELocalization.Localize("Reward", id.ToString()), "res_" + id, count, 1, 1 };
 		}

@@ -401,7 +401,7 @@ public class BuildingGM
 	#endregion
 
 	#region 服务器
-	//杂物清除后服务器给的奖励 [[101 符文币|103 经验, 数量]..] 在 ObjectData 中
+	//杂物清除后服务器给的奖励 [[呼噜币|经验的奖励ID, 数量]..] 在 ObjectData 中
 	public void sendBuildSellMessage(JalralinModel model)
 	{
 		TEServerAPI.BuildingSellAPI(JalralinAccount.Manager().UserID, model.GMID, delegate(TEOperationCode code, TEResponse response)
@@ -416,8 +416,8 @@ public class BuildingGM
 			{
 				foreach (LitJson.JsonData item in LitJson.JsonMapper.ToObject((string)reward))
 				{
-					if ((int)item[0] == 101) fwb += (int)item[1];
-					if ((int)item[0] == 103) exp += (int)item[1];
+					if ((int)item[0] == ActivityManger.ResFwb) fwb += (int)item[1];
+					if ((int)item[0] == ActivityManger.ResExp) exp += (int)item[1];
 				}
 			}
 			JalralinAccount.Manager().UserMjOrFWB(0, fwb, "清理杂物");
