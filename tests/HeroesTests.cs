@@ -206,10 +206,8 @@ public class HeroesTests
 	[Fact]
 	public void BrewingWithoutMoneyChargesAndSendsNothing()
 	{
-		Fixture.StartAndLogin();
+		Fixture.LoginWith(login => { login["2"][1] = 0; login["2"][3] = 100; });
 		Fixture.Enter("f4");
-		JalralinAccount.Manager().mj = 100;
-		JalralinAccount.Manager().fwb = 0;
 		Brew();
 		Assert.Equal(TELocalization.Localize("MoneyManager", "2"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
@@ -222,10 +220,9 @@ public class HeroesTests
 	[Fact]
 	public void SpeedUpWithoutFwbChargesAndSendsNothing()
 	{
-		Fixture.StartAndLogin();
+		Fixture.LoginWith(login => login["2"][1] = 0);
 		Fixture.Enter("f4");
 		Brew();
-		JalralinAccount.Manager().fwb = 0;
 		Fixture.Click(Lab + "ThreeLayer/InTrained/speed");
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 		Assert.Empty(Fixture.Sent(TEOperationCode.PotionAction, (int)TEPotionParamCode.Potion_Speed));
@@ -237,9 +234,8 @@ public class HeroesTests
 	[Fact]
 	public void BrewingShortOfMjExchangesFwbForTheRestOnce()
 	{
-		Fixture.StartAndLogin();
+		Fixture.LoginWith(login => login["2"][3] = 1000);
 		Fixture.Enter("f4");
-		JalralinAccount.Manager().mj = 1000;
 		Brew();
 		Assert.Equal(string.Format(TELocalization.Localize("MoneyManager", "1"), 4), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
@@ -416,13 +412,16 @@ public class HeroesTests
 	{
 		Fixture.LoginWith(login =>
 		{
+			login["2"][6] = 1245;
 			login["2"][8] = 4;
 			login["4"].AsArray().Add(JsonNode.Parse("[3,10001,103,3,1,1,-1,0,0,0,\"0_0\",\"\",0,0,10,0,0]"));
 		});
 		Fixture.Wait(1.5f);
 		Assert.False(TESceneMagBase.GetManager().GetScene().Find("f1/ef").gameObject.activeSelf);
-		JalralinAccount.Manager().GetExp(2000);
-		Fixture.Wait(1.5f);
+		Fixture.Click("c1");
+		Fixture.Wait(1);
+		Fixture.Click("Main_UI/BuildOp/BtnClear");
+		Fixture.Wait(2);
 		Assert.Equal(5, JalralinAccount.Manager().Level);
 		Assert.Equal(5, JalralinConfig.shared.GetHeroInfoWithGMID(103).Level);
 		Assert.Equal(3, JalralinConfig.shared.GetHeroInfoWithGMID(102).Level);
@@ -446,6 +445,7 @@ public class HeroesTests
 		Assert.Equal("Lv.5", Fixture.Label(HeroItem(101) + "/bkBG/LV"));
 		Assert.Equal("Lv.3", Fixture.Label(HeroItem(102) + "/bkBG/LV"));
 		Assert.Null(Fixture.Label(HeroItem(103) + "/bkBG/LV"));
+		Assert.Null(Program.Find(Ground + "FirstLayer/Btm/0/lockRoot"));
 		Assert.Contains("buy", Fixture.Show(Ground + "FirstLayer/Btm/1/lockRoot"));
 		Assert.Equal("8级解锁", Fixture.Label(Ground + "FirstLayer/Btm/3/lockRoot/lock/Label"));
 
@@ -486,6 +486,9 @@ public class HeroesTests
 		Assert.Equal("2000", Fixture.Label(Ground + "FirstLayer/TraingMenus/cancelTraining/Label"));
 		MyHeroInfo archer = JalralinConfig.shared.GetHeroInfoWithGMID(102);
 		Assert.Equal(2400, archer.EndTraningTime - archer.CurrentTrainingTime);
+		Vector3 standing = TECityRoleManager.Manger().FindCityHeroByInfo(archer).transform.position;
+		Assert.Equal(Program.Find("n4/Animation/n4/1").transform.position, standing);
+		Assert.NotEqual(Program.Find("n4").transform.position, standing);
 
 		Fixture.Click(Ground + "FirstLayer/TraingMenus/cancelTraining");
 		Assert.Equal(TELocalization.Localize("UITraining", "3"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
@@ -544,9 +547,8 @@ public class HeroesTests
 	[Fact]
 	public void UnlockingASlotWithoutFwbChargesAndSendsNothing()
 	{
-		Fixture.StartAndLogin();
+		Fixture.LoginWith(login => login["2"][1] = 50);
 		Fixture.Enter("n4");
-		JalralinAccount.Manager().fwb = 50;
 		Fixture.Click(Ground + "FirstLayer/Btm/1");
 		Fixture.Click(Ground + "FirstLayer/TraingMenus/BtnUnlock");
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
