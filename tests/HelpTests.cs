@@ -116,6 +116,7 @@ public class HelpTests
 			string issue = Fixture.Label(Quiz + "LabelIssue");
 			DataQandA q = ReadQuestionData.GetInstance().GetDataList().Single(d => issue == i + "." + d.Issue);
 			if (i == 1) Assert.Equal(started[3], q.id.ToString());
+			if (q.id == 10) Assert.Equal("攻击天晶", Fixture.Label(Quiz + "HasPic/4/Label"));
 			classes.Add(q.Class);
 			string option = Quiz + (q.type == 1 ? "HasPic/" : "OnlyText/") + q.ans;
 			Fixture.Click(option);
@@ -181,6 +182,19 @@ public class HelpTests
 	}
 
 	[Fact]
+	public void SpinWinningASparShowsItsDetails()
+	{
+		Fixture.LoginWith(d => d["14"][23] = "0,0,3,0,0", () => GameServerStandIn.AddReplies(
+			"{\"replies\":[{\"op\":15,\"when\":{\"12\":54},\"code\":1,\"params\":{\"13\":8,\"36\":\"1,1,2,0,1\",\"0\":\"[[40001,1]]\"}}]}"));
+		Open("BtnRotary");
+		Fixture.Click(Wheel + "Func/BtnGO/Free");
+		Fixture.Wait(4);
+		Assert.Equal(120, Program.Find(Wheel + "Func/Pointer").transform.localEulerAngles.z, 1);
+		Assert.Equal(("[3ce63c]攻击天晶", "攻击+20"), (Fixture.Label("DescInfo_DescInfoUI/Camera/Info/Name"), Fixture.Label("DescInfo_DescInfoUI/Camera/Info/Des")));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void PaidSpinCostsFwbAndTheWonMjComesWhenThePanelCloses()
 	{
 		Fixture.StartAndLogin();
@@ -201,8 +215,8 @@ public class HelpTests
 	{
 		Fixture.StartAndLogin();
 		Open("BtnRotary");
-		Fixture.Click(Wheel + "Func/Rotary/List/1");
-		Assert.Equal(("魔晶", "x500"), (Fixture.Label(Wheel + "PanelInfo/info/Name"), Fixture.Label(Wheel + "PanelInfo/info/Icon/Num")));
+		Fixture.Click(Wheel + "Func/Rotary/List/8");
+		Assert.Equal(("攻击天晶", "x1"), (Fixture.Label(Wheel + "PanelInfo/info/Name"), Fixture.Label(Wheel + "PanelInfo/info/Icon/Num")));
 		Fixture.Click(Wheel + "BlurBK");
 		Assert.False(Fixture.Shown(Wheel + "PanelInfo"));
 		Assert.Equal((20000, 500), (JalralinAccount.Manager().mj, JalralinAccount.Manager().fwb));
@@ -277,11 +291,11 @@ public class HelpTests
 		AdminLogin();
 		Fixture.Click(Admin + "Func/0/BtnType");
 		Assert.Equal("英雄皮肤", Fixture.Label(Admin + "SelectLayer/List/14/Title"));
-		Fixture.Click(Admin + "SelectLayer/List/3");
-		Assert.Equal(("武器", "铁盔,lv:1", false), (Fixture.Label(Admin + "Func/0/BtnType/Label"), Fixture.Label(Admin + "Func/0/BtnGood/Label"), Fixture.Shown(Admin + "SelectLayer")));
+		Fixture.Click(Admin + "SelectLayer/List/12");
+		Assert.Equal(("天晶", "攻击天晶,lv:1", false), (Fixture.Label(Admin + "Func/0/BtnType/Label"), Fixture.Label(Admin + "Func/0/BtnGood/Label"), Fixture.Shown(Admin + "SelectLayer")));
 		for (int i = 0; i < 6; i++) Fixture.Click(Admin + "Func/0/BtnAdd");
 		Assert.Contains("FlyWord: 最多添加5件物品", Fixture.Show());
-		Assert.Equal("铁盔,lv:1(X1)", Fixture.Label(Admin + "Func/0/Goods/Table/4/Title"));
+		Assert.Equal("攻击天晶,lv:1(X1)", Fixture.Label(Admin + "Func/0/Goods/Table/4/Title"));
 		Fixture.Type(Admin + "Func/0/SendID", "0");
 		Fixture.Type(Admin + "Func/0/Start", "20130702");
 		Fixture.Type(Admin + "Func/0/End", "20130710");
@@ -289,7 +303,7 @@ public class HelpTests
 		UntilPhpAnswers(() => Fixture.Sent(TEOperationCode.GMAction, 21).Length > 0);
 
 		var send = PhpServerStandIn.Requests.Last().Fields;
-		Assert.Equal(("[2001_1_2001_1_2001_1_2001_1_2001_1]", "2013-7-2", "2013-7-10", "0", "1"),
+		Assert.Equal(("[40001_1_40001_1_40001_1_40001_1_40001_1]", "2013-7-2", "2013-7-10", "0", "1"),
 			(send["currentTrops"], send["begintime"], send["endtime"], send["sendID"], send["sendTrops"]));
 		Assert.Equal(0, Fixture.Sent(TEOperationCode.GMAction, 21).Single().Parameters[13]);
 		Assert.Contains("FlyWord: success", Fixture.Show());

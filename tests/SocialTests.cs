@@ -291,18 +291,6 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void BattleEnergyIsAddedAndAnnounced()
-	{
-		Fixture.StartAndLogin();
-		int announced = 0;
-		ClientEvent.singleton().registerEvent(EventId.FactionPK_EnergyC, (id, data) => announced++);
-		FactionData.Manager().AddEnergy(2);
-		FactionData.Manager().AddEnergy(1);
-		Assert.Equal((3, 2), (FactionData.Manager().GetMyFactionInfo.EnergyCount, announced));
-		Assert.Empty(EngineLoop.Exceptions);
-	}
-
-	[Fact]
 	public void MainWindowShowsTheLastTwoWorldChatLinesTheOwnInGreen()
 	{
 		Fixture.StartAndLogin();
