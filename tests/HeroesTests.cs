@@ -541,6 +541,8 @@ public class HeroesTests
 		Assert.Equal(13, Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_LevelUp).Single().Parameters[(byte)TEPublicParamCode.GMID]);
 		Assert.Equal(2, BuildingGM.Manager().g_TrainingModel.g_buyTrainingCount);
 		Assert.Equal(400, JalralinAccount.Manager().fwb);
+		Fixture.Click(Ground + "FirstLayer/Btm/1");
+		Assert.False(Fixture.Shown(Ground + "FirstLayer/TraingMenus/BtnUnlock"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

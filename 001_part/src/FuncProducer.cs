@@ -10,7 +10,7 @@ public class FuncProducer : JalralinModel
 	protected override void Start()
 	{
 		base.Start();
-		JalralinConfig.shared.TrainingCount = buildData.GetLevelRequiNum(JalralinAccount.Manager().Level);
+		JalralinConfig.shared.TrainingCount = buildData.GetLevelRequiNum(JalralinAccount.Manager().Level, false);
 		BuildingGM.Manager().InstanceTrainingHero();
 	}
 }

@@ -154,7 +154,7 @@ public class TrainingUI : JalralinUICtrl
         //计算训练栏位
         if (BuildingGM.Manager().g_TrainingModel != null)
         {
-            JalralinConfig.shared.TrainingCount = BuildingGM.Manager().g_TrainingModel.buildData.GetLevelRequiNum(JalralinAccount.Manager().Level);
+            JalralinConfig.shared.TrainingCount = BuildingGM.Manager().g_TrainingModel.buildData.GetLevelRequiNum(JalralinAccount.Manager().Level, false);
         }
 
         if (_wrapContent.GetDicItem.Count < 1)
