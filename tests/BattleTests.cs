@@ -49,6 +49,27 @@ public class BattleTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
+	[Fact]
+	public void ATreasureBoxFightReportsTheBoxesDropsAtItsEnd()
+	{
+		Fixture.StartAndLogin();
+		Fixture.OpenFromHub("Limited/ui");
+		Fixture.Click("Limited_ui/Camera/Move/Items/0/BtnGo");
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == "1/30");
+		int boxes = JalralinBattleCtrl.shared.units[1].Count;
+		Assert.All(JalralinBattleCtrl.shared.units[1], u => Assert.Equal("m8101", u.name));
+
+		Fixture.Click(Hud + "Panel/TopRight/btnAuto");
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Result/Title") != null, 300);
+		var finish = Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_FinishBattle).Single();
+		Assert.Equal((-8, true), (finish.Parameters[(byte)TEVisitParamCode.visitID], finish.Parameters[(byte)TEVisitParamCode.Stars + 1]));
+		string[] drop = ((string)finish.Parameters[(byte)TEVisitParamCode.Stars + 4]).Split('_');
+		Assert.Equal("1", drop[0]);
+		Assert.InRange(int.Parse(drop[1]), boxes * 100, boxes * 500);
+		Assert.Equal("战斗胜利", Fixture.Label(Hud + "Result/Title"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
 	static float Fill(string path)
 	{
 		return Program.Find(path).GetComponent<UISprite>().fillAmount;
@@ -184,13 +205,10 @@ public class BattleTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
-	static void Boss(TEWorldBossParamCode action, string data, bool? isEnd = null)
+	//the server's answer to a world boss damage report, the fight's last one or not
+	static void BossFightEnd(bool isEnd, string data)
 	{
-		GameServerStandIn.Reply reply = Fixture.Reply(TEOperationCode.BossBattleAction, (int)action, 1, (0, data));
-		if (isEnd != null)
-		{
-			reply.When[(byte)TEWorldBossParamCode.WorldBoss_Param1] = isEnd.Value;
-		}
+		Fixture.Reply(TEOperationCode.BossBattleAction, (int)TEWorldBossParamCode.WorldBoss_FightEnd, 1, (0, data)).When[(byte)TEWorldBossParamCode.WorldBoss_Param1] = isEnd;
 	}
 
 	[Fact]
@@ -198,13 +216,13 @@ public class BattleTests
 	{
 		Fixture.StartAndLogin(() =>
 		{
-			Boss(TEWorldBossParamCode.WorldBoss_FightStart, "[\"0\",\"0\",\"9001\",\"0\",\"7_7500_10000_39001\",\"\"]");
-			Boss(TEWorldBossParamCode.WorldBoss_FightEnd, "7_4000_0_0", false);
-			Boss(TEWorldBossParamCode.WorldBoss_FightEnd, "[1,0,[[102,300]],\"第3名\"]", true);
+			BossFightEnd(false, "7_4000_0_0");
+			BossFightEnd(true, "[1,0,[[102,300]],\"第3名\"]");
 		});
-		FightManger.getInstance().sendBossBattleFightAction();
-		Fixture.RunUntil(() => FightManger.getInstance().worldBossData != null);
-		TESceneMagBase.GetManager().LoadSceneByState(TESceneMagBase.SceneState.Fight, -7);
+		Fixture.OpenFromHub("Limited/ui");
+		Fixture.Click("Limited_ui/Camera/Move/Items/3/BtnGo");
+		Fixture.Wait(0.6f);
+		Fixture.Click("Boss_ui/Camera/Root/Attack/Btn");
 		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == "1/30");
 		JalralinBtLogicCharactor boss = Unit("Fight/Right/m39");
 		Assert.Equal(10000, boss.life);

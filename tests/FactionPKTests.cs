@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -108,19 +109,87 @@ public class FactionPKTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
-	[Fact]
-	public void AFoundOpponentStartsTheAltarFight()
+	const string Hud = "FightUI_ui/Camera/Panel/";
+
+	//a found opponent, his fight loaded, then the server's word that both are ready and the player moves first
+	static void StartAltarFight()
 	{
 		LoginWithAltar(0, "", Now - 600, Now + 3000, Now + 86400);
 		Fixture.Click(Root + "BtnPK");
 		Fixture.Wait(1);
 		Push(TEUnionBattleParamCode.UnionBattle_ToMate);
-		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
-		Assert.Empty(EngineLoop.Exceptions);
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Turn") == "1/30");
+		Assert.Equal("0", Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_InWait).Single().Parameters[(byte)TEUnionBattleParamCode.Param1]);
+		//the altar fight's HUD opens with the fight (as a PvE fight's); the ready event then starts the first side's turn
+		Assert.True(GameServerStandIn.Push((byte)TEEventCode.UnionBattleAction, new Dictionary<byte, object> { { 12, (int)TEUnionBattleParamCode.UnionBattle_Fight }, { 14, 10002 }, { 0, "" }, { 15, 1234 }, { 16, 1 } }));
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Turn") == "2/30");
+		Assert.Equal("我方回合", Fixture.Label(Hud + "OpState"));
+	}
+
+	static string[] Rounds()
+	{
+		return Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_FightRound).Select(r => (string)r.Parameters[(byte)TEUnionBattleParamCode.Param1]).ToArray();
+	}
+
+	static void PushRound(string message)
+	{
+		Assert.True(GameServerStandIn.Push((byte)TEEventCode.UnionBattleAction, new Dictionary<byte, object> { { 12, (int)TEUnionBattleParamCode.UnionBattle_FightRound }, { 14, 10002 }, { 0, message } }));
+	}
+
+	[Fact]
+	public void AFoundOpponentsAltarFightSendsMyTurnsAndReplaysHisMirrored()
+	{
+		StartAltarFight();
 		Assert.Equal(-11, TESceneMagBase.GetManager().GetFubenID());
 		Assert.True(FactionPKService.GetManager().roomInfo.InRoom);
 		Assert.Null(TESceneMagBase.GetManager().FindUI("FactionPK_ui"));
 		Assert.Contains("Alice", TESceneMagBase.GetManager().GetRecordVisitData());
+		int knight = Program.Find("Fight/Left/h1").GetComponent<JalralinBtLogicCharactor>()._gmId;
+		Fixture.Click("Fight/Left/h1");
+		Fixture.Click("Fight/Map/20");
+		Fixture.Wait(2);
+		Fixture.Click(Hud + "BtnNextTurn");
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Turn") == "3/30");
+		Assert.Equal(new[] { "orderDamage", "2_2_" + knight + "_1_2_2_2", "1_2", "orderDamage" }, Rounds());
+		Assert.Equal("敌方回合", Fixture.Label(Hud + "OpState"));
+
+		JalralinBtLogicCharactor rival = Program.Find("Fight/Right/h2").GetComponent<JalralinBtLogicCharactor>();
+		Assert.Same(Program.Find("Fight/Map/25").GetComponent<JalralinTileNode>(), rival.naviUnit.node);
+		PushRound("2_3_" + rival._gmId + "_1_2_2_2");
+		PushRound("1_3");
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Turn") == "4/30");
+		Assert.Same(Program.Find("Fight/Map/24").GetComponent<JalralinTileNode>(), rival.naviUnit.node);
+		Assert.Equal("我方回合", Fixture.Label(Hud + "OpState"));
+		Assert.Equal(5, Rounds().Length);
+		Assert.Empty(Fixture.FlyTexts());
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AWonAltarFightReportsItsDamageAddsEnergyAndShowsTheReward()
+	{
+		StartAltarFight();
+		Fixture.Click(Hud + "TopRight/btnAuto");
+		Func<string> result = () => Fixture.Label("FightUI_ui/Camera/Result/Title");
+		while (result() == null)
+		{
+			string turn = Fixture.Label(Hud + "Turn");
+			if (Fixture.Label(Hud + "OpState") == "敌方回合")
+			{
+				PushRound("1_" + turn.Split('/')[0]);
+			}
+			Fixture.RunUntil(() => Fixture.Label(Hud + "Turn") != turn || result() != null, 60);
+		}
+		var end = Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_FightEnd).Single();
+		Assert.Equal(("0", 3), (end.Parameters[(byte)TEUnionBattleParamCode.Param1], end.Parameters[(byte)TEUnionBattleParamCode.Param2]));
+		Assert.Equal(Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_FightRound).Last().Parameters[(byte)TEUnionBattleParamCode.Param2], end.Parameters[(byte)TEUnionBattleParamCode.Param3]);
+		Assert.Equal(3, FactionData.Manager().GetMyFactionInfo.EnergyCount);
+		Assert.Equal(("战斗胜利", "魔晶 X100"), (result(), Fixture.Label("FightUI_ui/Camera/Result/Reward")));
+		Assert.Equal(20100, JalralinAccount.Manager().mj);
+
+		Fixture.Click("FightUI_ui/Camera/Result");
+		Fixture.RunUntil(() => TEWindowManager.isOpen(WindowModel.Loding_UI) == null && TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.MyCity);
+		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]

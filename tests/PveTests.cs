@@ -60,6 +60,25 @@ public class PveTests
 		Assert.True(FightManger.getInstance().IsBattleServered);
 	}
 
+	[Fact]
+	public void AnEmptyAttackTeamIsConfirmedInTheTeamWindowAndTheStageFoughtByTheDefenceTeam()
+	{
+		Fixture.LoginWith(login => { login["4"][0][10] = "0_7"; login["4"][1][10] = "0_11"; });
+		OpenStage(0);
+		Fixture.Click(Frame + "BtnGo");
+		Assert.Equal("出战阵容", Fixture.Label("EditUI_EditHero/Camera/Title"));
+		Assert.False(Fixture.Shown(Map + "Camera"));
+		Assert.Null(TEWindowManager.isOpen(WindowModel.Loding_UI));
+		Fixture.Click("EditUI_EditHero/Camera/BtnFight");
+		Assert.NotNull(TEWindowManager.isOpen(WindowModel.Loding_UI));
+		Fixture.RunUntil(() => Fixture.Label("FightUI_ui/Camera/Panel/Turn") == "1/30");
+		Assert.Equal(1001, TESceneMagBase.GetManager().GetFubenID());
+		Assert.Equal("我方回合", Fixture.Label("FightUI_ui/Camera/Panel/OpState"));
+		Assert.Equal(2, JalralinBattleCtrl.shared.units[0].Count);
+		Assert.False(FightTeamManager.GetManager().IsFormEdit);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
 	const string Raids = Map + "3dCamera/parent/Raids/PanelRaids/";
 
 	[Fact]

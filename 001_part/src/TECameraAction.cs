@@ -11,6 +11,8 @@ public class TECameraAction
 	public bool playing = false;
 	//特写每场只播一次
 	public bool isPlayedBigCamera = false;
+	//暴击慢动作前的时间速度, 没有暴击慢动作时为0
+	protected float critScale = 0f;
 
 	public static TECameraAction shared
 	{
@@ -34,7 +36,7 @@ public class TECameraAction
 		playing = true;
 		isPlayedBigCamera = true;
 		orgPos = cam.position;
-		orgScale = JalralinRootCtrl.timeScale;
+		orgScale = critScale > 0 ? critScale : JalralinRootCtrl.timeScale;
 		cam.DOMove(Vector3.MoveTowards(orgPos, hero.transform.position, move), 0.3f).SetDelay(delay).OnComplete(() =>
 		{
 			if (playing)
@@ -53,16 +55,16 @@ public class TECameraAction
 		}
 	}
 
-	//暴击时短暂慢动作
+	//暴击时短暂慢动作, 同时的几次暴击不叠加
 	public void PlayTimeScale()
 	{
-		if (playing)
+		if (playing || critScale > 0)
 		{
 			return;
 		}
-		float scale = JalralinRootCtrl.timeScale;
-		JalralinRootCtrl.timeScale = scale * 0.3f;
-		DOVirtual.DelayedCall(0.15f, () => { JalralinRootCtrl.timeScale = scale; }, true);
+		critScale = JalralinRootCtrl.timeScale;
+		JalralinRootCtrl.timeScale = critScale * 0.3f;
+		DOVirtual.DelayedCall(0.15f, () => { JalralinRootCtrl.timeScale = critScale; critScale = 0f; }, true);
 	}
 
 	public void Stop()

@@ -11,7 +11,7 @@ public class TETeamRoomInfo
 	private bool isWin = false;
 
 	public readonly List<TETeamRoomActor> actorList = new List<TETeamRoomActor>();
-	//the 15 hero slots: slot -> [sender, hero id, lv, star, stage, HeroPm]
+	//the 15 hero slots: slot -> [sender, hero id, stage, star, lv, HeroPm] (the order the fight reads them in)
 	public readonly Dictionary<int, List<object>> InStatueList = new Dictionary<int, List<object>>();
 	//the room chat as (sender id, text) pairs; sender -1 for the system
 	public readonly List<object> ChatMessageList = new List<object>();

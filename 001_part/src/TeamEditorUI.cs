@@ -145,7 +145,7 @@ public class TeamEditorUI : JalralinUICtrl
 	public void BtnHeroUp()
 	{
 		MyHeroInfo hero = JalralinConfig.shared.GetHeroInfo()[int.Parse(UIButton.current.transform.parent.name)];
-		string heroData = hero.HeroStaticGMID + "|" + hero.Level + "|" + hero.Star + "|" + hero.Pz;
+		string heroData = hero.HeroStaticGMID + "|" + hero.Pz + "|" + hero.Star + "|" + hero.Level;
 		TeamBattleManger.getInstance().sendTeamBattleUpStatueTeam(1, heroData, new HeroPm(hero).ToString());
 	}
 
