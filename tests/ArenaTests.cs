@@ -221,8 +221,8 @@ public class ArenaTests
 		Fixture.StartAndLogin();
 		MatchAndFight();
 		Fixture.RunUntil(() => Fixture.Label("FightUI_ui/Camera/Panel/Turn") == "1/30");
-		JalralinBattleCtrl.shared.SendBattleFinishMessage(BtEndType.WIN_SUCCEED);
-		Fixture.RunUntil(() => TEWindowManager.isOpen(WindowModel.Arena_Settlement) != null);
+		Fixture.Click("FightUI_ui/Camera/Panel/TopRight/btnAuto");
+		Fixture.RunUntil(() => TEWindowManager.isOpen(WindowModel.Arena_Settlement) != null, 300);
 		var end = Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightEnd).Single();
 		Assert.Equal("0", end.Parameters[(byte)TEMateBattleParamCode.BattleMessage]);
 		Assert.True(Fixture.Shown("Arena_UISettlement/Camera/Root/Win"));

@@ -8,19 +8,28 @@ public class ArenaSettlement : JalralinUICtrl
 	public int PlayerId;
 	public int Results;
 
-	public static bool IsWin(int playerId, int results)
+	//Camera/Root/Win, Lose or Draw of a result window
+	public static void ShowResult(Transform window, int playerId, int results)
 	{
 		bool isMe = playerId == JalralinAccount.Manager().UserID;
-		return results != -1 && ((isMe && results == 0) || (!isMe && results != 0));
+		bool isWin = results != -1 && ((isMe && results == 0) || (!isMe && results != 0));
+		window.Find("Camera/Root/Win").gameObject.SetActive(isWin);
+		window.Find("Camera/Root/Lose").gameObject.SetActive(!isWin && results != -1);
+		window.Find("Camera/Root/Draw").gameObject.SetActive(results == -1);
+	}
+
+	//closes a result window, back to the city
+	public static void BackToCity(GameObject window)
+	{
+		TEPublicFunc.CloseWindow(window, true);
+		TEWindowManager.CloseGroupWindws("Fight");
+		TESceneMagBase.GetManager().LoadSceneByState(TESceneMagBase.SceneState.MyCity);
 	}
 
 	public override void UpdateSelf()
 	{
 		base.UpdateSelf();
-		bool isWin = IsWin(PlayerId, Results);
-		transform.Find("Camera/Root/Win").gameObject.SetActive(isWin);
-		transform.Find("Camera/Root/Lose").gameObject.SetActive(!isWin && Results != -1);
-		transform.Find("Camera/Root/Draw").gameObject.SetActive(Results == -1);
+		ShowResult(transform, PlayerId, Results);
 
 		TEPlayerRaceP raceP = BattleMateManger.getInstance().playerRaceP;
 		int star;
@@ -37,11 +46,8 @@ public class ArenaSettlement : JalralinUICtrl
 		TEPublicFunc.FillLabel(transform, "Camera/Root/Honor", raceP.Integral.ToString());
 	}
 
-	//back to the city
 	public void BtnClose()
 	{
-		TEPublicFunc.CloseWindow(gameObject, true);
-		TEWindowManager.CloseGroupWindws("Fight");
-		TESceneMagBase.GetManager().LoadSceneByState(TESceneMagBase.SceneState.MyCity);
+		BackToCity(gameObject);
 	}
 }

@@ -65,7 +65,7 @@ public class TeamEditorUI : JalralinUICtrl
 		}
 
 		//my heroes at Heros/<i>, my friends at Friends/<i>
-		List<MyHeroInfo> heros = JalralinConfig.shared.GetHeroInfo();
+		List<MyHeroInfo> heros = Heros();
 		Transform rows = transform.Find("Camera/Root/Heros");
 		for (int i = 0; i < rows.childCount; i++)
 		{
@@ -85,6 +85,12 @@ public class TeamEditorUI : JalralinUICtrl
 				TEPublicFunc.FillLabel(rows.GetChild(i), "Name", friends[i].Name);
 			}
 		}
+	}
+
+	//my heroes, without the ones not got yet
+	private List<MyHeroInfo> Heros()
+	{
+		return JalralinConfig.shared.GetHeroInfo().FindAll(delegate(MyHeroInfo h) { return !h.IsLock; });
 	}
 
 	//the friend list without the system's mailbox (user -1)
@@ -144,7 +150,7 @@ public class TeamEditorUI : JalralinUICtrl
 	//my hero of row Heros/<index in my hero list> goes in
 	public void BtnHeroUp()
 	{
-		MyHeroInfo hero = JalralinConfig.shared.GetHeroInfo()[int.Parse(UIButton.current.transform.parent.name)];
+		MyHeroInfo hero = Heros()[int.Parse(UIButton.current.transform.parent.name)];
 		string heroData = hero.HeroStaticGMID + "|" + hero.Pz + "|" + hero.Star + "|" + hero.Level;
 		TeamBattleManger.getInstance().sendTeamBattleUpStatueTeam(1, heroData, new HeroPm(hero).ToString());
 	}

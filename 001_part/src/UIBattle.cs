@@ -174,8 +174,7 @@ public class UIBattle : JalralinUICtrl
 		JalralinBattleCtrl.shared.CloseBattle(true, () =>
 		{
 			FightManger.getInstance().IsBattleServered = true;
-			TEWindowManager.OpenWindow(TESceneMagBase.GetManager().GetCurrentScene(), "Loading/ui", TEWindow.WindowLayer.Dialog, BackLoading, WindowModel.Loding_UI);
-			Invoke("ShowCity", 1f);
+			BtnBackCity();
 		});
 	}
 
