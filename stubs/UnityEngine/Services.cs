@@ -27,7 +27,7 @@ namespace UnityEngine
 			unscaledDeltaTime = dt; unscaledTime += dt; realtimeSinceStartup += dt;
 			deltaTime = dt * timeScale; time += deltaTime;
 		}
-		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; frameCount = 0; timeScale = 1; }
+		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1; }
 	}
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
