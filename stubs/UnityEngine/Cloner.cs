@@ -9,7 +9,6 @@ namespace UnityEngine
 	static class Cloner
 	{
 		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-		static readonly FieldInfo enabledField = typeof(Behaviour).GetField("on", Fields);
 
 		internal static Object Clone(Object original, Vector3? pos, Quaternion? rot, Transform parent)
 		{
@@ -23,7 +22,7 @@ namespace UnityEngine
 				if (kv.Key is Component c && !(c is Transform))
 				{
 					CopyFields(c, kv.Value, map, 0);
-					if (c is Behaviour) enabledField.SetValue(kv.Value, enabledField.GetValue(c));
+					if (c is Behaviour b) ((Behaviour)kv.Value).enabledSelf = b.enabledSelf;
 					(kv.Value as Animator)?.Cloned();
 				}
 			if (parent != null) { copy.p = parent; parent.kids.Add(copy); }

@@ -1,9 +1,9 @@
 // Stand-in for the Unity engine: the frame loop that the host (or a test) drives; not Unity API.
 // Step(dt) runs one frame: FixedUpdate steps, trigger messages, Start before a behaviour's first Update, Update, Invoke timers,
-// coroutines, animation events, LateUpdate, WaitForEndOfFrame coroutines, then the destroys that are due. Run(seconds) runs frames of
-// 1/30 s of game time. Reset() destroys every object at once and clears timers and coroutines (an empty scene).
-// BasePath holds the folders of Application.*Path; ClickTarget is what a ray hits; KeysDown/KeysUp/MouseDown/MouseUp/
-// Touches last for one frame, KeysHeld/MouseHeld/MousePosition until changed; QuitRequested is set by Application.Quit.
+// coroutines, animation events, LateUpdate, WaitForEndOfFrame coroutines, then the destroys that are due (the host's frames are
+// FrameTime of game time). Reset() destroys every object at once and clears timers and coroutines (an empty scene).
+// BasePath holds the folders of Application.*Path; ClickTarget is what a ray hits; KeysDown/KeysUp last for one frame (there is
+// no mouse or touch); QuitRequested is set by Application.Quit.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,18 +29,10 @@ namespace UnityEngine
 		public const float FrameTime = 1f / 30f;
 		public static string BasePath { get { return basePath; } set { basePath = value; PlayerPrefs.Reload(); } }
 		public static GameObject ClickTarget;
-		public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>(), KeysUp = new HashSet<KeyCode>(), KeysHeld = new HashSet<KeyCode>();
-		public static readonly bool[] MouseDown = new bool[3], MouseUp = new bool[3], MouseHeld = new bool[3];
-		public static Vector3 MousePosition;
-		public static readonly List<Touch> Touches = new List<Touch>();
+		public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>(), KeysUp = new HashSet<KeyCode>();
 		public static bool QuitRequested;
 		public static TextWriter Log = Console.Error;
 		public static readonly List<Exception> Exceptions = new List<Exception>();
-
-		public static void Run(float seconds)
-		{
-			for (float t = 0; t < seconds - 1e-4f; t += FrameTime) Step(FrameTime);
-		}
 
 		public static void Step(float dt)
 		{
@@ -67,8 +59,7 @@ namespace UnityEngine
 			Each("LateUpdate");
 			foreach (var c in Coroutines.ToList()) if (!c.done && c.wait is WaitForEndOfFrame) Resume(c);
 			foreach (var p in destroys.Where(p => p.at <= Time.time).ToList()) { destroys.Remove(p); DestroyNow(p.obj); }
-			KeysDown.Clear(); KeysUp.Clear(); Touches.Clear();
-			Array.Clear(MouseDown); Array.Clear(MouseUp);
+			KeysDown.Clear(); KeysUp.Clear();
 		}
 
 		static void Each(string message)
@@ -83,9 +74,8 @@ namespace UnityEngine
 			Resources.UnloadAll();
 			Time.Reset();
 			fixedAccum = 0;
-			ClickTarget = null; QuitRequested = false; MousePosition = Vector3.zero;
-			KeysDown.Clear(); KeysUp.Clear(); KeysHeld.Clear(); Touches.Clear();
-			Array.Clear(MouseDown); Array.Clear(MouseUp); Array.Clear(MouseHeld);
+			ClickTarget = null; QuitRequested = false;
+			KeysDown.Clear(); KeysUp.Clear();
 			Exceptions.Clear();
 		}
 
@@ -204,17 +194,17 @@ namespace UnityEngine
 
 	static class Messages
 	{
-		static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
+		static readonly Dictionary<(Type, string, Type), MethodInfo> cache = new Dictionary<(Type, string, Type), MethodInfo>();
 
 		internal static MethodInfo Find(Type type, string name, Type arg = null)
 		{
-			if (cache.TryGetValue((type, name + "(" + arg), out var m)) return m;
+			if (cache.TryGetValue((type, name, arg), out var m)) return m;
 			for (var t = type; t != null && m == null && t != typeof(MonoBehaviour); t = t.BaseType)
 				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 					.Where(x => x.Name == name && x.GetParameters().Length <= 1 && !x.IsGenericMethodDefinition)
 					.OrderBy(x => arg != null && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType.IsAssignableFrom(arg) ? 0 : 1)
 					.ThenBy(x => x.GetParameters().Length).FirstOrDefault();
-			return cache[(type, name + "(" + arg)] = m;
+			return cache[(type, name, arg)] = m;
 		}
 
 		internal static bool Call(MonoBehaviour mb, string name, object arg)

@@ -94,13 +94,13 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		bool on = true;
+		internal bool enabledSelf = true;
 		public bool enabled
 		{
-			get { return on; }
-			set { if (on == value) return; on = value; if (go != null && this is MonoBehaviour mb) EngineLoop.Refresh(mb); }
+			get { return enabledSelf; }
+			set { if (enabledSelf == value) return; enabledSelf = value; if (go != null && this is MonoBehaviour mb) EngineLoop.Refresh(mb); }
 		}
-		public bool isActiveAndEnabled { get { return on && go != null && go.activeInHierarchy; } }
+		public bool isActiveAndEnabled { get { return enabledSelf && go != null && go.activeInHierarchy; } }
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }

@@ -31,11 +31,14 @@ namespace UnityEngine
 			bool view = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
 			if (type == typeof(Object) || type == typeof(TextAsset) || view)
 			{
-				string text = new[] { file, file + ".txt", file + ".json", file + ".bytes" }.FirstOrDefault(File.Exists);
-				bool isView = file + ".txt" == text && File.ReadLines(text).FirstOrDefault()?.StartsWith(":") == true;
-				if (text != null && (type == typeof(TextAsset) || !view && !isView)) return new TextAsset(File.ReadAllBytes(text)) { name = Path.GetFileName(path) };
-				if (type == typeof(TextAsset)) return null;
-				if (!cache.TryGetValue(path, out var o) || !o) cache[path] = o = ParseView(path, isView ? File.ReadAllLines(text) : new string[0]);
+				if (!view || !cache.TryGetValue(path, out var o) || !o)
+				{
+					string text = new[] { file, file + ".txt", file + ".json", file + ".bytes" }.FirstOrDefault(File.Exists);
+					bool isView = file + ".txt" == text && File.ReadLines(text).FirstOrDefault()?.StartsWith(":") == true;
+					if (text != null && (type == typeof(TextAsset) || !view && !isView)) return new TextAsset(File.ReadAllBytes(text)) { name = Path.GetFileName(path) };
+					if (type == typeof(TextAsset)) return null;
+					if (!cache.TryGetValue(path, out o) || !o) cache[path] = o = ParseView(path, isView ? File.ReadAllLines(text) : new string[0]);
+				}
 				var go = (GameObject)o;
 				if (!typeof(Component).IsAssignableFrom(type)) return go;
 				return go.GetComponent(type) ?? go.AddRaw(type);

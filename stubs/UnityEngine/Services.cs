@@ -13,7 +13,7 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float realtimeSinceStartup { get; private set; }
+		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static float timeSinceLevelLoad { get { return time; } }
 		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float fixedTime { get { return time; } }
@@ -24,10 +24,10 @@ namespace UnityEngine
 		internal static void Advance(float dt)
 		{
 			frameCount++;
-			unscaledDeltaTime = dt; unscaledTime += dt; realtimeSinceStartup += dt;
+			unscaledDeltaTime = dt; unscaledTime += dt;
 			deltaTime = dt * timeScale; time += deltaTime;
 		}
-		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1; }
+		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; frameCount = 0; timeScale = 1; }
 	}
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -79,8 +79,7 @@ namespace UnityEngine
 		public static bool runInBackground { get; set; }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.ChineseSimplified; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-		public static readonly List<string> OpenedUrls = new List<string>();
-		public static void OpenURL(string url) { OpenedUrls.Add(url); }
+		public static void OpenURL(string url) { }
 		public static void Quit() { EngineLoop.QuitRequested = true; }
 		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
 		public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
@@ -130,18 +129,18 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		public static bool GetKey(KeyCode key) { return EngineLoop.KeysHeld.Contains(key) || EngineLoop.KeysDown.Contains(key); }
+		public static bool GetKey(KeyCode key) { return EngineLoop.KeysDown.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return EngineLoop.KeysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return EngineLoop.KeysUp.Contains(key); }
-		public static bool GetMouseButton(int button) { return EngineLoop.MouseHeld[button] || EngineLoop.MouseDown[button]; }
-		public static bool GetMouseButtonDown(int button) { return EngineLoop.MouseDown[button]; }
-		public static bool GetMouseButtonUp(int button) { return EngineLoop.MouseUp[button]; }
-		public static bool anyKey { get { return EngineLoop.KeysHeld.Count > 0 || EngineLoop.KeysDown.Count > 0; } }
+		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool anyKey { get { return EngineLoop.KeysDown.Count > 0; } }
 		public static bool anyKeyDown { get { return EngineLoop.KeysDown.Count > 0; } }
-		public static Vector3 mousePosition { get { return EngineLoop.MousePosition; } }
-		public static int touchCount { get { return EngineLoop.Touches.Count; } }
-		public static Touch[] touches { get { return EngineLoop.Touches.ToArray(); } }
-		public static Touch GetTouch(int index) { return EngineLoop.Touches[index]; }
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static int touchCount { get { return 0; } }
+		public static Touch[] touches { get { return new Touch[0]; } }
+		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException(nameof(index)); }
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static float GetAxis(string axisName) { return 0; }
 		public static Vector3 acceleration { get { return Vector3.zero; } }
