@@ -221,9 +221,9 @@ public class ActivityManger
 			goods.Num = count;
 			return new List<object> { goods, goods.Icon, count, goods.PZ, 1 };
 		}
-		if (JalralinLocalConfig.Shared().GetLocalItem("potion", id.ToString()) != null)
+		MagicPotionParam potion = MagicPotionManger.getInstance().GetPotionParam(id);
+		if (potion != null)
 		{
-			MagicPotionParam potion = MagicPotionManger.getInstance().GetPotionParam(id);
 			return new List<object> { potion, potion.icon.ToString(), count, potion.quality, 1 };
 		}
 		if (JalralinLocalConfig.Shared().GetLocalItem("spar", id.ToString()) != null)
@@ -433,12 +433,8 @@ public class ActivityManger
 	#region 服务器请求
 	private static JsonData RewardData(TEResponse response)
 	{
-		object data;
-		if (response.responseData.TryGetValue((byte)TEPublicParamCode.ObjectData, out data) && data is string)
-		{
-			return JsonMapper.ToObject((string)data);
-		}
-		return new JsonData();
+		string data = response.ObjectData();
+		return data != null ? JsonMapper.ToObject(data) : new JsonData();
 	}
 
 	//购买VIP礼包, special为自选的特殊奖励"类型,ID"

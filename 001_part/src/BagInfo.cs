@@ -152,13 +152,6 @@ public class BagInfo
 		return _secretEquipList;
 	}
 
-	private static string ObjectData(TEResponse response)
-	{
-		object data;
-		response.responseData.TryGetValue((byte)TEPublicParamCode.ObjectData, out data);
-		return data as string;
-	}
-
 	//花费的呼噜币和魔晶
 	private static void PayCost(TEResponse response, string log)
 	{
@@ -186,7 +179,7 @@ public class BagInfo
 		{
 			if (response.responseCode == (int)ResponseCode.OK)
 			{
-				_secretEquipList = TEStaticDataManger.getInstance().splitByStr(ObjectData(response), ",");
+				_secretEquipList = TEStaticDataManger.getInstance().splitByStr(response.ObjectData(), ",");
 				PayCost(response, "神秘商店刷新");
 			}
 			else
@@ -215,7 +208,7 @@ public class BagInfo
 			{
 				_secretEquipList[index * 6 + 5] = "1";
 				PayCost(response, "黑店购买");
-				string items = ObjectData(response);
+				string items = response.ObjectData();
 				if (!string.IsNullOrEmpty(items))
 				{
 					List<GoodsInfo> list = getEquipObjectFromServerBuy(items);
@@ -257,7 +250,7 @@ public class BagInfo
 						}
 					}
 				}
-				string items = ObjectData(response);
+				string items = response.ObjectData();
 				List<GoodsInfo> list = string.IsNullOrEmpty(items) ? new List<GoodsInfo>() : getEquipObjectFromServerBuy(items);
 				newGoods = list.Count > 0 ? list[0] : null;
 			}

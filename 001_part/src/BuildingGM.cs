@@ -129,28 +129,8 @@ public class BuildingGM
 		return x >= 0 && y >= 0 && x < mapCol && y < mapRow;
 	}
 
-	public void freeTile(intVec2D topL, intVec2D size)
+	private void FillTiles(intVec2D topL, intVec2D size, byte state)
 	{
-		for (int x = topL.x; x < topL.x + size.x; x++)
-		{
-			for (int y = topL.y; y < topL.y + size.y; y++)
-			{
-				if (InMap(x, y))
-				{
-					aStarTilesState[x + y * mapCol] = 0;
-				}
-			}
-		}
-	}
-
-	//建筑model占用从topL起size大小的格子
-	public void setTileIsOwn(intVec2D topL, intVec2D size, intVec2D old, JalralinModel model)
-	{
-		if (old.x != -1 && old.y != -1)
-		{
-			freeTile(old, size);
-		}
-		byte state = (byte)(model != null && model.category.Equals("d") ? 3 : 1);
 		for (int x = topL.x; x < topL.x + size.x; x++)
 		{
 			for (int y = topL.y; y < topL.y + size.y; y++)
@@ -161,6 +141,21 @@ public class BuildingGM
 				}
 			}
 		}
+	}
+
+	public void freeTile(intVec2D topL, intVec2D size)
+	{
+		FillTiles(topL, size, 0);
+	}
+
+	//建筑model占用从topL起size大小的格子
+	public void setTileIsOwn(intVec2D topL, intVec2D size, intVec2D old, JalralinModel model)
+	{
+		if (old.x != -1 && old.y != -1)
+		{
+			freeTile(old, size);
+		}
+		FillTiles(topL, size, (byte)(model != null && model.category.Equals("d") ? 3 : 1));
 	}
 
 	private bool IsVacancy(int x, int y, int col, int row)
@@ -407,10 +402,10 @@ public class BuildingGM
 				return;
 			}
 			int fwb = 0, exp = 0;
-			object reward;
-			if (response.responseData.TryGetValue((byte)TEPublicParamCode.ObjectData, out reward))
+			string reward = response.ObjectData();
+			if (reward != null)
 			{
-				foreach (LitJson.JsonData item in LitJson.JsonMapper.ToObject((string)reward))
+				foreach (LitJson.JsonData item in LitJson.JsonMapper.ToObject(reward))
 				{
 					if ((int)item[0] == ActivityManger.ResFwb) fwb += (int)item[1];
 					if ((int)item[0] == ActivityManger.ResExp) exp += (int)item[1];

@@ -25,8 +25,8 @@ public class FPKStaticData
 		heroid = item.GetValue("heroid", 0);
 		pj = item.GetValue("pj", 0);
 		ballnumber = item.GetValue("ballnumber", 0);
-		attBufs = new List<string>(item.GetValue("attbuf", string.Empty).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
-		resourceBuffs = new List<string>(item.GetValue("resourcebuff", string.Empty).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+		attBufs = TEStaticDataManger.getInstance().splitByStr(item.GetValue("attbuf", string.Empty), ",");
+		resourceBuffs = TEStaticDataManger.getInstance().splitByStr(item.GetValue("resourcebuff", string.Empty), ",");
 		winRankReward = ParseReward(item.GetValue("winrank", string.Empty));
 		postReward = ParseReward(item.GetValue("postreward", string.Empty));
 		rankReward = ParseReward(item.GetValue("rankreward", string.Empty));
@@ -37,12 +37,7 @@ public class FPKStaticData
 		List<List<int>> result = new List<List<int>>();
 		foreach (string part in str.Split('|'))
 		{
-			List<int> goods = new List<int>();
-			foreach (string num in part.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
-			{
-				goods.Add(int.Parse(num));
-			}
-			result.Add(goods);
+			result.Add(GoodsInfo.ToIntList(part));
 		}
 		return result;
 	}

@@ -220,12 +220,8 @@ public class FightManger
 
 	private static JsonData ObjectData(TEResponse response)
 	{
-		object data;
-		if (response.responseData.TryGetValue((byte)TEPublicParamCode.ObjectData, out data) && data is string)
-		{
-			return JsonMapper.ToObject((string)data);
-		}
-		return null;
+		string data = response.ObjectData();
+		return data != null ? JsonMapper.ToObject(data) : null;
 	}
 
 	//进入关卡

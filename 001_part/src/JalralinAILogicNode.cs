@@ -153,7 +153,7 @@ public class JalralinAILogicNode
         hero.btNode.AIBackUpLinkPosBuffer();
         foreach (UnitPt u in indexOfMove)
         {
-            hero.SetUnitPos(u, false);
+            hero.SetUnitPos(u);
 
             int herO = 0;
             int value = this.HerosWeight(hero, out herO, true);
@@ -166,7 +166,7 @@ public class JalralinAILogicNode
                 pair.gropPower = pair.battlePower;
                 if (bestPair == null) { bestPair = pair; }
             }
-            hero.SetUnitPos(oldPos, false);
+            hero.SetUnitPos(oldPos);
             hero.btNode.GetBackCtrlBuffer();
         }
         if (bestPair.gropPower == pair.gropPower)
@@ -189,8 +189,8 @@ public class JalralinAILogicNode
 
             if (other == hero) { continue; }
             UnitPt otherPos = other.unitPos;
-            hero.SetUnitPos(otherPos, false);
-            other.SetUnitPos(oldpos, false);
+            hero.SetUnitPos(otherPos);
+            other.SetUnitPos(oldpos);
 
 
             PowerPair herorR = this.HeroPosPower(hero);
@@ -205,8 +205,8 @@ public class JalralinAILogicNode
                 power = otherR.gropPower;
                 bestCharacter = other;
             }
-            hero.SetUnitPos(oldpos, false);
-            other.SetUnitPos(otherPos, false);
+            hero.SetUnitPos(oldpos);
+            other.SetUnitPos(otherPos);
 
         }
         return bestCharacter;
@@ -231,14 +231,14 @@ public class JalralinAILogicNode
         foreach (JalralinBtLogicCharactor other in hero.btNode.magicTg)
         {
             UnitPt otherPos = other.unitPos;
-            other.SetUnitPosByMapIdx(mapIdx, false);
+            other.SetUnitPosByMapIdx(mapIdx);
             PowerPair otherR = this.HeroPosPower(hero);
             if (otherR.gropPower > power)
             {
                 power = otherR.gropPower;
                 bestCharacter = other;
             }
-            other.SetUnitPos(otherPos, false);
+            other.SetUnitPos(otherPos);
 
         }
         return bestCharacter;
@@ -275,7 +275,7 @@ public class JalralinAILogicNode
 
                 haveCount.Add(u);
                 hero.btNode.AIBackUpLinkPosBuffer();
-                hero.SetUnitPos(u, false);
+                hero.SetUnitPos(u);
 
                 int herO = 0;
                 int value = this.HerosWeight(hero, out herO, true);
@@ -324,7 +324,7 @@ public class JalralinAILogicNode
 
                     boldPoss.Add(pair);
                 }
-                hero.SetUnitPos(oldPos, false);
+                hero.SetUnitPos(oldPos);
                 hero.btNode.GetBackCtrlBuffer();
 
             }
@@ -494,7 +494,7 @@ public class JalralinAILogicNode
                     foreach (UnitPt d in indexOfMove)
                     {
                         zhero.btNode.AIBackUpLinkPosBuffer();//save the heroCentment status ;
-                        zhero.SetUnitPos(d, false);
+                        zhero.SetUnitPos(d);
 
 						int heroCenter = 0;
                         HerosWeight(zhero, out heroCenter, true);
@@ -502,7 +502,7 @@ public class JalralinAILogicNode
                         zhero.btNode.GetBackCtrlBuffer();
                     }
                     
-                    zhero.SetUnitPos(ow, false);
+                    zhero.SetUnitPos(ow);
                   
                     if (heroWaight > curMaxPower)
                     {
@@ -547,7 +547,7 @@ public class JalralinAILogicNode
             }
             bestC.btNode.AIBackUpLinkPosBuffer();
 
-            bestC.SetUnitPos(bestP.unitPos, false);//temp instate hero to his new position
+            bestC.SetUnitPos(bestP.unitPos);//temp instate hero to his new position
             allHeros.Remove(bestC);
             allGo.Add(bestC, bestP);
         }
@@ -555,7 +555,7 @@ public class JalralinAILogicNode
         //back to old position
         foreach (KeyValuePair<JalralinBtLogicCharactor, UnitPt> kv in backUpMats)
         {
-            kv.Key.SetUnitPos(kv.Value, false);
+            kv.Key.SetUnitPos(kv.Value);
             kv.Key.btNode.GetBackCtrlBuffer();
         }
 

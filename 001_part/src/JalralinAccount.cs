@@ -420,7 +420,7 @@ public class JalralinAccount
                 JalralinDirector.dirShared._teCounter.OnUse(log, 1);
                 JalralinDirector.dirShared._teCounter.CounterGetCoin(log, num);
                 DateTime tempTime = TEStaticDataManger.Time_UNIXSTAMP(TEServerTimer.Instance().Record);
-                TEPHPClient.getInstance().SendScribeFwbCostLogMsg(LoginUI.S_LoginGameInSDKUID, tempTime.ToString("yyyy-MM-dd HH:mm:ss"), JalralinAccount.Manager().UserID.ToString(), JalralinAccount.Manager().Level, num, log, ("server" + TEPhotonClient.getGameServerHost(0)), null);
+                TEPHPClient.getInstance().SendScribeFwbCostLogMsg(LoginUI.S_LoginGameInSDKUID, tempTime.ToString("yyyy-MM-dd HH:mm:ss"), JalralinAccount.Manager().UserID.ToString(), JalralinAccount.Manager().Level, num, log, ("server" + TEPhotonClient.getGameServerHost(0)));
                 break;
             case 1:
                 {

@@ -169,7 +169,7 @@ public class JalralinBtCharactor : JalralinBeHaviour {
     /// </summary>
     /// <param name="pos">格子坐标</param>
     /// <param name="synWorldTrans">是否同步世界坐标</param>
-    public void SetUnitPos(UnitPt pos, bool synWorldTrans)
+    public void SetUnitPos(UnitPt pos, bool synWorldTrans = false)
     {
         int idx = pos.y * naviUnit.mapnav.nodesXCount + pos.x;
         naviUnit.LinkTo(naviUnit.mapnav[idx]);
@@ -184,7 +184,7 @@ public class JalralinBtCharactor : JalralinBeHaviour {
     /// </summary>
     /// <param name="idx">地图索引</param>
     /// <param name="synWorldTrans">是否同步世界坐标</param>
-    public void SetUnitPosByMapIdx(int idx, bool synWorldTrans)
+    public void SetUnitPosByMapIdx(int idx, bool synWorldTrans = false)
     {
         naviUnit.LinkTo(naviUnit.mapnav[idx]);
         if (synWorldTrans)
@@ -377,8 +377,12 @@ public class JalralinBtCharactor : JalralinBeHaviour {
     public void GetDmRange()
     {
         tgRangs.Clear();
+        CollectDmRange(tgRangs);
+    }
 
-
+    //攻击范围内的格子加入into
+    public void CollectDmRange(List<JalralinTileNode> into)
+    {
         if (btNode.skP.tgPos != null)
         {
             if (btNode.skP.tgPos.Count == 1 && btNode.skP.tgPos[0].x == -999)
@@ -386,11 +390,11 @@ public class JalralinBtCharactor : JalralinBeHaviour {
 				int mapcount = naviUnit.mapnav.nodes.Length;
 				for (int i = 0; i < mapcount; i++) {
 					JalralinTileNode ztile = naviUnit.mapnav.nodes[i];
-					tgRangs.Add (ztile);
+					into.Add (ztile);
 				}
 
 				for (int i = 0; i < naviUnit._tileNodes.Count; i++) {
-					tgRangs.Remove (naviUnit._tileNodes [i]);
+					into.Remove (naviUnit._tileNodes [i]);
 				} 
 			} else {
 				for (int i = 0; i < btNode.skP.tgPos.Count; i++)
@@ -431,7 +435,7 @@ public class JalralinBtCharactor : JalralinBeHaviour {
 						continue;
 					} 
 					JalralinTileNode tn = naviUnit.mapnav.nodes [curr.x + curr.y * naviUnit.mapnav.nodesXCount];
-					tgRangs.Add (tn);
+					into.Add (tn);
 				}
 			}
        
@@ -1070,7 +1074,7 @@ public class JalralinBtCharactor : JalralinBeHaviour {
     /// <param name="type">那方面</param>
     /// <param name="audioIdx">某个音效的索引， -1为随机</param>
     /// <returns></returns>
-    public AudioClip GetAudioClipByTpe(tCharactorBattleSoundType type,int audioIdx)
+    public AudioClip GetAudioClipByTpe(tCharactorBattleSoundType type,int audioIdx = -1)
     {
         List<AudioClip> eflist = null;
         if (!charactorSounds.TryGetValue(type, out eflist) || eflist.Count == 0)

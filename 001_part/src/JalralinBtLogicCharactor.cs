@@ -898,15 +898,15 @@ public class JalralinBtLogicCharactor : JalralinBtCharactor
         }
         else if (key == tHeroAnimKey.kRoleSelect)
         {
-            TEMusicManger.PlaySoundEffect(GetAudioClipByTpe(tCharactorBattleSoundType.touch, -1), false);
+            TEMusicManger.PlaySoundEffect(GetAudioClipByTpe(tCharactorBattleSoundType.touch), false);
         }
         else if (key == tHeroAnimKey.kRoleAnimKeyMusicDie)
         {
-            TEMusicManger.PlaySoundEffect(GetAudioClipByTpe(tCharactorBattleSoundType.die, -1), false);
+            TEMusicManger.PlaySoundEffect(GetAudioClipByTpe(tCharactorBattleSoundType.die), false);
         }
         else if (key == tHeroAnimKey.kRoleAnimKeyMusicHit)
         {
-            TEMusicManger.PlaySoundEffect(GetAudioClipByTpe(tCharactorBattleSoundType.hit, -1), false);
+            TEMusicManger.PlaySoundEffect(GetAudioClipByTpe(tCharactorBattleSoundType.hit), false);
             if (beHitInfo.dmFlag == DmFlag.DmFlagNormal)
             {
                 TEMusicManger.PlaySoundEffect(beHitInfo.attacker.body.GetAudioClipByTpe(tCharactorBattleSoundType.dmhit, (int)(btNode.choseSkIdx - 1)), false);

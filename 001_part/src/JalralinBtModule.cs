@@ -88,7 +88,9 @@ public class JalralinBtModule : UnitBtRoot
 	{
 		dmList.Clear();
 		int side = skP._roleJob == (byte)JalralinBtCharactor.tRoleJob.kPower ? (body.CampSide + 1) % 2 : body.CampSide;
-		foreach (JalralinTileNode tile in RangeTiles(JalralinBattleCtrl.shared.mapCtrl))
+		List<JalralinTileNode> range = new List<JalralinTileNode>();
+		body.CollectDmRange(range);
+		foreach (JalralinTileNode tile in range)
 		{
 			foreach (NaviUnit u in tile.units)
 			{
@@ -100,56 +102,6 @@ public class JalralinBtModule : UnitBtRoot
 			}
 		}
 		return dmList;
-	}
-
-	//与JalralinBtCharactor.GetDmRange相同的范围规则
-	protected List<JalralinTileNode> RangeTiles(MapNav map)
-	{
-		List<JalralinTileNode> ret = new List<JalralinTileNode>();
-		if (skP.tgPos == null)
-		{
-			return ret;
-		}
-		if (skP.tgPos.Count == 1 && skP.tgPos[0].x == -999)
-		{
-			foreach (JalralinTileNode t in map.nodes)
-			{
-				if (!t.units.Contains(body.naviUnit))
-				{
-					ret.Add(t);
-				}
-			}
-			return ret;
-		}
-		foreach (UnitPt anchor in skP.tgPos)
-		{
-			UnitPt pt = body.unitPos;
-			if (anchor.x / 100 == 8)
-			{
-				if (anchor.x > 0)
-				{
-					pt.x = anchor.x - 800;
-					if (body.CampSide == 1)
-					{
-						pt.x = map.nodesXCount - pt.x - 1;
-					}
-				}
-				if (anchor.y > 0)
-				{
-					pt.y = anchor.y - 800;
-				}
-			}
-			else
-			{
-				pt.x += anchor.x * (body.CampSide == 1 ? -1 : 1);
-				pt.y += anchor.y;
-			}
-			if (map.isValidUnitPos(pt))
-			{
-				ret.Add(map[pt.x + pt.y * map.nodesXCount]);
-			}
-		}
-		return ret;
 	}
 
 	public bool CanAttack()

@@ -450,7 +450,7 @@ public class TEPHPClient : MonoBehaviour
     /// <summary>
     /// 付费道具消耗
     /// </summary>
-    public void SendScribeFwbCostLogMsg(string uid, string subTime,string playerID, int playerLV, int needFwb,string reason,string serverName, TEInstanceFunc.PublicRetDelegate del)
+    public void SendScribeFwbCostLogMsg(string uid, string subTime,string playerID, int playerLV, int needFwb,string reason,string serverName, TEInstanceFunc.PublicRetDelegate del = null)
     {
         if(TKConfigurationRoot.Shared._verZone!=GameVerZone.VerOn)return;
 

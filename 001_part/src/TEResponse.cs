@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TEProtocol;
 
 //the answer of the game server to one request
 public class TEResponse
@@ -18,5 +19,13 @@ public class TEResponse
 	public string getServerDebug()
 	{
 		return responseDebug;
+	}
+
+	//the JSON text the server sends as ObjectData, null when there is none
+	public string ObjectData()
+	{
+		object data;
+		responseData.TryGetValue((byte)TEPublicParamCode.ObjectData, out data);
+		return data as string;
 	}
 }

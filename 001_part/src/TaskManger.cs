@@ -96,10 +96,10 @@ public class TaskManger
 			{
 				taskList.Remove(int.Parse(id));
 			}
-			object rewards;
-			if (response.responseData.TryGetValue((byte)TEPublicParamCode.ObjectData, out rewards) && rewards is string)
+			string rewards = response.ObjectData();
+			if (rewards != null)
 			{
-				ActivityManger.Instance().GetRewardobjectFromServer(JsonMapper.ToObject((string)rewards), false, "任务奖励", true);
+				ActivityManger.Instance().GetRewardobjectFromServer(JsonMapper.ToObject(rewards), false, "任务奖励", true);
 			}
 			if (FinishUI.m_Instance != null)
 			{
