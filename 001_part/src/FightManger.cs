@@ -101,12 +101,7 @@ public class FightManger
 
 	private static List<string> Split(JsonData data, Enum code)
 	{
-		string str = (string)data[Key(code)];
-		if (string.IsNullOrEmpty(str))
-		{
-			return new List<string>();
-		}
-		return TEStaticDataManger.getInstance().splitByStr(str, "|");
+		return TEStaticDataManger.getInstance().splitByStr((string)data[Key(code)], "|");
 	}
 
 	//战斗数据记录

@@ -98,17 +98,24 @@ public class GoodsInfo
 		}
 	}
 
+	//"类型,数值"成对的列表中某项属性的合计
+	public static int SumEffect(List<int> pairs, EquipEffectType type)
+	{
+		int sum = 0;
+		for (int i = 0; i + 1 < pairs.Count; i += 2)
+		{
+			if (pairs[i] == (int)type)
+			{
+				sum += pairs[i + 1];
+			}
+		}
+		return sum;
+	}
+
 	//物品带来的某项属性
 	public float GetEquipDamage(EquipEffectType type)
 	{
-		int sum = 0;
-		for (int i = 0; i + 1 < DamageData.Count; i += 2)
-		{
-			if (DamageData[i] == (int)type)
-			{
-				sum += DamageData[i + 1];
-			}
-		}
+		int sum = SumEffect(DamageData, type);
 		return IsFloatDamageValue((int)type) ? sum * 0.0001f : sum;
 	}
 

@@ -14,11 +14,6 @@ public class JalralinCameraCtrl : JalralinBaseCamera
 		mCamera = GetComponent<Camera>();
 	}
 
-	public override void Start()
-	{
-		base.Start();
-	}
-
 	void OnEnable()
 	{
 		JalralinTouchDispatcher.dragStart.Insert(0, DragStart);

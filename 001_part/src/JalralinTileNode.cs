@@ -19,6 +19,12 @@ public class JalralinTileNode : MonoBehaviour
 		get { return new UnitPt(idx % mapnav.nodesXCount, idx / mapnav.nodesXCount); }
 	}
 
+	//unit可以走进: 没锁住, 也没有别的单位
+	public bool CanEnter(NaviUnit unit)
+	{
+		return !isLock && (units.Count == 0 || units.Contains(unit));
+	}
+
 	public bool IsShowMove
 	{
 		get { return _isShowMove; }

@@ -145,13 +145,18 @@ public class MagicPotionManger
 		return getPotionInfo((PotionUserType)param.useType, userID, (PotionType)param.type);
 	}
 
+	//武器、防具、饰品用的药剂
+	private static bool IsEquipUser(int userType)
+	{
+		return userType == (int)PotionUserType.Weapon || userType == (int)PotionUserType.Armor || userType == (int)PotionUserType.Acc;
+	}
+
 	private int SumEffect(int userID, PotionType type, bool isEquip)
 	{
 		int sum = 0;
 		foreach (MagicPotionInfo info in BeUsedList)
 		{
-			bool equipUser = info.userType == (int)PotionUserType.Weapon || info.userType == (int)PotionUserType.Armor || info.userType == (int)PotionUserType.Acc;
-			if (info.users == userID && equipUser == isEquip && (isEquip || info.userType == (int)PotionUserType.Hero) && GetPotionParam(info.ID).type == (int)type)
+			if (info.users == userID && IsEquipUser(info.userType) == isEquip && (isEquip || info.userType == (int)PotionUserType.Hero) && GetPotionParam(info.ID).type == (int)type)
 			{
 				sum += info.Effect;
 			}
@@ -294,7 +299,7 @@ public class MagicPotionManger
 	{
 		MagicPotionParam param = GetPotionParam(potion.ID);
 		PotionList.Remove(potion);
-		if (param.useType == (int)PotionUserType.Weapon || param.useType == (int)PotionUserType.Armor || param.useType == (int)PotionUserType.Acc)
+		if (IsEquipUser(param.useType))
 		{
 			BeUsedList.RemoveAll(p => p.users == userID && p.userType == param.useType);
 		}

@@ -85,7 +85,7 @@ public class MapNav : MonoBehaviour
 			for (int i = 0; i < dirX.Length; i++)
 			{
 				JalralinTileNode next = getTileNodeBy(p.x + dirX[i], p.y + dirY[i]);
-				if (next == null || prev.ContainsKey(next) || next.isLock || (next.units.Count > 0 && !next.units.Contains(unit)))
+				if (next == null || prev.ContainsKey(next) || !next.CanEnter(unit))
 				{
 					continue;
 				}

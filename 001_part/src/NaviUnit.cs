@@ -65,7 +65,7 @@ public class NaviUnit
 	/// </summary>
 	public bool MoveTo(JalralinTileNode target)
 	{
-		if (target == null || target.isLock || (target.units.Count > 0 && !target.units.Contains(this)))
+		if (target == null || !target.CanEnter(this))
 		{
 			return false;
 		}

@@ -115,15 +115,7 @@ public class RunePillarData
 		int sum = 0;
 		foreach (GoodsInfo info in RuneListOf(userID))
 		{
-			List<int> l = new List<int>(info.DamageData);
-			l.AddRange(info.RuneAppDamageData);
-			for (int i = 0; i + 1 < l.Count; i += 2)
-			{
-				if (l[i] == (int)type)
-				{
-					sum += l[i + 1];
-				}
-			}
+			sum += GoodsInfo.SumEffect(info.DamageData, type) + GoodsInfo.SumEffect(info.RuneAppDamageData, type);
 		}
 		return GoodsInfo.IsFloatDamageValue((int)type) ? sum * 0.0001f : sum;
 	}
