@@ -14,9 +14,4 @@ public class BuildDescUI : JalralinUICtrl
 		TEPublicFunc.FillLabel(root, "Name", data.Name, true);
 		TEPublicFunc.FillLabel(root, "Desc", data.Desc, true);
 	}
-
-	public Transform GuideTran(int id, int step)
-	{
-		return transform.Find("Camera/Guide" + id + "_" + step);
-	}
 }

@@ -11,9 +11,4 @@ public class DescUI : DescInfoUI
 			NewHelpGuide.Manager().OpenGuidUI(9, 5, gameObject);
 		}
 	}
-
-	public Transform GuideTran(int id, int step)
-	{
-		return transform.Find("Camera/Guide" + id + "_" + step);
-	}
 }

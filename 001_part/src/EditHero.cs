@@ -28,9 +28,4 @@ public class EditHero : JalralinUICtrl
 			back(enterFight);
 		}
 	}
-
-	public Transform GuideTran(int id, int step)
-	{
-		return transform.Find("Camera/Guide" + id + "_" + step);
-	}
 }

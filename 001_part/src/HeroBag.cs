@@ -26,9 +26,4 @@ public class HeroBag : JalralinUICtrl
 			page.gameObject.SetActive(page.name == _kind.ToString());
 		}
 	}
-
-	public Transform GuideTran(int id, int step)
-	{
-		return transform.Find("Camera/Guide" + id + "_" + step);
-	}
 }

@@ -271,6 +271,12 @@ public class JalralinUICtrl : TkBehaviour
 	{
 	}
 	
+	//新手引导指向的节点(Camera/Guide{id}_{step}); 有自己规则的界面另写GuideTran
+	public Transform GuideTran(int id, int step)
+	{
+		return transform.Find("Camera/Guide" + id + "_" + step);
+	}
+	
 	public virtual void UpdateAttribute()
 	{
 	

@@ -3,12 +3,6 @@ using UnityEngine;
 //秘文柱界面
 public class RunePillarUI : JalralinUICtrl
 {
-	//引导步骤指向的节点
-	public Transform GuideTran(int id, int step)
-	{
-		return transform.Find("Camera/Guide" + id + "_" + step);
-	}
-
 	//符文套装与属性说明
 	public void BtnRuneDesc()
 	{

@@ -20,12 +20,6 @@ public class UIHearBear : JalralinUICtrl
 		}
 	}
 
-	//新手引导指向的节点
-	public Transform GuideTran(int id, int step)
-	{
-		return this.transform.Find("Camera/Guide" + id + "_" + step);
-	}
-
 	//抽取灵魂返回：物品qh数量qhCount，或者得到新英雄
 	public void HeroHearExtralSoulBack(int qh, int qhCount, bool isNewHero)
 	{
