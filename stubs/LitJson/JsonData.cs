@@ -125,7 +125,6 @@ namespace LitJson
 		}
 
 		public string ToJson() { return JsonMapper.Write(this); }
-		public void ToJson(JsonWriter writer) { writer.WriteRaw(ToJson()); }
 		public override string ToString()
 		{
 			switch (type)

@@ -1,8 +1,6 @@
-// Stand-in for LitJson: JsonMapper and JsonWriter, handing parsing and writing on to System.Text.Json.
-using System;
+// Stand-in for LitJson: JsonMapper, parsing with System.Text.Json, and JsonWriter, writing JSON text (its strings escaped by System.Text.Json).
 using System.Globalization;
 using System.IO;
-using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 
@@ -10,7 +8,6 @@ namespace LitJson
 {
 	public static class JsonMapper
 	{
-		static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 		static readonly JsonDocumentOptions docOptions = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
 
 		public static JsonData ToObject(string json)
@@ -19,13 +16,6 @@ namespace LitJson
 			try { using (var doc = JsonDocument.Parse(json, docOptions)) return Read(doc.RootElement); }
 			catch (System.Text.Json.JsonException e) { throw new JsonException("Invalid JSON: " + e.Message, e); }
 		}
-		public static JsonData ToObject(TextReader reader) { return ToObject(reader.ReadToEnd()); }
-		public static T ToObject<T>(string json)
-		{
-			try { return JsonSerializer.Deserialize<T>(json, options); }
-			catch (System.Text.Json.JsonException e) { throw new JsonException("Invalid JSON: " + e.Message, e); }
-		}
-		public static string ToJson(object obj) { return obj is JsonData d ? d.ToJson() : JsonSerializer.Serialize(obj, options); }
 
 		static JsonData Read(JsonElement e)
 		{
@@ -45,12 +35,8 @@ namespace LitJson
 				case JsonValueKind.True: return new JsonData(true);
 				case JsonValueKind.False: return new JsonData(false);
 				case JsonValueKind.Number:
-					var raw = e.GetRawText();
-					if (raw.IndexOfAny(new[] { '.', 'e', 'E' }) < 0)
-					{
-						if (e.TryGetInt32(out var i)) return new JsonData(i);
-						if (e.TryGetInt64(out var l)) return new JsonData(l);
-					}
+					if (e.TryGetInt32(out var i)) return new JsonData(i);
+					if (e.TryGetInt64(out var l)) return new JsonData(l);
 					return new JsonData(e.GetDouble());
 				default: return null;
 			}
@@ -80,14 +66,8 @@ namespace LitJson
 
 	public class JsonWriter
 	{
-		readonly TextWriter writer;
+		readonly StringWriter writer = new StringWriter(CultureInfo.InvariantCulture);
 		bool needComma;
-		public JsonWriter() : this(new StringBuilder()) { }
-		public JsonWriter(StringBuilder sb) : this(new StringWriter(sb, CultureInfo.InvariantCulture)) { }
-		public JsonWriter(TextWriter writer) { this.writer = writer; }
-		public TextWriter TextWriter { get { return writer; } }
-		public bool PrettyPrint { get; set; }
-		public bool Validate { get; set; }
 
 		internal void WriteRaw(string json) { Value(); writer.Write(json); }
 		void Value() { if (needComma) writer.Write(','); needComma = true; }
@@ -100,14 +80,11 @@ namespace LitJson
 		public void Write(bool b) { WriteRaw(b ? "true" : "false"); }
 		public void Write(int i) { WriteRaw(i.ToString(CultureInfo.InvariantCulture)); }
 		public void Write(long l) { WriteRaw(l.ToString(CultureInfo.InvariantCulture)); }
-		public void Write(ulong l) { WriteRaw(l.ToString(CultureInfo.InvariantCulture)); }
-		public void Write(decimal d) { WriteRaw(d.ToString(CultureInfo.InvariantCulture)); }
 		public void Write(double d)
 		{
 			var s = d.ToString("R", CultureInfo.InvariantCulture);
 			WriteRaw(s.IndexOfAny(new[] { '.', 'E' }) < 0 ? s + ".0" : s);
 		}
-		public void Reset() { if (writer is StringWriter sw) sw.GetStringBuilder().Clear(); needComma = false; }
 		public override string ToString() { return writer.ToString(); }
 		static string Quote(string s) { return "\"" + JsonEncodedText.Encode(s, JavaScriptEncoder.UnsafeRelaxedJsonEscaping).ToString() + "\""; }
 	}

@@ -1,6 +1,7 @@
 // Stands in for Loom (Frankfort.Threading): work runs on its own thread; calls dispatched from there run in the frame
 // loop's Update (any thread but Loom's own counts as the main thread); as in Unity, a thread's exception is logged.
-// Loom is in the global namespace so that it is reached with and without "using Frankfort.Threading;".
+// Every caller starts its thread at once and none waits for a dispatched call, so autoStartThread and waitForExecution
+// are not read. Loom is in the global namespace so that it is reached with and without "using Frankfort.Threading;".
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -20,19 +21,15 @@ public static class Loom
 	public static Thread StartSingleThread(ThreadStart targetMethod, System.Threading.ThreadPriority priority = System.Threading.ThreadPriority.Normal, bool autoStartThread = true)
 	{
 		if (!isWorker && dispatcher == null) dispatcher = new GameObject("Loom").AddComponent<MainThreadDispatcher>();
-		bool counted = autoStartThread;
 		Thread thread = new Thread(() =>
 		{
 			isWorker = true;
 			try { targetMethod(); }
 			catch (Exception e) { Debug.LogException(e); }
-			finally { if (counted) Interlocked.Decrement(ref running); }
+			finally { Interlocked.Decrement(ref running); }
 		}) { Priority = priority, IsBackground = true };
-		if (autoStartThread)
-		{
-			Interlocked.Increment(ref running);
-			thread.Start();
-		}
+		Interlocked.Increment(ref running);
+		thread.Start();
 		return thread;
 	}
 
@@ -43,21 +40,8 @@ public static class Loom
 			try { dispatchCall(); }
 			catch (Exception e) when (safeMode) { Debug.LogException(e); }
 		};
-		if (CheckIfMainThread())
-		{
-			call();
-			return;
-		}
-		if (!waitForExecution)
-		{
-			queue.Enqueue(call);
-			return;
-		}
-		using (ManualResetEventSlim done = new ManualResetEventSlim())
-		{
-			queue.Enqueue(() => { try { call(); } finally { done.Set(); } });
-			done.Wait();
-		}
+		if (CheckIfMainThread()) call();
+		else queue.Enqueue(call);
 	}
 
 	public static bool CheckIfMainThread()

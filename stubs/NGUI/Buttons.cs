@@ -57,9 +57,7 @@ public class UIButton : UIWidgetContainer
 	{
 		if (current != null || !isEnabled) return;
 		if (TruesBtnSoundCalled != null) TruesBtnSoundCalled(1);
-		current = this;
-		try { EventDelegate.Execute(onClick); }
-		finally { current = null; }
+		EventDelegate.Execute(ref current, this, onClick);
 	}
 }
 
@@ -100,20 +98,12 @@ public class UIEventTrigger : MonoBehaviour
 	public List<EventDelegate> onRelease = new List<EventDelegate>();
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
-	protected void OnPress(bool pressed) { Run(pressed ? onPress : onRelease); }
+	protected void OnPress(bool pressed) { EventDelegate.Execute(ref current, this, pressed ? onPress : onRelease); }
 
 	protected void OnClick()
 	{
 		if (current == null && EventDelegate.IsValid(onClick) && TruesBtnSoundCalled != null) TruesBtnSoundCalled(1);
-		Run(onClick);
-	}
-
-	void Run(List<EventDelegate> list)
-	{
-		if (current != null) return;
-		current = this;
-		try { EventDelegate.Execute(list); }
-		finally { current = null; }
+		EventDelegate.Execute(ref current, this, onClick);
 	}
 }
 
@@ -122,7 +112,6 @@ public class UIInput : MonoBehaviour
 	public static UIInput current;
 
 	public UILabel label;
-	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	string mValue = "";
 
@@ -135,18 +124,8 @@ public class UIInput : MonoBehaviour
 			if (mValue == value) return;
 			mValue = value;
 			if (label != null) label.text = value;
-			Run(onChange);
+			EventDelegate.Execute(ref current, this, onChange);
 		}
-	}
-
-	public void Submit() { Run(onSubmit); }
-
-	void Run(List<EventDelegate> list)
-	{
-		if (current != null) return;
-		current = this;
-		try { EventDelegate.Execute(list); }
-		finally { current = null; }
 	}
 }
 
@@ -165,10 +144,7 @@ public class UIProgressBar : UIWidgetContainer
 			float v = Mathf.Clamp01(value);
 			if (mValue == v) return;
 			mValue = v;
-			if (current != null) return;
-			current = this;
-			try { EventDelegate.Execute(onChange); }
-			finally { current = null; }
+			EventDelegate.Execute(ref current, this, onChange);
 		}
 	}
 }

@@ -117,33 +117,18 @@ public class EventDelegate
 			if (list[i] != null) list[i].Execute();
 	}
 
+	// Runs the list with the caller's current set to owner, unless a run of the caller's is already going on.
+	internal static void Execute<T>(ref T current, T owner, List<EventDelegate> list) where T : class
+	{
+		if (current != null) return;
+		current = owner;
+		try { Execute(list); }
+		finally { current = null; }
+	}
+
 	public static bool IsValid(List<EventDelegate> list)
 	{
 		if (list != null) foreach (EventDelegate del in list) if (del != null && del.isValid) return true;
 		return false;
-	}
-
-	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-	{
-		list.Clear();
-		return Add(list, callback);
-	}
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-	{
-		foreach (EventDelegate del in list) if (del.mCallback == callback) return del;
-		EventDelegate ed = new EventDelegate(callback);
-		list.Add(ed);
-		return ed;
-	}
-
-	public static void Add(List<EventDelegate> list, EventDelegate ev)
-	{
-		if (!list.Contains(ev)) list.Add(ev);
-	}
-
-	public static bool Remove(List<EventDelegate> list, Callback callback)
-	{
-		return list.RemoveAll(del => del.mCallback == callback) > 0;
 	}
 }

@@ -6,10 +6,6 @@ public static class NGUITools
 	public static bool GetActive(Behaviour mb) { return mb != null && mb.enabled && mb.gameObject.activeInHierarchy; }
 	public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
 
-	public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
-
-	public static GameObject AddChild(GameObject parent) { return AddChild(parent, null); }
-
 	// A copy of the prefab (or a new object) under the parent, at its origin, on the parent's layer.
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{

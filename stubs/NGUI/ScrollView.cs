@@ -54,8 +54,7 @@ public class UIScrollView : MonoBehaviour
 	public void ResetPosition()
 	{
 		if (!NGUITools.GetActive(this)) return;
-		float px = (int)contentPivot % 3 * 0.5f, py = 1f - (int)contentPivot / 3 * 0.5f;
-		SetDragAmount(px, 1f - py, false);
+		SetDragAmount((int)contentPivot % 3 * 0.5f, (int)contentPivot / 3 * 0.5f, false);
 	}
 
 	// Scrolls so that the content shows at x, y (0..1) of the way through the part that overflows the clip region.
@@ -122,8 +121,6 @@ public class UICenterOnChild : MonoBehaviour
 
 	public OnCenterCallback onCenter;
 	GameObject mCenteredObject;
-
-	public GameObject centeredObject { get { return mCenteredObject; } }
 
 	protected void Start() { Recenter(); }
 

@@ -34,8 +34,6 @@ public abstract class UITweener : MonoBehaviour
 		}
 	}
 
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
-
 	protected virtual void Start() { Update(); }
 
 	protected void Update()
@@ -85,8 +83,6 @@ public abstract class UITweener : MonoBehaviour
 		else Sample(mFactor, false);
 	}
 
-	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
-
 	public void Sample(float factor, bool isFinished)
 	{
 		float val = Mathf.Clamp01(factor);
@@ -96,22 +92,12 @@ public abstract class UITweener : MonoBehaviour
 		OnUpdate(val, isFinished);
 	}
 
-	public void PlayForward() { Play(true); }
-	public void PlayReverse() { Play(false); }
-
 	public void Play(bool forward)
 	{
 		mAmountPerDelta = Mathf.Abs(amountPerDelta);
 		if (!forward) mAmountPerDelta = -mAmountPerDelta;
 		enabled = true;
 		Update();
-	}
-
-	public void ResetToBeginning()
-	{
-		mStarted = false;
-		mFactor = amountPerDelta < 0f ? 1f : 0f;
-		Sample(mFactor, false);
 	}
 
 	protected abstract void OnUpdate(float factor, bool isFinished);

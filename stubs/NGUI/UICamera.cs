@@ -2,8 +2,7 @@
 //   UICamera.Click(go)          "OnPress" true, "OnPress" false, then "OnClick" unless a handler set
 //                               currentTouch.clickNotification to None; each sent to go with Notify (SendMessage)
 //   UICamera.Drag(go, delta)    "OnPress" true, "OnDrag" delta, "OnPress" false, then "OnClick" as Click does
-//   UICamera.Press(go, pressed) "OnPress" with pressed alone
-// All set current (the UICamera above go) and currentTouch while the messages run, and return false, sending
+// Both set current (the UICamera above go) and currentTouch while the messages run, and return false, sending
 // nothing, when go is inactive, its collider is disabled, or that UICamera is disabled or masks go's layer out.
 using UnityEngine;
 
@@ -23,38 +22,21 @@ public class UICamera : MonoBehaviour
 	public static MouseOrTouch currentTouch;
 	static bool mNotifying;
 
-	public static bool Click(GameObject go)
-	{
-		if (!Begin(go)) return false;
-		try
-		{
-			Notify(go, "OnPress", true);
-			Notify(go, "OnPress", false);
-			if (currentTouch.clickNotification != ClickNotification.None) Notify(go, "OnClick", null);
-		}
-		finally { End(); }
-		return true;
-	}
+	public static bool Click(GameObject go) { return Touch(go, null); }
 
 	// A press, one drag of delta, the release, then "OnClick" unless a drag handler cancelled it.
-	public static bool Drag(GameObject go, Vector2 delta)
+	public static bool Drag(GameObject go, Vector2 delta) { return Touch(go, delta); }
+
+	static bool Touch(GameObject go, Vector2? drag)
 	{
 		if (!Begin(go)) return false;
 		try
 		{
 			Notify(go, "OnPress", true);
-			Notify(go, "OnDrag", delta);
+			if (drag.HasValue) Notify(go, "OnDrag", drag.Value);
 			Notify(go, "OnPress", false);
 			if (currentTouch.clickNotification != ClickNotification.None) Notify(go, "OnClick", null);
 		}
-		finally { End(); }
-		return true;
-	}
-
-	public static bool Press(GameObject go, bool pressed)
-	{
-		if (!Begin(go)) return false;
-		try { Notify(go, "OnPress", pressed); }
 		finally { End(); }
 		return true;
 	}

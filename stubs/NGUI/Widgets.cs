@@ -98,31 +98,11 @@ public class UIWidgetContainer : MonoBehaviour { }
 [RequireComponent(typeof(UISprite))]
 public class UISpriteAnimation : MonoBehaviour { }
 
-// Floating texts over a unit: keeps each text added until it would have faded out.
+// Floating texts over a unit; nothing is drawn, so a text added goes nowhere.
 public class HUDText : MonoBehaviour
 {
-	const float FadeTime = 3f;
-
-	public class Entry
-	{
-		public string text;
-		public Color color;
-		public float time, stay;
-	}
-
 	public int fontSize = 20;
 	public AnimationCurve scaleCurve;
-	public readonly System.Collections.Generic.List<Entry> list = new System.Collections.Generic.List<Entry>();
 
-	public void Add(object obj, Color c, float stayDuration)
-	{
-		if (!enabled || obj == null) return;
-		list.Add(new Entry { text = obj.ToString(), color = c, time = RealTime.time, stay = stayDuration });
-	}
-
-	protected void Update()
-	{
-		float now = RealTime.time;
-		list.RemoveAll(e => now > e.time + e.stay + FadeTime);
-	}
+	public void Add(object obj, Color c, float stayDuration) { }
 }
