@@ -234,6 +234,8 @@ public class ArenaTests
 		Fixture.Click("Arena_UISettlement/Camera/Root/BtnClose");
 		Fixture.RunUntil(() => TEWindowManager.isOpen(WindowModel.Loding_UI) == null);
 		Assert.Equal(TESceneMagBase.SceneState.MyCity, TESceneMagBase.GetManager().state);
+		Assert.True(TESceneMagBase.GetManager().FindUI("Main_UI").gameObject.activeSelf);
+		Assert.True(TESceneMagBase.GetManager().GetScene().gameObject.activeSelf);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

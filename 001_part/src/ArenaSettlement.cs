@@ -22,8 +22,7 @@ public class ArenaSettlement : JalralinUICtrl
 	public static void BackToCity(GameObject window)
 	{
 		TEPublicFunc.CloseWindow(window, true);
-		TEWindowManager.CloseGroupWindws("Fight");
-		TESceneMagBase.GetManager().LoadSceneByState(TESceneMagBase.SceneState.MyCity);
+		TESceneMagBase.GetManager().BackToCityFromFight();
 	}
 
 	public override void UpdateSelf()

@@ -172,6 +172,17 @@ public class TESceneMagBase : MonoBehaviour
 		}
 	}
 
+	//战斗结束回到主城: 关掉战斗的界面, 重新显示战斗时藏起的主城、主界面和主城摄像机
+	public void BackToCityFromFight()
+	{
+		TEWindowManager.CloseGroupWindws("Fight");
+		LoadSceneByState(SceneState.MyCity);
+		ShowCity(true);
+		ShowMainUI(true);
+		ShowScene(true);
+		HideListener(true);
+	}
+
 	public void ShowMainUI(bool isShow)
 	{
 		Transform ui = FindUI("Main_UI");

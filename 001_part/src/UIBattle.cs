@@ -185,12 +185,7 @@ public class UIBattle : JalralinUICtrl
 
 	void ShowCity()
 	{
-		TEWindowManager.CloseGroupWindws("Fight");
-		TESceneMagBase.GetManager().LoadSceneByState(TESceneMagBase.SceneState.MyCity);
-		TESceneMagBase.GetManager().ShowCity(true);
-		TESceneMagBase.GetManager().ShowMainUI(true);
-		TESceneMagBase.GetManager().ShowScene(true);
-		TESceneMagBase.GetManager().HideListener(true);
+		TESceneMagBase.GetManager().BackToCityFromFight();
 	}
 	#endregion
 
