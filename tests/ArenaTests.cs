@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using EldaTix;
 using ExitGames.Client.Photon;
@@ -18,11 +17,6 @@ public class ArenaTests
 		Fixture.LoginWith(l => { l["13"][4] = star; l["13"][5] = honour; l["13"][8] = 1735747200; l["13"][9] = todayWins; }, before);
 	}
 
-	static string Sprite(string path)
-	{
-		return Program.Find(path).GetComponent<UISprite>().spriteName;
-	}
-
 	[Fact]
 	public void ArenaShowsHonourRankTopListAndMedalAndClaimsTheWinReward()
 	{
@@ -32,11 +26,11 @@ public class ArenaTests
 		Assert.Single(Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_RankList));
 		Assert.Equal("100", Fixture.Label(Arena + "PanelBottom/BtmRight/LabelHonor"));
 		Assert.Equal("3", Fixture.Label(Arena + "PanelBottom/BtmLeift/LabelRank"));
-		Assert.Equal(("Carl", "钻石 4星", "Arena_sprite_1"), (Fixture.Label(Rank + "0/LabelName"), Fixture.Label(Rank + "0/LabelGrade"), Sprite(Rank + "0/SpriteCrown")));
+		Assert.Equal(("Carl", "钻石 4星", "Arena_sprite_1"), (Fixture.Label(Rank + "0/LabelName"), Fixture.Label(Rank + "0/LabelGrade"), Fixture.Sprite(Rank + "0/SpriteCrown")));
 		Assert.Equal(("Alice", "白银V"), (Fixture.Label(Rank + "1/LabelName"), Fixture.Label(Rank + "1/LabelGrade")));
 		Assert.True(Fixture.Shown(Rank + "2/SpriteSel"));
 		Assert.False(Fixture.Shown(Rank + "1/SpriteSel"));
-		Assert.Equal(("Arena_sprite_qt_s", "Arena_sprite_n4", "2"), (Sprite(Arena + "PanelFront/SpriteMedal"), Sprite(Arena + "PanelFront/SpriteNum"), Fixture.Label(Arena + "PanelFront/LabelStar")));
+		Assert.Equal(("Arena_sprite_qt_s", "Arena_sprite_n4", "2"), (Fixture.Sprite(Arena + "PanelFront/SpriteMedal"), Fixture.Sprite(Arena + "PanelFront/SpriteNum"), Fixture.Label(Arena + "PanelFront/LabelStar")));
 		ArenaGradeData silver = BattleMateManger.getInstance().RankRewardList[1];
 		Assert.Equal(("白银V", 50), (silver.Name, silver.Credits));
 		Assert.True(Fixture.Shown(Arena + "PanelBack0/Bottom/SpriteFirst"));
@@ -134,18 +128,13 @@ public class ArenaTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
-	static void Push(int command, int sendID)
-	{
-		Assert.True(GameServerStandIn.Push((byte)TEEventCode.MateBattleAction, new Dictionary<byte, object> { { 12, command }, { 14, sendID } }));
-	}
-
 	//matching, then the server's match found: the room is joined and the arena fight starts
 	static void MatchAndFight()
 	{
 		Fixture.OpenFromHub("Arena/ui");
 		Fixture.Click(Arena + "BtnMatch");
 		Fixture.Wait(0.5f);
-		Push((int)TEOperationCode.BattleMateSystemNotification, 10002);
+		Fixture.PushAction(TEEventCode.MateBattleAction, (int)TEOperationCode.BattleMateSystemNotification, (14, 10002));
 		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -170,7 +159,7 @@ public class ArenaTests
 		Fixture.OpenFromHub("Arena/ui");
 		Fixture.Click(Arena + "BtnMatch");
 		Fixture.Wait(0.5f);
-		Push((int)TEOperationCode.BattleMateSystemNotification, -1);
+		Fixture.PushAction(TEEventCode.MateBattleAction, (int)TEOperationCode.BattleMateSystemNotification, (14, -1));
 		Fixture.Wait(0.5f);
 		Assert.True(Fixture.Shown(Arena + "BtnMatch"));
 		Assert.False(Fixture.Shown(Arena + "PanelBack0/BtnCancel"));
@@ -242,10 +231,7 @@ public class ArenaTests
 	{
 		Fixture.StartAndLogin(() => Fixture.Reply(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightEnd, 1,
 			(0, "-1"), (15, 1), (16, 1), (17, 0), (18, 0)));
-		Fixture.Push(TEEventCode.MateBattleAction, new Dictionary<byte, object>
-		{
-			{ 12, (int)TEOperationCode.BattleMateNotification }, { 14, 10002 }, { 0, "[\"Alice\",17,2]" }
-		});
+		Fixture.PushAction(TEEventCode.MateBattleAction, (int)TEOperationCode.BattleMateNotification, (14, 10002), (0, "[\"Alice\",17,2]"));
 		Assert.Equal(("Alice", "17"), (Fixture.Label("Main_UI/MainUI/BattleMate/View/Name"), Fixture.Label("Main_UI/MainUI/BattleMate/View/Star")));
 		Assert.Contains("收到切磋邀请", Fixture.FlyTexts());
 

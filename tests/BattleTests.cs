@@ -14,12 +14,8 @@ public class BattleTests
 	//the first stage from the stage map, as the player starts it, until the first turn is up
 	static void StartStageFight()
 	{
-		const string stage = "CheckpointUI_CheckpointUI/3dCamera/parent/SecondLayer/";
-		Fixture.OpenFromHub("CheckpointUI/CheckpointUI");
-		Fixture.Click("CheckpointUI_CheckpointUI/Camera/PanelScrollView/Items/0");
-		Fixture.Click(stage + "left_content/Move/Normal/NormalView/Items/0");
-		Fixture.Wait(1.5f);
-		Fixture.Click(stage + "right_content/dot/frame/BtnGo");
+		Fixture.OpenStage(0);
+		Fixture.Click("CheckpointUI_CheckpointUI/3dCamera/parent/SecondLayer/right_content/dot/frame/BtnGo");
 		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == "1/30");
 	}
 
@@ -102,21 +98,16 @@ public class BattleTests
 
 		Fixture.Command("hold Fight/Left/h2 1");
 		Assert.Equal("弓手", Fixture.Label(Hud + "Panel/HeroInfo/Name"));
-		JalralinBtLogicCharactor archer = Unit("Fight/Left/h2");
+		JalralinBtLogicCharactor archer = Fixture.Unit("Fight/Left/h2");
 		Assert.Equal(archer.life + "/" + archer.btNode.maxLife, Fixture.Label(Hud + "Panel/HeroInfo/Life"));
 
 		Fixture.Click(Hud + "Panel/BtnNextTurn");
 		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/OpState") == "敌方回合");
 		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/OpState") == "我方回合");
-		JalralinBtLogicCharactor enemy = Unit("Fight/Right/m32");
+		JalralinBtLogicCharactor enemy = Fixture.Unit("Fight/Right/m32");
 		EndTurnsUntil(() => enemy.life < enemy.btNode.maxLife);
 		Assert.Equal(enemy.life * 1f / enemy.btNode.maxLife, enemy.uiItem.sprite.fillAmount, 3);
 		Assert.Empty(EngineLoop.Exceptions);
-	}
-
-	static JalralinBtLogicCharactor Unit(string path)
-	{
-		return Program.Find(path).GetComponent<JalralinBtLogicCharactor>();
 	}
 
 	[Fact]
@@ -124,7 +115,7 @@ public class BattleTests
 	{
 		Fixture.StartAndLogin();
 		StartStageFight();
-		string knight = Hud + "Panel/Skills/" + Unit("Fight/Left/h1").GetInstanceID();
+		string knight = Hud + "Panel/Skills/" + Fixture.Unit("Fight/Left/h1").GetInstanceID();
 		Assert.Equal(0.3f, Fill(knight + "/Energy"), 3);
 		EndTurnsUntil(() => Fill(knight + "/Energy") == 1);
 		Fixture.Click(knight);
@@ -133,7 +124,7 @@ public class BattleTests
 
 		var enemies = JalralinBattleCtrl.shared.units[1];
 		int life = enemies.Sum(u => u.life);
-		Fixture.Click(Hud + "Panel/Skills/" + Unit("Fight/Left/h2").GetInstanceID());
+		Fixture.Click(Hud + "Panel/Skills/" + Fixture.Unit("Fight/Left/h2").GetInstanceID());
 		Assert.Equal(enemies.Count, Program.Find("Fight").transform.Cast<Transform>().Count(t => t.name == "pb-tgMagic" && t.gameObject.activeSelf));
 		Fixture.Click("Fight/pb-tgMagic");
 		Fixture.RunUntil(() => enemies.Sum(u => u.life) < life);
@@ -149,12 +140,6 @@ public class BattleTests
 		return new JsonObject { ["2"] = player, ["4"] = login["4"].DeepClone(), ["15"] = new JsonArray() }.ToJsonString();
 	}
 
-	static void PushMate(TEOperationCode command, Dictionary<byte, object> data)
-	{
-		data[(byte)TEPublicParamCode.Action] = (int)command;
-		Assert.True(GameServerStandIn.Push((byte)TEEventCode.MateBattleAction, data));
-	}
-
 	static string[] Rounds()
 	{
 		return Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_FightRound).Select(r => (string)r.Parameters[(byte)TEMateBattleParamCode.BattleMessage]).ToArray();
@@ -165,12 +150,12 @@ public class BattleTests
 	{
 		Fixture.StartAndLogin(() => Fixture.Reply(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_JoinRoom, 1,
 			((byte)TEMateBattleParamCode.BattleFriendID, 20002), ((byte)TEPublicParamCode.ObjectData, RivalData())));
-		PushMate(TEOperationCode.BattleMateAgreeNotification, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 20002 } });
+		Fixture.PushAction(TEEventCode.MateBattleAction, (int)TEOperationCode.BattleMateAgreeNotification, ((byte)TEPublicParamCode.UserID, 20002));
 	}
 
 	static void PushRivalRound(string message)
 	{
-		PushMate(TEOperationCode.BattleMateStateUpdate, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 20002 }, { 0, message } });
+		Fixture.PushAction(TEEventCode.MateBattleAction, (int)TEOperationCode.BattleMateStateUpdate, ((byte)TEPublicParamCode.UserID, 20002), (0, message));
 	}
 
 	[Fact]
@@ -182,10 +167,10 @@ public class BattleTests
 		Fixture.Wait(3);
 		Assert.Null(Fixture.Label(Hud + "Panel/Turn"));
 
-		PushMate(TEOperationCode.BattleFightReady, new Dictionary<byte, object> { { 0, "" }, { 15, 1234 }, { 16, 1 } });
+		Fixture.PushAction(TEEventCode.MateBattleAction, (int)TEOperationCode.BattleFightReady, (0, ""), (15, 1234), (16, 1));
 		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == "1/30");
 		Assert.Equal("我方回合", Fixture.Label(Hud + "Panel/OpState"));
-		int knight = Unit("Fight/Left/h1")._gmId;
+		int knight = Fixture.Unit("Fight/Left/h1")._gmId;
 		Fixture.Click("Fight/Left/h1");
 		Fixture.Click("Fight/Map/20");
 		Fixture.Wait(2);
@@ -194,7 +179,7 @@ public class BattleTests
 		Assert.Equal(new[] { "2_1_" + knight + "_1_2_2_2", "1_1" }, Rounds());
 		Assert.Equal("敌方回合", Fixture.Label(Hud + "Panel/OpState"));
 
-		JalralinBtLogicCharactor rival = Unit("Fight/Right/h1");
+		JalralinBtLogicCharactor rival = Fixture.Unit("Fight/Right/h1");
 		Assert.Same(Program.Find("Fight/Map/25").GetComponent<JalralinTileNode>(), rival.naviUnit.node);
 		PushRivalRound("2_2_" + rival._gmId + "_1_2_2_2");
 		PushRivalRound("1_2");
@@ -224,7 +209,7 @@ public class BattleTests
 		Fixture.Wait(0.6f);
 		Fixture.Click("Boss_ui/Camera/Root/Attack/Btn");
 		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == "1/30");
-		JalralinBtLogicCharactor boss = Unit("Fight/Right/m39");
+		JalralinBtLogicCharactor boss = Fixture.Unit("Fight/Right/m39");
 		Assert.Equal(10000, boss.life);
 
 		Fixture.Click(Hud + "Panel/BtnNextTurn");
@@ -278,20 +263,10 @@ public class BattleTests
 	[Fact]
 	public void ATaskRewardIntoAFullBagIsRefusedWithATip()
 	{
-		Fixture.LoginWith(login =>
-		{
-			JsonArray goods = new JsonArray();
-			for (int i = 1; i <= JalralinConfig.shared.MaxBagCount; i++)
-			{
-				JsonNode item = login["1"][0].DeepClone();
-				item[0] = i;
-				goods.Add(item);
-			}
-			login["1"] = goods;
-		});
+		Fixture.LoginWith(Fixture.FillBag);
 		PushFinishedTask();
 		Fixture.Click(TaskWin + "BtnSure");
-		Assert.Contains("FlyWord: " + TELocalization.Localize("UIPublic", "92"), Fixture.Show());
+		Fixture.AssertFly("UIPublic", "92");
 		Assert.Empty(Fixture.Sent(TEOperationCode.TaskAction, (int)TETaskParamCode.Task_FinishMutilTask));
 		Fixture.Wait(0.5f);
 		Assert.True(FinishUI.m_Instance == null);
@@ -303,10 +278,7 @@ public class BattleTests
 	{
 		const string skill = "Faction_FChatRoom/Camera/Skill/";
 		Fixture.LoginWith(login => login["2"][15] = 120);
-		Fixture.Click("n3");
-		Fixture.Wait(1);
-		Fixture.Click("Main_UI/BuildOp/BtnEnter");
-		Fixture.RunUntil(() => Fixture.Label("Faction_FChatRoom/Camera/Members/Grid/0/Name") != null);
+		Fixture.EnterGuildHall();
 		Fixture.Click("Faction_FChatRoom/Camera/Tabs/BtnSkill");
 		Assert.Equal(new[] { "生命修炼", "防御修炼" }, new[] { Fixture.Label(skill + "Wrap/0/Name"), Fixture.Label(skill + "Wrap/1/Name") });
 		Assert.Equal(("修炼等级: 0/10", "0/30", "生命加成", "20"), (Fixture.Label(skill + "Cur/Lv"), Fixture.Label(skill + "Cur/ProgressText"), Fixture.Label(skill + "Cur/ParamOne/Info"), Fixture.Label(skill + "Cur/ParamOne/Next")));
@@ -335,7 +307,7 @@ public class BattleTests
 		Assert.Null(TEWindowManager.isOpen(WindowModel.FightVS));
 		int wl = new HeroPm(JalralinConfig.shared.GetHeroInfoWithGMID(101)).wl;
 		Assert.False(FightManger.getInstance().getIsCostFwbRevenge);
-		Assert.Equal((int)(wl * 1.02f), Unit("Fight/Left/h1").btNode.BaseP.wl);
+		Assert.Equal((int)(wl * 1.02f), Fixture.Unit("Fight/Left/h1").btNode.BaseP.wl);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -345,7 +317,7 @@ public class BattleTests
 		StartDuel();
 		Fixture.RunUntil(() => JalralinBtNetCtrl.shared != null);
 		Fixture.Wait(1);
-		PushMate(TEOperationCode.BattleFightReady, new Dictionary<byte, object> { { 0, "" }, { 15, 1234 }, { 16, 1 } });
+		Fixture.PushAction(TEEventCode.MateBattleAction, (int)TEOperationCode.BattleFightReady, (0, ""), (15, 1234), (16, 1));
 		for (int turn = 1; turn < BattleConfig.maxTurnNum; turn += 2)
 		{
 			Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == turn + "/30");

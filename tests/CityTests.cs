@@ -268,18 +268,11 @@ public class CityTests
 		return hour >= 6 && hour < 17 ? "bt" : hour >= 17 && hour < 19 ? "hh" : "hy";
 	}
 
-	static void EnterDrumStage()
-	{
-		Select("n2");
-		Fixture.Click(Ring + "BtnEnter");
-		Fixture.Wait(1);
-	}
-
 	[Fact]
 	public void SoundSettingsChangeTheMusicAndABackgroundTapSavesThem()
 	{
 		Fixture.StartAndLogin();
-		EnterDrumStage();
+		Fixture.Enter("n2");
 		const string Win = "SoundControl_SoundControlUI/Camera/control/";
 		Fixture.Click(Win + "Music/Volume/Plus");
 		Fixture.Click(Win + "Effect/Volume/Minus");
@@ -305,7 +298,7 @@ public class CityTests
 		AudioSource city = TEMusicManger.Instance().GetAudioSourceBySubName("BGMusic");
 		Assert.Equal("BGMusic_Normal_" + PartOfDay(), city.clip.name);
 		Assert.True(city.isPlaying && city.loop);
-		EnterDrumStage();
+		Fixture.Enter("n2");
 		Assert.Contains(TEMusicManger.Instance().GetComponents<AudioSource>(), s => s.clip.name == "base_btn" && s.isPlaying);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
@@ -339,7 +332,8 @@ public class CityTests
 	public void AWindowOverTheCityShowsItBlurredAndHidesItsCameras()
 	{
 		Fixture.StartAndLogin();
-		EnterDrumStage();
+		Fixture.Enter("n2");
+		Fixture.Wait(0.5f);
 		TkUICamera camera = TEWindowManager.isOpen(WindowModel.SoundControl).GetComponentInChildren<TkUICamera>();
 		Assert.Equal("blur", camera._blurBkTex.mainTexture.name);
 		Assert.Same(TESceneMagBase.GetManager().CityTexture, camera._blurBkTex.mainTexture);
@@ -434,10 +428,7 @@ public class CityTests
 	public void AStageFightPlaysTheFightMusic()
 	{
 		Fixture.StartAndLogin();
-		Fixture.Click("Main_UI/MainUI/Down/DownLeft/root/btnPve");
-		Fixture.Click("FightEnter_ui/Camera/Wins/CheckpointUI/CheckpointUI");
-		Fixture.Click("CheckpointUI_CheckpointUI/Camera/PanelScrollView/Items/0");
-		Fixture.Wait(1.5f);
+		Fixture.OpenStage(0);
 		Fixture.Click("CheckpointUI_CheckpointUI/3dCamera/parent/SecondLayer/right_content/dot/frame/BtnGo");
 		TEMusicManger music = TEMusicManger.Instance();
 		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight && music.GetAudioSourceBySubName("FightMusic") != null);

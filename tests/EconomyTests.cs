@@ -180,21 +180,13 @@ public class EconomyTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
-	//taps the city's building and enters it through the ring
-	static void EnterBuilding(string building)
-	{
-		Fixture.Click(building);
-		Fixture.Click("Main_UI/BuildOp/BtnEnter");
-		Fixture.Wait(0.5f);
-	}
-
 	const string Forge = "Smithy_Forge/Camera/";
 
 	[Fact]
 	public void SmithyForgesAnOwnedBlueprintFromItsMaterials()
 	{
 		Fixture.LoginWith(login => login["1"] = JsonNode.Parse("[[1,10001,-1,1,3101,\"\",\"\",\"\"],[2,10001,-1,4,5001,\"\",\"\",\"\"]]"));
-		EnterBuilding("f6");
+		Fixture.Enter("f6");
 		Assert.Equal("[3ce63c]铁剑图纸", Fixture.Label(Forge + "Left/Scroll View/UIGrid/0/Label"));
 		Fixture.Click(Forge + "Left/Scroll View/UIGrid/0");
 		Assert.Equal("[85F20E]4/3", Fixture.Label(Forge + "ForgeGoods/0/Num"));
@@ -219,7 +211,7 @@ public class EconomyTests
 	public void TheSmithLeadsToTheMerchantWhoseGoodsComeOnTheClockAndSell()
 	{
 		Fixture.StartAndLogin();
-		EnterBuilding("f6");
+		Fixture.Enter("f6");
 		Fixture.Click("Smithy_Forge/Scene/scene/laotou");
 		Fixture.Wait(0.1f);
 		Assert.Null(TESceneMagBase.GetManager().FindUI("Smithy_Forge"));
@@ -227,7 +219,7 @@ public class EconomyTests
 		Fixture.Wait(1.5f);
 		Assert.Equal(false, Fixture.Sent(TEOperationCode.EquipAction, (int)TEEquipParamCode.Equip_Secret).Single().Parameters[0]);
 		Assert.Equal(("[ffffff]铁矿石", "X3", "500", "Sprite_MJS"), (Fixture.Label(Secret + "EquipList/UIGrid/1/Name"), Fixture.Label(Secret + "EquipList/UIGrid/1/Num"),
-			Fixture.Label(Secret + "EquipList/UIGrid/1/Buy/Need"), Program.Find(Secret + "EquipList/UIGrid/1/Buy/Sprite").GetComponent<UISprite>().spriteName));
+			Fixture.Label(Secret + "EquipList/UIGrid/1/Buy/Need"), Fixture.Sprite(Secret + "EquipList/UIGrid/1/Buy/Sprite")));
 		Fixture.Wait(1);
 		Assert.EndsWith("后免费刷新", Fixture.Label(Secret + "Attention/LastTime"));
 		Assert.Single(Fixture.Sent(TEOperationCode.EquipAction, (int)TEEquipParamCode.Equip_Secret));
@@ -249,7 +241,7 @@ public class EconomyTests
 	public void AuctionHouseSellsTakesDownAndRelistsEquipment()
 	{
 		Fixture.StartAndLogin();
-		EnterBuilding("f7");
+		Fixture.Enter("f7");
 		Assert.Single(Fixture.Sent(TEOperationCode.AuctionsAction, (int)TEAuctionsParamCode.Auctions_UserSells));
 		Assert.Null(Fixture.Label(Auctions + "Sells/Items/0/Time"));
 		Assert.Equal("[ffffff]铁盔 Lv.1", Fixture.Label(Auctions + "Bag/Items/0/Name"));
@@ -279,7 +271,7 @@ public class EconomyTests
 	public void AuctionHousePaysOutASaleAndHearsOfTheNextOne()
 	{
 		Fixture.StartAndLogin();
-		EnterBuilding("f7");
+		Fixture.Enter("f7");
 		Assert.Equal(("Alice", "120"), (Fixture.Label(Auctions + "Reports/Items/0/Buyer"), Fixture.Label(Auctions + "Reports/Items/0/Price")));
 		Fixture.Click(Auctions + "Reports/Items/0/BtnGet");
 		Fixture.Wait(0.5f);
@@ -333,7 +325,7 @@ public class EconomyTests
 	public void GuildHallShopTabExchangesFlags()
 	{
 		Fixture.StartAndLogin();
-		EnterBuilding("n3");
+		Fixture.Enter("n3");
 		Fixture.Click("Faction_FChatRoom/Camera/Tabs/BtnShop");
 		Fixture.Wait(0.1f);
 		const string item = "Faction_FChatRoom/Camera/Shop/Wrap/0/";

@@ -24,13 +24,13 @@ public class FactionPKTests
 	//the server's word on the matching; a found opponent comes with his data (as the arena's room reply brings it)
 	static void Push(TEUnionBattleParamCode command)
 	{
-		var values = new Dictionary<byte, object> { { 12, (int)command }, { 14, 10002 } };
+		var values = new List<(byte, object)> { (14, 10002) };
 		if (command == TEUnionBattleParamCode.UnionBattle_ToMate)
 		{
 			JsonArray replies = JsonNode.Parse(File.ReadAllText(Fixture.HostReplies))["replies"].AsArray();
-			values[0] = (string)replies.First(r => (int)r["op"] == 18 && (int?)r["when"]?["12"] == 28)["params"]["0"];
+			values.Add((0, (string)replies.First(r => (int)r["op"] == 18 && (int?)r["when"]?["12"] == 28)["params"]["0"]));
 		}
-		Assert.True(GameServerStandIn.Push((byte)TEEventCode.UnionBattleAction, values));
+		Fixture.PushAction(TEEventCode.UnionBattleAction, (int)command, values.ToArray());
 	}
 
 	[Fact]
@@ -100,7 +100,7 @@ public class FactionPKTests
 		Fixture.Click(Root + "BtnPK");
 		Fixture.Wait(1);
 		Push(TEUnionBattleParamCode.UnionBattle_FailEnded);
-		Fixture.Wait(0.3f);
+		Fixture.Wait(0.1f);
 		Assert.Contains("没有匹配到对手，联盟能量+1", Fixture.FlyTexts());
 		Assert.Equal("1/100", Fixture.Label(Root + "Energy"));
 		Assert.Equal("开始挑战", Fixture.Label(Root + "BtnPK/Label"));
@@ -121,7 +121,7 @@ public class FactionPKTests
 		Fixture.RunUntil(() => Fixture.Label(Hud + "Turn") == "1/30");
 		Assert.Equal("0", Fixture.Sent(TEOperationCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_InWait).Single().Parameters[(byte)TEUnionBattleParamCode.Param1]);
 		//the altar fight's HUD opens with the fight (as a PvE fight's); the ready event then starts the first side's turn
-		Assert.True(GameServerStandIn.Push((byte)TEEventCode.UnionBattleAction, new Dictionary<byte, object> { { 12, (int)TEUnionBattleParamCode.UnionBattle_Fight }, { 14, 10002 }, { 0, "" }, { 15, 1234 }, { 16, 1 } }));
+		Fixture.PushAction(TEEventCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_Fight, (14, 10002), (0, ""), (15, 1234), (16, 1));
 		Fixture.RunUntil(() => Fixture.Label(Hud + "Turn") == "2/30");
 		Assert.Equal("我方回合", Fixture.Label(Hud + "OpState"));
 	}
@@ -133,7 +133,7 @@ public class FactionPKTests
 
 	static void PushRound(string message)
 	{
-		Assert.True(GameServerStandIn.Push((byte)TEEventCode.UnionBattleAction, new Dictionary<byte, object> { { 12, (int)TEUnionBattleParamCode.UnionBattle_FightRound }, { 14, 10002 }, { 0, message } }));
+		Fixture.PushAction(TEEventCode.UnionBattleAction, (int)TEUnionBattleParamCode.UnionBattle_FightRound, (14, 10002), (0, message));
 	}
 
 	[Fact]
@@ -144,7 +144,7 @@ public class FactionPKTests
 		Assert.True(FactionPKService.GetManager().roomInfo.InRoom);
 		Assert.Null(TESceneMagBase.GetManager().FindUI("FactionPK_ui"));
 		Assert.Contains("Alice", TESceneMagBase.GetManager().GetRecordVisitData());
-		int knight = Program.Find("Fight/Left/h1").GetComponent<JalralinBtLogicCharactor>()._gmId;
+		int knight = Fixture.Unit("Fight/Left/h1")._gmId;
 		Fixture.Click("Fight/Left/h1");
 		Fixture.Click("Fight/Map/20");
 		Fixture.Wait(2);
@@ -153,7 +153,7 @@ public class FactionPKTests
 		Assert.Equal(new[] { "orderDamage", "2_2_" + knight + "_1_2_2_2", "1_2", "orderDamage" }, Rounds());
 		Assert.Equal("敌方回合", Fixture.Label(Hud + "OpState"));
 
-		JalralinBtLogicCharactor rival = Program.Find("Fight/Right/h2").GetComponent<JalralinBtLogicCharactor>();
+		JalralinBtLogicCharactor rival = Fixture.Unit("Fight/Right/h2");
 		Assert.Same(Program.Find("Fight/Map/25").GetComponent<JalralinTileNode>(), rival.naviUnit.node);
 		PushRound("2_3_" + rival._gmId + "_1_2_2_2");
 		PushRound("1_3");

@@ -155,6 +155,18 @@ public static class Fixture
 		return Program.Label(path);
 	}
 
+	//the sprite's name of the object at path
+	public static string Sprite(string path)
+	{
+		return Program.Find(path).GetComponent<UISprite>().spriteName;
+	}
+
+	//the fight's unit at path
+	public static JalralinBtLogicCharactor Unit(string path)
+	{
+		return Program.Find(path).GetComponent<JalralinBtLogicCharactor>();
+	}
+
 	public static bool Shown(string path)
 	{
 		return Program.Find(path) != null;
@@ -201,6 +213,25 @@ public static class Fixture
 		Wait(0.2f);
 	}
 
+	//an event of the game server with the sub-action and its values (the sender as (14, id)), then a few frames
+	public static void PushAction(TEEventCode code, int action, params (byte key, object value)[] values)
+	{
+		Dictionary<byte, object> data = new Dictionary<byte, object> { { (byte)TEPublicParamCode.Action, action } };
+		foreach (var (key, value) in values) data[key] = value;
+		Push(code, data);
+	}
+
+	//frames until done, giving the PHP stand-in's thread time to answer
+	public static void UntilPhpAnswers(Func<bool> done)
+	{
+		for (int i = 0; i < 500 && !done(); i++)
+		{
+			Wait(EngineLoop.FrameTime);
+			System.Threading.Thread.Sleep(10);
+		}
+		Assert.True(done(), PhpServerStandIn.Error);
+	}
+
 	//the fight hub of the main window, then one of its buttons
 	public static void OpenFromHub(string view)
 	{
@@ -216,6 +247,36 @@ public static class Fixture
 		Wait(1);
 		Click("Main_UI/BuildOp/BtnEnter");
 		Wait(0.5f);
+	}
+
+	//the guild hall entered, until its members are listed
+	public static void EnterGuildHall()
+	{
+		Enter("n3");
+		RunUntil(() => Label("Faction_FChatRoom/Camera/Members/Grid/0/Name") != null);
+	}
+
+	//the first island's stage list from the fight hub, the stage at index picked
+	public static void OpenStage(int index)
+	{
+		const string stage = "CheckpointUI_CheckpointUI/3dCamera/parent/SecondLayer/";
+		OpenFromHub("CheckpointUI/CheckpointUI");
+		Click("CheckpointUI_CheckpointUI/Camera/PanelScrollView/Items/0");
+		Click(stage + "left_content/Move/Normal/NormalView/Items/" + index);
+		Wait(1.5f);
+	}
+
+	//the login's bag filled to its limit with copies of its first item (their GMIDs from 1)
+	public static void FillBag(JsonNode login)
+	{
+		JsonArray goods = new JsonArray();
+		for (int i = 1; i <= JalralinConfig.shared.MaxBagCount; i++)
+		{
+			JsonNode item = login["1"][0].DeepClone();
+			item[0] = i;
+			goods.Add(item);
+		}
+		login["1"] = goods;
 	}
 
 	//the texts flying on the screen now

@@ -1,8 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using EldaTix;
 using ExitGames.Client.Photon;
 using PhpServer;
@@ -120,7 +118,7 @@ public class HelpTests
 			classes.Add(q.Class);
 			string option = Quiz + (q.type == 1 ? "HasPic/" : "OnlyText/") + q.ans;
 			Fixture.Click(option);
-			Assert.Equal("MainUI (21)", Program.Find(option + "/Result").GetComponent<UISprite>().spriteName);
+			Assert.Equal("MainUI (21)", Fixture.Sprite(option + "/Result"));
 			Fixture.Wait(3.2f);
 		}
 		Assert.Equal(10, classes.Count);
@@ -240,11 +238,7 @@ public class HelpTests
 	[Fact]
 	public void SpinWithAFullBagShowsWhichBagAndSendsNothing()
 	{
-		Fixture.LoginWith(d =>
-		{
-			JsonArray goods = d["1"].AsArray();
-			for (int i = 2; i <= 30; i++) goods.Add(new JsonArray(i, 10001, 0, 1, 2001, "", "", ""));
-		});
+		Fixture.LoginWith(Fixture.FillBag);
 		Open("BtnRotary");
 		Fixture.Click(Wheel + "Func/BtnGO/Coin");
 		Assert.Contains("FlyWord: 背包已满，请先整理", Fixture.Show());
@@ -259,18 +253,7 @@ public class HelpTests
 		Fixture.Type(Admin + "Login/UserName", "gm");
 		Fixture.Type(Admin + "Login/Password", "secret");
 		Fixture.Click(Admin + "Login/BtnLogin");
-		UntilPhpAnswers(() => !Fixture.Shown(Admin + "Login"));
-	}
-
-	//frames until done, giving the PHP stand-in's thread time to answer
-	static void UntilPhpAnswers(Func<bool> done)
-	{
-		for (int i = 0; i < 500 && !done(); i++)
-		{
-			Fixture.Wait(EngineLoop.FrameTime);
-			System.Threading.Thread.Sleep(10);
-		}
-		Assert.True(done(), PhpServerStandIn.Error);
+		Fixture.UntilPhpAnswers(() => !Fixture.Shown(Admin + "Login"));
 	}
 
 	[Fact]
@@ -300,7 +283,7 @@ public class HelpTests
 		Fixture.Type(Admin + "Func/0/Start", "20130702");
 		Fixture.Type(Admin + "Func/0/End", "20130710");
 		Fixture.Click(Admin + "Func/0/BtnSend");
-		UntilPhpAnswers(() => Fixture.Sent(TEOperationCode.GMAction, 21).Length > 0);
+		Fixture.UntilPhpAnswers(() => Fixture.Sent(TEOperationCode.GMAction, 21).Length > 0);
 
 		var send = PhpServerStandIn.Requests.Last().Fields;
 		Assert.Equal(("[40001_1_40001_1_40001_1_40001_1_40001_1]", "2013-7-2", "2013-7-10", "0", "1"),

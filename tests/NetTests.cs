@@ -146,11 +146,7 @@ public class NetTests
 		for (int i = 0; i < 300 && PhpServerStandIn.Requests.Count == 0; i++) Thread.Sleep(10);
 		Thread.Sleep(100);
 		Assert.Single(PhpServerStandIn.Requests);
-		for (int i = 0; i < 500 && answer == null; i++)
-		{
-			Fixture.Wait(EngineLoop.FrameTime);
-			Thread.Sleep(10);
-		}
+		Fixture.UntilPhpAnswers(() => answer != null);
 		var requests = PhpServerStandIn.Requests;
 		Assert.Equal(new[] { "gameErrorCollect.php", "game_FeedBack_Collect.php" }, requests.Select(r => r.Script));
 		Assert.Equal(("NullReferenceException", "1.0"), (requests[0].Fields["ErrorString"], requests[0].Fields["ErrorVension"]));

@@ -11,15 +11,6 @@ public class PveTests
 	const string Stage = Map + "3dCamera/parent/SecondLayer/";
 	const string Frame = Stage + "right_content/dot/frame/";
 
-	//the first island's stage list, the stage at index picked
-	static void OpenStage(int index)
-	{
-		Fixture.OpenFromHub("CheckpointUI/CheckpointUI");
-		Fixture.Click(Map + "Camera/PanelScrollView/Items/0");
-		Fixture.Click(Stage + "left_content/Move/Normal/NormalView/Items/" + index);
-		Fixture.Wait(1.5f);
-	}
-
 	[Fact]
 	public void StageMapShowsIslandsStarsAndAStagesCostRewardsAndPower()
 	{
@@ -48,7 +39,7 @@ public class PveTests
 	public void FightOnAStageAsksTheServerAndLoadsTheFightScene()
 	{
 		Fixture.StartAndLogin();
-		OpenStage(0);
+		Fixture.OpenStage(0);
 		Fixture.Click(Frame + "BtnGo");
 		var enter = Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_EnterBattle).Single();
 		Assert.Equal(1, enter.Parameters[(byte)TEVisitParamCode.visitID]);
@@ -64,7 +55,7 @@ public class PveTests
 	public void AnEmptyAttackTeamIsConfirmedInTheTeamWindowAndTheStageFoughtByTheDefenceTeam()
 	{
 		Fixture.LoginWith(login => { login["4"][0][10] = "0_7"; login["4"][1][10] = "0_11"; });
-		OpenStage(0);
+		Fixture.OpenStage(0);
 		Fixture.Click(Frame + "BtnGo");
 		Assert.Equal("出战阵容", Fixture.Label("EditUI_EditHero/Camera/Title"));
 		Assert.False(Fixture.Shown(Map + "Camera"));
@@ -85,7 +76,7 @@ public class PveTests
 	public void SweepRunsTheChosenCountEveryFewSecondsAndListsEachResult()
 	{
 		Fixture.StartAndLogin();
-		OpenStage(0);
+		Fixture.OpenStage(0);
 		Fixture.Click(Frame + "BtnRaids");
 		Assert.Equal("扫荡", Fixture.Label(Raids + "LabelTitle"));
 		Assert.Equal("2", Fixture.Label(Raids + "Before/Input/Label"));
@@ -119,13 +110,13 @@ public class PveTests
 	public void SweepOfATwoStarStageNeedsVipThreeFromTheLogin()
 	{
 		Fixture.StartAndLogin();
-		OpenStage(1);
+		Fixture.OpenStage(1);
 		Fixture.Click(Frame + "BtnRaids");
 		Assert.Contains("三星通关或VIP3以上才能扫荡", Fixture.FlyTexts());
 		Assert.DoesNotContain("PanelRaids", Fixture.Show(Map + "3dCamera/parent"));
 
 		Fixture.LoginWith(login => login["2"][22] = 3);
-		OpenStage(1);
+		Fixture.OpenStage(1);
 		Fixture.Click(Frame + "BtnRaids");
 		Assert.Equal("扫荡", Fixture.Label(Raids + "LabelTitle"));
 		Assert.Empty(EngineLoop.Exceptions);
@@ -172,7 +163,7 @@ public class PveTests
 	public void StageMonstersAreShownOneByOne()
 	{
 		Fixture.StartAndLogin();
-		OpenStage(0);
+		Fixture.OpenStage(0);
 		Fixture.Click(Frame + "BtnSM");
 		Assert.Equal("水晶岛", Fixture.Label(Monsters + "LabelTitle"));
 		Assert.Equal("史莱姆", Fixture.Label(Monsters + "Move/Items/0/LabelName"));
@@ -192,7 +183,7 @@ public class PveTests
 	public void StageRewardItemOpensItsDetails()
 	{
 		Fixture.StartAndLogin();
-		OpenStage(2);
+		Fixture.OpenStage(2);
 		Fixture.Click(Stage + "right_content/dot/Scroll/UIGrid/2");
 		Fixture.Wait(0.3f);
 		Assert.Equal("[ffffff]铁盔", Fixture.Label("DescInfo_DescInfoUI/Camera/Info/Name"));

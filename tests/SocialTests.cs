@@ -31,20 +31,12 @@ public class SocialTests
 
 	static void PushUnion(TEUnionParamCode action, params (TEUnionParamCode key, object value)[] data)
 	{
-		Dictionary<byte, object> p = new Dictionary<byte, object> { { (byte)TEPublicParamCode.Action, (int)action } };
-		foreach (var (key, value) in data) p.Add((byte)key, value);
-		Fixture.Push(TEEventCode.union_Action, p);
+		Fixture.PushAction(TEEventCode.union_Action, (int)action, data.Select(d => ((byte)d.key, d.value)).ToArray());
 	}
 
 	static void EnterMailbox()
 	{
 		Fixture.Enter("n1");
-	}
-
-	static void EnterGuildHall()
-	{
-		Fixture.Enter("n3");
-		Fixture.RunUntil(() => Fixture.Label(Hall + "Members/Grid/0/Name") != null);
 	}
 
 	static string[] Rows(string grid, string label, int count)
@@ -60,11 +52,7 @@ public class SocialTests
 		Fixture.Login();
 		int index = 0;
 		//the logs go over real HTTP: frames run while real time passes
-		for (int i = 0; i < 100 && PhpServerStandIn.Requests.Count(r => r.Script == "game_scribe_log.php") < 2; i++)
-		{
-			System.Threading.Thread.Sleep(50);
-			Fixture.Wait(0.1f);
-		}
+		Fixture.UntilPhpAnswers(() => PhpServerStandIn.Requests.Count(r => r.Script == "game_scribe_log.php") >= 2);
 
 		Assert.Single(Fixture.Sent(TEOperationCode.FriendAction, (int)TESocialParamCode.Social_FriendList));
 		Assert.Equal(-1, Fixture.Sent(TEOperationCode.FriendChatAction, (int)TESocialChatParamCode.Social_Mail_GoodsList).Single().Parameters[(byte)TESocialChatParamCode.FriendID]);
@@ -180,7 +168,7 @@ public class SocialTests
 		Assert.Equal(("Alice", "周末一起打联盟战", 3), (guild.BossName, guild.FactionNotice, guild.MemberNum));
 		Assert.Equal(2, JalralinAccount.Manager().MyInfo.FactionPost);
 
-		EnterGuildHall();
+		Fixture.EnterGuildHall();
 		Assert.Equal(("晨星", "Lv.2", "800/1000", "周末一起打联盟战"), (Fixture.Label(Hall + "Info/Name"), Fixture.Label(Hall + "Info/Level"), Fixture.Label(Hall + "Info/Res"), Fixture.Label(Hall + "Info/Notice")));
 		Assert.Equal(new[] { "Alice", "Tester", "Carl" }, Rows(Hall + "Members/Grid/", "Name", 3));
 		Assert.Equal(new[] { "盟主", "队长", "成员" }, Rows(Hall + "Members/Grid/", "Post", 3));
@@ -199,7 +187,7 @@ public class SocialTests
 	public void GuildPushesChangeTheMembersShownInTheHall()
 	{
 		Fixture.StartAndLogin();
-		EnterGuildHall();
+		Fixture.EnterGuildHall();
 		GameServerStandIn.Clear();
 		GuildReply(4, "[10001,1,5,2,\"Tester\",120,1],[10002,3,6,1,\"Alice\",300,1],[10003,2,30,10,\"Carl\",40,1735600000],[10008,1,7,10,\"Hana\",0,1]");
 		PushUnion(TEUnionParamCode.union_accept, (TEUnionParamCode.TEUnionParamCode_ChatChannel, "[10008,1,7,10,\"Hana\",0,1,501,10]"));
@@ -228,7 +216,7 @@ public class SocialTests
 	public void GuildPushesForTheWholeGuild()
 	{
 		Fixture.StartAndLogin();
-		EnterGuildHall();
+		Fixture.EnterGuildHall();
 		List<EventId> events = new List<EventId>();
 		foreach (EventId e in new[] { EventId.FactionUp, EventId.FactionResChange, EventId.FactionMemberContChange })
 		{
@@ -262,7 +250,7 @@ public class SocialTests
 	public void KickedOutOfTheGuildTheHallClosesWithADialogAndTheGuildIsCleared()
 	{
 		Fixture.StartAndLogin();
-		EnterGuildHall();
+		Fixture.EnterGuildHall();
 		PushUnion(TEUnionParamCode.union_kick, (TEUnionParamCode.memberID, 10001));
 		Assert.Null(TEWindowManager.isOpen(WindowModel.Faction_Room));
 		Assert.Equal(string.Format(TELocalization.Localize("UIFaction", "62"), "晨星"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
@@ -281,7 +269,7 @@ public class SocialTests
 	public void DissolvedGuildClosesTheHallWithADialogAndIsCleared()
 	{
 		Fixture.StartAndLogin();
-		EnterGuildHall();
+		Fixture.EnterGuildHall();
 		PushUnion(TEUnionParamCode.union_disMiss);
 		Assert.Null(TEWindowManager.isOpen(WindowModel.Faction_Room));
 		Assert.Equal(TELocalization.Localize("UIFaction", "65"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
