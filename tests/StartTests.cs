@@ -108,7 +108,7 @@ public class StartTests
 			Code = 1,
 			Params = { { (byte)TEPublicParamCode.ObjectData, "{\"FriendList\":[],\"GiftList\":[]}" } }
 		}));
-		Assert.False(Fixture.Show("Main_UI").Contains("Noti"));
+		Assert.DoesNotContain("Noti", Fixture.Show("Main_UI"));
 		GameServerStandIn.Push((byte)TEEventCode.FriendAsk, new Dictionary<byte, object>
 		{
 			{ (byte)TEPublicParamCode.ObjectData, "[1,20002,20002,1,0,0,\"hi\",0,0,0,0,1,1,8,\"Alice\"]" }

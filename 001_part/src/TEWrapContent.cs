@@ -123,12 +123,7 @@ public class TEWrapContent : MonoBehaviour
 		{
 			return;
 		}
-		Transform item = transform.Find(name);
-		_select.SetActive(item != null);
-		if (item != null)
-		{
-			_select.transform.position = item.position;
-		}
+		MoveSelect(transform.Find(name));
 	}
 
 	public void ListChangeSelectAction(int index)
@@ -138,10 +133,15 @@ public class TEWrapContent : MonoBehaviour
 			return;
 		}
 		GameObject item = GetItemsByIndex(index);
+		MoveSelect(item != null ? item.transform : null);
+	}
+
+	private void MoveSelect(Transform item)
+	{
 		_select.SetActive(item != null);
 		if (item != null)
 		{
-			_select.transform.position = item.transform.position;
+			_select.transform.position = item.position;
 		}
 	}
 

@@ -170,23 +170,23 @@ public class UIMain : JalralinUICtrl
 	//每日答题, 幸运轮盘, GM工具
 	public void BtnQandA()
 	{
-		EldaTix.TEWindowManager.OpenWindow(null, "QandA/ui", TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
+		OpenWindow("QandA/ui");
 	}
 
 	public void BtnRotary()
 	{
-		EldaTix.TEWindowManager.OpenWindow(null, "Rotary/ui", TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
+		OpenWindow("Rotary/ui");
 	}
 
 	public void BtnAdmin()
 	{
-		EldaTix.TEWindowManager.OpenWindow(null, "Admin/ui", TEWindow.WindowLayer.Window, null, EldaTix.WindowModel.None);
+		OpenWindow("Admin/ui");
 	}
 
 	//收起更多菜单, 不影响下方菜单
 	public void ChangeOtherMenuNotDwon(bool show)
 	{
-		SetActive(_otherMenu, show);
+		SetOtherMenu(show);
 	}
 
 	public void SetDown(bool show)
