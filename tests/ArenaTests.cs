@@ -148,6 +148,8 @@ public class ArenaTests
 		Assert.Equal(-5, TESceneMagBase.GetManager().GetFubenID());
 		Assert.Equal((int)RACE_MATE_TYPE.BOTH, BattleMateManger.getInstance().roomInfo.IsRaceType);
 		Assert.Contains("Alice", TESceneMagBase.GetManager().GetRecordVisitData());
+		Fixture.RunUntil(() => Fixture.Shown("FightVS_ui"));
+		Assert.Equal(("Alice", "Lv6"), (Fixture.Label("FightVS_ui/Camera/Root/Right/Name"), Fixture.Label("FightVS_ui/Camera/Root/Right/Level")));
 		Assert.Null(TESceneMagBase.GetManager().FindUI("Arena_ui"));
 		Assert.Null(TESceneMagBase.GetManager().FindUI("FightEnter_ui"));
 	}

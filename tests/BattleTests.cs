@@ -26,8 +26,10 @@ public class BattleTests
 		StartStageFight();
 		Assert.Equal("我方回合", Fixture.Label(Hud + "Panel/OpState"));
 		Assert.Contains("m31", Fixture.Show("Fight/Right"));
+		Assert.False(Fixture.Shown(Hud + "Panel/TopRight/btnAuto/Sprite"));
 
 		Fixture.Click(Hud + "Panel/TopRight/btnAuto");
+		Assert.True(Fixture.Shown(Hud + "Panel/TopRight/btnAuto/Sprite"));
 		Fixture.RunUntil(() => Fixture.Label(Hud + "Result/Title") != null, 300);
 		var finish = Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_FinishBattle).Single();
 		Assert.Equal(1001, finish.Parameters[(byte)TEVisitParamCode.visitID]);

@@ -420,6 +420,7 @@ public class CityTests
 		Fixture.Wait(1);
 		Assert.True((int)Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_FreeStrength).Single().Parameters[(byte)TEPublicParamCode.ClientTime] >= noon);
 		Assert.Equal(20, FightManger.getInstance().FightData.Strength);
+		Assert.Equal("20/50", Fixture.Label("CheckpointUI_CheckpointUI/Camera/TR/Strength/Num"));
 		Assert.Equal(500, JalralinAccount.Manager().fwb);
 		Assert.Empty(EngineLoop.Exceptions);
 	}

@@ -52,6 +52,18 @@ public class PveTests
 	}
 
 	[Fact]
+	public void AStageWithoutTheStrengthItCostsOpensTheStrengthPurchaseInstead()
+	{
+		Fixture.LoginWith(login => login["11"][9] = 0);
+		Fixture.OpenStage(0);
+		Fixture.Click(Frame + "BtnGo");
+		Assert.Empty(Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_EnterBattle));
+		Assert.Null(TEWindowManager.isOpen(WindowModel.Loding_UI));
+		Assert.Equal("花费50符文币购买10点体力", Fixture.Label("FreeStrength_ui/Camera/Buy/LabelBuy"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void AnEmptyAttackTeamIsConfirmedInTheTeamWindowAndTheStageFoughtByTheDefenceTeam()
 	{
 		Fixture.LoginWith(login => { login["4"][0][10] = "0_7"; login["4"][1][10] = "0_11"; });

@@ -429,6 +429,13 @@ public class BattleMateManger
             int friendID = (int)response.responseData[(byte)RECEIVE_KEY.BATTLE_OTHER_ID];
             string tempStr = (string)response.responseData[(byte)RECEIVE_KEY.BATTLE_ROOM_INFO];
             TESceneMagBase.GetManager().RecordVisitData(tempStr);
+            //记录对手, VS界面显示其名字和等级
+            JsonData rival = JsonMapper.ToObject(tempStr)["2"];
+            PlayerInfo player = new PlayerInfo();
+            player.UserID = friendID;
+            player.Name = (string)rival[JalralinConfig.TEServerKey(TEBasePParamCode.NameValue, TEPublicParamCode.List)];
+            player.Level = (int)rival[JalralinConfig.TEServerKey(TEBasePParamCode.LevelValue, TEPublicParamCode.List)];
+            TESceneMagBase.GetManager().RecordPlayer(player);
 
             if (ReturnArenaMateEndedDel == null)
                 BattleMate.m_Instance.enterBattleMateStart();

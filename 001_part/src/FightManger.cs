@@ -219,9 +219,13 @@ public class FightManger
 		return data != null ? JsonMapper.ToObject(data) : null;
 	}
 
-	//进入关卡
+	//进入关卡, 体力不足时不发送并返回 false
 	public bool sendVisitEnterBattleAction(int sequence, int isFuben, int difficulty, int param)
 	{
+		if (PveDataInfo.Instance().GetPveParam(sequence, difficulty).strength > FightData.Strength)
+		{
+			return false;
+		}
 		IsBattleServered = false;
 		return TEServerAPI.VisitEnterBattleAPI(JalralinAccount.Manager().UserID, sequence, isFuben, difficulty, param, EnterBattleCalled);
 	}
@@ -495,6 +499,9 @@ public class FightManger
 		return 0;
 	}
 
+	//体力窗口打开时交给它的刷新, 免费领取后调用
+	private TEInstanceFunc.PublicDelegate freeRefresh;
+
 	//领取免费体力, 不可领取时返回 false
 	public bool sendMessageForFreeStrength()
 	{
@@ -510,6 +517,10 @@ public class FightManger
 			{
 				FightData.Strength += num;
 				FightData.NextFreeStrength = time;
+				if (freeRefresh != null)
+				{
+					freeRefresh();
+				}
 			}
 			else
 			{
@@ -524,6 +535,7 @@ public class FightManger
 	{
 		int zone = (int)TKConfigurationRoot.Shared._verZone;
 		bool isBuy = !checkFree || getClientTimeFreeStrength(TEServerTimer.Instance().CurrentRecordLocal(), false) <= 0;
+		freeRefresh = refresh;
 		TEScene scene = TESceneMagBase.GetManager().GetCurrentScene();
 		TEWindowManager.OpenWindow(scene, "FreeStrength/ui", TEWindow.WindowLayer.Dialog, delegate(TEWindow win)
 		{

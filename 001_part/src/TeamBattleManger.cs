@@ -319,6 +319,13 @@ public class TeamBattleManger
         {
             TeamRoomInfo.ActorUsers = int.Parse((String)responseData[(byte)0]);
 
+            //刷新房间列表
+            Transform teamEditor = TESceneMagBase.GetManager().transform.Find("TESceneMain/TeamBattle_TeamEditorUI");
+            if (null != teamEditor && teamEditor.gameObject.activeSelf)
+            {
+                teamEditor.GetComponent<TeamEditorUI>().refreshTeamList();
+            }
+
             // 判断是否开启战斗计时
             teamBattleFightTimeFight();
 
