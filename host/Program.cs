@@ -22,6 +22,7 @@ public static class Program
 		{ "show", (arg, output) => Show(arg, output) },
 		{ "key", (arg, output) => Key(arg, output) },
 		{ "drag", (arg, output) => Drag(arg, output) },
+		{ "server", (arg, output) => Server(arg, output) },
 	};
 
 	//the PHP stand-in's answers (a path from the repository's root, as the replies file's)
@@ -147,6 +148,18 @@ public static class Program
 		EngineLoop.KeysDown.Add(key);
 		EngineLoop.KeysUp.Add(key);
 		Wait(EngineLoop.FrameTime);
+	}
+
+	//the game server's stand-in taken down (the connection dropped, connects fail) or up again
+	static void Server(string arg, TextWriter output)
+	{
+		if (arg != "down" && arg != "up")
+		{
+			output.WriteLine("server down|up, not: " + arg);
+			return;
+		}
+		GameServerStandIn.Reachable = arg == "up";
+		if (arg == "down") GameServerStandIn.Drop();
 	}
 
 	static void Show(string path, TextWriter output)

@@ -66,8 +66,7 @@ public class NetTests
 	public void LostConnectionIsRetriedThreeTimesThenTheOfflineDialogReconnects()
 	{
 		Fixture.StartAndLogin();
-		GameServerStandIn.Reachable = false;
-		GameServerStandIn.Drop();
+		Fixture.Command("server down");
 		Fixture.Wait(14);
 		Assert.Null(EldaTix.TEWindowManager.isOpen(EldaTix.WindowModel.DialogBox));
 		Fixture.Wait(2);
@@ -75,7 +74,7 @@ public class NetTests
 		Assert.Equal(TELocalization.Localize("PhotonTips", "2"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Assert.Equal(TELocalization.Localize("PhotonTips", "3"), Fixture.Label("DialogBox_ui/Camera/Root/BtnOK/Label"));
 
-		GameServerStandIn.Reachable = true;
+		Fixture.Command("server up");
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
 		Fixture.RunUntil(() => Logins().Count() == 2);
 		Assert.Equal((int)TELoginParamCode.OfflineConnectAction, Logins().Last().Parameters[(byte)TEPublicParamCode.Action]);
