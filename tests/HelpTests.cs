@@ -162,10 +162,10 @@ public class HelpTests
 	[Fact]
 	public void FreeSpinStopsOnTheWonItemAndShowsIt()
 	{
-		Fixture.LoginWith(d => d["14"][23] = "0,0,3,0,0", () => GameServerStandIn.AddReplies(
+		Fixture.LoginWith(d => { d["14"][23] = "0,0,3,0,0"; d["2"][8] = 10; }, () => GameServerStandIn.AddReplies(
 			"{\"replies\":[{\"op\":15,\"when\":{\"12\":54},\"code\":1,\"params\":{\"13\":2,\"36\":\"1,1,2,0,1\",\"0\":\"[[2001,1,77]]\"}}]}"));
 		Open("BtnRotary");
-		Assert.Equal(new[] { "x20", "x500", "x1", "x1000" }, Enumerable.Range(0, 4).Select(i => Fixture.Label(Wheel + "Func/Rotary/List/" + i + "/Num")));
+		Assert.Equal(new[] { "x60", "x1500", "x1", "x3000" }, Enumerable.Range(0, 4).Select(i => Fixture.Label(Wheel + "Func/Rotary/List/" + i + "/Num")));
 		Assert.Equal("x3", Fixture.Label(Wheel + "Func/Rotary/List/11/Num"));
 		Assert.Equal(("免费次数：3", false), (Fixture.Label(Wheel + "Func/LabelTimes"), Fixture.Shown(Wheel + "Func/BtnGO/Coin")));
 

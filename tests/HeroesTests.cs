@@ -135,6 +135,7 @@ public class HeroesTests
 		Fixture.Enter("f4");
 		UseBagPotion(1);
 		Assert.Equal("为[ffffff][铁盔][ffffff]附加攻击+5%", Fixture.Label(Lab + "ZLayer3/SecondRoot/Des"));
+		Assert.Equal("该装备尚未附加药剂", Fixture.Label(Lab + "ZLayer3/SecondRoot/haveDes"));
 		Fixture.Click(Lab + "ZLayer3/SecondRoot/BtnPreview");
 		Fixture.Wait(0.5f);
 		Assert.Equal("[ffffff]铁盔", Fixture.Label("DescInfo_DescInfoUI/Camera/Info/Name"));

@@ -36,18 +36,23 @@ public class PveTests
 	}
 
 	[Fact]
-	public void FightOnAStageAsksTheServerAndLoadsTheFightScene()
+	public void FightOnAStageOfTheSecondIslandAsksTheServerAndLoadsTheFightScene()
 	{
-		Fixture.StartAndLogin();
-		Fixture.OpenStage(0);
+		Fixture.LoginWith(login => login["10"][2] = string.Join("|", Enumerable.Repeat("3", 30)) + "|0");
+		Fixture.OpenFromHub("CheckpointUI/CheckpointUI");
+		Assert.Equal("0/90", Fixture.Label(Map + "Camera/PanelScrollView/Items/1/LabelGeneralStar"));
+		Fixture.Click(Map + "Camera/PanelScrollView/Items/1");
+		Fixture.Click(Stage + "left_content/Move/Normal/NormalView/Items/0");
+		Fixture.Wait(1.5f);
+		Assert.Equal("第31关", Fixture.Label(Frame + "level_name"));
 		Fixture.Click(Frame + "BtnGo");
 		var enter = Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_EnterBattle).Single();
-		Assert.Equal(1, enter.Parameters[(byte)TEVisitParamCode.visitID]);
+		Assert.Equal(31, enter.Parameters[(byte)TEVisitParamCode.visitID]);
 		Assert.Equal(0, enter.Parameters[(byte)TEVisitParamCode.Difficult]);
 		Assert.NotNull(TEWindowManager.isOpen(WindowModel.Loding_UI));
 		Assert.Empty(EngineLoop.Exceptions);
 		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
-		Assert.Equal(1001, TESceneMagBase.GetManager().GetFubenID());
+		Assert.Equal(1031, TESceneMagBase.GetManager().GetFubenID());
 		Assert.True(FightManger.getInstance().IsBattleServered);
 	}
 
@@ -145,13 +150,14 @@ public class PveTests
 	}
 
 	[Fact]
-	public void StarChestLackingStarsOnlySaysSo()
+	public void HardStarChestLackingStarsOnlySaysSo()
 	{
 		Fixture.StartAndLogin();
 		Fixture.OpenFromHub("CheckpointUI/CheckpointUI");
-		Fixture.Click(Map + "Camera/TR/IconN");
-		Assert.Equal("5/15", Fixture.Label(Chests + "0/Progress"));
-		Fixture.Click(Chests + "0/Btn");
+		Fixture.Click(Map + "Camera/TR/IconD");
+		Assert.Equal("0/45", Fixture.Label(Chests + "1/Progress"));
+		Assert.Equal("X75", Fixture.Label(Chests + "1/RewardItem/0/Num"));
+		Fixture.Click(Chests + "1/Btn");
 		Assert.Contains("星星数量不足", Fixture.FlyTexts());
 		Assert.Empty(Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_PveGetReward));
 		Assert.Empty(EngineLoop.Exceptions);

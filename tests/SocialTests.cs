@@ -233,9 +233,9 @@ public class SocialTests
 		Assert.Equal("2", Fixture.Label(Hall + "Info/ApplyCount"));
 		Assert.Contains("wenhao_1", Fixture.Show("n3"));
 
-		PushUnion(TEUnionParamCode.union_LevelUp, (TEUnionParamCode.maxnum, 26), (TEUnionParamCode.Res, 150), (TEUnionParamCode.LV, 3));
+		PushUnion(TEUnionParamCode.union_LevelUp, (TEUnionParamCode.maxnum, 30), (TEUnionParamCode.Res, 150), (TEUnionParamCode.LV, 4));
 		FactionInfo guild = FactionData.Manager().GetMyFactionInfo;
-		Assert.Equal((3, 26, 2000, 150), (guild.FactionLevel, guild.MaxMemberNum, guild.MaxResNum, guild.ResNum));
+		Assert.Equal((4, 30, 4000, 150), (guild.FactionLevel, guild.MaxMemberNum, guild.MaxResNum, guild.ResNum));
 
 		PushUnion(TEUnionParamCode.union_GiveThings, (TEUnionParamCode.memberID, 10002), (TEUnionParamCode.Res, 400),
 			(TEUnionParamCode.TEUnionParamCode_NobleMetalResource, 25), (TEUnionParamCode.TEUnionParamCode_LuxuryResource, 3000));

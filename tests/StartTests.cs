@@ -4,6 +4,7 @@ using System.Text.Json.Nodes;
 using System.Linq;
 using EldaTix;
 using ExitGames.Client.Photon;
+using PhpServer;
 using TEProtocol;
 using UnityEngine;
 using Xunit;
@@ -36,11 +37,12 @@ public class StartTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
-	//the host's login JSON with the player's fwb and the first hero's level changed
-	static string ChangedLogin(int fwb, int heroLevel)
+	//the host's login JSON with the player's fwb and level and the first hero's level changed
+	static string ChangedLogin(int fwb, int level, int heroLevel)
 	{
 		JsonNode login = Fixture.HostLogin();
 		login["2"][1] = fwb;
+		login["2"][8] = level;
 		login["4"][0][4] = heroLevel;
 		return login.ToJsonString();
 	}
@@ -48,7 +50,7 @@ public class StartTests
 	[Fact]
 	public void PlayerDataIsLoadedAndReloadedAfterAReconnect()
 	{
-		Fixture.StartAndLogin(() => Fixture.Reply(TEOperationCode.UserLogin, (int)TELoginParamCode.OfflineConnectAction, 1, (0, ChangedLogin(800, 7))));
+		Fixture.StartAndLogin(() => Fixture.Reply(TEOperationCode.UserLogin, (int)TELoginParamCode.OfflineConnectAction, 1, (0, ChangedLogin(800, 100, 7))));
 		MyHeroInfo knight = JalralinConfig.shared.GetHeroInfoWithGMID(101);
 		Assert.Equal((false, 5), (knight.IsLock, knight.Level));
 		Assert.True(JalralinConfig.shared.GetHeroInfoWithGMID(103).IsLock);
@@ -60,7 +62,7 @@ public class StartTests
 		var relogin = GameServerStandIn.Requests.Last(r => r.Code == (byte)TEOperationCode.UserLogin);
 		Assert.Equal(10001, relogin.Parameters[(byte)TEPublicParamCode.UserID]);
 		Assert.Equal(7, JalralinConfig.shared.GetHeroInfoWithGMID(101).Level);
-		Assert.Equal("800", Fixture.Label("Main_UI/MainUI/Top/Fwb"));
+		Assert.Equal(("800", "100"), (Fixture.Label("Main_UI/MainUI/Top/Fwb"), Fixture.Label("Main_UI/MainUI/Top/Level")));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -70,6 +72,9 @@ public class StartTests
 		Fixture.StartAndLogin();
 		Fixture.Key("Escape");
 		Assert.Equal(TELocalization.Localize("UIPublic", "12"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Fixture.UntilPhpAnswers(() => PhpServerStandIn.Requests.Any(r => r.Fields.ContainsKey("title")));
+		var push = PhpServerStandIn.Requests.Single(r => r.Fields.ContainsKey("title")).Fields;
+		Assert.Equal(("体力已恢复", "你的体力已经全部恢复, 快回来继续冒险吧!"), (push["title"], push["msg"]));
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnCancel");
 		Fixture.Wait(1);
 		Assert.Null(TEWindowManager.isOpen(WindowModel.DialogBox));
