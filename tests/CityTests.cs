@@ -196,24 +196,55 @@ public class CityTests
 		Fixture.Click(Ring + "BtnClear");
 		Fixture.Wait(2);
 		Assert.Equal(14, Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Sell).Single().Parameters[(byte)TEPublicParamCode.GMID]);
-		Assert.Equal(505, JalralinAccount.Manager().fwb);
+		Assert.Equal((505, 19950), (JalralinAccount.Manager().fwb, JalralinAccount.Manager().mj));
 		Assert.Null(TESceneMagBase.GetManager().GetScene().Find("c1"));
 		Assert.Contains(TEMusicManger.Instance().GetComponents<AudioSource>(), s => s.clip.name == "base_clear_stone");
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
-	public void CopyingADecorationPlacesAnotherBesideIt()
+	public void ACopiedDecorationIsCreatedOnTheServerForItsCostThenMovedAndSold()
 	{
 		Fixture.StartAndLogin();
 		Select("d1");
-		int sent = GameServerStandIn.Requests.Count;
 		Fixture.Click(Ring + "BtnCopy");
 		Fixture.Wait(1);
 		JalralinModel copy = BuildingGM.Manager()._otherBuildings.Single(b => b.name == "d1" && b.GMID == 0);
-		Assert.Equal(0, copy.level);
 		Assert.Equal(1, Mathf.Max(Mathf.Abs(copy.unitTopL.x - 16), Mathf.Abs(copy.unitTopL.y - 20)));
-		Assert.Equal(sent, GameServerStandIn.Requests.Count);
+		Assert.Empty(Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Create));
+
+		Fixture.Click("Main_UI/BuildUI/yes");
+		Fixture.Wait(1);
+		var sent = Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Create).Single().Parameters;
+		Assert.Equal(("d1", copy.unitTopL.x + "_" + copy.unitTopL.y, 0), (sent[15], sent[16], sent[17]));
+		Assert.Equal((100, 1, 19900), (copy.GMID, copy.level, JalralinAccount.Manager().mj));
+		Assert.False(Fixture.Shown("Main_UI/BuildUI"));
+		Assert.Equal(new[] { "BtnCopy", "BtnSell" }, Raised());
+
+		EasyTouch.Drag(copy.gameObject, new Vector2(0, 64), () => Fixture.Wait(EngineLoop.FrameTime));
+		Fixture.Wait(1);
+		Assert.Equal(100, Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Move).Single().Parameters[(byte)TEPublicParamCode.GMID]);
+		Fixture.Click(Ring + "BtnSell");
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Fixture.Wait(2);
+		Assert.Equal(100, Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Sell).Single().Parameters[(byte)TEPublicParamCode.GMID]);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ARefusedCreateTakesTheNewBuildingAwayAndNothingElse()
+	{
+		Fixture.StartAndLogin(() => Fixture.Reply(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Create, 0));
+		Select("d1");
+		Fixture.Click(Ring + "BtnCopy");
+		Fixture.Wait(1);
+		Fixture.Click("Main_UI/BuildUI/yes");
+		Fixture.Wait(1);
+		Assert.Equal(1, BuildingGM.Manager().GetBuildingCount("d1"));
+		Assert.Equal(20000, JalralinAccount.Manager().mj);
+		Assert.NotNull(TESceneMagBase.GetManager().GetScene().Find("BuildEffect/BuildSelect"));
+		Select("d1");
+		Assert.Equal(new[] { "BtnCopy", "BtnSell" }, Raised());
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

@@ -136,6 +136,26 @@ public class EconomyTests
 		Fixture.Wait(0.5f);
 		Assert.Null(TESceneMagBase.GetManager().FindUI("Shop_ShopUI"));
 		Assert.Equal(2, TESceneMagBase.GetManager().GetScene().Cast<Transform>().Count(t => t.name == "d1"));
+		Fixture.Click("Main_UI/BuildUI/yes");
+		Fixture.Wait(0.5f);
+		Assert.Equal("d1", Fixture.Sent(TEOperationCode.BuildingAction, (int)TEBuildParamCode.Building_Create).Single().Parameters[15]);
+		Assert.Equal(19900, JalralinAccount.Manager().mj);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ABuildingShortOfCrystalIsPaidWithRunestonesWhenCreated()
+	{
+		Fixture.StartAndLogin();
+		JalralinAccount.Manager().mj = 10;
+		OpenShopTab("btnDefOff/Access");
+		Fixture.Click(Shop + "SecondLayer/Scroll View/UIGrid/0/ItemAll/Front/SureBuy");
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Fixture.Wait(0.5f);
+		Assert.Equal((10, 500), (JalralinAccount.Manager().mj, Fwb));
+		Fixture.Click("Main_UI/BuildUI/yes");
+		Fixture.Wait(0.5f);
+		Assert.Equal((0, 500 - JalralinAccount.Manager().ResChangeFWB(90)), (JalralinAccount.Manager().mj, Fwb));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

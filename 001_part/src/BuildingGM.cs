@@ -389,10 +389,58 @@ public class BuildingGM
 	{
 		storageNum[kind] = num;
 	}
+
+	//放置新建筑(TESceneMagBase.LoadBuildByName): 选中它以便拖动, 显示BuildUI等待确定
+	public void PlaceBuilding(JalralinModel model)
+	{
+		CurrentObj = model;
+		SelectModel = model;
+		ShowBuildUI(true);
+		JalralinPlayerCtrl.shared.showIn(model);
+	}
+
+	private static void ShowBuildUI(bool isShow)
+	{
+		UIMain.shared.transform.parent.Find("BuildUI").gameObject.SetActive(isShow);
+	}
 	#endregion
 
 	#region 服务器
-	//杂物清除后服务器给的奖励 [[呼噜币|经验的奖励ID, 数量]..] 在 ObjectData 中
+	//BuildUI的确定: 在服务器上创建正在放置的新建筑; 成功时扣除建造费用(魔晶不足时如BuildInfo.BuyCallback以呼噜币兑换)并选中它, 失败时去掉它
+	public void sendBuildCreateMessage()
+	{
+		JalralinModel model = CurrentObj;
+		if (model == null)
+		{
+			return;
+		}
+		CurrentObj = null;
+		ShowBuildUI(false);
+		TEServerAPI.BuildingCreateAPI(JalralinAccount.Manager().UserID, KeyOf(model), model.unitTopL.x + "_" + model.unitTopL.y, (int)model.Rotate.y, delegate(TEOperationCode code, TEResponse response)
+		{
+			if (model == null)
+			{
+				return;
+			}
+			if (response.responseCode != (int)ResponseCode.OK)
+			{
+				JalralinPlayerCtrl.shared.hideView();
+				SelectModel = null;
+				model.buildCancel(0);
+				return;
+			}
+			int startTime = (int)response.responseData[(byte)TEBuildParamCode.BuildingUptime];
+			model.GMID = (int)response.responseData[(byte)TEPublicParamCode.GMID];
+			model.setBuildingLevel((int)response.responseData[(byte)TEBuildParamCode.BuildingMijing], startTime, 0);
+			model.buildUp(startTime);
+			JalralinAccount.Manager().ResChange(model.buildData.Cost, "建造" + model.buildData.Name);
+			SelectModel = model;
+			UIOperate.shared.CreateBuild();
+			JalralinPlayerCtrl.shared.touchByCreate(model);
+		});
+	}
+
+	//杂物清除后服务器给的奖励 [[呼噜币|经验的奖励ID, 数量]..] 在 ObjectData 中; 清除的价格此时扣除(魔晶不足时以呼噜币兑换)
 	public void sendBuildSellMessage(JalralinModel model)
 	{
 		TEServerAPI.BuildingSellAPI(JalralinAccount.Manager().UserID, model.GMID, delegate(TEOperationCode code, TEResponse response)
@@ -411,6 +459,7 @@ public class BuildingGM
 					if ((int)item[0] == ActivityManger.ResExp) exp += (int)item[1];
 				}
 			}
+			JalralinAccount.Manager().ResChange(model.buildData.SellCost, "清理杂物");
 			JalralinAccount.Manager().UserMjOrFWB(0, fwb, "清理杂物");
 			JalralinAccount.Manager().GetExp(exp);
 			UIOperate.shared.rabbishCalled(model, fwb, exp);
@@ -428,8 +477,13 @@ public class BuildingGM
 		});
 	}
 
+	//正在放置的新建筑还不在服务器上, 它的位置在创建时发送
 	public void sendBuildMoveMessage(JalralinModel model)
 	{
+		if (model == CurrentObj)
+		{
+			return;
+		}
 		TEServerAPI.BuildingMoveAPI(JalralinAccount.Manager().UserID, model.GMID, model.unitTopL.x + "_" + model.unitTopL.y, (int)model.Rotate.y, null);
 	}
 	#endregion

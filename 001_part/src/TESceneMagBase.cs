@@ -228,11 +228,11 @@ public class TESceneMagBase : MonoBehaviour
 		EasyTouch.SetEnabled(enable);
 	}
 
-	//在主城中放置一个新建筑
+	//在主城中放置一个新建筑, 确定后才在服务器上创建(BuildingGM.sendBuildCreateMessage)
 	public void LoadBuildByName(string name, JalralinModel copyFrom, intVec2D pos)
 	{
 		Vector3 angle = copyFrom != null ? copyFrom.transform.localEulerAngles : Vector3.zero;
-		BuildingGM.InstanceByName(0, name, 0, pos.x, pos.y, 0, 0, 0, angle, 0, null, obj => {});
+		BuildingGM.InstanceByName(0, name, 0, pos.x, pos.y, 0, 0, 0, angle, 0, null, obj => BuildingGM.Manager().PlaceBuilding((JalralinModel)obj));
 	}
 
 	//收获资源的飘字

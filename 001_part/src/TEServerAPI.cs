@@ -349,6 +349,12 @@ public class TEServerAPI
 		return Send(TEOperationCode.BuildingAction, TEBuildParamCode.Building_Active, userID, del, TEPublicParamCode.GMID, buildGMID, TEBuildParamCode.BuilingActive, active);
 	}
 
+	public static bool BuildingCreateAPI(int userID, string keyName, string unitTop, int rotateY, TEServerEvent.ServerEventDelegate del)
+	{
+		return Send(TEOperationCode.BuildingAction, TEBuildParamCode.Building_Create, userID, del, TEBuildParamCode.BuildingKeyName, keyName, TEBuildParamCode.unitTop, unitTop,
+			TEBuildParamCode.rotateY, rotateY);
+	}
+
 	public static bool BuildingMoveAPI(int userID, int buildGMID, string unitTop, int rotateY, TEServerEvent.ServerEventDelegate del)
 	{
 		return Send(TEOperationCode.BuildingAction, TEBuildParamCode.Building_Move, userID, del, TEPublicParamCode.GMID, buildGMID, TEBuildParamCode.unitTop, unitTop,

@@ -110,6 +110,12 @@ public class UIMain : JalralinUICtrl
 	{
 	}
 
+	//放置新建筑的确定(BuildUI/yes)
+	public void BtnBuildSure()
+	{
+		BuildingGM.Manager().sendBuildCreateMessage();
+	}
+
 	//好友红点: 未读私聊, 好友申请或未读邮件
 	public void SetFriendNoti()
 	{
