@@ -133,11 +133,14 @@ public class SocialTests
 		Fixture.StartAndLogin();
 		EnterMailbox();
 		Fixture.RunUntil(() => Fixture.Label(Room + "FriendList/UIGrid/4/Name") == "Carl");
+		Fixture.Click(Room + "FriendList/UIGrid/1");
 		Fixture.Push(TEEventCode.FriendStatue, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 10003 }, { (byte)TEPublicParamCode.ObjectData, 1 } });
 		Assert.Equal("Carl", Fixture.Label(Room + "FriendList/UIGrid/3/Name"));
 		Assert.Contains("OnLine", Fixture.Show(Room + "FriendList/UIGrid/3"));
 		Fixture.Push(TEEventCode.FriendStatue, new Dictionary<byte, object> { { (byte)TEPublicParamCode.UserID, 10002 }, { (byte)TEPublicParamCode.ObjectData, 0 } });
 		Assert.Equal("Alice", Fixture.Label(Room + "FriendList/UIGrid/4/Name"));
+		Assert.Contains("Sel", Fixture.Show(Room + "FriendList/UIGrid/4"));
+		Assert.DoesNotContain("Sel", Fixture.Show(Room + "FriendList/UIGrid/1"));
 		int index = 0;
 		Assert.InRange(FriendData.Manager().GetFriendByID(10002, ref index).LastTime, TEServerTimer.Instance().CurrentRecordLocal() - 1, TEServerTimer.Instance().CurrentRecordLocal());
 
@@ -236,12 +239,14 @@ public class SocialTests
 		PushUnion(TEUnionParamCode.union_LevelUp, (TEUnionParamCode.maxnum, 26), (TEUnionParamCode.Res, 150), (TEUnionParamCode.LV, 3));
 		FactionInfo guild = FactionData.Manager().GetMyFactionInfo;
 		Assert.Equal((3, 26, 2000, 150), (guild.FactionLevel, guild.MaxMemberNum, guild.MaxResNum, guild.ResNum));
+		Assert.Equal(("Lv.3", "150/2000"), (Fixture.Label(Hall + "Info/Level"), Fixture.Label(Hall + "Info/Res")));
 
 		PushUnion(TEUnionParamCode.union_GiveThings, (TEUnionParamCode.memberID, 10002), (TEUnionParamCode.Res, 400),
 			(TEUnionParamCode.TEUnionParamCode_NobleMetalResource, 25), (TEUnionParamCode.TEUnionParamCode_LuxuryResource, 3000));
 		int index = 0;
 		Assert.Equal(300 + 2 * 10 + 3 * 5, FactionData.Manager().MyFactionMemberWithID(10002, ref index).MContribute);
 		Assert.Equal(400, guild.ResNum);
+		Assert.Equal("400/2000", Fixture.Label(Hall + "Info/Res"));
 		Assert.Equal(new[] { EventId.FactionUp, EventId.FactionResChange, EventId.FactionMemberContChange, EventId.FactionResChange }, events);
 		Assert.Empty(EngineLoop.Exceptions);
 	}

@@ -42,12 +42,22 @@ public class FChatRoom : JalralinUICtrl
 		Instance = this;
 		m_TableMembers.listener = this;
 		HandlerBtn(m_BtnMembers);
+		ClientEvent.singleton().registerEvent(EventId.FactionUp, OnFactionChange);
+		ClientEvent.singleton().registerEvent(EventId.FactionResChange, OnFactionChange);
 		InstanceFaction();
+	}
+
+	//联盟升级、资源变化时刷新
+	private void OnFactionChange(EventId eve, EventBase data)
+	{
+		this.UpdateSelf();
 	}
 
 	public override void OnDestroy()
 	{
 		base.OnDestroy();
+		ClientEvent.singleton().unregisterEvent(EventId.FactionUp, OnFactionChange);
+		ClientEvent.singleton().unregisterEvent(EventId.FactionResChange, OnFactionChange);
 		if (Instance == this)
 		{
 			Instance = null;

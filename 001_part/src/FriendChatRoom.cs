@@ -9,7 +9,7 @@ public class FriendChatRoom : JalralinUICtrl
 	private JalralinTable _friendTable;
 	private JalralinTable _mailTable;
 	private List<FriendInfo> _friendList = new List<FriendInfo>();
-	private int _selectIndex = 0;
+	private int _selectID = -1;
 
 	public override void SynInspector()
 	{
@@ -39,23 +39,20 @@ public class FriendChatRoom : JalralinUICtrl
 	{
 		base.UpdateSelf();
 		_friendList = FriendData.Manager().GetFriend(true);
-		if (_selectIndex >= _friendList.Count)
-		{
-			_selectIndex = 0;
-		}
 		_friendTable.reload();
 		_mailTable.reload();
 	}
 
 	private FriendInfo SelectedFriend()
 	{
-		return _selectIndex < _friendList.Count ? _friendList[_selectIndex] : null;
+		//按好友ID保持选中，列表重排后不变；该好友不在列表时选第一个
+		return _friendList.Find(f => f.UserId == _selectID) ?? (_friendList.Count > 0 ? _friendList[0] : null);
 	}
 
 	//选中第index个好友，isRequest时向服务器取他的邮件
 	public void SetSelect(int index, bool isRequest)
 	{
-		_selectIndex = index;
+		_selectID = index < _friendList.Count ? _friendList[index].UserId : -1;
 		this.UpdateSelf();
 		FriendInfo friend = SelectedFriend();
 		if (isRequest && friend != null)
@@ -110,7 +107,7 @@ public class FriendChatRoom : JalralinUICtrl
 			TEPublicFunc.FillLabel(tableCell.transform, "Mail", info.GiveEquipCount > 0 ? "" + info.GiveEquipCount : string.Empty);
 			TEPublicFunc.FillLabel(tableCell.transform, "Unread", info.UnreadChat > 0 ? "" + info.UnreadChat : string.Empty);
 			tableCell.transform.Find("OnLine").gameObject.SetActive(info.IsOnLine);
-			tableCell.transform.Find("Sel").gameObject.SetActive(index == _selectIndex);
+			tableCell.transform.Find("Sel").gameObject.SetActive(info == SelectedFriend());
 		}
 		else
 		{
