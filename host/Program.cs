@@ -94,7 +94,7 @@ public static class Program
 		else if (!UICamera.Click(go)) output.WriteLine("not clickable: " + path);
 	}
 
-	//a long press on the scene object at path for seconds of game time
+	//a long press on the object at path for seconds of game time: a window's node gets NGUI's press, a scene object EasyTouch's
 	static void Hold(string arg, TextWriter output)
 	{
 		string[] parts = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -105,6 +105,11 @@ public static class Program
 			return;
 		}
 		float seconds = float.Parse(parts[1], CultureInfo.InvariantCulture), held = 0;
+		if (go.GetComponentInParent<TEWindow>() != null)
+		{
+			if (!UICamera.Hold(go, () => Wait(seconds))) output.WriteLine("not clickable: " + parts[0]);
+			return;
+		}
 		for (EasyTouch.LongTap(go, 0, false); held < seconds - 1e-4f; EasyTouch.LongTap(go, held, false))
 		{
 			Wait(EngineLoop.FrameTime);

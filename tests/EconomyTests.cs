@@ -140,6 +140,21 @@ public class EconomyTests
 	}
 
 	[Fact]
+	public void ShopBuildingsCardOpensItsDescriptionWhichTheBackgroundCloses()
+	{
+		Fixture.StartAndLogin();
+		OpenShopTab("btnOtherOff/Func");
+		Fixture.Click(Shop + "SecondLayer/Scroll View/UIGrid/1/ItemAll");
+		Fixture.Wait(0.5f);
+		Assert.Equal(("英雄殿", "招募英雄"), (Fixture.Label("DescBuild_BuildDesc/Camera/Name"), Fixture.Label("DescBuild_BuildDesc/Camera/Desc")));
+		Fixture.Click("DescBuild_BuildDesc/Camera/BlurBK");
+		Fixture.Wait(0.5f);
+		Assert.Null(TEWindowManager.isOpen(WindowModel.Desc_Build));
+		Assert.NotNull(TESceneMagBase.GetManager().FindUI("Shop_ShopUI"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void ShopExchangesFwbForMjButNotWhenFwbIsShort()
 	{
 		Fixture.StartAndLogin();
@@ -349,6 +364,10 @@ public class EconomyTests
 		Assert.Equal("您还不是VIP", Fixture.Label("VIP_VIPUINew/Camera/Layer1/VipData/Label_NotVip"));
 		Assert.Equal("每日赠送符石\n稀有掉落\n扫荡\n好友上限\n掠夺加成\n产量加成\n体力上限\n掠夺刷新\n购买体力\n魔晶兑换次数\n免费改名\n", Fixture.Label("VIP_VIPUINew/Camera/VipList/Items/1/Labels/left_lbl"));
 		Assert.Equal("20符石\n\n\n+10\n+5%\n+10%\n+20\n2次\n2次\n+2\n1次\n", Fixture.Label("VIP_VIPUINew/Camera/VipList/Items/1/Labels/right_lbl"));
+		Fixture.Click("VIP_VIPUINew/Camera/Button_right");
+		Fixture.Click("VIP_VIPUINew/Camera/Button_right");
+		Fixture.Click("VIP_VIPUINew/Camera/Button_left");
+		Assert.Equal("num2", Fixture.Sprite("VIP_VIPUINew/Camera/Layer1/VipData/Sprite_VipLevedown/Sprite_left"));
 		Fixture.Click("VIP_VIPUINew/Camera/Layer1/VipData/VipExp/BuyVip_btn");
 		Fixture.Wait(0.5f);
 		Assert.Null(Fixture.Label("VIP_VIPUINew/Camera/Layer1/VipData/Label_NotVip"));

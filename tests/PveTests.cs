@@ -122,6 +122,26 @@ public class PveTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
+	[Fact]
+	public void HeldSweepButtonsCountOnAndTheStrengthBarsReleaseHidesItsTips()
+	{
+		Fixture.StartAndLogin();
+		Fixture.OpenFromHub("CheckpointUI/CheckpointUI");
+		Fixture.Command("hold " + Map + "Camera/TR/Strength/Sprite 0.5");
+		Assert.Equal(3000, Program.Find(Map + "Camera/TR/Strength/SpriteTips").transform.localPosition.x);
+		Fixture.Click(Map + "Camera/PanelScrollView/Items/0");
+		Fixture.Click(Stage + "left_content/Move/Normal/NormalView/Items/0");
+		Fixture.Wait(1.5f);
+		Fixture.Click(Frame + "BtnRaids");
+		Fixture.Command("hold " + Raids + "Before/Btn+ 1.5");
+		Assert.Equal(("10", "消耗体力: 10/10"), (Fixture.Label(Raids + "Before/Input/Label"), Fixture.Label(Raids + "Before/LabelJuan")));
+		Fixture.Command("hold " + Raids + "Before/Btn- 2");
+		Assert.Equal("0", Fixture.Label(Raids + "Before/Input/Label"));
+		Fixture.Wait(0.5f);
+		Assert.Equal("0", Fixture.Label(Raids + "Before/Input/Label"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
 	const string Chests = "CheckpointUI_starReward/Camera/RewardList/UIGrid/";
 
 	[Fact]
@@ -176,6 +196,23 @@ public class PveTests
 		Assert.Null(TEWindowManager.isOpen(WindowModel.MonsterUI));
 		Fixture.Click(Frame + "BtnGo");
 		Assert.Single(Fixture.Sent(TEOperationCode.VisitPlayerAction, (int)TEVisitParamCode.Visit_EnterBattle));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void MonsterHandbookOpensOnTheFirstIslandAndItsArrowsTurnTheIslands()
+	{
+		Fixture.StartAndLogin();
+		Fixture.OpenFromHub("CheckpointUI/CheckpointUI");
+		Fixture.Click(Map + "Camera/BtnBM");
+		Assert.Equal(("水晶岛", "史莱姆"), (Fixture.Label(Monsters + "Buttons/Label"), Fixture.Label(Monsters + "Move/Items/0/LabelName")));
+		Fixture.Click(Monsters + "Buttons/Btn-");
+		Assert.Equal("水晶岛", Fixture.Label(Monsters + "Buttons/Label"));
+		Fixture.Click(Monsters + "Buttons/Btn+");
+		Assert.Equal(("熔岩岛", "熔岩巨人"), (Fixture.Label(Monsters + "Buttons/Label"), Fixture.Label(Monsters + "Move/Items/0/LabelName")));
+		Fixture.Click(Monsters + "Buttons/Btn+");
+		Fixture.Click(Monsters + "Buttons/Btn+");
+		Assert.Equal(("冰霜岛", "冰霜法师"), (Fixture.Label(Monsters + "Buttons/Label"), Fixture.Label(Monsters + "Move/Items/0/LabelName")));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

@@ -2,6 +2,7 @@
 //   UICamera.Click(go)          "OnPress" true, "OnPress" false, then "OnClick" unless a handler set
 //                               currentTouch.clickNotification to None; each sent to go with Notify (SendMessage)
 //   UICamera.Drag(go, delta)    "OnPress" true, "OnDrag" delta, "OnPress" false, then "OnClick" as Click does
+//   UICamera.Hold(go, frames)   "OnPress" true, frames run, "OnPress" false, then "OnClick" as Click does
 // Both set current (the UICamera above go) and currentTouch while the messages run, and return false, sending
 // nothing, when go is inactive, its collider is disabled, or that UICamera is disabled or masks go's layer out.
 using UnityEngine;
@@ -27,12 +28,16 @@ public class UICamera : MonoBehaviour
 	// A press, one drag of delta, the release, then "OnClick" unless a drag handler cancelled it.
 	public static bool Drag(GameObject go, Vector2 delta) { return Touch(go, delta); }
 
-	static bool Touch(GameObject go, Vector2? drag)
+	// A press held while frames run, then the release and "OnClick".
+	public static bool Hold(GameObject go, System.Action frames) { return Touch(go, null, frames); }
+
+	static bool Touch(GameObject go, Vector2? drag, System.Action frames = null)
 	{
 		if (!Begin(go)) return false;
 		try
 		{
 			Notify(go, "OnPress", true);
+			frames?.Invoke();
 			if (drag.HasValue) Notify(go, "OnDrag", drag.Value);
 			Notify(go, "OnPress", false);
 			if (currentTouch.clickNotification != ClickNotification.None) Notify(go, "OnClick", null);
