@@ -26,6 +26,7 @@ public class BattleTests
 		StartStageFight();
 		Assert.Equal("我方回合", Fixture.Label(Hud + "Panel/OpState"));
 		Assert.Contains("m31", Fixture.Show("Fight/Right"));
+		Assert.False(Fixture.Shown(Hud + "Panel/Chats"));
 
 		Fixture.Click(Hud + "Panel/TopRight/btnAuto");
 		Fixture.RunUntil(() => Fixture.Label(Hud + "Result/Title") != null, 300);
@@ -187,6 +188,26 @@ public class BattleTests
 		Assert.Same(Program.Find("Fight/Map/24").GetComponent<JalralinTileNode>(), rival.naviUnit.node);
 		Assert.Equal("我方回合", Fixture.Label(Hud + "Panel/OpState"));
 		Assert.Equal(2, Rounds().Length);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void DuelQuickChatGoesToTheRivalAndTheRivalsLineShows()
+	{
+		StartDuel();
+		Fixture.RunUntil(() => JalralinBtNetCtrl.shared != null);
+		Fixture.Wait(1);
+		Fixture.PushAction(TEEventCode.MateBattleAction, (int)TEOperationCode.BattleFightReady, (0, ""), (15, 1234), (16, 1));
+		Fixture.RunUntil(() => Fixture.Label(Hud + "Panel/Turn") == "1/30");
+		Assert.Equal("厉害！", Fixture.Label(Hud + "Panel/Chats/2/Label"));
+		Fixture.Click(Hud + "Panel/Chats/2");
+		Assert.Equal(new[] { "4_2_1" }, Rounds());
+
+		PushRivalRound("4_3_1");
+		Assert.Equal("快点吧", Fixture.Label(Hud + "Panel/Chat"));
+		Fixture.Wait(3.2f);
+		Assert.Null(Fixture.Label(Hud + "Panel/Chat"));
+		Assert.Equal("1/30", Fixture.Label(Hud + "Panel/Turn"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

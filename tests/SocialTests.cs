@@ -152,6 +152,27 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void AFriendIsInvitedToADuelFromTheMailboxAndTheInvitationWithdrawnFromTheBadge()
+	{
+		Fixture.StartAndLogin();
+		EnterMailbox();
+		Assert.False(Fixture.Shown(Room + "BtnBattle"));
+		Fixture.Click(Room + "FriendList/UIGrid/1");
+		Fixture.Click(Room + "BtnBattle");
+		Fixture.Wait(0.2f);
+		Assert.Equal(10002, Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_CreateRoom).Single().Parameters[(byte)TEMateBattleParamCode.BattleFriendID]);
+		Assert.True(BattleMateManger.getInstance().roomInfo.InRoom);
+		Assert.True(Fixture.Shown("Main_UI/MainUI/BattleMate/View"));
+
+		Fixture.Click("Main_UI/MainUI/BattleMate/View/BtnCancel");
+		Fixture.Wait(0.2f);
+		Assert.Single(Fixture.Sent(TEOperationCode.MateBattleAction, (int)TEMateBattleParamCode.MateBattle_ExitRoom));
+		Assert.False(BattleMateManger.getInstance().roomInfo.InRoom);
+		Assert.False(Fixture.Shown("Main_UI/MainUI/BattleMate/View"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void DeletePushForSomeoneNotListedOnlyTellsThePlayer()
 	{
 		Fixture.StartAndLogin();

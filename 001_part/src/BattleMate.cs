@@ -39,6 +39,12 @@ public class BattleMate : MonoBehaviour
 		transform.Find("View").gameObject.SetActive(isShow);
 	}
 
+	//撤回切磋邀请, 离开房间
+	public void BtnCancel()
+	{
+		BattleMateManger.getInstance().sendExitBattleRoom();
+	}
+
 	public void CancelFriendBattleCalled()
 	{
 		ShowBattleView(false);

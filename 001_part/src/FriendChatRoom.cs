@@ -8,6 +8,7 @@ public class FriendChatRoom : JalralinUICtrl
 
 	private JalralinTable _friendTable;
 	private JalralinTable _mailTable;
+	private GameObject _btnBattle;
 	private List<FriendInfo> _friendList = new List<FriendInfo>();
 	private int _selectID = -1;
 
@@ -16,6 +17,7 @@ public class FriendChatRoom : JalralinUICtrl
 		base.SynInspector();
 		_friendTable = this.transform.Find("Camera/FriendList/UIGrid").GetComponent<JalralinTable>();
 		_mailTable = this.transform.Find("Camera/MailList/UIGrid").GetComponent<JalralinTable>();
+		_btnBattle = this.transform.Find("Camera/BtnBattle").gameObject;
 	}
 
 	public override void InstanceSelf()
@@ -41,6 +43,8 @@ public class FriendChatRoom : JalralinUICtrl
 		_friendList = FriendData.Manager().GetFriend(true);
 		_friendTable.reload();
 		_mailTable.reload();
+		//切磋按钮只对好友, 不对系统邮件
+		_btnBattle.SetActive(SelectedFriend() != null && SelectedFriend().UserId != -1);
 	}
 
 	private FriendInfo SelectedFriend()
@@ -64,6 +68,12 @@ public class FriendChatRoom : JalralinUICtrl
 	public void BtnSelectFriend()
 	{
 		SetSelect(int.Parse(UIButton.current.name), true);
+	}
+
+	//向选中的好友发起切磋
+	public void BtnBattle()
+	{
+		BattleMateManger.getInstance().sendCreateBattleRoom(SelectedFriend().UserId);
 	}
 
 	public void refreshChatRoomFace(int userID)

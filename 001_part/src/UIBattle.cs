@@ -130,6 +130,7 @@ public class UIBattle : JalralinUICtrl
 	public void FirstShow()
 	{
 		panel.gameObject.SetActive(true);
+		panel.Find("Chats").gameObject.SetActive(JalralinBattleCtrl.shared.isOnline);
 		JalralinBattleCtrl.shared.EnterOperating();
 	}
 
@@ -415,6 +416,12 @@ public class UIBattle : JalralinUICtrl
 	{
 		tipsLabel.gameObject.SetActive(false);
 		ShowFightTips();
+	}
+
+	//快捷聊天按钮(按钮名为聊天序号), 发给联网对手
+	public void BtnChat()
+	{
+		JalralinBtNetCtrl.shared.Post_ChatShortcut(int.Parse(UIButton.current.name));
 	}
 
 	//联网对手的快捷聊天
