@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 using EldaTix;
 using ExitGames.Client.Photon;
 using PhpServer;
@@ -21,7 +22,12 @@ public class SocialTests
 	//the union_allData reply: my guild's record and its members [id, icon, level, post, name, contribution, online (1) or last time]
 	static void GuildReply(int count, string members)
 	{
-		Fixture.Reply(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_allData, 1, (0, "[[501,\"晨星\",\"\",1,10002,\"Alice\",\"周末一起打联盟战\"," + count + ",20,800,2,0,0,0],[" + members + "]]"));
+		GuildReplyOf("[501,\"晨星\",\"\",1,10002,\"Alice\",\"周末一起打联盟战\"," + count + ",20,800,2,0,0,0]", members);
+	}
+
+	static void GuildReplyOf(string guild, string members)
+	{
+		Fixture.Reply(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_allData, 1, (0, "[" + guild + ",[" + members + "]]"));
 	}
 
 	static void PushFriend(TEEventCode code, string json)
@@ -269,6 +275,119 @@ public class SocialTests
 		Assert.Equal(400, guild.ResNum);
 		Assert.Equal("400/2000", Fixture.Label(Hall + "Info/Res"));
 		Assert.Equal(new[] { EventId.FactionUp, EventId.FactionResChange, EventId.FactionMemberContChange, EventId.FactionResChange }, events);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void APlayerWithNoGuildListsSearchesAppliesToAndCreatesAGuild()
+	{
+		const string Win = "Faction_ui/Camera/";
+		Fixture.LoginWith(l => { l["2"][12] = 0; l["16"][0] = new JsonArray(); },
+			() => GuildReplyOf("[505,\"新盟\",\"\",1,10001,\"Tester\",\"\",1,15,0,1,0,0,0]", "[10001,1,5,1,\"Tester\",0,1]"));
+		Fixture.Enter("n3");
+		Assert.Equal(new[] { "星火", "苍穹" }, Rows(Win + "List/Grid/", "Name", 2));
+		Assert.Equal(("8/20", "需要审核"), (Fixture.Label(Win + "List/Grid/0/Num"), Fixture.Label(Win + "List/Grid/1/State")));
+		Fixture.Click(Win + "Search/BtnSearch");
+		Fixture.AssertFly("UIFaction", "14");
+		Assert.Empty(Fixture.Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_Search));
+		Fixture.Type(Win + "Search/Name", "晨");
+		Fixture.Click(Win + "Search/BtnSearch");
+		Fixture.Wait(0.2f);
+		Assert.Equal("晨", Fixture.Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_Search).Single().Parameters[(byte)TEUnionParamCode.Name]);
+		Assert.Equal(("晨曦", "15/15", "暂不收人"), (Fixture.Label(Win + "List/Grid/0/Name"), Fixture.Label(Win + "List/Grid/0/Num"), Fixture.Label(Win + "List/Grid/0/State")));
+		Assert.Null(Fixture.Label(Win + "List/Grid/1/Name"));
+
+		Fixture.Click(Win + "List/Grid/0/BtnApply");
+		Fixture.Wait(0.2f);
+		Assert.Equal(504, Fixture.Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_Apply).Single().Parameters[(byte)TEUnionParamCode.unionID]);
+		Fixture.AssertFly("UIFaction", "15");
+
+		Fixture.Type(Win + "Create/Name", "新盟");
+		Fixture.Click(Win + "Create/BtnCreate");
+		Fixture.RunUntil(() => Fixture.Label(Hall + "Members/Grid/0/Name") != null);
+		Assert.Equal("新盟", Fixture.Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_create).Single().Parameters[(byte)TEUnionParamCode.Name]);
+		Assert.Null(TEWindowManager.isOpen(WindowModel.Faction_UI));
+		Assert.Equal(("新盟", "盟主"), (Fixture.Label(Hall + "Info/Name"), Fixture.Label(Hall + "Members/Grid/0/Post")));
+		Assert.Equal((505, 1), (JalralinAccount.Manager().MyInfo.FactionGMID, JalralinAccount.Manager().MyInfo.FactionPost));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheHallListsApplicationsAndAcceptsOrRefusesThem()
+	{
+		const string Applys = Hall + "UpFaction/Applys/Grid/";
+		Fixture.StartAndLogin();
+		Fixture.EnterGuildHall();
+		PushUnion(TEUnionParamCode.union_Apply);
+		PushUnion(TEUnionParamCode.union_Apply);
+		Fixture.Click(Hall + "UpFaction/BtnApplyList");
+		Fixture.Wait(0.2f);
+		Assert.Equal(new[] { "Gordon", "Hilda" }, Rows(Applys, "Name", 2));
+		Assert.Equal(("Lv.8", "一起打联盟战吧"), (Fixture.Label(Applys + "0/Lv"), Fixture.Label(Applys + "0/Message")));
+
+		Fixture.Click(Applys + "0/BtnAccept");
+		Fixture.Wait(0.3f);
+		Assert.Equal(10021, Fixture.Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_accept).Single().Parameters[(byte)TEUnionParamCode.memberID]);
+		Fixture.AssertFly("UIFaction", "61", "Gordon");
+		Assert.Equal(new[] { "Hilda" }, Rows(Applys, "Name", 1));
+		Assert.Equal("1", Fixture.Label(Hall + "Info/ApplyCount"));
+
+		Fixture.Click(Applys + "0/BtnRefuse");
+		Fixture.Wait(0.2f);
+		Assert.Equal(10022, Fixture.Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_refuse).Single().Parameters[(byte)TEUnionParamCode.memberID]);
+		Assert.Null(Fixture.Label(Applys + "0/Name"));
+		Assert.Null(Fixture.Label(Hall + "Info/ApplyCount"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheHallLevelsTheGuildUpAndDonatesWithinTheMinimumAndTheDaysLimit()
+	{
+		Fixture.StartAndLogin();
+		Fixture.EnterGuildHall();
+		Fixture.Click(Hall + "UpFaction/BtnLevelUp");
+		Fixture.Wait(0.2f);
+		Assert.Single(Fixture.Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_LevelUp));
+		Assert.Equal(("Lv.3", "800/2000"), (Fixture.Label(Hall + "Info/Level"), Fixture.Label(Hall + "Info/Res")));
+
+		int mj = JalralinAccount.Manager().mj;
+		Fixture.Type(Hall + "UpFaction/Donate/MJ", "500");
+		Fixture.Click(Hall + "UpFaction/Donate/BtnDonate");
+		Assert.Contains("每次至少捐献1000魔晶", Fixture.FlyTexts());
+		Fixture.Type(Hall + "UpFaction/Donate/MJ", "1000");
+		Fixture.Click(Hall + "UpFaction/Donate/BtnDonate");
+		Fixture.Wait(0.2f);
+		var donate = Fixture.Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_GiveThings).Single();
+		Assert.Equal((1000, 0), ((int)donate.Parameters[(byte)TEUnionParamCode.TEUnionParamCode_LuxuryResource], (int)donate.Parameters[(byte)TEUnionParamCode.TEUnionParamCode_NobleMetalResource]));
+		Assert.Equal(mj - 1000, JalralinAccount.Manager().mj);
+		Assert.Equal("810/2000", Fixture.Label(Hall + "Info/Res"));
+
+		Fixture.Type(Hall + "UpFaction/Donate/MJ", "5000");
+		Fixture.Click(Hall + "UpFaction/Donate/BtnDonate");
+		Assert.Contains("今日还可捐献4000魔晶", Fixture.FlyTexts());
+		Fixture.Type(Hall + "UpFaction/Donate/MJ", "");
+		Fixture.Type(Hall + "UpFaction/Donate/FWB", "600");
+		Fixture.Click(Hall + "UpFaction/Donate/BtnDonate");
+		Assert.Contains("今日还可捐献50符石", Fixture.FlyTexts());
+		Assert.Single(Fixture.Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_GiveThings));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AMembersPostIsChangedWithinThePostsLimit()
+	{
+		Fixture.StartAndLogin();
+		Fixture.EnterGuildHall();
+		Fixture.Click(Hall + "Members/Grid/2");
+		Assert.Equal("Carl", Fixture.Label(Hall + "UpFaction/Post/Member"));
+		Fixture.Click(Hall + "UpFaction/Post/1");
+		Fixture.AssertFly("UIFaction", "23");
+		Assert.Empty(Fixture.Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_postChange));
+		Fixture.Click(Hall + "UpFaction/Post/3");
+		Fixture.Wait(0.3f);
+		var change = Fixture.Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_postChange).Single();
+		Assert.Equal((10003, 3), ((int)change.Parameters[(byte)TEUnionParamCode.memberID], (int)change.Parameters[(byte)TEUnionParamCode.unionPost]));
+		Assert.Equal("队长", Fixture.Label(Hall + "Members/Grid/2/Post"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

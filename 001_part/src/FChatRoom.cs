@@ -35,12 +35,23 @@ public class FChatRoom : JalralinUICtrl
 	public UILabel m_LblApplyCount;
 	public UILabel m_LblFlag;
 
+	//升级、捐献、申请列表、任命(UpFaction)
+	public JalralinTable m_TableApply;
+	public UIInput m_InputMJ;
+	public UIInput m_InputFwb;
+	public UILabel m_LblPostMember;
+
 	private List<FactionMember> _members = new List<FactionMember>();
+	private List<FactionMember> _applys = new List<FactionMember>();
+	private FactionMember _postMember = null;
+	private int _donateMJ = 0;
+	private int _donateFwb = 0;
 
 	public override void InstanceSelf()
 	{
 		Instance = this;
 		m_TableMembers.listener = this;
+		m_TableApply.listener = this;
 		HandlerBtn(m_BtnMembers);
 		ClientEvent.singleton().registerEvent(EventId.FactionUp, OnFactionChange);
 		ClientEvent.singleton().registerEvent(EventId.FactionResChange, OnFactionChange);
@@ -164,13 +175,187 @@ public class FChatRoom : JalralinUICtrl
 		TEPublicFunc.CloseWindow(this.gameObject);
 	}
 
+	//入盟申请列表
+	public void BtnApplyList()
+	{
+		TEServerAPI.Faction_ApplyList(ApplyListCalled);
+	}
+
+	private void ApplyListCalled(TEOperationCode code, TEResponse response)
+	{
+		if (!IsOK(response))
+		{
+			return;
+		}
+		FactionData.Manager().InstanceApplyList(response.ObjectData());
+		_applys = FactionData.Manager().ApplyList;
+		m_TableApply.reload();
+	}
+
+	//同意、拒绝申请(按钮在申请行内)
+	public void BtnAccept()
+	{
+		AnswerApply(TEUnionParamCode.union_accept);
+	}
+
+	public void BtnRefuse()
+	{
+		AnswerApply(TEUnionParamCode.union_refuse);
+	}
+
+	private void AnswerApply(TEUnionParamCode answer)
+	{
+		FactionMember player = _applys[int.Parse(UIButton.current.transform.parent.name)];
+		TEServerAPI.Faction_AnswerApply(answer, player.UserID, (code, response) =>
+		{
+			if (!IsOK(response))
+			{
+				return;
+			}
+			FactionData.Manager().RemoveApplyList(player.UserID);
+			//同意时新成员随加入通知加入, 申请数在那里减少
+			if (answer == TEUnionParamCode.union_refuse)
+			{
+				FactionData.Manager().SetAppleCount(-1);
+			}
+			if (this != null)
+			{
+				m_TableApply.reload();
+			}
+		});
+	}
+
+	//联盟升级
+	public void BtnLevelUp()
+	{
+		TEServerAPI.Faction_LevelUp(LevelUpCalled);
+	}
+
+	private void LevelUpCalled(TEOperationCode code, TEResponse response)
+	{
+		if (IsOK(response))
+		{
+			FactionData.Manager().FactionUpgrade();
+		}
+	}
+
+	//捐献魔晶、符石: 各自不少于联盟等级的最少捐献, 不超过今日余量和自身所有
+	public void BtnDonate()
+	{
+		int mj = InputNum(m_InputMJ);
+		int fwb = InputNum(m_InputFwb);
+		FactionCityStatic city = FactionCityData.Manager().GetFactionStatic(FactionData.Manager().GetMyFactionInfo.FactionLevel);
+		FightManger.FightDataInfo fight = FightManger.getInstance().FightData;
+		PlayerInfo me = JalralinAccount.Manager().MyInfo;
+		if (mj + fwb == 0
+			|| !CanDonate("79", mj, city.MinDonateMJ, me.DayMaxDonateMj - fight.UnionMJCostLimit, JalralinAccount.Manager().mj)
+			|| !CanDonate("10", fwb, city.MinDonateFWB, me.DayMaxDonateFWB - fight.UnionFwbCostLimit, JalralinAccount.Manager().fwb))
+		{
+			return;
+		}
+		_donateMJ = mj;
+		_donateFwb = fwb;
+		TEServerAPI.Faction_Donate(mj, fwb, DonateCalled);
+	}
+
+	private int InputNum(UIInput input)
+	{
+		int num = 0;
+		int.TryParse(input.value, out num);
+		return num;
+	}
+
+	//resKey: 资源名(UIPublic)
+	private bool CanDonate(string resKey, int num, int min, int left, int have)
+	{
+		string res = TELocalization.Localize("UIPublic", resKey);
+		string tips = null;
+		if (num != 0 && num < min)
+		{
+			tips = string.Format(TELocalization.Localize("UIFaction", "20"), min, res);
+		}
+		else if (num > left)
+		{
+			tips = string.Format(TELocalization.Localize("UIFaction", "21"), left, res);
+		}
+		else if (num > have)
+		{
+			tips = string.Format(TELocalization.Localize("UIFaction", "22"), res);
+		}
+		if (tips != null)
+		{
+			TEPublicFunc.AddFlySpriteAndLabel(tips);
+		}
+		return tips == null;
+	}
+
+	private void DonateCalled(TEOperationCode code, TEResponse response)
+	{
+		if (!IsOK(response))
+		{
+			return;
+		}
+		JalralinAccount.Manager().UserMjOrFWB(1, -_donateMJ, "联盟捐献");
+		JalralinAccount.Manager().UserMjOrFWB(0, -_donateFwb, "联盟捐献");
+		JalralinAccount.Manager().DayDonateMjMax(_donateMJ);
+		JalralinAccount.Manager().DayDonateFwbMax(_donateFwb);
+		FactionData.Manager().FactionResUpdate((int)response.responseData[(byte)TEUnionParamCode.Res]);
+	}
+
+	//任命: 先点成员行选中, 再点职位按钮(按钮名为职位), 职位人数不超过上限
+	public void BtnSelectMember()
+	{
+		_postMember = _members[int.Parse(UIButton.current.name)];
+		m_LblPostMember.text = _postMember.Name;
+	}
+
+	public void BtnPost()
+	{
+		int post = int.Parse(UIButton.current.name);
+		int max = FactionData.Manager().GetPostMaxNum(post);
+		if (_postMember == null)
+		{
+			return;
+		}
+		if (max >= 0 && FactionData.Manager().GetPostNumber(post) >= max)
+		{
+			TEPublicFunc.AddFlySpriteAndLabel(TELocalization.Localize("UIFaction", "23"));
+			return;
+		}
+		//任命结果随职位变动通知刷新
+		TEServerAPI.Faction_PostChange(_postMember.UserID, post, (code, response) => IsOK(response));
+	}
+
+	//失败时提示服务器的说明
+	private bool IsOK(TEResponse response)
+	{
+		if (response.responseCode != TEResponseCode.OK)
+		{
+			TEPublicFunc.AddFlySpriteAndLabel(response.responseDebug);
+			return false;
+		}
+		return true;
+	}
+
 	public override int numberInTableView(JalralinTable table)
 	{
+		if (table == m_TableApply)
+		{
+			return _applys.Count;
+		}
 		return _members.Count;
 	}
 
 	public override void tableView(JalralinTable table, GameObject tableCell)
 	{
+		if (table == m_TableApply)
+		{
+			FactionMember player = _applys[int.Parse(tableCell.name)];
+			TEPublicFunc.FillLabel(tableCell.transform, "Name", player.Name);
+			TEPublicFunc.FillLabel(tableCell.transform, "Lv", "Lv." + player.Level);
+			TEPublicFunc.FillLabel(tableCell.transform, "Message", player.ApplyMessage);
+			return;
+		}
 		FactionMember member = _members[int.Parse(tableCell.name)];
 		TEPublicFunc.FillLabel(tableCell.transform, "Name", member.Name);
 		TEPublicFunc.FillLabel(tableCell.transform, "Lv", "Lv." + member.Level);

@@ -259,6 +259,54 @@ public class TEServerAPI
 		return Send(TEOperationCode.UnionAction, TEUnionParamCode.union_allData, JalralinAccount.Manager().UserID, del);
 	}
 
+	public static bool Faction_RandomList(TEServerEvent.ServerEventDelegate del)
+	{
+		return Send(TEOperationCode.UnionAction, TEUnionParamCode.union_RandomData, JalralinAccount.Manager().UserID, del);
+	}
+
+	public static bool Faction_Search(string name, TEServerEvent.ServerEventDelegate del)
+	{
+		return Send(TEOperationCode.UnionAction, TEUnionParamCode.union_Search, JalralinAccount.Manager().UserID, del, TEUnionParamCode.Name, name);
+	}
+
+	public static bool Faction_Apply(int unionID, TEServerEvent.ServerEventDelegate del)
+	{
+		return Send(TEOperationCode.UnionAction, TEUnionParamCode.union_Apply, JalralinAccount.Manager().UserID, del, TEUnionParamCode.unionID, unionID);
+	}
+
+	public static bool Faction_Create(string name, TEServerEvent.ServerEventDelegate del)
+	{
+		return Send(TEOperationCode.UnionAction, TEUnionParamCode.union_create, JalralinAccount.Manager().UserID, del, TEUnionParamCode.Name, name);
+	}
+
+	public static bool Faction_ApplyList(TEServerEvent.ServerEventDelegate del)
+	{
+		return Send(TEOperationCode.UnionAction, TEUnionParamCode.union_AskData, JalralinAccount.Manager().UserID, del);
+	}
+
+	//accept: union_accept, refuse: union_refuse
+	public static bool Faction_AnswerApply(TEUnionParamCode answer, int memberID, TEServerEvent.ServerEventDelegate del)
+	{
+		return Send(TEOperationCode.UnionAction, answer, JalralinAccount.Manager().UserID, del, TEUnionParamCode.memberID, memberID);
+	}
+
+	public static bool Faction_LevelUp(TEServerEvent.ServerEventDelegate del)
+	{
+		return Send(TEOperationCode.UnionAction, TEUnionParamCode.union_LevelUp, JalralinAccount.Manager().UserID, del);
+	}
+
+	public static bool Faction_Donate(int mj, int fwb, TEServerEvent.ServerEventDelegate del)
+	{
+		return Send(TEOperationCode.UnionAction, TEUnionParamCode.union_GiveThings, JalralinAccount.Manager().UserID, del,
+			TEUnionParamCode.TEUnionParamCode_LuxuryResource, mj, TEUnionParamCode.TEUnionParamCode_NobleMetalResource, fwb);
+	}
+
+	public static bool Faction_PostChange(int memberID, int post, TEServerEvent.ServerEventDelegate del)
+	{
+		return Send(TEOperationCode.UnionAction, TEUnionParamCode.union_postChange, JalralinAccount.Manager().UserID, del,
+			TEUnionParamCode.memberID, memberID, TEUnionParamCode.unionPost, post);
+	}
+
 	public static bool UnionUpgradeSkillAPI(int userID, int skillID, int count, TEServerEvent.ServerEventDelegate del)
 	{
 		return Send(TEOperationCode.UnionAction, TEUnionParamCode.union_UpgradeUnionSkill, userID, del, TEPublicParamCode.GMID, skillID, TEPublicParamCode.ObjectData, count);
