@@ -199,6 +199,8 @@ public class EconomyTests
 		Assert.Equal(31, BagInfo.Manage().FindGoodsListByID(1, 1101).Single().GMID);
 		Assert.Equal("[3ce63c]铁剑", Fixture.Label("DescEQ_ui/Camera/Info/Name"));
 		Fixture.Click("DescEQ_ui/Camera/BtnClose");
+		Fixture.Click(Forge + "Left/Scroll View/UIGrid/0");
+		Assert.Equal("[ff0000]1[85F20E]/3", Fixture.Label(Forge + "ForgeGoods/0/Num"));
 		Fixture.Click(Forge + "BtnClose");
 		Fixture.Wait(0.1f);
 		Assert.Null(TESceneMagBase.GetManager().FindUI("Smithy_Forge"));
