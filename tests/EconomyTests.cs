@@ -207,6 +207,22 @@ public class EconomyTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
+	[Fact]
+	public void TheSmithysBagButtonShowsEachHerosEquipment()
+	{
+		const string Bag = "EditUI_HeroBag/Camera/Pages/0/Heroes/Items/";
+		Fixture.LoginWith(login => login["1"][0][2] = 101);
+		Fixture.Enter("f6");
+		Fixture.Click(Forge + "BtnBag");
+		Fixture.Wait(0.5f);
+		Assert.Null(TESceneMagBase.GetManager().FindUI("Smithy_Forge"));
+		Assert.Equal(("[3c8cff]骑士", "[ffffff]铁盔"), (Fixture.Label(Bag + "0/Name"), Fixture.Label(Bag + "0/Equip1")));
+		Assert.Null(Fixture.Label(Bag + "0/Equip2"));
+		Assert.Equal("[3c8cff]弓手", Fixture.Label(Bag + "1/Name"));
+		Assert.Null(Fixture.Label(Bag + "1/Equip1"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
 	const string Secret = "Smithy_Secret/Camera/root/";
 
 	[Fact]
@@ -234,6 +250,8 @@ public class EconomyTests
 		Assert.NotNull(Fixture.Label(Secret + "EquipList/UIGrid/1/Name"));
 		Assert.Null(Fixture.Label(Secret + "EquipList/UIGrid/1/Buy/Need"));
 		Assert.Contains("Statue", Fixture.Show(Secret + "EquipList/UIGrid/1"));
+		Fixture.Click(Secret + "BtnBag");
+		Assert.NotNull(TEWindowManager.isOpen(WindowModel.EditBag));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

@@ -321,16 +321,75 @@ public class HeroesTests
 		Assert.Equal(96 + 30, JalralinConfig.shared.GetHeroInfoWithGMID(102).Atk);
 	}
 
+	const string CrystalLab = "MagicTrain_MagicTrainBaseUI/Camera/", SparBag = "MagicTrain_MagicTrainBagUI/Camera/";
+
 	[Fact]
-	public void SparDrawAddsTheDrawnSparAndItsCost()
+	public void CrystalLabDrawShowsTheDrawnSparAndTakesItsMj()
 	{
 		Fixture.StartAndLogin();
-		MagicSparManger.getInstance().randomTrainSpar(1, false);
+		Fixture.Enter("f3");
+		Fixture.Click(CrystalLab + "BtnDrawMj");
 		Fixture.Wait(0.5f);
 		var draw = Fixture.Sent(TEOperationCode.SparAction, (int)TESparParamCode.Spar_Build).Single().Parameters;
 		Assert.Equal((1, false), (draw[(byte)TESparParamCode.id], draw[(byte)TEPublicParamCode.ObjectData]));
+		Assert.Equal("[3c8cff]生命天晶 Lv.1", Fixture.Label(CrystalLab + "Spars/Items/0/Name"));
 		Assert.Equal(new[] { 2, 3 }, MagicSparManger.getInstance().SparList.Select(p => p.DBID).OrderBy(d => d));
-		Assert.Equal(400, JalralinAccount.Manager().fwb);
+		Assert.Equal((18000, 500), (JalralinAccount.Manager().mj, JalralinAccount.Manager().fwb));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void SparDrawsWithoutMjOrFwbAreRefused()
+	{
+		Fixture.LoginWith(login => { login["2"][1] = 0; login["2"][3] = 0; });
+		Fixture.Enter("f3");
+		foreach (string draw in new[] { "BtnDrawMj", "BtnDrawFwbTen" })
+		{
+			Fixture.Click(CrystalLab + draw);
+			Assert.Equal(TELocalization.Localize("MoneyManager", "2"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+			Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		}
+		Assert.Empty(Fixture.Sent(TEOperationCode.SparAction, (int)TESparParamCode.Spar_Build));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void SparDrawShortOfMjIsSentOnceTheExchangeIsAccepted()
+	{
+		Fixture.LoginWith(login => login["2"][3] = 1000);
+		Fixture.Enter("f3");
+		Fixture.Click(CrystalLab + "BtnDrawMj");
+		Assert.Equal(string.Format(TELocalization.Localize("MoneyManager", "1"), 2), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Fixture.Wait(0.5f);
+		Assert.Single(Fixture.Sent(TEOperationCode.SparAction, (int)TESparParamCode.Spar_Build));
+		Assert.Equal("[3c8cff]生命天晶 Lv.1", Fixture.Label(CrystalLab + "Spars/Items/0/Name"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void SparBagUpgradesEquipsAndTakesOffASpar()
+	{
+		Fixture.StartAndLogin();
+		Fixture.Enter("f3");
+		Fixture.Click(CrystalLab + "BtnBag");
+		Fixture.Wait(0.5f);
+		Assert.Equal("[3c8cff]攻击天晶 Lv.1", Fixture.Label(SparBag + "HeroSpar/Items/0/Name"));
+		Fixture.Click(SparBag + "Bag/Items/0/BtnUp");
+		Assert.Equal("[3c8cff]生命天晶 Lv.2", Fixture.Label(SparBag + "Bag/Items/0/Name"));
+		Assert.Equal(2, Fixture.Sent(TEOperationCode.SparAction, (int)TESparParamCode.Spar_UpLV).Single().Parameters[(byte)TEPublicParamCode.GMID]);
+
+		Fixture.Click(SparBag + "Heroes/Items/1");
+		Assert.Null(Fixture.Label(SparBag + "HeroSpar/Items/0/Name"));
+		Fixture.Click(SparBag + "Bag/Items/0/BtnUse");
+		Assert.Equal("[3c8cff]生命天晶 Lv.2", Fixture.Label(SparBag + "HeroSpar/Items/0/Name"));
+		Assert.Null(Fixture.Label(SparBag + "Bag/Items/0/Name"));
+		Assert.Equal(40102, JalralinConfig.shared.GetHeroInfoWithGMID(102).SparList.Single().ID);
+
+		Fixture.Click(SparBag + "HeroSpar/Items/0/BtnUnload");
+		Assert.Equal("[3c8cff]生命天晶 Lv.2", Fixture.Label(SparBag + "Bag/Items/0/Name"));
+		Assert.Null(Fixture.Label(SparBag + "HeroSpar/Items/0/Name"));
+		Assert.Equal(new object[] { 102, -1 }, Fixture.Sent(TEOperationCode.SparAction, (int)TESparParamCode.Spar_Use).Select(r => r.Parameters[(byte)TESparParamCode.UserID]));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -348,20 +407,6 @@ public class HeroesTests
 	}
 
 	[Fact]
-	public void SparEquippedOnAHeroLeavesTheBag()
-	{
-		Fixture.StartAndLogin();
-		MagicSparManger spar = MagicSparManger.getInstance();
-		spar.useSparAction(spar.SparList.Single(), 102);
-		Assert.Empty(spar.SparList);
-		var use = Fixture.Sent(TEOperationCode.SparAction, (int)TESparParamCode.Spar_Use).Single().Parameters;
-		Assert.Equal((2, 102), (use[(byte)TEPublicParamCode.GMID], use[(byte)TESparParamCode.UserID]));
-		var list = new List<MagicSparInfo>();
-		spar.GetHeroSparList(10001, 102, ref list);
-		Assert.Equal(40101, list.Single().ID);
-	}
-
-	[Fact]
 	public void RecruitingAHeroUnlocksItForTheTeams()
 	{
 		Fixture.StartAndLogin();
@@ -371,28 +416,62 @@ public class HeroesTests
 		Assert.Contains(FightTeamManager.GetManager().QueueHeroByKind(1), t => t.Hero == mage);
 	}
 
+	const string Tavern = "HeroBear_heroBearUI/Camera/", Altar = "ImproveHero_ui/Camera/";
+
 	[Fact]
-	public void SoulDrawPaysMjAndMayBringANewHero()
+	public void TavernSoulDrawShowsTheSoulItemsAndTakesItsCost()
 	{
-		Fixture.StartAndLogin(() => Fixture.Reply(TEOperationCode.HeroAction, (int)TEHeroPParamCode.Hero_ExtralSoul, 1,
-			((byte)ParameterCode.mj, -500), ((byte)ParameterCode.EndSlipFreeTime, 1735700000), ((byte)ParameterCode.QH, 103)));
-		TEHeroManger.getInstance().HeroHearExtralSoul(TEServerTimer.Instance().CurrentRecordLocal(), 103);
+		Fixture.StartAndLogin();
+		Fixture.Enter("f1");
+		Assert.Equal("[3c8cff]法师", Fixture.Label(Tavern + "Heroes/Items/2/Name"));
+		Fixture.Click(Tavern + "Heroes/Items/2/BtnDraw");
 		Fixture.Wait(0.5f);
 		Assert.Equal(103, Fixture.Sent(TEOperationCode.HeroAction, (int)TEHeroPParamCode.Hero_ExtralSoul).Single().Parameters[(byte)TEHeroPParamCode.ID]);
-		Assert.Equal(0, JalralinAccount.Manager().fwb);
-		Assert.Equal(1735700000, FightManger.getInstance().FightData.HeroExtralSoulTime);
-		Assert.False(JalralinConfig.shared.GetHeroInfoWithGMID(103).IsLock);
+		Assert.Equal("获得骑士魂魄×2", Fixture.Label(Tavern + "Result"));
+		Assert.Equal(2, BagInfo.Manage().FindGoodsListByID(9, 8201).Single().Num);
+		Assert.Equal(300, JalralinAccount.Manager().fwb);
+		Assert.Equal(1735776000, FightManger.getInstance().FightData.HeroExtralSoulTime);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
-	public void QualityUpIsSentWithTheHeroesPower()
+	public void TavernSoulDrawIsFreeOnceMayBringTheHeroAndIsThenRefusedWithoutFwb()
+	{
+		Fixture.LoginWith(login => login["2"][1] = 0, () => Fixture.Reply(TEOperationCode.HeroAction, (int)TEHeroPParamCode.Hero_ExtralSoul, 1,
+			((byte)ParameterCode.mj, 0), ((byte)ParameterCode.EndSlipFreeTime, 1735776000), ((byte)ParameterCode.QH, 103)));
+		Fixture.Enter("f1");
+		Fixture.Click(Tavern + "Heroes/Items/2/BtnDraw");
+		Fixture.Wait(0.5f);
+		Assert.False(JalralinConfig.shared.GetHeroInfoWithGMID(103).IsLock);
+		Assert.Equal("获得新英雄[ffffff]法师", Fixture.Label(Tavern + "Result"));
+
+		Fixture.Click(Tavern + "Heroes/Items/2/BtnDraw");
+		Assert.Equal(TELocalization.Localize("MoneyManager", "2"), Fixture.Label("DialogBox_ui/Camera/Root/Text"));
+		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
+		Assert.Single(Fixture.Sent(TEOperationCode.HeroAction, (int)TEHeroPParamCode.Hero_ExtralSoul));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void PowerAltarShowsTheChosenHerosQualityAndSendsItsQualityUp()
 	{
 		Fixture.StartAndLogin();
-		TEHeroManger.getInstance().HeroPZUpAction(JalralinConfig.shared.GetHeroInfoWithGMID(101));
+		Fixture.Enter("f2");
+		Fixture.Click(Altar + "Heroes/Items/1");
+		Assert.Equal(("[3c8cff]弓手", "[3c8cff]蓝色", "1"), (Fixture.Label(Altar + "Hero/Name"), Fixture.Label(Altar + "Hero/Quality"), Fixture.Label(Altar + "Hero/Star")));
+		Fixture.Click(Altar + "BtnPZUp");
 		var up = Fixture.Sent(TEOperationCode.HeroAction, (int)TEHeroPParamCode.Hero_PZUp).Single().Parameters;
-		Assert.Equal(101, up[(byte)TEPublicParamCode.GMID]);
-		Assert.Equal(TEPublicFunc.getMaxPowerFromHeros(), up[(byte)TEPublicParamCode.ObjectData]);
+		Assert.Equal((102, TEPublicFunc.getMaxPowerFromHeros()), (up[(byte)TEPublicParamCode.GMID], up[(byte)TEPublicParamCode.ObjectData]));
+
+		//the help's shortcut 0 opens it too
+		Fixture.Click(Altar + "BtnClose");
+		Fixture.Click("base");
+		Fixture.Enter("base");
+		Fixture.Click("How_ui/Camera/Tags/Move/View/Strong/0");
+		Fixture.Wait(0.5f);
+		Fixture.Click("ImproveHero_UpHero/Camera/BtnPZUp");
+		Assert.Equal(new object[] { 102, 101 }, Fixture.Sent(TEOperationCode.HeroAction, (int)TEHeroPParamCode.Hero_PZUp).Select(r => r.Parameters[(byte)TEPublicParamCode.GMID]));
+		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]

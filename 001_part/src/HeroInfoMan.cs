@@ -22,6 +22,13 @@ public class HeroInfoMan
 		return "[" + PZColorHex(pz) + "]";
 	}
 
+	//英雄名, 按品质着色
+	public static string GetHeroName(MyHeroInfo h)
+	{
+		HeroHearParam heroHeart = HeroHearInfo.Instance().GetHeroHearParam(TEStaticDataManger.getInstance().getHeroID(h.KeyName, h.HeroID));
+		return GetPZStrColorByIndex(h.Pz) + heroHeart.name;
+	}
+
 	public static string GetPzName(int pz)
 	{
 		return TELocalization.Localize("PZ", pz.ToString());

@@ -37,6 +37,7 @@ namespace EldaTix
 		MagicPotion,
 		LevelGiftReward,
 		MagicTrainBase,
+		MagicTrainBag,
 		MonsterUI,
 		RunePillar,
 		Activity,
