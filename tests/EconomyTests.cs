@@ -234,9 +234,27 @@ public class EconomyTests
 		Assert.Equal(31, BagInfo.Manage().FindGoodsListByID(1, 1101).Single().GMID);
 		Assert.Equal("[3ce63c]铁剑", Fixture.Label("DescEQ_ui/Camera/Info/Name"));
 		Fixture.Click("DescEQ_ui/Camera/BtnClose");
+		Fixture.Click(Forge + "Left/Scroll View/UIGrid/0");
+		Assert.Equal("[ff0000]1[85F20E]/3", Fixture.Label(Forge + "ForgeGoods/0/Num"));
 		Fixture.Click(Forge + "BtnClose");
 		Fixture.Wait(0.1f);
 		Assert.Null(TESceneMagBase.GetManager().FindUI("Smithy_Forge"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheSmithysBagButtonShowsEachHerosEquipment()
+	{
+		const string Bag = "EditUI_HeroBag/Camera/Pages/0/Heroes/Items/";
+		Fixture.LoginWith(login => login["1"][0][2] = 101);
+		Fixture.Enter("f6");
+		Fixture.Click(Forge + "BtnBag");
+		Fixture.Wait(0.5f);
+		Assert.Null(TESceneMagBase.GetManager().FindUI("Smithy_Forge"));
+		Assert.Equal(("[3c8cff]骑士", "[ffffff]铁盔"), (Fixture.Label(Bag + "0/Name"), Fixture.Label(Bag + "0/Equip1")));
+		Assert.Null(Fixture.Label(Bag + "0/Equip2"));
+		Assert.Equal("[3c8cff]弓手", Fixture.Label(Bag + "1/Name"));
+		Assert.Null(Fixture.Label(Bag + "1/Equip1"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -267,6 +285,8 @@ public class EconomyTests
 		Assert.NotNull(Fixture.Label(Secret + "EquipList/UIGrid/1/Name"));
 		Assert.Null(Fixture.Label(Secret + "EquipList/UIGrid/1/Buy/Need"));
 		Assert.Contains("Statue", Fixture.Show(Secret + "EquipList/UIGrid/1"));
+		Fixture.Click(Secret + "BtnBag");
+		Assert.NotNull(TEWindowManager.isOpen(WindowModel.EditBag));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
