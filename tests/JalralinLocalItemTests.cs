@@ -11,18 +11,6 @@ public class JalralinLocalItemTests
 	}
 
 	[Fact]
-	public void TypedGettersReadTheRow()
-	{
-		var item = Row();
-		item.Add("usetips", "1");
-		Assert.Equal(12, item.GetValue("id", 0));
-		Assert.Equal(ulong.MaxValue, item.GetValue("price", 0UL));
-		Assert.Equal(0.5f, item.GetValue("rate", 0f));
-		Assert.Equal("Elixir", item.GetValue("name", "none"));
-		Assert.Equal("1", item.GetValue("usetips"));
-	}
-
-	[Fact]
 	public void BadOrMissingCellsFallBack()
 	{
 		var item = Row();

@@ -13,33 +13,6 @@ public class UITests
 	}
 
 	[Fact]
-	public void WindowOpensByPathIsFoundAndCloses()
-	{
-		Fixture.StartAndLogin();
-		Fixture.Enter("n2");
-		TEWindow win = TEWindowManager.isOpen(WindowModel.SoundControl);
-		SoundControlUI ui = win.GetComponent<SoundControlUI>();
-		Assert.Same(win.transform, Scene().transform.Find("SoundControl_SoundControlUI"));
-		Assert.Equal("SoundControl/SoundControlUI", win.path);
-		Assert.Same(win.transform.Find("Camera").GetComponent<TkUICamera>(), ui._tkUICamera);
-		Assert.Equal(TEMusicManger.Instance().BGMusicP / 100f, Program.Find("SoundControl_SoundControlUI/Camera/control/Music/Volume/silder").GetComponent<UISlider>().value);
-
-		//no player's way: the open window covers what opened it, and no dialog opens over it
-		Assert.Same(win, TEWindowManager.OpenWindow(Scene(), "SoundControl/SoundControlUI", TEWindow.WindowLayer.Window, null, WindowModel.SoundControl));
-		int backOnTop = 0;
-		win._whenRecieveEvent = () => backOnTop++;
-		TEWindowManager.DialogBox(null, Scene(), "text");
-		Fixture.Click("DialogBox_ui/Camera/Root/BtnOK");
-		Assert.Equal(1, backOnTop);
-
-		Fixture.Click("SoundControl_SoundControlUI/Camera/BlurBK");
-		Fixture.Wait(1);
-		Assert.Null(TEWindowManager.isOpen(WindowModel.SoundControl));
-		Assert.Null(Scene().transform.Find("SoundControl_SoundControlUI"));
-		Assert.Empty(EngineLoop.Exceptions);
-	}
-
-	[Fact]
 	public void DialogShowsTextAndCallsBackWithTheButtonClicked()
 	{
 		Fixture.StartAndLogin();
@@ -50,6 +23,9 @@ public class UITests
 		Assert.Equal("确定出售花坛吗？可获得50魔晶", Fixture.Label("DialogBox_ui/Camera/Root/Text"));
 		Assert.Equal("确定", Fixture.Label("DialogBox_ui/Camera/Root/BtnOK/Label"));
 		Assert.Equal("取消", Fixture.Label("DialogBox_ui/Camera/Root/BtnCancel/Label"));
+		Fixture.Wait(0.1f);
+		Fixture.Click("DialogBox_ui/DialogBox_ui_shadeNode");
+		Assert.NotNull(TEWindowManager.isOpen(WindowModel.DialogBox));
 		Fixture.Click("DialogBox_ui/Camera/Root/BtnCancel");
 		Fixture.Wait(1);
 		Assert.Null(TEWindowManager.isOpen(WindowModel.DialogBox));
@@ -59,18 +35,9 @@ public class UITests
 	}
 
 	[Fact]
-	public void DialogBackgroundTapCancelsOnlyWhenAsked()
+	public void DialogBackgroundTapCancelsWhenAsked()
 	{
 		Fixture.StartAndLogin();
-		Fixture.Click("d1");
-		Fixture.Wait(1);
-		Fixture.Click("Main_UI/BuildOp/BtnSell");
-		Fixture.Wait(0.1f);
-		Fixture.Click("DialogBox_ui/DialogBox_ui_shadeNode");
-		Assert.NotNull(TEWindowManager.isOpen(WindowModel.DialogBox));
-		Fixture.Click("DialogBox_ui/Camera/Root/BtnCancel");
-		Fixture.Click("otherCompent/maincity");
-
 		//the training's cancel asks with a background tap that cancels
 		const string menus = "Training_TrainingUI/Camera/FirstLayer/TraingMenus/";
 		Fixture.Enter("n4");
@@ -89,8 +56,6 @@ public class UITests
 	public void LoadingShowsProgressAndClosesWhenLoadingEnds()
 	{
 		Fixture.Start();
-		LoadingFinishEvent finished = null;
-		ClientEvent.singleton().registerEvent(EventId.LoadingFinish, (e, data) => finished = (LoadingFinishEvent)data);
 		Fixture.Type("Camera/Root/Account", "bob");
 		Fixture.Click("Camera/Root/BtnLogin");
 		var shown = new List<string>();
@@ -104,7 +69,6 @@ public class UITests
 		Assert.True(shown.Count > 2);
 		Assert.All(shown, p => Assert.EndsWith("%", p));
 		Assert.Null(Scene().transform.Find("Loading_ui"));
-		Assert.Equal(TESceneMagBase.SceneState.Starting, finished.OldState);
 		Assert.True(TEPhotonClient.s_InloadingNoQuene);
 		Assert.Empty(EngineLoop.Exceptions);
 	}

@@ -13,7 +13,6 @@ public class FightManger
 	//玩家的战斗数据(服务器的战斗数据记录); 体力上限按玩家等级
 	public class FightDataInfo
 	{
-		public int FreePVP;
 		public int Strength;
 		public int NextStrength;
 		public int BuyStrength;
@@ -108,7 +107,6 @@ public class FightManger
 	public void loadPVPDataInfo(JsonData data)
 	{
 		FightDataInfo info = new FightDataInfo();
-		info.FreePVP = (int)data[Key(TEFightDataParamCode.FreePVP)];
 		info.Strength = (int)data[Key(TEFightDataParamCode.Strength)];
 		info.NextStrength = (int)data[Key(TEFightDataParamCode.NextStrength)];
 		info.BuyStrength = (int)data[Key(TEFightDataParamCode.BuyStrength)];

@@ -1,6 +1,3 @@
 namespace GsmData
 {
-	static class Namespace
-	{
-	}
 }

@@ -1,6 +1,3 @@
 namespace SOE
 {
-	static class Namespace
-	{
-	}
 }

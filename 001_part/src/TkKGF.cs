@@ -1,6 +1,3 @@
 namespace TkKGF
 {
-	static class Namespace
-	{
-	}
 }
