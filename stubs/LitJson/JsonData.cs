@@ -46,12 +46,6 @@ namespace LitJson
 
 		public bool IsArray { get { return type == JsonType.Array; } }
 		public bool IsObject { get { return type == JsonType.Object; } }
-		public bool IsString { get { return type == JsonType.String; } }
-		public bool IsInt { get { return type == JsonType.Int; } }
-		public bool IsLong { get { return type == JsonType.Long; } }
-		public bool IsDouble { get { return type == JsonType.Double; } }
-		public bool IsBoolean { get { return type == JsonType.Boolean; } }
-		public JsonType GetJsonType() { return type; }
 		public void SetJsonType(JsonType t)
 		{
 			if (type == t) return;
@@ -102,15 +96,8 @@ namespace LitJson
 		public void Clear() { if (type == JsonType.Object) { obj.Clear(); order.Clear(); } else if (type == JsonType.Array) list.Clear(); }
 		static JsonData Wrap(object o) { return o == null || o is JsonData ? (JsonData)o : new JsonData(o); }
 
-		public static implicit operator JsonData(bool b) { return new JsonData(b); }
-		public static implicit operator JsonData(int i) { return new JsonData(i); }
-		public static implicit operator JsonData(long l) { return new JsonData(l); }
-		public static implicit operator JsonData(double d) { return new JsonData(d); }
-		public static implicit operator JsonData(string s) { return new JsonData(s); }
 		static InvalidCastException Cast(string what) { return new InvalidCastException("Instance of JsonData doesn't hold " + what); }
-		public static explicit operator bool(JsonData d) { if (d.type != JsonType.Boolean) throw Cast("a boolean"); return d.boolean; }
 		public static explicit operator int(JsonData d) { if (d.type != JsonType.Int) throw Cast("an int"); return (int)d.num; }
-		public static explicit operator long(JsonData d) { if (d.type != JsonType.Int && d.type != JsonType.Long) throw Cast("a long"); return d.num; }
 		public static explicit operator double(JsonData d)
 		{
 			if (d.type == JsonType.Int || d.type == JsonType.Long) return d.num;
