@@ -1,4 +1,4 @@
-// Stand-in for NGUI's EventDelegate: a call bound to a target's method by name (public or not), or to a callback.
+// Stand-in for NGUI's EventDelegate: a call bound to a target's method by name (public or not).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -8,8 +8,6 @@ using Object = UnityEngine.Object;
 [Serializable]
 public class EventDelegate
 {
-	public delegate void Callback();
-
 	[Serializable]
 	public class Parameter
 	{
@@ -41,30 +39,18 @@ public class EventDelegate
 	MonoBehaviour mTarget;
 	string mMethodName;
 	Parameter[] mParameters;
-	Callback mCallback;
 	MethodInfo mMethod;
 
 	public EventDelegate() { }
-	public EventDelegate(Callback call) { Set(call); }
 	public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
 
 	public MonoBehaviour target { get { return mTarget; } set { Set(value, mMethodName); } }
 	public string methodName { get { return mMethodName; } set { Set(mTarget, value); } }
 	public Parameter[] parameters { get { Bind(); return mParameters; } }
-	public bool isValid { get { return mCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); } }
-
-	public void Set(Callback call)
-	{
-		mCallback = call;
-		mTarget = call == null ? null : call.Target as MonoBehaviour;
-		mMethodName = call == null ? null : call.Method.Name;
-		mMethod = null;
-		mParameters = null;
-	}
+	public bool isValid { get { return mTarget != null && !string.IsNullOrEmpty(mMethodName); } }
 
 	public void Set(MonoBehaviour target, string methodName)
 	{
-		mCallback = null;
 		mTarget = target;
 		mMethodName = methodName;
 		mMethod = null;
@@ -73,7 +59,7 @@ public class EventDelegate
 
 	void Bind()
 	{
-		if (mMethod != null || mCallback != null || ReferenceEquals(mTarget, null) || string.IsNullOrEmpty(mMethodName)) return;
+		if (mMethod != null || ReferenceEquals(mTarget, null) || string.IsNullOrEmpty(mMethodName)) return;
 		for (Type t = mTarget.GetType(); t != null && mMethod == null; t = t.BaseType)
 			foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (m.Name == mMethodName && (mMethod == null || m.GetParameters().Length < mMethod.GetParameters().Length)) mMethod = m;
@@ -88,12 +74,6 @@ public class EventDelegate
 
 	public bool Execute()
 	{
-		if (mCallback != null)
-		{
-			if (!ReferenceEquals(mTarget, null) && mTarget == null) return false;
-			mCallback();
-			return true;
-		}
 		if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return false;
 		Bind();
 		if (mMethod == null)

@@ -4,7 +4,6 @@ using UnityEngine;
 public class UIPanel : UIRect
 {
 	float mAlpha = 1f;
-	public int depth;
 	public Vector4 baseClipRegion = new Vector4(0f, 0f, 300f, 200f);
 	public Vector2 clipOffset;
 	public Vector2 clipSoftness = new Vector2(4f, 4f);
@@ -19,7 +18,7 @@ public class UIPanel : UIRect
 [RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
+	public enum Movement { Horizontal, Vertical }
 
 	public Movement movement = Movement.Horizontal;
 	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
@@ -162,7 +161,6 @@ public class UICenterOnChild : MonoBehaviour
 
 public class UIDragScrollView : MonoBehaviour
 {
-	public UIScrollView scrollView;
 }
 
 // Moves its object's local position towards a target with a spring, frame by frame.

@@ -8,7 +8,7 @@ public abstract class UIRect : MonoBehaviour
 
 public class UIWidget : UIRect
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom }
 	public enum AspectRatioSource { Free, BasedOnWidth, BasedOnHeight }
 
 	Color mColor = Color.white;
@@ -59,8 +59,8 @@ public class UIWidget : UIRect
 
 public class UIBasicSprite : UIWidget
 {
-	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
-	public enum Flip { Nothing, Horizontally, Vertically, Both }
+	public enum Type { Simple, Sliced }
+	public enum Flip { Nothing, Horizontally, Vertically }
 
 	float mFillAmount = 1f;
 	public Type type = Type.Simple;
@@ -82,10 +82,9 @@ public class UITexture : UIBasicSprite
 
 public class UILabel : UIWidget
 {
-	public enum Effect { None, Shadow, Outline, Outline8 }
+	public enum Effect { None }
 
 	string mText = "";
-	public int fontSize = 16;
 	public Effect effectStyle = Effect.None;
 	public string text { get { return mText; } set { mText = value ?? ""; } }
 }
