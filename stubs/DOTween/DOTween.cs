@@ -14,12 +14,11 @@ namespace DG.Tweening
 	public delegate void TweenCallback();
 	public delegate void TweenCallback<in T>(T value);
 
-	public enum LoopType { Restart, Yoyo, Incremental }
+	public enum LoopType { Restart, Yoyo }
 
 	public enum Ease
 	{
-		Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-		InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo, InBack, OutBack, InOutBack
+		Unset, Linear, InSine, OutQuad, InOutQuart, InQuint, OutExpo, InBack, OutBack, InOutBack
 	}
 
 	public static class DOTween

@@ -182,17 +182,9 @@ namespace DG.Tweening
 			{
 				case Ease.Linear: return t;
 				case Ease.InSine: return 1f - Mathf.Cos(t * Mathf.PI * 0.5f);
-				case Ease.OutSine: return Mathf.Sin(t * Mathf.PI * 0.5f);
-				case Ease.InOutSine: return -0.5f * (Mathf.Cos(Mathf.PI * t) - 1f);
-				case Ease.InQuad: case Ease.InCubic: case Ease.InQuart: case Ease.InQuint: return Mathf.Pow(t, Power(ease));
-				case Ease.OutQuad: case Ease.OutCubic: case Ease.OutQuart: case Ease.OutQuint: return 1f - Mathf.Pow(1f - t, Power(ease));
-				case Ease.InOutQuad: case Ease.InOutCubic: case Ease.InOutQuart: case Ease.InOutQuint:
-					return t < 0.5f ? 0.5f * Mathf.Pow(2f * t, Power(ease)) : 1f - 0.5f * Mathf.Pow(2f - 2f * t, Power(ease));
-				case Ease.InExpo: return t == 0f ? 0f : Mathf.Pow(2f, 10f * (t - 1f));
+				case Ease.InQuint: return Mathf.Pow(t, 5f);
+				case Ease.InOutQuart: return t < 0.5f ? 0.5f * Mathf.Pow(2f * t, 4f) : 1f - 0.5f * Mathf.Pow(2f - 2f * t, 4f);
 				case Ease.OutExpo: return t == 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
-				case Ease.InOutExpo:
-					if (t == 0f || t == 1f) return t;
-					return t < 0.5f ? 0.5f * Mathf.Pow(2f, 10f * (2f * t - 1f)) : 0.5f * (2f - Mathf.Pow(2f, -10f * (2f * t - 1f)));
 				case Ease.InBack: return t * t * ((Overshoot + 1f) * t - Overshoot);
 				case Ease.OutBack: t -= 1f; return t * t * ((Overshoot + 1f) * t + Overshoot) + 1f;
 				case Ease.InOutBack:
@@ -202,17 +194,6 @@ namespace DG.Tweening
 					t -= 2f;
 					return 0.5f * (t * t * ((s + 1f) * t + s) + 2f);
 				default: return 1f - (1f - t) * (1f - t);
-			}
-		}
-
-		static float Power(Ease ease)
-		{
-			switch (ease)
-			{
-				case Ease.InQuad: case Ease.OutQuad: case Ease.InOutQuad: return 2f;
-				case Ease.InCubic: case Ease.OutCubic: case Ease.InOutCubic: return 3f;
-				case Ease.InQuart: case Ease.OutQuart: case Ease.InOutQuart: return 4f;
-				default: return 5f;
 			}
 		}
 	}
