@@ -7,7 +7,7 @@ namespace Thinksquirrel.Utilities
 {
 	public class CameraShake : MonoBehaviour
 	{
-		public enum ShakeType { CameraMatrix, LocalPosition }
+		public enum ShakeType { CameraMatrix }
 
 		public ShakeType shakeType = ShakeType.CameraMatrix;
 
