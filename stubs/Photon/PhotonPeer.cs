@@ -5,7 +5,7 @@ namespace ExitGames.Client.Photon
 {
 	public enum ConnectionProtocol : byte { Udp = 0 }
 
-	public enum DebugLevel : byte { OFF = 0, ERROR = 1, WARNING = 2, INFO = 3, ALL = 5 }
+	public enum DebugLevel : byte { }
 
 	public enum StatusCode
 	{
@@ -19,7 +19,6 @@ namespace ExitGames.Client.Photon
 
 	public interface IPhotonPeerListener
 	{
-		void DebugReturn(DebugLevel level, string message);
 		void OnOperationResponse(OperationResponse operationResponse);
 		void OnStatusChanged(StatusCode statusCode);
 		void OnEvent(EventData eventData);
