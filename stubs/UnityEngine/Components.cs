@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Color = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
 
 	public class Camera : Behaviour
 	{
@@ -15,29 +15,9 @@ namespace UnityEngine
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5;
 		public float fieldOfView { get; set; } = 60;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000;
-		public float aspect { get { return (float)Screen.width / Screen.height; } set { } }
 		public Color backgroundColor { get; set; }
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public RenderTexture targetTexture { get; set; }
-		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
-		public int eventMask { get; set; } = -1;
-		public bool useOcclusionCulling { get; set; }
-		public static Camera main
-		{
-			get
-			{
-				foreach (var go in EngineLoop.Objects)
-					if (go.tag == "MainCamera" && go.activeInHierarchy && go.GetComponent<Camera>() is Camera c && c.enabled) return c;
-				return null;
-			}
-		}
-		public static Camera current { get { return main; } }
-		public static Camera[] allCameras { get { return Array.FindAll((Camera[])Array.ConvertAll(FindObjectsOfType(typeof(Camera)), o => (Camera)o), c => c.enabled); } }
-		public static int allCamerasCount { get { return allCameras.Length; } }
 		float Unit { get { return (orthographic ? orthographicSize : 5f) * 2 / Screen.height; } }
 		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), transform.forward) { camera = this }; }
 		public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -49,13 +29,6 @@ namespace UnityEngine
 			var l = transform.InverseTransformPoint(w);
 			return new Vector3(l.x / Unit + Screen.width / 2f, l.y / Unit + Screen.height / 2f, l.z);
 		}
-		public Vector3 ViewportToWorldPoint(Vector3 v) { return ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z)); }
-		public Vector3 WorldToViewportPoint(Vector3 w) { var s = WorldToScreenPoint(w); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
-		public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
-		public Ray ViewportPointToRay(Vector3 v) { return ScreenPointToRay(ViewportToScreenPoint(v)); }
-		public void Render() { }
-		public void ResetAspect() { }
 	}
 
 	public class Collider : Component
@@ -63,8 +36,6 @@ namespace UnityEngine
 		bool trigger;
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get { return trigger; } set { trigger = value; if (value) Physics.Triggers.Add(this); } }
-		public PhysicMaterial material { get; set; }
-		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 	}
 	public class BoxCollider : Collider
@@ -75,18 +46,7 @@ namespace UnityEngine
 	public class SphereCollider : Collider
 	{
 		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
 	}
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		public float height { get; set; } = 2;
-		public int direction { get; set; } = 1;
-	}
-	public class MeshCollider : Collider { public Mesh sharedMesh { get; set; } }
-	public class CharacterController : Collider { public float radius { get; set; } = 0.5f; public float height { get; set; } = 2; }
-	public class PhysicMaterial : Object { }
 
 	public class Rigidbody : Component
 	{
@@ -94,11 +54,7 @@ namespace UnityEngine
 		public bool useGravity { get; set; } = true;
 		public float mass { get; set; } = 1;
 		public float drag { get; set; }
-		public Vector3 velocity { get; set; }
 		public void Sleep() { }
-		public void WakeUp() { }
-		public void AddForce(Vector3 force) { }
-		public void MovePosition(Vector3 position) { transform.position = position; }
 	}
 
 	public class Renderer : Component
@@ -108,59 +64,21 @@ namespace UnityEngine
 		public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
 		public Material[] sharedMaterials { get { return mats; } set { mats = value ?? new Material[0]; } }
 		public Material material { get { if (mats.Length == 0) mats = new[] { new Material((Shader)null) }; return mats[0]; } set { sharedMaterial = value; } }
-		public Material[] materials { get { return mats; } set { sharedMaterials = value; } }
-		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public bool castShadows { get; set; }
-		public bool receiveShadows { get; set; }
-		public Rendering.ShadowCastingMode shadowCastingMode { get; set; }
-		public int lightmapIndex { get; set; } = -1;
-		public Vector4 lightmapScaleOffset { get; set; }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
+	public class SkinnedMeshRenderer : Renderer { }
 	public class ParticleRenderer : Renderer { }
-	public class LineRenderer : Renderer { public void SetPosition(int index, Vector3 position) { } public void SetVertexCount(int count) { } }
-	public class TrailRenderer : Renderer { public float time { get; set; } }
-	public class MeshFilter : Component { public Mesh mesh { get; set; } public Mesh sharedMesh { get; set; } }
-	public class Mesh : Object { public Bounds bounds { get; set; } }
+	public class MeshFilter : Component { }
 
 	public class ParticleSystem : Component
 	{
 		public float startSize { get; set; } = 1;
-		public float startSpeed { get; set; } = 5;
-		public float startLifetime { get; set; } = 5;
-		public float startDelay { get; set; }
-		public Color startColor { get; set; } = Color.white;
-		public float playbackSpeed { get; set; } = 1;
 		public float duration { get; set; } = 5;
-		public bool loop { get; set; } = true;
-		public bool playOnAwake { get; set; } = true;
-		public bool isPlaying { get; private set; }
-		public bool isStopped { get { return !isPlaying; } }
-		public bool enableEmission { get; set; } = true;
-		public void Play() { isPlaying = true; }
-		public void Play(bool withChildren) { foreach (var p in GetComponentsInChildren<ParticleSystem>()) p.isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Stop(bool withChildren) { foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) p.isPlaying = false; }
-		public void Pause() { isPlaying = false; }
 		public void Clear() { }
-		public void Simulate(float t) { }
-	}
-
-	public class Light : Behaviour
-	{
-		public Color color { get; set; } = Color.white;
-		public float intensity { get; set; } = 1;
-		public float range { get; set; } = 10;
 	}
 
 	public class AudioListener : Behaviour
 	{
-		public static float volume { get; set; } = 1;
-		public static bool pause { get; set; }
 	}
 
 	public class AudioSource : Behaviour
@@ -169,26 +87,15 @@ namespace UnityEngine
 		public float volume { get; set; } = 1;
 		public float pitch { get; set; } = 1;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public float time { get; set; }
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
-		public void Play(ulong delay) { Play(); }
-		public void PlayDelayed(float delay) { Play(); }
-		public void PlayOneShot(AudioClip c) { }
-		public void PlayOneShot(AudioClip c, float volumeScale) { }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
 	}
 
 	public class AudioClip : Object
 	{
-		public float length { get; set; }
-		public int samples { get; set; }
-		public int frequency { get; set; } = 44100;
-		public int channels { get; set; } = 1;
 	}
 
 	//a controller's states come from the text asset of its name, one a line: "state: param op value | time function arg, ..."
@@ -228,20 +135,12 @@ namespace UnityEngine
 			return null;
 		}
 	}
-	public class AnimationClip : Object { public float length { get; set; } public bool legacy { get; set; } public WrapMode wrapMode { get; set; } }
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	public struct AnimatorStateInfo
 	{
 		internal string state;
 		public float normalizedTime { get; internal set; }
-		public float length { get { return 1; } }
-		public bool loop { get { return false; } }
-		public int fullPathHash { get { return Animator.StringToHash(state ?? ""); } }
-		public int shortNameHash { get { return fullPathHash; } }
-		public int nameHash { get { return fullPathHash; } }
 		public bool IsName(string name) { return state != null && (state == name || state.EndsWith("." + name) || name.EndsWith("." + state)); }
-		public bool IsTag(string tag) { return false; }
 	}
 
 	public class Animator : Behaviour
@@ -253,19 +152,12 @@ namespace UnityEngine
 		//a controller set plays its state whose condition holds (as Unity its default state)
 		public RuntimeAnimatorController runtimeAnimatorController { get { return controller; } set { controller = value; Enter(); } }
 		public float speed { get; set; } = 1;
-		public bool applyRootMotion { get; set; }
-		public AnimatorCullingMode cullingMode { get; set; }
-		public bool isInitialized { get { return runtimeAnimatorController != null; } }
-		public static int StringToHash(string name) { unchecked { int h = 0; foreach (var ch in name) h = h * 31 + ch; return h; } }
 		T Get<T>(string name) { return parameters.TryGetValue(name, out var v) && v is T t ? t : default; }
 		public void SetBool(string name, bool value) { Set(name, value); }
 		public bool GetBool(string name) { return Get<bool>(name); }
 		public void SetInteger(string name, int value) { Set(name, value); }
-		public int GetInteger(string name) { return Get<int>(name); }
 		public void SetFloat(string name, float value) { Set(name, value); }
 		public float GetFloat(string name) { return Get<float>(name); }
-		public void SetTrigger(string name) { Set(name, true); }
-		public void ResetTrigger(string name) { parameters.Remove(name); }
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0) { state = stateName; stateStart = Time.time; events = null; }
 
 		//animators whose state has events still to come; the frame loop advances them
@@ -307,49 +199,22 @@ namespace UnityEngine
 			}
 		}
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0) { Play(stateNameHash.ToString(), layer, normalizedTime); }
-		public void CrossFade(string stateName, float transitionDuration, int layer = -1) { Play(stateName); }
-		public void Rebind() { }
 		public void Update(float deltaTime) { }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = state, normalizedTime = (Time.time - stateStart) * speed }; }
 	}
-	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
 
 	public class AnimationState
 	{
 		public string name { get; set; }
 		public float speed { get; set; } = 1;
 		public float time { get; set; }
-		public float normalizedTime { get; set; }
-		public float length { get; set; } = 1;
-		public WrapMode wrapMode { get; set; }
-		public AnimationClip clip { get; set; }
 	}
 
 	public class Animation : Behaviour, System.Collections.IEnumerable
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-		string playing;
-		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
-		public WrapMode wrapMode { get; set; }
-		public bool isPlaying { get { return playing != null; } }
-		public AnimationState this[string name] { get { if (!states.TryGetValue(name, out var s)) states[name] = s = new AnimationState { name = name }; return s; } }
-		public bool Play() { playing = clip?.name ?? ""; return true; }
-		public bool Play(string animation) { playing = animation; return true; }
-		public bool Play(string animation, PlayMode mode) { return Play(animation); }
-		public void CrossFade(string animation, float fadeLength = 0.3f) { Play(animation); }
-		public void Stop() { playing = null; }
-		public void Stop(string name) { if (playing == name) playing = null; }
-		public bool IsPlaying(string name) { return playing == name; }
-		public void AddClip(AnimationClip c, string newName) { this[newName].clip = c; }
-		public void Sample() { }
 		public System.Collections.IEnumerator GetEnumerator() { return states.Values.GetEnumerator(); }
 	}
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 }
 
-namespace UnityEngine.Rendering
-{
-	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
-	public enum BlendMode { Zero, One, DstColor, SrcColor, OneMinusDstColor, SrcAlpha, OneMinusSrcColor, DstAlpha, OneMinusDstAlpha, SrcAlphaSaturate, OneMinusSrcAlpha }
-}
+namespace UnityEngine.Rendering { static class Namespace { } }

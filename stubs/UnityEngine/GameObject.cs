@@ -14,7 +14,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
-		public GameObject(string name, params Type[] components) : this(name, false) { foreach (var t in components) AddComponent(t); }
 		internal GameObject(string name, bool asset)
 		{
 			this.name = name;
@@ -29,8 +28,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
-		public bool CompareTag(string t) { return tag == t; }
 		public bool activeSelf { get { return self; } }
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		internal bool ActiveChain { get { return self && (tr.p == null || tr.p.go.ActiveChain); } }
@@ -42,7 +39,6 @@ namespace UnityEngine
 			self = value;
 			EngineLoop.Refresh(this);
 		}
-		public void SetActiveRecursively(bool state) { foreach (var t in tr.Subtree()) t.go.SetActive(state); }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
@@ -67,9 +63,7 @@ namespace UnityEngine
 		IEnumerable<Component> Live { get { return comps.Where(c => !c.destroyed); } }
 		public T GetComponent<T>() { return Cast<T>(GetComponent(typeof(T))); }
 		public Component GetComponent(Type type) { return Live.FirstOrDefault(type.IsInstanceOfType); }
-		public Component GetComponent(string type) { return Live.FirstOrDefault(c => c.GetType().Name == type); }
 		public T[] GetComponents<T>() { return Live.OfType<T>().ToArray(); }
-		public Component[] GetComponents(Type type) { return Live.Where(type.IsInstanceOfType).ToArray(); }
 
 		IEnumerable<Component> Down(Type type, bool inactive) { return tr.Subtree(inactive).SelectMany(t => t.go.Live).Where(type.IsInstanceOfType); }
 		IEnumerable<Component> Up(Type type, bool inactive)
@@ -79,12 +73,9 @@ namespace UnityEngine
 		}
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return Cast<T>(Down(typeof(T), includeInactive).FirstOrDefault()); }
-		public Component GetComponentInChildren(Type type) { return Down(type, false).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Down(typeof(T), includeInactive).Cast<T>().ToArray(); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return Down(type, includeInactive).ToArray(); }
 		public T GetComponentInParent<T>() { return Cast<T>(Up(typeof(T), false).FirstOrDefault()); }
-		public Component GetComponentInParent(Type type) { return Up(type, false).FirstOrDefault(); }
 		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return Up(typeof(T), includeInactive).Cast<T>().ToArray(); }
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
@@ -107,22 +98,6 @@ namespace UnityEngine
 			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver on " + name);
 		}
 
-		public static GameObject Find(string name)
-		{
-			bool rooted = name.StartsWith("/");
-			var parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-			foreach (var go in EngineLoop.Objects.ToList())
-			{
-				if (!go.activeInHierarchy || go.name != parts[0] || rooted && go.tr.p != null) continue;
-				if (parts.Length == 1) return go;
-				var t = go.tr.Find(parts[1]);
-				if (t != null && t.go.activeInHierarchy) return t.go;
-			}
-			return null;
-		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return EngineLoop.Objects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
 		public static GameObject CreatePrimitive(PrimitiveType type)
 		{
 			var g = new GameObject(type.ToString());
@@ -133,5 +108,5 @@ namespace UnityEngine
 		}
 	}
 
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+	public enum PrimitiveType { Sphere, Plane = 4 }
 }

@@ -9,7 +9,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
 
 	public static class Resources
 	{
@@ -18,11 +17,8 @@ namespace UnityEngine
 		static bool dllsLoaded;
 		public static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-		public static ResourceRequest LoadAsync(string path, Type type = null) { return new ResourceRequest { asset = Load(path, type ?? typeof(Object)) }; }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
-		public static void UnloadAsset(Object asset) { }
 		internal static void UnloadAll() { cache.Clear(); }
 
 		public static Object Load(string path, Type type)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
+	public enum Space { Self = 1 }
 
 	public class Transform : Component, IEnumerable
 	{
@@ -22,16 +22,13 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return p == null ? ls : Vector3.Scale(p.lossyScale, ls); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
-		public bool hasChanged { get; set; }
 
 		public Transform parent { get { return p; } set { SetParent(value, true); } }
 		public Transform root { get { var t = this; while (t.p != null) t = t.p; return t; } }
 		public int childCount { get { return kids.Count; } }
 		public Transform GetChild(int index) { return kids[index]; }
 		public IEnumerator GetEnumerator() { return kids.ToArray().GetEnumerator(); }
-		public void SetParent(Transform parent) { SetParent(parent, true); }
 		public void SetParent(Transform np, bool worldPositionStays)
 		{
 			if (np == p) return;
@@ -50,12 +47,6 @@ namespace UnityEngine
 			EngineLoop.Refresh(go);
 		}
 		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
-		public void DetachChildren() { foreach (var k in kids.ToArray()) k.parent = null; }
-		public bool IsChildOf(Transform parent) { for (var t = this; t != null; t = t.p) if (t == parent) return true; return false; }
-		public int GetSiblingIndex() { return p == null ? 0 : p.kids.IndexOf(this); }
-		public void SetSiblingIndex(int index) { if (p == null) return; p.kids.Remove(this); p.kids.Insert(Mathf.Clamp(index, 0, p.kids.Count), this); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		public Transform Find(string name)
 		{
@@ -82,21 +73,12 @@ namespace UnityEngine
 		}
 
 		public Vector3 TransformPoint(Vector3 v) { var x = lp + lr * Vector3.Scale(ls, v); return p == null ? x : p.TransformPoint(x); }
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 w)
 		{
 			var x = Quaternion.Inverse(lr) * ((p == null ? w : p.InverseTransformPoint(w)) - lp);
 			return new Vector3(Div(x.x, ls.x), Div(x.y, ls.y), Div(x.z, ls.z));
 		}
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - position; }
-		public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(position + v); }
 
-		public void Translate(Vector3 v, Space relativeTo = Space.Self) { position += relativeTo == Space.World ? v : TransformDirection(v); }
-		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
-		public void Translate(Vector3 v, Transform relativeTo) { position += relativeTo == null ? v : relativeTo.TransformDirection(v); }
 		public void Rotate(Vector3 euler, Space relativeTo = Space.Self)
 		{
 			var q = Quaternion.Euler(euler);
@@ -107,14 +89,6 @@ namespace UnityEngine
 		{
 			if (relativeTo == Space.Self) lr = lr * Quaternion.AngleAxis(angle, axis); else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			var q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{

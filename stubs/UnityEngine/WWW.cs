@@ -15,7 +15,6 @@ namespace UnityEngine
 		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) { files.Add((fieldName, contents, fileName ?? "file.dat", mimeType ?? "application/octet-stream")); }
-		public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", files.Count > 0 ? "multipart/form-data" : "application/x-www-form-urlencoded" } }; } }
 		internal HttpContent Content()
 		{
 			if (files.Count == 0) return new FormUrlEncodedContent(fields);
@@ -36,8 +35,6 @@ namespace UnityEngine
 
 		public WWW(string url) : this(url, (HttpContent)null) { }
 		public WWW(string url, WWWForm form) : this(url, form.Content()) { }
-		public WWW(string url, byte[] postData) : this(url, postData == null ? null : new ByteArrayContent(postData)) { }
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData) { }
 		WWW(string url, HttpContent post)
 		{
 			this.url = url;
@@ -64,15 +61,9 @@ namespace UnityEngine
 
 		public string url { get; }
 		public bool isDone { get { return task.IsCompleted; } }
-		public float progress { get { return isDone ? 1 : 0; } }
 		public string error { get { return isDone ? err : null; } }
 		public byte[] bytes { get { return isDone ? result : new byte[0]; } }
 		public string text { get { return isDone ? new UTF8Encoding(false).GetString(result).TrimStart('\uFEFF') : ""; } }
-		public Texture2D texture { get { return new Texture2D(1, 1); } }
-		public AudioClip audioClip { get { return new AudioClip(); } }
-		public Dictionary<string, string> responseHeaders { get { return new Dictionary<string, string>(); } }
 		public void Dispose() { }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
 	}
 }
