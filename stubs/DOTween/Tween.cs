@@ -79,7 +79,6 @@ namespace DG.Tweening
 			if (driver == null)
 			{
 				GameObject go = new GameObject("[DOTween]");
-				go.hideFlags = HideFlags.HideAndDontSave;
 				Object.DontDestroyOnLoad(go);
 				driver = go.AddComponent<DOTweenComponent>();
 			}

@@ -1,6 +1,6 @@
 // Stands in for EasyTouch (Hedgehog Team): no input of its own; the host's click on a scene object becomes a tap.
 // Host entry: EasyTouch.Tap(picked) makes picked what rays hit (EngineLoop.ClickTarget), then raises On_TouchStart,
-// On_TouchDown and On_TouchUp (one finger, a short tap, at the screen's centre) with picked as the gesture's pickObject;
+// On_TouchDown and On_TouchUp (one finger, a short tap, at the screen's centre);
 // EasyTouch.Drag(picked, delta, frame) is a one-finger drag from the centre by delta pixels: TouchStart, DragStart, Drag in
 // steps, the last one twice as the finger rests (frame runs a frame after each), DragEnd, TouchUp; nothing while SetEnabled(false).
 #pragma warning disable CS0067
@@ -46,7 +46,7 @@ public class EasyTouch
 
 	public static ECamera SetCamera(Camera cam)
 	{
-		ECamera eCamera = new ECamera(cam, false);
+		ECamera eCamera = new ECamera();
 		instance.touchCameras.Add(eCamera);
 		return eCamera;
 	}
@@ -55,31 +55,31 @@ public class EasyTouch
 	{
 		if (!instance.enable) return;
 		EngineLoop.ClickTarget = picked;
-		Raise(On_TouchStart, picked, 0f);
-		Raise(On_TouchDown, picked, 0f);
-		Raise(On_TouchUp, picked, 0.1f);
+		Raise(On_TouchStart, 0f);
+		Raise(On_TouchDown, 0f);
+		Raise(On_TouchUp, 0.1f);
 	}
 
 	public static void Drag(GameObject picked, Vector2 delta, System.Action frame = null)
 	{
 		if (!instance.enable) return;
 		EngineLoop.ClickTarget = picked;
-		Raise(On_TouchStart, picked, 0f);
-		Raise(On_DragStart, picked, 0f);
+		Raise(On_TouchStart, 0f);
+		Raise(On_DragStart, 0f);
 		for (int i = 1; i <= 5; i++)
 		{
-			Raise(On_Drag, picked, 0.1f * i, delta * (Mathf.Min(i, 4) / 4f));
+			Raise(On_Drag, 0.1f * i, delta * (Mathf.Min(i, 4) / 4f));
 			frame?.Invoke();
 		}
-		Raise(On_DragEnd, picked, 0.5f, delta);
-		Raise(On_TouchUp, picked, 0.5f, delta);
+		Raise(On_DragEnd, 0.5f, delta);
+		Raise(On_TouchUp, 0.5f, delta);
 	}
 
-	static void Raise(GestureHandler handler, GameObject picked, float actionTime, Vector2 moved = default)
+	static void Raise(GestureHandler handler, float actionTime, Vector2 moved = default)
 	{
 		if (handler != null)
 		{
-			handler(new Gesture { fingerIndex = 0, touchCount = 1, actionTime = actionTime, pickObject = picked, position = new Vector2(Screen.width / 2f, Screen.height / 2f) + moved });
+			handler(new Gesture { fingerIndex = 0, touchCount = 1, actionTime = actionTime, position = new Vector2(Screen.width / 2f, Screen.height / 2f) + moved });
 		}
 	}
 
@@ -91,28 +91,20 @@ public class EasyTouch
 		EngineLoop.ClickTarget = picked;
 		if (released)
 		{
-			Raise(On_LongTapEnd, picked, held);
-			Raise(On_TouchUp, picked, held);
+			Raise(On_LongTapEnd, held);
+			Raise(On_TouchUp, held);
 		}
 		else if (held == 0)
 		{
-			Raise(On_TouchStart, picked, 0f);
-			Raise(On_LongTapStart, picked, 0f);
+			Raise(On_TouchStart, 0f);
+			Raise(On_LongTapStart, 0f);
 		}
-		else Raise(On_LongTap, picked, held);
+		else Raise(On_LongTap, held);
 	}
 }
 
 public class ECamera
 {
-	public Camera camera;
-	public bool guiCamera;
-
-	public ECamera(Camera cam, bool gui)
-	{
-		camera = cam;
-		guiCamera = gui;
-	}
 }
 
 public class Gesture
@@ -121,5 +113,4 @@ public class Gesture
 	public int touchCount;
 	public Vector2 position;
 	public float actionTime;
-	public GameObject pickObject;
 }

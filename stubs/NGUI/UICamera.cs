@@ -2,8 +2,8 @@
 //   UICamera.Click(go)          "OnPress" true, "OnPress" false, then "OnClick" unless a handler set
 //                               currentTouch.clickNotification to None; each sent to go with Notify (SendMessage)
 //   UICamera.Drag(go, delta)    "OnPress" true, "OnDrag" delta, "OnPress" false, then "OnClick" as Click does
-// Both set current (the UICamera above go) and currentTouch while the messages run, and return false, sending
-// nothing, when go is inactive, its collider is disabled, or that UICamera is disabled or masks go's layer out.
+// Both set currentTouch while the messages run, and return false, sending nothing, when go is inactive, its collider
+// is disabled, or the UICamera above go is disabled or masks go's layer out.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -12,13 +12,11 @@ public class UICamera : MonoBehaviour
 
 	public class MouseOrTouch
 	{
-		public GameObject pressed, current;
 		public ClickNotification clickNotification = ClickNotification.Always;
 	}
 
 	public LayerMask eventReceiverMask = -1;
 
-	public static UICamera current;
 	public static MouseOrTouch currentTouch;
 	static bool mNotifying;
 
@@ -48,14 +46,12 @@ public class UICamera : MonoBehaviour
 		if (col != null && !col.enabled) return false;
 		UICamera cam = NGUITools.FindInParents<UICamera>(go);
 		if (cam != null && (!cam.enabled || (cam.eventReceiverMask & (1 << go.layer)) == 0)) return false;
-		current = cam;
-		currentTouch = new MouseOrTouch { pressed = go, current = go };
+		currentTouch = new MouseOrTouch();
 		return true;
 	}
 
 	static void End()
 	{
-		current = null;
 		currentTouch = null;
 	}
 

@@ -42,12 +42,10 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		Color[] pixels;
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
 			this.width = width; this.height = height; this.format = format;
-			pixels = new Color[width * height];
 		}
 		public TextureFormat format { get; private set; }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true) { }
@@ -57,8 +55,7 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-		public int depth { get; set; }
+		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
 		public int antiAliasing { get; set; } = 1;
 		public static RenderTexture active { get; set; }
 	}

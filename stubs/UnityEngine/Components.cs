@@ -19,7 +19,7 @@ namespace UnityEngine
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public RenderTexture targetTexture { get; set; }
 		float Unit { get { return (orthographic ? orthographicSize : 5f) * 2 / Screen.height; } }
-		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), transform.forward) { camera = this }; }
+		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), transform.forward); }
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
 			return transform.TransformPoint(new Vector3((p.x - Screen.width / 2f) * Unit, (p.y - Screen.height / 2f) * Unit, p.z));
@@ -139,7 +139,6 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		internal string state;
-		public float normalizedTime { get; internal set; }
 		public bool IsName(string name) { return state != null && (state == name || state.EndsWith("." + name) || name.EndsWith("." + state)); }
 	}
 
@@ -147,7 +146,6 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		string state;
-		float stateStart;
 		RuntimeAnimatorController controller;
 		//a controller set plays its state whose condition holds (as Unity its default state)
 		public RuntimeAnimatorController runtimeAnimatorController { get { return controller; } set { controller = value; Enter(); } }
@@ -158,7 +156,7 @@ namespace UnityEngine
 		public void SetInteger(string name, int value) { Set(name, value); }
 		public void SetFloat(string name, float value) { Set(name, value); }
 		public float GetFloat(string name) { return Get<float>(name); }
-		public void Play(string stateName, int layer = -1, float normalizedTime = 0) { state = stateName; stateStart = Time.time; events = null; }
+		public void Play(string stateName, int layer = -1, float normalizedTime = 0) { state = stateName; events = null; }
 
 		//animators whose state has events still to come; the frame loop advances them
 		internal static readonly List<Animator> Playing = new List<Animator>();
@@ -176,7 +174,7 @@ namespace UnityEngine
 		{
 			var st = runtimeAnimatorController?.Playing(parameters);
 			if (st == null || st.name == state) { if (st == null && runtimeAnimatorController != null) state = null; return; }
-			state = st.name; stateStart = Time.time; clipTime = 0; entered++;
+			state = st.name; clipTime = 0; entered++;
 			events = st.events.OrderBy(e => e.time).ToList();
 			if (events.Count > 0 && !Playing.Contains(this)) Playing.Add(this);
 		}
@@ -200,7 +198,7 @@ namespace UnityEngine
 		}
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0) { Play(stateNameHash.ToString(), layer, normalizedTime); }
 		public void Update(float deltaTime) { }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = state, normalizedTime = (Time.time - stateStart) * speed }; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = state }; }
 	}
 
 	public class AnimationState

@@ -145,7 +145,7 @@ namespace UnityEngine
 			Invokes.Add(new Timer { owner = owner, name = name, at = Time.time + time, repeat = repeat });
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!owner.go.activeInHierarchy)
@@ -153,7 +153,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+			var c = new Coroutine { owner = owner, routine = routine };
 			Coroutines.Add(c);
 			Resume(c);
 			return c;
@@ -186,7 +186,7 @@ namespace UnityEngine
 			catch (Exception e) { Debug.LogException(e); more = false; }
 			if (!more || c.done) { c.done = true; Coroutines.Remove(c); return; }
 			var w = c.routine.Current;
-			if (w is IEnumerator nested) w = StartCoroutine(c.owner, nested, null) ?? (object)new Coroutine { done = true };
+			if (w is IEnumerator nested) w = StartCoroutine(c.owner, nested) ?? (object)new Coroutine { done = true };
 			if (w is WaitForSeconds s) c.until = Time.time + s.seconds;
 			c.wait = w;
 		}

@@ -153,8 +153,7 @@ namespace UnityEngine
 	{
 		Vector3 dir;
 		public Vector3 origin;
-		internal Camera camera;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; camera = null; }
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
 		public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
 	}
 
@@ -177,14 +176,12 @@ namespace UnityEngine
 
 	public struct Keyframe
 	{
-		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0; }
+		public Keyframe(float time, float value) { }
 	}
 
 	[Serializable]
 	public class AnimationCurve
 	{
-		public Keyframe[] keys;
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+		public AnimationCurve(params Keyframe[] keys) { }
 	}
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: MonoBehaviour, coroutines, Invoke timers and yield instructions.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -8,7 +7,7 @@ namespace UnityEngine
 	{
 		internal bool awoken, started, on;
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopAllCoroutines() { EngineLoop.StopCoroutines(c => c.owner == this); }
 
@@ -24,7 +23,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string methodName;
 		internal object wait;
 		internal float until;
 		internal int frame;

@@ -51,16 +51,15 @@ namespace UnityEngine
 
 	public struct Resolution
 	{
-		public int width, height, refreshRate;
+		public int width, height;
 	}
 
 	public static class Screen
 	{
 		public static int width { get; private set; } = 960;
 		public static int height { get; private set; } = 640;
-		public static bool fullScreen { get; set; } = true;
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+		public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
+		public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
 	}
 
 	public enum KeyCode { Escape = 27 }
@@ -114,9 +113,6 @@ namespace UnityEngine
 			return false;
 		}
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(ray, layerMask, out hitInfo); }
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(ray, layerMask, out _); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(new Ray(origin, direction), layerMask, out hitInfo); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(new Ray(origin, direction), layerMask, out _); }
 		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Hit(new Ray(origin, direction), layerMask, out var h) ? new[] { h } : new RaycastHit[0]; }
 
 		internal static readonly HashSet<Collider> Triggers = new HashSet<Collider>();

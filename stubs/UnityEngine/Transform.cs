@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { Self = 1 }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal Transform p;
@@ -79,16 +77,9 @@ namespace UnityEngine
 			return new Vector3(Div(x.x, ls.x), Div(x.y, ls.y), Div(x.z, ls.z));
 		}
 
-		public void Rotate(Vector3 euler, Space relativeTo = Space.Self)
-		{
-			var q = Quaternion.Euler(euler);
-			if (relativeTo == Space.Self) lr = lr * q; else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-		{
-			if (relativeTo == Space.Self) lr = lr * Quaternion.AngleAxis(angle, axis); else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
+		public void Rotate(Vector3 euler) { lr = lr * Quaternion.Euler(euler); }
+		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+		public void Rotate(Vector3 axis, float angle) { lr = lr * Quaternion.AngleAxis(angle, axis); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{

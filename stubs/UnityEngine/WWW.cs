@@ -62,7 +62,6 @@ namespace UnityEngine
 		public string url { get; }
 		public bool isDone { get { return task.IsCompleted; } }
 		public string error { get { return isDone ? err : null; } }
-		public byte[] bytes { get { return isDone ? result : new byte[0]; } }
 		public string text { get { return isDone ? new UTF8Encoding(false).GetString(result).TrimStart('\uFEFF') : ""; } }
 		public void Dispose() { }
 	}
