@@ -144,7 +144,6 @@ public static class Program
 			output.WriteLine("unknown key: " + name);
 			return;
 		}
-		EngineLoop.KeysDown.Add(key);
 		EngineLoop.KeysUp.Add(key);
 		Wait(EngineLoop.FrameTime);
 	}

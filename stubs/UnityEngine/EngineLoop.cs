@@ -2,7 +2,7 @@
 // Step(dt) runs one frame: FixedUpdate steps, trigger messages, Start before a behaviour's first Update, Update, Invoke timers,
 // coroutines, animation events, LateUpdate, WaitForEndOfFrame coroutines, then the destroys that are due (the host's frames are
 // FrameTime of game time). Reset() destroys every object at once and clears timers and coroutines (an empty scene).
-// BasePath holds the folders of Application.*Path; ClickTarget is what a ray hits; KeysDown/KeysUp last for one frame (there is
+// BasePath holds the folders of Application.*Path; ClickTarget is what a ray hits; KeysUp lasts for one frame (there is
 // no mouse or touch); QuitRequested is set by Application.Quit.
 using System;
 using System.Collections;
@@ -29,7 +29,7 @@ namespace UnityEngine
 		public const float FrameTime = 1f / 30f;
 		public static string BasePath { get { return basePath; } set { basePath = value; PlayerPrefs.Reload(); } }
 		public static GameObject ClickTarget;
-		public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>(), KeysUp = new HashSet<KeyCode>();
+		public static readonly HashSet<KeyCode> KeysUp = new HashSet<KeyCode>();
 		public static bool QuitRequested;
 		public static TextWriter Log = Console.Error;
 		public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -59,7 +59,7 @@ namespace UnityEngine
 			Each("LateUpdate");
 			foreach (var c in Coroutines.ToList()) if (!c.done && c.wait is WaitForEndOfFrame) Resume(c);
 			foreach (var p in destroys.Where(p => p.at <= Time.time).ToList()) { destroys.Remove(p); DestroyNow(p.obj); }
-			KeysDown.Clear(); KeysUp.Clear();
+			KeysUp.Clear();
 		}
 
 		static void Each(string message)
@@ -75,7 +75,7 @@ namespace UnityEngine
 			Time.Reset();
 			fixedAccum = 0;
 			ClickTarget = null; QuitRequested = false;
-			KeysDown.Clear(); KeysUp.Clear();
+			KeysUp.Clear();
 			Exceptions.Clear();
 		}
 
