@@ -12,7 +12,7 @@ public class ArenaData
 		return instance;
 	}
 
-	//grades ordered by their star threshold
+	//段位, 按星数门槛排序
 	private List<ArenaGradeData> gradeList;
 
 	private ArenaData()
@@ -54,7 +54,7 @@ public class ArenaData
 		return null;
 	}
 
-	//the title when isTitle, else the grade name
+	//isTitle时为称号, 否则为段位名
 	public string GetGradeNameOrGradeTitleByStateAndGrade(int state, int grade, bool isTitle)
 	{
 		ArenaGradeData data = GetArenaGradeDataByStateAndGrade(state, grade);

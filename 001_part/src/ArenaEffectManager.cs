@@ -1,6 +1,6 @@
 using UnityEngine;
 
-//on the arena matching effect (UI/Arena/PanelEffect); disabled when a match is found
+//挂在竞技场匹配特效(UI/Arena/PanelEffect)上; 匹配成功时关闭
 public class ArenaEffectManager : MonoBehaviour
 {
 }

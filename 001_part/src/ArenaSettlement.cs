@@ -1,14 +1,14 @@
 using UnityEngine;
 using EldaTix;
 
-//Arena/UISettlement: the result of an arena match
+//Arena/UISettlement: 竞技场比赛结果
 public class ArenaSettlement : JalralinUICtrl
 {
-	//the player who sent the result, and the result: 0 his win, -1 a draw, else his loss
+	//发来结果的玩家与结果: 0他胜, -1平局, 其他他负
 	public int PlayerId;
 	public int Results;
 
-	//Camera/Root/Win, Lose or Draw of a result window
+	//结果窗口的Camera/Root/Win, Lose或Draw
 	public static void ShowResult(Transform window, int playerId, int results)
 	{
 		bool isMe = playerId == JalralinAccount.Manager().UserID;
@@ -18,7 +18,7 @@ public class ArenaSettlement : JalralinUICtrl
 		window.Find("Camera/Root/Draw").gameObject.SetActive(results == -1);
 	}
 
-	//closes a result window, back to the city
+	//关闭结果窗口, 回到主城
 	public static void BackToCity(GameObject window)
 	{
 		TEPublicFunc.CloseWindow(window, true);

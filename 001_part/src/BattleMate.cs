@@ -1,12 +1,12 @@
 using UnityEngine;
 using EldaTix;
 
-//the duel and team-room badge of the main screen
+//主界面的对战与组队房间标记
 public class BattleMate : MonoBehaviour
 {
 	public static BattleMate m_Instance = null;
 
-	//the master of the team room that invited the player
+	//邀请玩家的组队房间房主
 	private int _inviteMasterID = 0;
 
 	void Awake()
@@ -22,7 +22,7 @@ public class BattleMate : MonoBehaviour
 		}
 	}
 
-	//the duel room: the other player's name and medal; hidden out of a room
+	//对战房间: 对方的名字与勋章; 不在房间时隐藏
 	public void refreshBattleMateStatue(string name, int star, int stage)
 	{
 		bool inRoom = BattleMateManger.getInstance().roomInfo.InRoom;
@@ -44,7 +44,7 @@ public class BattleMate : MonoBehaviour
 		ShowBattleView(false);
 	}
 
-	//the duel room is joined: to the fight
+	//已加入对战房间: 进入战斗
 	public void enterBattleMateStart()
 	{
 		ShowBattleView(false);
@@ -64,14 +64,14 @@ public class BattleMate : MonoBehaviour
 		TESceneMagBase.GetManager().LoadSceneByState(TESceneMagBase.SceneState.Fight, -2);
 	}
 
-	//the team room joined: its head count
+	//已加入组队房间: 房间人数
 	public void EnterTeamRoomCalled()
 	{
 		TETeamRoomInfo room = TeamBattleManger.getInstance().TeamRoomInfo;
 		TEPublicFunc.FillLabel(transform, "Team/Num", room.actorList.Count + "/" + room.Limit);
 	}
 
-	//an invitation to a team room: joined on OK
+	//组队房间的邀请: 确定则加入
 	public void doTeamBattleActoin(int bossID, string name, string message, int masterID, int factionID)
 	{
 		_inviteMasterID = masterID;

@@ -1,4 +1,4 @@
-//the world chat window
+//世界聊天窗口
 public class ChatSysUI : JalralinUICtrl
 {
 	public static ChatSysUI shared = null;

@@ -36,13 +36,13 @@ public class EquipSkillInfo
 		return info;
 	}
 
-	//value raised by the attribute bonuses of the skills, given as (skillID, level) pairs
+	//加上技能属性加成后的值, 技能以(技能ID, 等级)成对给出
 	public float GetAppendParam(EquipEffectType type, List<int> skills, float value)
 	{
 		return GetAppendParam(type, skills, 0, value);
 	}
 
-	//addPer: a further bonus in 1/10000 (the potions' bonus on the equipment)
+	//addPer: 额外加成, 万分比(药剂对装备的加成)
 	public float GetAppendParam(EquipEffectType type, List<int> skills, int addPer, float value)
 	{
 		int per = addPer;

@@ -1,4 +1,4 @@
-//a row of the equipment skill table
+//装备技能表的一行
 public class EquipSkillStatic
 {
 	private int id;
@@ -11,14 +11,14 @@ public class EquipSkillStatic
 		set { id = value; }
 	}
 
-	//1 attribute bonus, 2 battle trigger (tgEf), 3 skill switch (skSwitch)
+	//1属性加成, 2战斗触发(tgEf), 3技能切换(skSwitch)
 	public int SkillType
 	{
 		get { return skillType; }
 		set { skillType = value; }
 	}
 
-	//parameters joined by ","; for an attribute bonus "EquipEffectType,value in 1/10000"
+	//参数以","连接; 属性加成为"EquipEffectType,万分比数值"
 	public string SkSpecial
 	{
 		get { return skSpecial; }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-//a row of the guild altar war table (one altar hero per war)
+//联盟祭坛战表的一行(每场一个祭坛英雄)
 public class FPKStaticData
 {
 	private int id;
@@ -11,13 +11,13 @@ public class FPKStaticData
 	private int ballnumber;
 	private List<string> attBufs;
 	private List<string> resourceBuffs;
-	//rewards by rank, by official post, by member rank: each a list of (goods type, goods id) pairs
+	//按排名, 按官职, 按成员名次的奖励: 各为(物品类型, 物品id)对的列表
 	private List<List<int>> winRankReward;
 	private List<List<int>> postReward;
 	private List<List<int>> rankReward;
 
-	//columns: id, name, heroid, pj, ballnumber, attbuf and resourcebuff ("a,b,..."),
-	//winrank, postreward and rankreward ("type,id,type,id|..." one part a rank or post from 1, the last one for all after it)
+	//列: id, name, heroid, pj, ballnumber, attbuf与resourcebuff("a,b,..."),
+	//winrank, postreward与rankreward("type,id,type,id|..." 每段为从1起的一个名次或官职, 最后一段用于其后所有)
 	public FPKStaticData(JalralinLocalItem item)
 	{
 		id = item.GetValue("id", 0);
@@ -57,7 +57,7 @@ public class FPKStaticData
 		get { return name; }
 	}
 
-	//the altar hero (HeroStaticGMID) recruited by the holding guild
+	//占领联盟招募的祭坛英雄(HeroStaticGMID)
 	public int Heroid
 	{
 		get { return heroid; }
@@ -68,13 +68,13 @@ public class FPKStaticData
 		get { return pj; }
 	}
 
-	//energy that fills the ten orbs
+	//充满十个能量球的能量
 	public int Ballnumber
 	{
 		get { return ballnumber; }
 	}
 
-	//buffs of the holding guild: a post state (below 20) followed by its skill ids
+	//占领联盟的buff: 官职状态(小于20)后接其技能id
 	public List<string> attBufList
 	{
 		get { return attBufs; }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using TEProtocol;
 
-//the guild altar war: matching, its room and the fight messages (UnionBattleAction)
+//联盟祭坛战: 匹配, 房间与战斗消息(UnionBattleAction)
 public class FactionPKService
 {
 	private static FactionPKService instance = null;
@@ -15,7 +15,7 @@ public class FactionPKService
 	}
 
 	public delegate void BtNetDelegate(string jsData);
-	//the opponent's fight moves
+	//对手的战斗操作
 	public event BtNetDelegate battlingDelegate;
 
 	public readonly TERoomInfo roomInfo = new TERoomInfo();
@@ -24,13 +24,13 @@ public class FactionPKService
 	{
 	}
 
-	//start matching
+	//开始匹配
 	public void SendFactionPK(TEServerEvent.ServerEventDelegate del)
 	{
 		TEServerAPI.UnionBattleToMateAPI(JalralinAccount.Manager().UserID, del);
 	}
 
-	//cancel matching
+	//取消匹配
 	public void sendUnionBattleEnded()
 	{
 		TEServerAPI.UnionBattleEndedAPI(JalralinAccount.Manager().UserID, UnionBattleEndedCalled);
@@ -55,7 +55,7 @@ public class FactionPKService
 		TEServerAPI.UnionBattleInWaitAPI(JalralinAccount.Manager().UserID, statueMessage, UnionBattleMessageCalled);
 	}
 
-	//a fight move, or ("orderDamage", the damage done) at the end of the fight
+	//一次战斗操作, 或战斗结束时的("orderDamage", 造成的伤害)
 	public void sendUnionBattleChatMessage(string message, int damage)
 	{
 		TEServerAPI.UnionBattleFightRoundAPI(JalralinAccount.Manager().UserID, message, damage, UnionBattleMessageCalled);
@@ -67,11 +67,11 @@ public class FactionPKService
 			TEPublicFunc.AddFlySpriteAndLabel(response.responseDebug);
 	}
 
-	//pushed UnionBattleAction events: COMMAND_CODE is the request they answer
+	//推送的UnionBattleAction事件: COMMAND_CODE为其应答的请求
 	public void reciverBattleMateServerMessage(Dictionary<byte, object> responseData)
 	{
 		int commandType = (int)responseData[(byte)RECEIVE_KEY.COMMAND_CODE];
-		//matched: the opponent and his data for the fight
+		//匹配成功: 对手及其战斗数据
 		if (commandType == (int)TEUnionBattleParamCode.UnionBattle_ToMate)
 		{
 			int sendID = (int)responseData[(byte)RECEIVE_KEY.SEND_ID];
@@ -85,7 +85,7 @@ public class FactionPKService
 				FactionPK.M_Instanse.EndPK(2);
 			}
 		}
-		//no match in time
+		//超时未匹配到
 		else if (commandType == (int)TEUnionBattleParamCode.UnionBattle_FailEnded)
 		{
 			roomInfo.cleanRoom();
@@ -94,7 +94,7 @@ public class FactionPKService
 				FactionPK.M_Instanse.EndPK(1);
 			}
 		}
-		//both sides ready
+		//双方已准备
 		else if (commandType == (int)TEUnionBattleParamCode.UnionBattle_Fight)
 		{
 			string heroInfos = (string)responseData[(byte)RECEIVE_KEY.RACE_HERO_INFO];

@@ -1,9 +1,9 @@
 using UnityEngine;
 
-//FightPVPEnd/ui: the result of a duel with a friend
+//FightPVPEnd/ui: 与好友对战的结果
 public class FightPVP : JalralinUICtrl
 {
-	//result as in ArenaSettlement; the reward line is shown when isShowReward
+	//result同ArenaSettlement; isShowReward时显示奖励行
 	public void SetRaceParam(int playerId, int results, bool isShowReward, int rewardNum)
 	{
 		ArenaSettlement.ShowResult(transform, playerId, results);
@@ -11,7 +11,7 @@ public class FightPVP : JalralinUICtrl
 		TEPublicFunc.FillLabel(transform, "Camera/Root/Reward/Num", "x" + rewardNum);
 	}
 
-	//back to the city
+	//回到主城
 	public void BtnClose()
 	{
 		ArenaSettlement.BackToCity(gameObject);

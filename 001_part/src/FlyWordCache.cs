@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-//the floating tips on screen, removed at once when the game comes back to the foreground
+//屏幕上的飘字提示, 游戏回到前台时立即移除
 public class FlyWordCache
 {
 	static FlyWordCache s_Instance = null;

@@ -1,4 +1,4 @@
-//the version zone of the client (TKConfigurationRoot._verZone); 0 is the home zone
+//客户端的版本区(TKConfigurationRoot._verZone); 0为国内区
 public enum GameVerZone
 {
 	VerOn = 1

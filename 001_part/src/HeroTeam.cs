@@ -1,8 +1,8 @@
-//a hero placed in a fight team
+//放入战斗队伍的英雄
 public class HeroTeam
 {
 	public MyHeroInfo Hero;
-	//the hero's place in the team's grid of rows of five
+	//英雄在队伍阵型(每行五格)中的位置
 	public int HeroFightPos;
 
 	public UnitPt Pt

@@ -2,7 +2,7 @@ using TEProtocol;
 
 public class JalralinBtRequest
 {
-	//events of a team boss room (TeamBattleAction), valued as the request that causes them
+	//组队boss房间的事件(TeamBattleAction), 值为引起它的请求
 	public enum OperationCode
 	{
 		OC_TEAM_BATTLE_E_TEAM_ADD_FRIEND = (int)TETeamBattleParamCode.TeamBattle_JoinRoom,

@@ -1,5 +1,5 @@
-//the cipher of the client's saved text files (purchase records, encrypted config files): a key-driven shift
-//within the printable ASCII characters, so that a saved text stays one line; other characters are kept
+//客户端保存的文本文件(购买记录, 加密的配置文件)的加密: 按密钥移位
+//限于可打印ASCII字符, 使保存的文本仍为一行; 其他字符不变
 public static class JalralinEncrypt
 {
 	const string Key = "TrueSkom2013";

@@ -1,7 +1,7 @@
-//bridge to the Android side of the client; here there is no device behind it
+//通往客户端Android端的桥; 这里背后没有设备
 public class JalralinJavaCaller
 {
-	//the device's phone number, null when it is not known
+	//设备的手机号, 未知时为null
 	public static string TeleNumberResult()
 	{
 		return null;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-//stone particles of the guild altar hero
+//联盟祭坛英雄的石头粒子
 public class JalralinStoneParticle : MonoBehaviour
 {
 }

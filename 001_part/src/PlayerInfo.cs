@@ -1,4 +1,4 @@
-//the player's own record (also kept for a visited player)
+//玩家自己的记录(也用于被访问的玩家)
 public class PlayerInfo
 {
 	public int UserID;

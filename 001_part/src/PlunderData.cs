@@ -1,4 +1,4 @@
-//a player that can be attacked (plunder list, challenge ladder)
+//可被攻击的玩家(掠夺列表, 挑战排行)
 public class PlunderData
 {
 	private int userID;
@@ -32,14 +32,14 @@ public class PlunderData
 		set { power = value; }
 	}
 
-	//the magic crystal the player holds
+	//该玩家持有的魔晶
 	public int MJNum
 	{
 		get { return mjNum; }
 		set { mjNum = value; }
 	}
 
-	//the magic crystal added to a win over the player
+	//战胜该玩家时额外获得的魔晶
 	public int AppendMJ
 	{
 		get { return appendMJ; }

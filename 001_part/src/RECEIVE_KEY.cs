@@ -1,6 +1,6 @@
 using TEProtocol;
 
-//keys of the arena and duel replies and events (MateBattleAction)
+//竞技场与对战的应答及事件的键(MateBattleAction)
 public enum RECEIVE_KEY
 {
 	MESSAGE = (int)TEPublicParamCode.ObjectData,
@@ -14,7 +14,7 @@ public enum RECEIVE_KEY
 	SEND_ID = (int)TEPublicParamCode.UserID,
 	RACE_WIN_NUMBER = (int)TEMateBattleParamCode.BattleRewardTimes,
 	BATTLE_OTHER_ID = (int)TEMateBattleParamCode.BattleFriendID,
-	//the fight-ready event: the map (time seed) and whether the player moves first
+	//战斗准备事件: 地图(时间种子)与玩家是否先手
 	RACE_MAP_ID = 15,
 	RACE_ID_FLAG = 16,
 	RACE_NOW_STAGE = (int)TERacePParamCode.Stage,
@@ -24,7 +24,7 @@ public enum RECEIVE_KEY
 	RACE_WINER_INTEGRAL = (int)TERacePParamCode.Integral,
 	RACE_EXCHANGE_INTEGRAL = (int)TERacePParamCode.Integral,
 	RACE_NOW_SEASONT = (int)TERacePParamCode.SeasontStartTime,
-	//indexes in a rank-list player row [userID, name, star]
+	//排行榜玩家行[userID, name, star]中的下标
 	RACE_SAVE_UID_INDEX = 0,
 	RACE_SAVE_NAME_INDEX = 1,
 	RACE_SAVE_STAR_INDEX = 2

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using LitJson;
 
-//the challenge ladder (Rankings) and its battle reports
+//挑战排行(Rankings)及其战报
 public class RankingsData
 {
 	private static RankingsData instance = null;
@@ -15,7 +15,7 @@ public class RankingsData
 	}
 
 	private List<RankingsInfo> rankingsList = new List<RankingsInfo>();
-	//null until the reports are read from the server
+	//从服务器读到战报前为null
 	private List<RankingsReport> reportList = null;
 	private int reportUnReadNum = 0;
 
@@ -35,7 +35,7 @@ public class RankingsData
 		set { reportUnReadNum = value; }
 	}
 
-	//the reports are read once, then kept
+	//战报只读一次, 之后保留
 	public bool CanReadServerForReprot()
 	{
 		return reportList == null;
@@ -60,7 +60,7 @@ public class RankingsData
 		}
 	}
 
-	//[[reportTime, attackID, attackName, battleMessage, unRead], ...], unRead 0 for a new report
+	//[[reportTime, attackID, attackName, battleMessage, unRead], ...], 新战报unRead为0
 	public void InstanceReport(string data)
 	{
 		reportList = new List<RankingsReport>();

@@ -1,4 +1,4 @@
-//the server mode of the live game, outside the company
+//正式游戏(公司外)的服务器模式
 public static class ServerMode
 {
 	public const TEPhotonClient.ServerMode grand = TEPhotonClient.ServerMode.OuterSide;

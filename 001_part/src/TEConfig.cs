@@ -1,4 +1,4 @@
-//client-side names of the protocol
+//客户端的协议名称
 public class TEConfig
 {
 	public enum TEOperationData

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-//an event pushed by the game server
+//游戏服务器推送的事件
 public class TEEventResponse
 {
 	public byte Code;

@@ -1,6 +1,6 @@
 using TEProtocol;
 
-//keys that ride on any request or answer, besides those of the operation
+//除操作自身的键外, 任何请求或应答都可带的键
 public enum TEOperationData
 {
 	tk_TaskJsonString = (int)TEPublicParamCode.TaskData,

@@ -2,7 +2,7 @@ using TEProtocol;
 
 public class TEParameter
 {
-	//keys of the guild-war (UnionBattleAction) replies
+	//联盟战(UnionBattleAction)应答的键
 	public enum Code
 	{
 		Value = (int)TEPublicParamCode.ObjectData,

@@ -68,7 +68,7 @@ public class TEPlayerRaceP
 		set { seasontStartTime = value; }
 	}
 
-	//the win counts whose reward was taken today, joined by ","
+	//今天已领奖的胜场数, 以","连接
 	public string TodayGetRewards
 	{
 		get { return todayGetRewards; }

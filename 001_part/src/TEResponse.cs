@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using TEProtocol;
 
-//the answer of the game server to one request
+//游戏服务器对一个请求的应答
 public class TEResponse
 {
 	public Dictionary<byte, object> responseData;
@@ -15,13 +15,13 @@ public class TEResponse
 		responseDebug = debug != null ? debug : string.Empty;
 	}
 
-	//the text the server sends with its answer, shown to the player on failure
+	//服务器随应答发来的文本, 失败时显示给玩家
 	public string getServerDebug()
 	{
 		return responseDebug;
 	}
 
-	//the JSON text the server sends as ObjectData, null when there is none
+	//服务器作为ObjectData发来的JSON文本, 没有时为null
 	public string ObjectData()
 	{
 		object data;

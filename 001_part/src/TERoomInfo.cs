@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-//the room of an arena match or a friend duel
+//竞技场比赛或好友对战的房间
 public class TERoomInfo
 {
 	private class RoomActor
@@ -11,7 +11,7 @@ public class TERoomInfo
 	}
 
 	private bool inRoom = false;
-	//RACE_MATE_TYPE of the room; kept after the room is cleaned, for the result window
+	//房间的RACE_MATE_TYPE; 清理房间后仍保留, 供结果窗口用
 	private int isRaceType = (int)TEProtocol.RACE_MATE_TYPE.COMPLETE;
 	private List<RoomActor> actors = new List<RoomActor>();
 

@@ -1,11 +1,11 @@
 using PlatformSdk;
 
-//the client's side of the platform SDK: payment, network name, exit hook and the SDK's event log
+//平台SDK的客户端侧: 支付, 网络名称, 退出回调与SDK的事件日志
 public class TESDKManager
 {
 	static TESDKManager s_Manager = null;
 
-	//called with the SDK's answer to SDKNetName: (code, "network/operator")
+	//SDK对SDKNetName的应答: (code, "网络/运营商")
 	public TEInstanceFunc.PublicRetDelegate calledback = null;
 
 	public static TESDKManager GetManager()
@@ -40,8 +40,8 @@ public class TESDKManager
 		Sdk.Exit();
 	}
 
-	//payInfo is "serverID-RMB-PayCode-playerID"; the store's answer goes to BuyCoinManger.BuyCoinCalled as
-	//"success;channel;PayCode;RMB;orderNo;message" or "fail;channel;PayCode;RMB;message"
+	//payInfo为"serverID-RMB-PayCode-playerID"; 商店的应答交给BuyCoinManger.BuyCoinCalled, 为
+	//"success;channel;PayCode;RMB;orderNo;message"或"fail;channel;PayCode;RMB;message"
 	public void SKDPay(string goodName, string goodDesc, string payInfo, double price)
 	{
 		string[] infos = payInfo.Split('-');

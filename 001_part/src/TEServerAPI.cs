@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using TEProtocol;
 
-//one wrapper for each request to the game server. Every request carries its sub-action under
-//TEPublicParamCode.Action and the player under TEPublicParamCode.UserID; then pairs of (key, value):
-//a key of the sub-action's ParamCode enum where it has one, otherwise GMID for the object acted on,
-//ClientTime, PlayerFightPower, HeroCostEnergy, and ObjectData for a value with no key of its own (several such
-//values take the numbers after the last data key of the enum)
+//游戏服务器每个请求的封装. 每个请求在TEPublicParamCode.Action下带子操作,
+//在TEPublicParamCode.UserID下带玩家; 之后是(键, 值)对:
+//子操作有ParamCode枚举时用其键, 否则用GMID表示所操作的对象,
+//以及ClientTime, PlayerFightPower, HeroCostEnergy, 没有自己的键的值用ObjectData(多个这样的值
+//依次用该枚举最后一个数据键之后的编号)
 public class TEServerAPI
 {
 	static bool Send(TEOperationCode code, Enum action, int userID, TEServerEvent.ServerEventDelegate del, params object[] keyValues)
@@ -22,7 +22,7 @@ public class TEServerAPI
 	}
 
 	#region Login
-	//first login with the account name; after a reconnect (userID > 0) the same player logs in again
+	//首次以账号名登录; 重连后(userID > 0)同一玩家再次登录
 	public static bool UserLoginAPI(int userID, string userName, string device, TEServerEvent.ServerEventDelegate del)
 	{
 		return Send(TEOperationCode.UserLogin, userID > 0 ? TELoginParamCode.OfflineConnectAction : TELoginParamCode.LoginAction, userID, del,

@@ -1,16 +1,16 @@
 using System.Collections.Generic;
 using TEProtocol;
 
-//hands each answer of the game server to the handler of its request, and keeps the pushed events
-//that arrive while nobody collects them
+//把游戏服务器的每个应答交给其请求的处理函数, 并保留
+//无人接收时到达的推送事件
 public class TEServerEvent
 {
 	public delegate void ServerEventDelegate(TEOperationCode code, TEResponse response);
 
 	static TEServerEvent s_Singleton = null;
 
-	//the handlers of the requests still waiting for an answer, per operation code in sending order
-	//(the answers of one code come back in that order)
+	//仍在等待应答的请求的处理函数, 按操作码, 依发送顺序
+	//(同一操作码的应答按此顺序返回)
 	Dictionary<TEOperationCode, List<ServerEventDelegate>> _eventList = new Dictionary<TEOperationCode, List<ServerEventDelegate>>();
 	List<TEEventResponse> _serverEventList = new List<TEEventResponse>();
 
@@ -34,7 +34,7 @@ public class TEServerEvent
 		list.Add(del);
 	}
 
-	//calls the handler of the oldest request with this code; false when there is none
+	//调用该操作码最早请求的处理函数; 没有时为false
 	public bool sendEvent(TEOperationCode code, TEResponse response)
 	{
 		List<ServerEventDelegate> list;
@@ -46,7 +46,7 @@ public class TEServerEvent
 		return true;
 	}
 
-	//the oldest request with this code is answered
+	//该操作码最早的请求已应答
 	public void unregisterEvent(TEOperationCode code)
 	{
 		List<ServerEventDelegate> list;
@@ -74,7 +74,7 @@ public class TEServerEvent
 		}
 	}
 
-	//drops the handlers of all waiting requests; byMsg also drops the kept events
+	//丢弃所有等待中请求的处理函数; byMsg时也丢弃保留的事件
 	public void removeAllServerEvent(bool byMsg)
 	{
 		_eventList.Clear();

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-//the client's server clock: the server's time at login, run on by the local clock
+//客户端的服务器时钟: 登录时的服务器时间, 由本地时钟推进
 public class TEServerTimer
 {
 	static TEServerTimer s_Instance = null;
@@ -9,7 +9,7 @@ public class TEServerTimer
 	float _recordLocal = 0;
 	Clock _clock;
 
-	//the countdowns that follow the server clock, once a second (the arena's day, the altar war's end)
+	//跟随服务器时钟的倒计时, 每秒一次(竞技场的一天, 祭坛战的结束)
 	class Clock : MonoBehaviour
 	{
 		void Start()
@@ -38,7 +38,7 @@ public class TEServerTimer
 		}
 	}
 
-	//the unix time of the start of the server's day, and its day of the week, at login
+	//登录时服务器当天开始的unix时间及星期几
 	public int TodayRecord = 0;
 	public int DayOfWeek = 0;
 
@@ -51,7 +51,7 @@ public class TEServerTimer
 		return s_Instance;
 	}
 
-	//the server's unix time when it was last told
+	//最近一次得知的服务器unix时间
 	public int Record
 	{
 		get { return _record; }
@@ -66,7 +66,7 @@ public class TEServerTimer
 		}
 	}
 
-	//the server's unix time now
+	//当前的服务器unix时间
 	public int CurrentRecordLocal()
 	{
 		return _record + (int)(Time.realtimeSinceStartup - _recordLocal);

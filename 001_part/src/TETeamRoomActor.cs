@@ -1,4 +1,4 @@
-//a player in a team boss room
+//组队boss房间中的玩家
 public class TETeamRoomActor
 {
 	private int actorID;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using LitJson;
 
-//the team boss room the player is in, and the result of its fight
+//玩家所在的组队boss房间及其战斗结果
 public class TETeamRoomInfo
 {
 	private bool inRoom = false;
@@ -11,14 +11,14 @@ public class TETeamRoomInfo
 	private bool isWin = false;
 
 	public readonly List<TETeamRoomActor> actorList = new List<TETeamRoomActor>();
-	//the 15 hero slots: slot -> [sender, hero id, stage, star, lv, HeroPm] (the order the fight reads them in)
+	//15个英雄位: 位 -> [sender, 英雄id, stage, star, lv, HeroPm](战斗读取的顺序)
 	public readonly Dictionary<int, List<object>> InStatueList = new Dictionary<int, List<object>>();
-	//the room chat as (sender id, text) pairs; sender -1 for the system
+	//房间聊天, 为(发送者id, 文本)对; 系统的发送者为-1
 	public readonly List<object> ChatMessageList = new List<object>();
 
-	//the fight's result, null when it was lost
+	//战斗结果, 失败时为null
 	public JsonData battleFinishData = null;
-	//the reward cards taken, as (player name, reward id) pairs
+	//已翻的奖励卡, 为(玩家名, 奖励id)对
 	public readonly List<object> battleGetFreeRewardList = new List<object>();
 	public readonly List<object> battleGetpurchaseRewardList = new List<object>();
 
@@ -32,14 +32,14 @@ public class TETeamRoomInfo
 		get { return bossID; }
 	}
 
-	//the room size
+	//房间人数
 	public int Limit
 	{
 		get { return limit; }
 		set { limit = value; }
 	}
 
-	//the seats open to the members
+	//对成员开放的座位数
 	public int ActorUsers
 	{
 		get { return actorUsers; }
@@ -92,7 +92,7 @@ public class TETeamRoomInfo
 		return actorList.Find(delegate(TETeamRoomActor a) { return a.ActorID == actorID; });
 	}
 
-	//the player leaves with the heroes he put in
+	//玩家带着他放入的英雄离开
 	public void removeActorFromRoom(int actorID)
 	{
 		actorList.RemoveAll(delegate(TETeamRoomActor a) { return a.ActorID == actorID; });
@@ -110,7 +110,7 @@ public class TETeamRoomInfo
 		}
 	}
 
-	//every seat taken and every member ready
+	//座位已满且成员都已准备
 	public bool AllActorInParpare()
 	{
 		if (!inRoom || actorList.Count < actorUsers + 1)

@@ -3,8 +3,8 @@ using UnityEngine;
 using LitJson;
 using EldaTix;
 
-//the client's settings: server mode, version zone, version, channel, language and the list of game servers,
-//read from the text asset Resources/TKConfiguration
+//客户端设置: 服务器模式, 版本区, 版本, 渠道, 语言与游戏服务器列表,
+//从文本资源Resources/TKConfiguration读取
 public class TKConfigurationRoot
 {
 	public enum VersionZOne
@@ -19,7 +19,7 @@ public class TKConfigurationRoot
 	public string vension = string.Empty;
 	public int g_counterID = 0;
 	public GLanguage _language = GLanguage.CN;
-	//the analytics counter, started with the settings before the main scene
+	//统计计数器, 在主场景前随设置启动
 	public TECounterData _teCounter = null;
 
 	public static TKConfigurationRoot Shared

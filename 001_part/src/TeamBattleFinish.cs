@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-//TeamBattle/TeamBattleFinish: the result of a team boss fight and its reward cards
+//TeamBattle/TeamBattleFinish: 组队boss战的结果与奖励卡
 public class TeamBattleFinish : JalralinUICtrl
 {
 	private bool _freeTaken = false;
@@ -16,7 +16,7 @@ public class TeamBattleFinish : JalralinUICtrl
 		ShowCards();
 	}
 
-	//a card taken (cardType 1 free, 2 paid) by a player, by another one when isOther
+	//玩家翻开一张卡(cardType 1免费, 2付费), isOther时为其他玩家
 	public void setGetRewardView(string name, int cardType, int rewardID, bool isOther)
 	{
 		if (!isOther && cardType == 1)
@@ -30,7 +30,7 @@ public class TeamBattleFinish : JalralinUICtrl
 		ShowCards();
 	}
 
-	//Camera/Root/Cards/1/<i> free cards, /2/<i> paid cards; a card taken shows who took it
+	//Camera/Root/Cards/1/<i>为免费卡, /2/<i>为付费卡; 已翻的卡显示翻卡人
 	private void ShowCards()
 	{
 		TETeamRoomInfo room = TeamBattleManger.getInstance().TeamRoomInfo;
@@ -38,7 +38,7 @@ public class TeamBattleFinish : JalralinUICtrl
 		ShowTaken(room.battleGetpurchaseRewardList, transform.Find("Camera/Root/Cards/2"));
 	}
 
-	//taken: (player name, card index) pairs
+	//taken: (玩家名, 卡下标)对
 	private void ShowTaken(List<object> taken, Transform cards)
 	{
 		for (int i = 0; i + 1 < taken.Count; i += 2)
@@ -47,7 +47,7 @@ public class TeamBattleFinish : JalralinUICtrl
 		}
 	}
 
-	//a card Cards/<type>/<index>
+	//卡Cards/<type>/<index>
 	public void BtnChoiceCard()
 	{
 		int cardType = int.Parse(UIButton.current.transform.parent.name);
@@ -58,7 +58,7 @@ public class TeamBattleFinish : JalralinUICtrl
 		TeamBattleManger.getInstance().sendTeamBattleChoiceReward(cardType, int.Parse(UIButton.current.name), false);
 	}
 
-	//back to the city as from the battle's result; a won fight's free card is taken for the player who took none
+	//像从战斗结果一样回到主城; 胜利而未翻卡时替玩家翻一张免费卡
 	public void BtnClose()
 	{
 		if (TeamBattleManger.getInstance().TeamRoomInfo.battleFinishData != null && !_freeTaken)

@@ -1,4 +1,4 @@
-//EventId.TeamChat: a line of the team room chat
+//EventId.TeamChat: 组队房间聊天的一行
 public class TeamChatText : EventBase
 {
 	public string text;

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-//TeamBattle/TeamEditorUI: the team boss room (players, 15 hero slots, chat)
+//TeamBattle/TeamEditorUI: 组队boss房间(玩家, 15个英雄位, 聊天)
 public class TeamEditorUI : JalralinUICtrl
 {
-	//the slot picked to move its hero or take it down, -1 for none
+	//选中的英雄位, 用于移动或撤下其英雄, 无为-1
 	private int _moveSlot = -1;
 
 	public override void InstanceSelf()
@@ -20,13 +20,13 @@ public class TeamEditorUI : JalralinUICtrl
 		refreshTeamList();
 	}
 
-	//the start countdown once all are ready
+	//全部准备后的开始倒计时
 	void RefreshTeamBattle()
 	{
 		TeamBattleManger.getInstance().refreshTeamBattleData();
 	}
 
-	//players at Camera/Root/Actors/<i>, hero slots at Camera/Root/Slots/<0..14>
+	//玩家在Camera/Root/Actors/<i>, 英雄位在Camera/Root/Slots/<0..14>
 	public void refreshTeamList()
 	{
 		TETeamRoomInfo room = TeamBattleManger.getInstance().TeamRoomInfo;
@@ -64,7 +64,7 @@ public class TeamEditorUI : JalralinUICtrl
 			}
 		}
 
-		//my heroes at Heros/<i>, my friends at Friends/<i>
+		//我的英雄在Heros/<i>, 我的好友在Friends/<i>
 		List<MyHeroInfo> heros = Heros();
 		Transform rows = transform.Find("Camera/Root/Heros");
 		for (int i = 0; i < rows.childCount; i++)
@@ -87,13 +87,13 @@ public class TeamEditorUI : JalralinUICtrl
 		}
 	}
 
-	//my heroes, without the ones not got yet
+	//我的英雄, 不含尚未获得的
 	private List<MyHeroInfo> Heros()
 	{
 		return JalralinConfig.shared.GetHeroInfo().FindAll(delegate(MyHeroInfo h) { return !h.IsLock; });
 	}
 
-	//the friend list without the system's mailbox (user -1)
+	//好友列表, 不含系统信箱(用户-1)
 	private List<FriendInfo> Friends()
 	{
 		return FriendData.Manager().GetFriend(false).FindAll(delegate(FriendInfo f) { return f.UserId > 0; });
@@ -122,7 +122,7 @@ public class TeamEditorUI : JalralinUICtrl
 		TeamBattleManger.getInstance().sendTeamBattleExitTeam(0);
 	}
 
-	//the player of row Actors/<i>
+	//Actors/<i>行的玩家
 	public void BtnKick()
 	{
 		int index = int.Parse(UIButton.current.transform.parent.name);
@@ -147,7 +147,7 @@ public class TeamEditorUI : JalralinUICtrl
 		}
 	}
 
-	//my hero of row Heros/<index in my hero list> goes in
+	//放入Heros/<我的英雄列表下标>行的我的英雄
 	public void BtnHeroUp()
 	{
 		MyHeroInfo hero = Heros()[int.Parse(UIButton.current.transform.parent.name)];
@@ -155,7 +155,7 @@ public class TeamEditorUI : JalralinUICtrl
 		TeamBattleManger.getInstance().sendTeamBattleUpStatueTeam(1, heroData, new HeroPm(hero).ToString());
 	}
 
-	//my hero of the picked slot goes out
+	//撤下选中位上我的英雄
 	public void BtnHeroDown()
 	{
 		List<object> hero = null;
@@ -167,7 +167,7 @@ public class TeamEditorUI : JalralinUICtrl
 		}
 	}
 
-	//first click picks a slot with my hero, the second one moves it there
+	//第一次点击选中放有我的英雄的位, 第二次把它移到那里
 	public void BtnSlot()
 	{
 		int slot = int.Parse(UIButton.current.name);
@@ -190,7 +190,7 @@ public class TeamEditorUI : JalralinUICtrl
 		}
 	}
 
-	//the friend of row Friends/<i>
+	//Friends/<i>行的好友
 	public void BtnInviteFriend()
 	{
 		FriendInfo friend = Friends()[int.Parse(UIButton.current.transform.parent.name)];

@@ -1,10 +1,10 @@
 using UnityEngine;
 using LitJson;
 
-//TeamBattle/TeamUI: the rooms open for a team boss
+//TeamBattle/TeamUI: 一个组队boss的开放房间
 public class TeamUI : JalralinUICtrl
 {
-	//set by the view: the boss whose rooms are listed, the size of a room made here
+	//由界面设置: 列出房间的boss, 在此创建的房间人数
 	public int _bossID;
 	public int _roomSize;
 
@@ -21,7 +21,7 @@ public class TeamUI : JalralinUICtrl
 		TeamBattleManger.getInstance().sendTeamBattleRoomList(_bossID);
 	}
 
-	//rows Camera/Root/List/<i>; a room is [masterID, masterName, players, size]
+	//行Camera/Root/List/<i>; 一个房间为[masterID, masterName, players, size]
 	public void refreshTeamList()
 	{
 		JsonData rooms = TeamBattleManger.getInstance().TeamRoomList;

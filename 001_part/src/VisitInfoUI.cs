@@ -2,10 +2,10 @@ using UnityEngine;
 using LitJson;
 using TEProtocol;
 
-//Desc/VisitInfoUI: another player's card
+//Desc/VisitInfoUI: 其他玩家的名片
 public class VisitInfoUI : JalralinUICtrl
 {
-	//data: the player's base record (TEBasePParamCode); isShowOperate shows the buttons acting on him
+	//data: 该玩家的基础记录(TEBasePParamCode); isShowOperate时显示对他操作的按钮
 	public void SetParam(string data, JalralinUICtrl parent, bool isShowOperate)
 	{
 		JsonData info = JsonMapper.ToObject(data);
