@@ -3,23 +3,21 @@
 //                               currentTouch.clickNotification to None; each sent to go with Notify (SendMessage)
 //   UICamera.Drag(go, delta)    "OnPress" true, "OnDrag" delta, "OnPress" false, then "OnClick" as Click does
 //   UICamera.Hold(go, frames)   "OnPress" true, frames run, "OnPress" false, then "OnClick" as Click does
-// Both set current (the UICamera above go) and currentTouch while the messages run, and return false, sending
-// nothing, when go is inactive, its collider is disabled, or that UICamera is disabled or masks go's layer out.
+// All set currentTouch while the messages run, and return false, sending nothing, when go is inactive, its collider
+// is disabled, or the UICamera above go is disabled or masks go's layer out.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
-	public enum ClickNotification { None, Always, BasedOnDelta }
+	public enum ClickNotification { None, Always }
 
 	public class MouseOrTouch
 	{
-		public GameObject pressed, current;
 		public ClickNotification clickNotification = ClickNotification.Always;
 	}
 
 	public LayerMask eventReceiverMask = -1;
 
-	public static UICamera current;
 	public static MouseOrTouch currentTouch;
 	static bool mNotifying;
 
@@ -53,14 +51,12 @@ public class UICamera : MonoBehaviour
 		if (col != null && !col.enabled) return false;
 		UICamera cam = NGUITools.FindInParents<UICamera>(go);
 		if (cam != null && (!cam.enabled || (cam.eventReceiverMask & (1 << go.layer)) == 0)) return false;
-		current = cam;
-		currentTouch = new MouseOrTouch { pressed = go, current = go };
+		currentTouch = new MouseOrTouch();
 		return true;
 	}
 
 	static void End()
 	{
-		current = null;
 		currentTouch = null;
 	}
 

@@ -2,7 +2,7 @@
 // Step(dt) runs one frame: FixedUpdate steps, trigger messages, Start before a behaviour's first Update, Update, Invoke timers,
 // coroutines, animation events, LateUpdate, WaitForEndOfFrame coroutines, then the destroys that are due (the host's frames are
 // FrameTime of game time). Reset() destroys every object at once and clears timers and coroutines (an empty scene).
-// BasePath holds the folders of Application.*Path; ClickTarget is what a ray hits; KeysDown/KeysUp last for one frame (there is
+// BasePath holds the folders of Application.*Path; ClickTarget is what a ray hits; KeysUp lasts for one frame (there is
 // no mouse or touch); QuitRequested is set by Application.Quit.
 using System;
 using System.Collections;
@@ -29,7 +29,7 @@ namespace UnityEngine
 		public const float FrameTime = 1f / 30f;
 		public static string BasePath { get { return basePath; } set { basePath = value; PlayerPrefs.Reload(); } }
 		public static GameObject ClickTarget;
-		public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>(), KeysUp = new HashSet<KeyCode>();
+		public static readonly HashSet<KeyCode> KeysUp = new HashSet<KeyCode>();
 		public static bool QuitRequested;
 		public static TextWriter Log = Console.Error;
 		public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -59,7 +59,7 @@ namespace UnityEngine
 			Each("LateUpdate");
 			foreach (var c in Coroutines.ToList()) if (!c.done && c.wait is WaitForEndOfFrame) Resume(c);
 			foreach (var p in destroys.Where(p => p.at <= Time.time).ToList()) { destroys.Remove(p); DestroyNow(p.obj); }
-			KeysDown.Clear(); KeysUp.Clear();
+			KeysUp.Clear();
 		}
 
 		static void Each(string message)
@@ -75,7 +75,7 @@ namespace UnityEngine
 			Time.Reset();
 			fixedAccum = 0;
 			ClickTarget = null; QuitRequested = false;
-			KeysDown.Clear(); KeysUp.Clear();
+			KeysUp.Clear();
 			Exceptions.Clear();
 		}
 
@@ -145,7 +145,7 @@ namespace UnityEngine
 			Invokes.Add(new Timer { owner = owner, name = name, at = Time.time + time, repeat = repeat });
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!owner.go.activeInHierarchy)
@@ -153,7 +153,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+			var c = new Coroutine { owner = owner, routine = routine };
 			Coroutines.Add(c);
 			Resume(c);
 			return c;
@@ -186,7 +186,7 @@ namespace UnityEngine
 			catch (Exception e) { Debug.LogException(e); more = false; }
 			if (!more || c.done) { c.done = true; Coroutines.Remove(c); return; }
 			var w = c.routine.Current;
-			if (w is IEnumerator nested) w = StartCoroutine(c.owner, nested, null) ?? (object)new Coroutine { done = true };
+			if (w is IEnumerator nested) w = StartCoroutine(c.owner, nested) ?? (object)new Coroutine { done = true };
 			if (w is WaitForSeconds s) c.until = Time.time + s.seconds;
 			c.wait = w;
 		}
