@@ -326,8 +326,8 @@ public class FChatRoom : JalralinUICtrl
 		TEServerAPI.Faction_PostChange(_postMember.UserID, post, (code, response) => IsOK(response));
 	}
 
-	//失败时提示服务器的说明
-	private bool IsOK(TEResponse response)
+	//失败时提示服务器的说明(联盟窗口共用)
+	public static bool IsOK(TEResponse response)
 	{
 		if (response.responseCode != TEResponseCode.OK)
 		{

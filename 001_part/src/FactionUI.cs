@@ -28,7 +28,7 @@ public class FactionUI : JalralinUICtrl
 
 	private void RandomListCalled(TEOperationCode code, TEResponse response)
 	{
-		if (IsOK(response))
+		if (FChatRoom.IsOK(response))
 		{
 			FactionData.Manager().InstanceFaction(response.ObjectData());
 			ShowList(FactionData.Manager().GetFactionInfo);
@@ -48,7 +48,7 @@ public class FactionUI : JalralinUICtrl
 
 	private void SearchCalled(TEOperationCode code, TEResponse response)
 	{
-		if (IsOK(response))
+		if (FChatRoom.IsOK(response))
 		{
 			FactionData.Manager().InstanceSearchFaction(response.ObjectData());
 			ShowList(FactionData.Manager().GetSearchFactionInfo);
@@ -73,7 +73,7 @@ public class FactionUI : JalralinUICtrl
 
 	private void ApplyCalled(TEOperationCode code, TEResponse response)
 	{
-		if (IsOK(response))
+		if (FChatRoom.IsOK(response))
 		{
 			TEPublicFunc.AddFlySpriteAndLabel(TELocalization.Localize("UIFaction", "15"));
 		}
@@ -93,24 +93,13 @@ public class FactionUI : JalralinUICtrl
 
 	private void CreateCalled(TEOperationCode code, TEResponse response)
 	{
-		if (!IsOK(response))
+		if (!FChatRoom.IsOK(response))
 		{
 			return;
 		}
 		FactionData.Manager().InstanceMyFaction(response.ObjectData());
 		BtnClose();
 		TEWindowManager.OpenWindow(TESceneMagBase.GetManager().GetCurrentScene(), "Faction/FChatRoom", TEWindow.WindowLayer.Window, null, WindowModel.Faction_Room);
-	}
-
-	//失败时提示服务器的说明
-	private bool IsOK(TEResponse response)
-	{
-		if (response.responseCode != TEResponseCode.OK)
-		{
-			TEPublicFunc.AddFlySpriteAndLabel(response.responseDebug);
-			return false;
-		}
-		return true;
 	}
 
 	public void BtnClose()
