@@ -388,6 +388,10 @@ public class SocialTests
 		var change = Fixture.Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_postChange).Single();
 		Assert.Equal((10003, 3), ((int)change.Parameters[(byte)TEUnionParamCode.memberID], (int)change.Parameters[(byte)TEUnionParamCode.unionPost]));
 		Assert.Equal("队长", Fixture.Label(Hall + "Members/Grid/2/Post"));
+		Fixture.Click(Hall + "Members/Grid/1");
+		Fixture.Click(Hall + "UpFaction/Post/3");
+		Fixture.AssertFly("UIFaction", "23");
+		Assert.Single(Fixture.Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_postChange));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

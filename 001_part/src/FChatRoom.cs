@@ -317,6 +317,7 @@ public class FChatRoom : JalralinUICtrl
 		{
 			return;
 		}
+		FactionData.Manager().UpdatePostNumber();
 		if (max >= 0 && FactionData.Manager().GetPostNumber(post) >= max)
 		{
 			TEPublicFunc.AddFlySpriteAndLabel(TELocalization.Localize("UIFaction", "23"));
