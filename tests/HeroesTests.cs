@@ -476,6 +476,27 @@ public class HeroesTests
 	}
 
 	[Fact]
+	public void PowerAltarQualityUpMovesTheHeroToItsNextPhaseAndNoFurther()
+	{
+		Fixture.StartAndLogin();
+		Fixture.Enter("f2");
+		Fixture.Click(Altar + "Heroes/Items/1");
+		Fixture.Click(Altar + "BtnPZUp");
+		Fixture.Click(Altar + "BtnPZUp");
+		Assert.Equal(("[3c8cff]蓝色", "2"), (Fixture.Label(Altar + "Hero/Quality"), Fixture.Label(Altar + "Hero/Star")));
+		MyHeroInfo knight = JalralinConfig.shared.GetHeroInfoWithGMID(101);
+		Assert.Equal((3, 1), (knight.Pz, knight.Star));
+
+		Fixture.Click(Altar + "BtnClose");
+		Fixture.Click("base");
+		Fixture.Enter("n4");
+		Fixture.Click(HeroItem(102));
+		Fixture.Click(Ground + "FirstLayer/InfoMenu");
+		Assert.Equal("119", Fixture.Label(Ground + "SecondLayer/ProbList/Atk/basePro/baseLB"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void TeamOrderMovesAndRemovesAHero()
 	{
 		Fixture.StartAndLogin();

@@ -45,9 +45,16 @@ public class ImproveHeroUI : JalralinUICtrl
 		UpdateSelf();
 	}
 
-	//提升品质
+	//提升品质: 发送后英雄进入下一品阶, 表中没有下一品阶则不变
 	public void BtnPZUp()
 	{
 		TEHeroManger.getInstance().HeroPZUpAction(_hero);
+		int phase = QualityData.Manager().GetCurrentInfoById(_hero).Quality + 1;
+		int key = TEStaticDataManger.getInstance().getHeroID(_hero.KeyName, _hero.HeroID) * 100 + phase;
+		if (QualityData.Manager().GetCurrentInfoByQu(phase) != null && JalralinLocalConfig.Shared().GetLocalItem("herostaticdata", key + string.Empty) != null)
+		{
+			_hero.GetStaticByHero(phase);
+			UpdateSelf();
+		}
 	}
 }
