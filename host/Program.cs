@@ -30,7 +30,7 @@ public static class Program
 
 	public static int Main(string[] args)
 	{
-		GameServerStandIn.LoadReplies(args[0]);
+		foreach (string replies in args) GameServerStandIn.LoadReplies(replies);
 		PhpServerStandIn.Start();
 		if (File.Exists(PhpReplies)) PhpServerStandIn.LoadReplies(PhpReplies);
 		EngineLoop.BasePath = Path.Combine(AppContext.BaseDirectory, "PlayerData");

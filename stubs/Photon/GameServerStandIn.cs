@@ -2,7 +2,7 @@
 // API (all static, namespace ExitGames.Client.Photon):
 //   LoadReplies(path), AddReplies(json)  add the replies of a JSON file / text; AddReply(reply) adds one by code
 //   Requests                             the requests received (op code + parameters), oldest first
-//   Clear()                              forgets the replies, the requests and the attempts; reachable again
+//   Clear()                              forgets the replies, requests, held events and attempts; reachable again
 //   Push(code, parameters)               an event to the connected client (OnEvent at its next Service()); false if none
 //   Drop()                               drops the connection: StatusCode.Disconnect at the client's next Service()
 //   Reachable                            false: connects fail (Disconnect at the next Service()), as when the server is down
@@ -11,7 +11,9 @@
 // A request is answered at the client's next Service() by the first reply whose "op" is its code and whose "when"
 // parameters all equal the request's (compared as text); by return code 0 and no parameters when none matches.
 // File: {"replies":[{"op":5,"when":{"4":2},"code":0,"debug":"","params":{"0":"text","1":3},
-//         "events":[{"code":7,"params":{"0":"x"}}]}]}   keys are byte codes; "events" are pushed after the reply.
+//         "events":[{"code":7,"params":{"0":"x"}},{"code":8,"after":2.5}]}]}   keys are byte codes; "events" are pushed
+//         after the reply; one with "after" is held for that many seconds of game time (Time.realtimeSinceStartup), then
+//         pushed at the connected client's next Service().
 // Values: a whole number arrives as int (long if too big), other numbers as double, text as string, true/false as bool;
 //         {"long":5} {"short":2} {"byte":3} {"float":1.5} {"double":1.5} ask for that type.
 using System;
@@ -20,6 +22,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using UnityEngine;
 
 namespace ExitGames.Client.Photon
 {
@@ -32,7 +35,7 @@ namespace ExitGames.Client.Photon
 			public short Code;
 			public string Debug;
 			public Dictionary<byte, object> Params = new Dictionary<byte, object>();
-			public List<EventData> Events = new List<EventData>();
+			public List<(float after, EventData ev)> Events = new List<(float, EventData)>();
 		}
 
 		public class Request
@@ -44,6 +47,7 @@ namespace ExitGames.Client.Photon
 		static readonly object gate = new object();
 		static readonly List<Reply> replies = new List<Reply>();
 		static readonly List<Request> requests = new List<Request>();
+		static readonly List<(float at, EventData ev)> held = new List<(float, EventData)>();
 		static PhotonPeer client;
 
 		public static string Address { get; private set; }
@@ -68,6 +72,7 @@ namespace ExitGames.Client.Photon
 			{
 				replies.Clear();
 				requests.Clear();
+				held.Clear();
 				Connects = 0;
 				Reachable = true;
 			}
@@ -90,7 +95,7 @@ namespace ExitGames.Client.Photon
 			{
 				foreach (JsonElement r in doc.RootElement.GetProperty("replies").EnumerateArray())
 				{
-					JsonElement e;
+					JsonElement e, after;
 					Reply reply = new Reply { Op = r.GetProperty("op").GetByte(), When = Table(r, "when"), Params = Table(r, "params") };
 					if (r.TryGetProperty("code", out e)) reply.Code = e.GetInt16();
 					if (r.TryGetProperty("debug", out e)) reply.Debug = e.GetString();
@@ -98,7 +103,7 @@ namespace ExitGames.Client.Photon
 					{
 						foreach (JsonElement ev in e.EnumerateArray())
 						{
-							reply.Events.Add(new EventData { Code = ev.GetProperty("code").GetByte(), Parameters = Table(ev, "params") });
+							reply.Events.Add((ev.TryGetProperty("after", out after) ? after.GetSingle() : 0, new EventData { Code = ev.GetProperty("code").GetByte(), Parameters = Table(ev, "params") }));
 						}
 					}
 					AddReply(reply);
@@ -165,10 +170,24 @@ namespace ExitGames.Client.Photon
 				}
 				peer.Deliver(l => l.OnOperationResponse(response));
 				if (reply == null) return;
-				foreach (EventData ev in reply.Events)
+				foreach (var (after, ev) in reply.Events)
 				{
-					Send(peer, new EventData { Code = ev.Code, Parameters = new Dictionary<byte, object>(ev.Parameters) });
+					EventData copy = new EventData { Code = ev.Code, Parameters = new Dictionary<byte, object>(ev.Parameters) };
+					if (after > 0) held.Add((Time.realtimeSinceStartup + after, copy));
+					else Send(peer, copy);
 				}
+			}
+		}
+
+		//the held events whose time has come, to the connected client
+		internal static void Release(PhotonPeer peer)
+		{
+			lock (gate)
+			{
+				if (client != peer) return;
+				float now = Time.realtimeSinceStartup;
+				foreach (var (at, ev) in held.Where(h => h.at <= now)) Send(peer, ev);
+				held.RemoveAll(h => h.at <= now);
 			}
 		}
 

@@ -86,6 +86,7 @@ namespace ExitGames.Client.Photon
 
 		public void Service()
 		{
+			GameServerStandIn.Release(this);
 			int count;
 			lock (incoming) count = incoming.Count;
 			for (; count > 0; count--)

@@ -45,7 +45,6 @@ namespace UnityEngine
 		public static string persistentDataPath { get { return Dir("persistent"); } }
 		public static string dataPath { get { return Dir("data"); } }
 		public static string streamingAssetsPath { get { return Dir("streaming"); } }
-		public static string version { get { return "1.0"; } }
 		public static void Quit() { EngineLoop.QuitRequested = true; }
 	}
 
