@@ -37,13 +37,23 @@ public class FactionUI : JalralinUICtrl
 
 	public void BtnSearch()
 	{
-		string name = _inputSearch.value.Trim();
+		string name = InputName(_inputSearch);
+		if (name != null)
+		{
+			TEServerAPI.Faction_Search(name, SearchCalled);
+		}
+	}
+
+	//输入的联盟名, 为空时提示并返回null
+	private static string InputName(UIInput input)
+	{
+		string name = input.value.Trim();
 		if (name.Length == 0)
 		{
 			TEPublicFunc.AddFlySpriteAndLabel(TELocalization.Localize("UIFaction", "14"));
-			return;
+			return null;
 		}
-		TEServerAPI.Faction_Search(name, SearchCalled);
+		return name;
 	}
 
 	private void SearchCalled(TEOperationCode code, TEResponse response)
@@ -82,13 +92,11 @@ public class FactionUI : JalralinUICtrl
 	//创建联盟, 成功后进入联盟大厅
 	public void BtnCreate()
 	{
-		string name = _inputCreate.value.Trim();
-		if (name.Length == 0)
+		string name = InputName(_inputCreate);
+		if (name != null)
 		{
-			TEPublicFunc.AddFlySpriteAndLabel(TELocalization.Localize("UIFaction", "14"));
-			return;
+			TEServerAPI.Faction_Create(name, CreateCalled);
 		}
-		TEServerAPI.Faction_Create(name, CreateCalled);
 	}
 
 	private void CreateCalled(TEOperationCode code, TEResponse response)
