@@ -61,6 +61,8 @@ public class JalralinAStar
 
     public void Init(int mapCol, int mapRow)
     {
+        this.mapCol = mapCol;
+        this.mapRow = mapRow;
         this.closeList = new bool[mapCol * mapRow];
     }
 
