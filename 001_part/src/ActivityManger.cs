@@ -434,7 +434,7 @@ public class ActivityManger
 	private static JsonData RewardData(TEResponse response)
 	{
 		string data = response.ObjectData();
-		return data != null ? JsonMapper.ToObject(data) : new JsonData();
+		return !string.IsNullOrEmpty(data) ? JsonMapper.ToObject(data) : JsonMapper.ToObject("[]");
 	}
 
 	//购买VIP礼包, special为自选的特殊奖励"类型,ID"
