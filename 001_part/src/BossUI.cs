@@ -394,6 +394,7 @@ public class BossUI : JalralinUICtrl
 		if(index < 3)	
 		{
 			headIcon.spriteName ="Sprite_HG"+(index+1);
+			headIcon.gameObject.SetActive(true);
 		}
 		else
 		{
