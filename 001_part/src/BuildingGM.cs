@@ -375,6 +375,7 @@ public class BuildingGM
 	{
 		BuildingStateBase e = new BuildingStateBase();
 		e.state = state;
+		e.data = data;
 		foreach (JalralinModel model in AllBuildings())
 		{
 			if (model.category.Equals(category) && (category.Equals("base") || model.cateIndex == index))

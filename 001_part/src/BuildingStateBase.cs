@@ -1,4 +1,5 @@
 public class BuildingStateBase : EventBase
 {
 	public int state;
+	public object data;
 }
