@@ -121,7 +121,7 @@ public class BuyCoinManger : MonoBehaviour
                 param.RMB = (int)item[4];
                 param.Extral = (int)item[5];
 
-                param.ShowInShop = (int)item[6];
+                param.ShowInShop = 0;
 
                 if (item.Count == 7)
                 {
