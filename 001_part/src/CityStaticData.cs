@@ -347,11 +347,10 @@ public class CityStaticData
 			requiDict.TryGetValue(key, out value);
 			if (value == num) 
 			{
-				value = key;
-				break;
+				return key;
 			}
 		}
-		return value;
+		return 0;
 	}
 	
 	int GetNum(int lv)
