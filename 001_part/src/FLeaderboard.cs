@@ -531,6 +531,26 @@ public class FLeaderboard : JalralinUICtrl
     private void refreshFLeaderList()
     {
         int totalCount = this._selectRankList.Count / this._step;
+        string myId = JalralinAccount.Manager().UserID + "";
+        for (int i = 0; i < totalCount; i++)
+        {
+            if ((string)this._selectRankList[i * _step] == myId)
+            {
+                this._myRanker = i;
+                this._myReward.Clear();
+                if (this._selectTab == 0)
+                {
+                    string lv = this._step == 3 ? (string)this._selectRankList[i * _step + 2] : "10";
+                    this._myReward.AddRange(FactionPKData.GetManager().thisTimeData.GetWinRan(i + 1));
+                    this._myReward.AddRange(FactionPKData.GetManager().thisTimeData.GetPostReard(int.Parse(lv)));
+                }
+                else
+                {
+                    this._myReward.AddRange(FactionPKData.GetManager().thisTimeData.GetRankReward(i + 1));
+                }
+                break;
+            }
+        }
         if (wrapContent.GetDicItem.Count > 0)
         {
             wrapContent.RefreshList(totalCount);
