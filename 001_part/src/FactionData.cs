@@ -747,6 +747,8 @@ public class FactionData
 							if (m.PostIndex == 1)
 							{
 								m.PostIndex = PostID[PostID.Count - 1];
+								if (m.UserID == JalralinAccount.Manager().UserID)
+									JalralinAccount.Manager().MyInfo.FactionPost = m.PostIndex;
 								break;
 							}
 						}
