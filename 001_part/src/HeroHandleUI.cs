@@ -165,6 +165,7 @@ public class HeroHandleUI : JalralinUICtrl
 					item.localScale = item_0.localScale;
 
 				}
+				item.gameObject.SetActive(true);
 				item.localPosition = new Vector3(-(maxHeroCount - 1) * heroItemHeight / 2 + heroItemHeight * i, 0, 0);
 				MiniIconManager.Manager().LoadSpriteByName("icon/"+"Ico_hm_" + name + "_" + pzModel / 100+".png", item.Find("Icon").gameObject, true);
 				//刷新英雄信息====英雄需要等级
@@ -176,6 +177,10 @@ public class HeroHandleUI : JalralinUICtrl
 
 				//品质武将====
 				TEPublicFunc.SetPzMBGByColor(item.Find("pz"), "pzC_1", pzModel / 100);
+			}
+			for (int i = maxHeroCount; _MonsterTabel.transform.Find(string.Format("{0}", i)) != null; i++)
+			{
+				_MonsterTabel.transform.Find(string.Format("{0}", i)).gameObject.SetActive(false);
 			}
 			int counter = -1;
 			heroItemHeight = 80;
