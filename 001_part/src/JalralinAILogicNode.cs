@@ -85,17 +85,23 @@ public class JalralinAILogicNode
     protected bool isBreakAdviceAI = false;
     protected void OneHeroTipsAILogic()
     {
-        PowerPair opPair = this.LayerMovePower(adviceHero.c);
+        AdviceHeroNode node = this.adviceHero;
+        PowerPair opPair = this.LayerMovePower(node.c);
 
-        this.isBreakAdviceAI = false;
-        if (opPair != null)
+        Loom.DispatchToMainThread(delegate
         {
-            Loom.DispatchToMainThread(delegate
+            if (this.isBreakAdviceAI)
             {
-                adviceHero.func(adviceHero.c, opPair.unitPos);
-                this.adviceHero = null;
-            }, false);
-        }
+                this.isBreakAdviceAI = false;
+                Loom.StartSingleThread(OneHeroTipsAILogic);
+                return;
+            }
+            this.adviceHero = null;
+            if (opPair != null)
+            {
+                node.func(node.c, opPair.unitPos);
+            }
+        }, false);
     }
 
 
@@ -490,6 +496,7 @@ public class JalralinAILogicNode
                 {
                     JalralinBtLogicCharactor zhero = allHeros[hIdx];
                     UnitPt ow = zhero.unitPos;
+                    heroWaight = Int32.MinValue;
                     List<UnitPt> indexOfMove = zhero.MoveTiles(true, ow,zhero.btNode.moveType, zhero.currMoves);
                     foreach (UnitPt d in indexOfMove)
                     {
