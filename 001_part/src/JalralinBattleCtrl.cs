@@ -1565,6 +1565,7 @@ public class JalralinBattleCtrl : JalralinRootCtrl
                     {
                         JalralinParticle par = opParticles["mv" + c.GetInstanceID()];
                         JalralinEffectCtrl.shared.FreeParticle(par);
+                        opParticles.Remove("mv" + c.GetInstanceID());
                     }
                     break;
                 }
@@ -1699,6 +1700,7 @@ public class JalralinBattleCtrl : JalralinRootCtrl
 
     void FreeHero(JalralinBtLogicCharactor u)
     {
+        int freeIdx = btHeros.IndexOf(u);
         enterHeroNum[u.CampSide]++;
         if (btHeros.Remove(u))
         {
@@ -1739,7 +1741,7 @@ public class JalralinBattleCtrl : JalralinRootCtrl
         {
             JalralinDeBuger.Log("英雄死亡,但无法找到在battleHero内对应的元素删除");
         }
-        if (heroIdx > 0)
+        if (heroIdx > 0 && freeIdx >= 0 && freeIdx < heroIdx)
         {
             heroIdx--;
         }
