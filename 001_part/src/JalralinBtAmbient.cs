@@ -21,6 +21,8 @@ public class JalralinBtAmbient : MonoBehaviour
 	protected List<MonsterIdInfo> monsters;
 	//正在生成的怪物数
 	protected int spawning = 0;
+	//已生成的最大回合
+	protected int spawnedRound = 0;
 	protected bool enterOpAfterSpawn = false;
 	//资源同步加载时战斗会在Init之前开始
 	protected bool isStarted = false;
@@ -110,7 +112,7 @@ public class JalralinBtAmbient : MonoBehaviour
 		{
 			foreach (MonsterIdInfo m in monsters)
 			{
-				if (m.Round > ctrl.TurnNum && (ret < 0 || m.Round < ret))
+				if (m.Round > Mathf.Max(ctrl.TurnNum, spawnedRound) && (ret < 0 || m.Round < ret))
 				{
 					ret = m.Round;
 				}
@@ -125,6 +127,14 @@ public class JalralinBtAmbient : MonoBehaviour
 		if (monsters == null)
 		{
 			return;
+		}
+		if (round >= 0)
+		{
+			if (round <= spawnedRound)
+			{
+				return;
+			}
+			spawnedRound = round;
 		}
 		foreach (MonsterIdInfo m in monsters)
 		{
