@@ -305,7 +305,7 @@ public class JalralinBtLogicCharactor : JalralinBtCharactor
         List<BufferNode> list = new List<BufferNode>();
         foreach (var b in btNode.buffer)
         {
-            if ((b.type == type&&b.factor>0&&isAddFactor)||(b.factor<0&&!isAddFactor))
+            if ((b.type == type&&b.factor>0&&isAddFactor)||(b.type == type&&b.factor<0&&!isAddFactor))
             {
                 list.Add(b);
             }
