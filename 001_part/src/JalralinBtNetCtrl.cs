@@ -189,7 +189,7 @@ public class JalralinBtNetCtrl : JalralinBattleCtrl
 			initJson.WritePropertyName("seed");
 			initJson.Write(timeSeed);
 			
-			initJson.WriteArrayEnd();
+			initJson.WriteObjectEnd();
 		}
 	}
 
