@@ -262,7 +262,7 @@ public class JalralinBuffer
                     }
                     else if (item.time == 0)
                     {
-                        list.Remove(element);
+                        list.Remove(item);
                         break;
                     }
 
@@ -374,7 +374,8 @@ public class JalralinBuffer
         List<BufferNode> newList = new List<BufferNode>();
         for (int i = 0; i < list.Count; ++i)
         {
-            newList.Add(list[i]);
+            if (list[i].atker == atker)
+                newList.Add(list[i]);
         }
         foreach (BufferNode item in newList)
         {
