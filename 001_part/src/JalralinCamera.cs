@@ -68,7 +68,7 @@ public class JalralinCamera : JalralinCameraCtrl
     {
         airSystem = path;
         transform.parent = path.transform.Find("plane");
-        transform.position = Vector3.zero;
+        transform.localPosition = Vector3.zero;
         transform.localEulerAngles = Vector3.zero;
         airSystem.StartPath();
         airSystem.PathOver += new EventHandler<PathOverEventArgs>(PathOverEventArgs);
