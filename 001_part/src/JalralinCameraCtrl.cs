@@ -41,8 +41,14 @@ public class JalralinCameraCtrl : JalralinBaseCamera
 
 	public virtual void Draging(Gesture gesture)
 	{
-		Vector3 from = mCamera.ScreenToWorldPoint(new Vector3(dragPos.x, dragPos.y, 0));
-		Vector3 to = mCamera.ScreenToWorldPoint(new Vector3(gesture.position.x, gesture.position.y, 0));
+		Plane ground = new Plane(Vector3.up, Vector3.zero);
+		Ray fromRay = mCamera.ScreenPointToRay(dragPos);
+		Ray toRay = mCamera.ScreenPointToRay(gesture.position);
+		float fromDist, toDist;
+		ground.Raycast(fromRay, out fromDist);
+		ground.Raycast(toRay, out toDist);
+		Vector3 from = fromRay.GetPoint(fromDist);
+		Vector3 to = toRay.GetPoint(toDist);
 		Vector3 off = from - to;
 		off.y = 0;
 		transform.position += off;

@@ -155,6 +155,21 @@ namespace UnityEngine
 		public Vector3 origin;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
 		public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
+		public Vector3 GetPoint(float distance) { return origin + dir * distance; }
+	}
+
+	public struct Plane
+	{
+		Vector3 normal;
+		float distance;
+		public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
+		//the distance along the ray to the plane; false when the ray runs parallel to it or away from it
+		public bool Raycast(Ray ray, out float enter)
+		{
+			float along = Vector3.Dot(ray.direction, normal);
+			enter = along == 0 ? 0 : -(Vector3.Dot(ray.origin, normal) + distance) / along;
+			return along != 0 && enter > 0;
+		}
 	}
 
 	public struct LayerMask
