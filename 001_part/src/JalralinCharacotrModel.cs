@@ -111,7 +111,7 @@ public class JalralinCharacotrModel : ModelPacker {
 		if (_adornList == null) {
 			_adornList = new Dictionary<AdornType, JalralinRenderBillboard>();
 		}
-		if (_adornList.Keys.Count > 0) {
+		if (_adornList.ContainsKey(AdornType.kWingL) || _adornList.ContainsKey(AdornType.kWingR)) {
 			return;
 		}
 		
@@ -543,8 +543,11 @@ public class JalralinCharacotrModel : ModelPacker {
 			hitMaterial = new Material(ShaderUtils.FindShader("Jalralin/DiffuesGlow"));
 			hitMaterial.SetTexture("_MainTex", normalMaterial.mainTexture);
 		}
-		if (mainMaterial == null) {
+		if (skinRenderer.sharedMaterial != hitMaterial) {
 			mainMaterial = skinRenderer.sharedMaterial;
+		}
+		else {
+			mainMaterial = normalMaterial;
 		}
 		
 		SetMaterial(hitMaterial);
