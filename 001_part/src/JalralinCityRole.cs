@@ -226,7 +226,8 @@ public class JalralinCityRole : JalralinBeHaviour
 
     public void ResumeMove()
     {
-        _movePath.Play();
+        if (_movePath != null)
+            _movePath.Play();
         if (_jumpTweener != null)
             _jumpTweener.Play();
     }
