@@ -1326,7 +1326,7 @@ public class JalralinConfig : MonoBehaviour {
 			String jarPath = "jar:file://" + UnityEngine.Application.dataPath + "!/assets/" + path + "/" + name;
 			WWW www = new WWW(jarPath);
 			int count = 0;
-			while (!www.isDone && count < 1000) {}
+			while (!www.isDone && count < 1000) { count++; System.Threading.Thread.Sleep(1); }
 			back = www.text;
 		}else
 		{
