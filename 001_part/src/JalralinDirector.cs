@@ -74,7 +74,7 @@ public class JalralinDirector : JalralinConfig
 		i_Frames = 0;
 	}
 
-	void FixedUpdate()
+	void CheckBackKey()
 	{
 		if (Input.GetKeyUp(KeyCode.Escape))
 		{
@@ -189,6 +189,7 @@ public class JalralinDirector : JalralinConfig
 
 	void Update()
 	{
+		CheckBackKey();
 		++i_Frames;
 
 		if (Time.realtimeSinceStartup > f_LastInterval + f_UpdateInterval)
