@@ -76,11 +76,14 @@ public class JalralinLocalConfig
                     gameDataBase.Add(texts[0], valuelist);
                 }
                 
-                preLoadNum--;
-                if (preLoadNum == 0)
+                lock (_loadLock)
                 {
-                    PutToMsForLan(_tkMsLan);
-                    _tkMsLan = null;
+                    preLoadNum--;
+                    if (preLoadNum == 0)
+                    {
+                        PutToMsForLan(_tkMsLan);
+                        _tkMsLan = null;
+                    }
                 }
                 
             },System.Threading.ThreadPriority.Normal,true);
@@ -119,14 +122,17 @@ public class JalralinLocalConfig
             Loom.StartSingleThread(()=>{
                 FilterHelper.Manager().Init(filterst);
                 TERandomName.Manager().Init(randomName == null ? string.Empty : randomName);
-                preLoadNum--;
-                if (preLoadNum > 0)
+                lock (_loadLock)
                 {
-                    _tkMsLan  = confLanguage;
-                }
-                else
-                {
-                    PutToMsForLan(confLanguage);
+                    preLoadNum--;
+                    if (preLoadNum > 0)
+                    {
+                        _tkMsLan  = confLanguage;
+                    }
+                    else
+                    {
+                        PutToMsForLan(confLanguage);
+                    }
                 }
 
                 confLanguage = randomName = filterst = randomName = language = string.Empty;
@@ -144,6 +150,7 @@ public class JalralinLocalConfig
     }
 
     string _tkMsLan;
+    private readonly object _loadLock = new object();
     void PutToMsForLan(string  txt)
     {
         string[] ews = txt.Split('\n');
