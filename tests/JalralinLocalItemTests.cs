@@ -17,6 +17,6 @@ public class JalralinLocalItemTests
 		Assert.Equal(-1, item.GetValue("name", -1));
 		Assert.Equal(7UL, item.GetValue("missing", 7UL));
 		Assert.Equal(2f, item.GetValue("name", 2f));
-		Assert.Equal(string.Empty, item.GetValue("usetips", "null"));
+		Assert.Equal("null", item.GetValue("usetips", "null"));
 	}
 }

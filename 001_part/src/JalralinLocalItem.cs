@@ -69,7 +69,7 @@ public class JalralinLocalItem
                 return data[key];
             }
             JalralinDeBuger.Log("Can't find :" + this._tableName + "." + key);
-            return string.Empty;
+            return DefaultValue;
             
         }
         catch (Exception e)
