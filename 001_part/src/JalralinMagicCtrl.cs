@@ -97,6 +97,8 @@ public class JalralinMagicCtrl {
                             if (!SkTrigger.BkLimit(hero.unitPos, module.body.unitPos, 5, 1, out outIndex, hero._tileSize, hero._tileSize))
                             {
                                 JalralinTileNode node = _battleCtrl.mapCtrl[outIndex];
+                                if (opParticles.ContainsKey("tgt" + node.GetInstanceID()))
+                                    break;
                                 LinkMagicTarget(hero, node,node.transform);
 								hero.btNode.magicTg.Add(node);
                             }
