@@ -268,7 +268,10 @@ public class JalralinModel:TEBuild
 		startMovePt = mTransform.position;
 		this.curMoving = true;	
 		
-		mRigbody = this.gameObject.AddComponent<Rigidbody>();
+		if(mRigbody == null)
+			mRigbody = this.gameObject.GetComponent<Rigidbody>();
+		if(mRigbody == null)
+			mRigbody = this.gameObject.AddComponent<Rigidbody>();
 		this.mRigbody.useGravity = false;
   		this.mRigbody.isKinematic = true;	
 		this.mRigbody.mass = 1f;		
