@@ -20,8 +20,7 @@ public class JalralinReLightmap : MonoBehaviour
         JalralinTimerMaterialCtrl._onChange += TimeChange;
     }
 
-
-    ~JalralinReLightmap()
+    private void OnDestroy()
     {
         JalralinTimerMaterialCtrl._onChange -= TimeChange;
         for (int i = 0; i < _timeMaterials.Count; i++)
@@ -78,5 +77,6 @@ public class JalralinReLightmap : MonoBehaviour
             }
             
         }
+        _isLoad = false;
     }
 }
