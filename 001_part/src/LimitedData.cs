@@ -109,7 +109,7 @@ public class LimitedData
 			{
 				string[] strTime = ti.Replace("[", string.Empty).Replace("]", string.Empty).Split(',');
 				for (int i = 0; i < strTime.Length; i++) {
-					string[] tmp = strTime[i].Split('.');
+					string[] tmp = (strTime[i] + ".0").Split('.');
 					int tmpInt = int.Parse(tmp[1]) * 60 / 10;
 					if(tmpInt == 0)
 					{
