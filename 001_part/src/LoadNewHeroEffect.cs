@@ -59,10 +59,10 @@ public class LoadNewHeroEffect
             return;
 
 
-        foreach (var team in teams)
+        foreach (var hp in lists)
         {
-            var hp = lists.Where(param => param.id == team.Hero.HeroStaticGMID).FirstOrDefault();
-            if (hp == null)
+            var inTeam = teams.Any(team => team.Hero.HeroStaticGMID == hp.id);
+            if (!inTeam)
             {
                 m_IsHaveNewHero = true;
             }
