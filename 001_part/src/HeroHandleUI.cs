@@ -143,7 +143,6 @@ public class HeroHandleUI : JalralinUICtrl
 			PveParam pveModel = PveDataInfo.Instance().GetPveParam(HeroHandelLevelDBID);
 			UILabel title = _MonsterObjData.Find("Title").GetComponent<UILabel>();
 			title.text = pveModel.name;
-			MyHeroInfo tempHero = new MyHeroInfo();
 			//怪物列表
 			int maxHeroCount = pveModel.monsterId.Count / 2;//系统开启的个数
 			int heroItemHeight = 125;//
@@ -151,6 +150,7 @@ public class HeroHandleUI : JalralinUICtrl
 			{
 				int monsterId = int.Parse(pveModel.monsterId[i * 2]);
 				string name = TEStaticDataManger.getInstance().getStaticName(monsterId / 1000 % 100);
+				MyHeroInfo tempHero = new MyHeroInfo();
 				tempHero.HeroID = monsterId;
 				HeroStaticInfo _HeroStaticData = tempHero.ByPhase(500);
 				int pzModel = QualityData.Manager().GetCurrentInfoByQu(_HeroStaticData.Pj).Id;

@@ -659,7 +659,7 @@ public class MyHeroInfo : HeroStaticInfo
 		}
 		else
 		{
-			InfoByLevel.Add(info.DB_Hero_ID, info);
+			InfoByLevel[level] = info;
 		}
 
 		return info;
