@@ -104,6 +104,10 @@ public class Rankings : JalralinUICtrl
 			
 			Invoke("ShowGuide", 0.5f);
 		}
+		else
+		{
+			Wait.stopWait();
+		}
 	}
 	
 	private void backcallReport(TEOperationCode code, TEResponse response)
