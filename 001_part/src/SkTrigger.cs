@@ -225,8 +225,8 @@ public class SkTrigger
 		}
 		for (int d = step; d <= range; d++)
 		{
-			int x = to.x + dx * (d + (dx > 0 ? toSize - 1 : 0));
-			int y = to.y + dy * (d + (dy > 0 ? toSize - 1 : 0));
+			int x = to.x + dx * (d + (dx > 0 ? toSize - 1 : size - 1));
+			int y = to.y + dy * (d + (dy > 0 ? toSize - 1 : size - 1));
 			if (IsFree(map, x, y, size))
 			{
 				idx = x + y * map.nodesXCount;
