@@ -178,6 +178,7 @@ public class Skill : JalralinUICtrl
 	{
 		if (FactionSkillData.Manager().StudySkill(skillStaticData.ID, count))
 		{
+			playerFactionS = FactionSkillData.Manager().GetSkillByID(skillStaticData.ID);
 			UpdateTabelLvInfo();
 		}
 		TEPublicFunc.AddFlySpriteAndLabel(TELocalization.Localize("FactionSkill", "12"));
@@ -202,7 +203,7 @@ public class Skill : JalralinUICtrl
 		{
 			if (val.gameObject.name == _currentSelect + string.Empty && val.transform.Find("Lv") != null)
 			{
-				val.transform.FindChild("Lv").GetComponent<UILabel>().text = "Lv" + playerFactionS.Lv;
+				val.transform.FindChild("Lv").GetComponent<UILabel>().text = "Lv" + ((playerFactionS == null) ? 0 : playerFactionS.Lv);
 			}
 		}
 	}
