@@ -528,7 +528,9 @@ public class Smith_Forge : JalralinUICtrl {
         bool isShow = true;
         for (int i = 0; i < _currentDrawing.ForgeList.Count;i++ )
         {
-            UpdateForgeGoodsByIndex(_currentDrawing, i,out isShow);
+            bool itemShow;
+            UpdateForgeGoodsByIndex(_currentDrawing, i,out itemShow);
+            isShow &= itemShow;
         }
         ForgeListCount = _currentDrawing.ForgeList.Count - 1;
         if (isShow)
@@ -539,7 +541,7 @@ public class Smith_Forge : JalralinUICtrl {
 
     void UpdateForgeGoodsByIndex(GoodsInfo good,int i,out bool IsShow)
     {
-        bool isShow = false;
+        bool isShow = true;
         Transform t = transform.Find("Camera/ForgeGoods/" + i);
         t.Find("Num").gameObject.SetActive(false);
         ForgeGoodsInfo forge = good.ForgeList[i];
