@@ -216,7 +216,7 @@ public class TECounterData
         {
             return;
         }
-		if (_toBuffer)
+		if (_toBuffer || m_account == null)
         {
             return;
         }
