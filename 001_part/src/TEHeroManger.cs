@@ -273,7 +273,7 @@ public class TEHeroManger
 		HeroTeam tem=FightTeamManager.GetManager().QueueHeroByKind(teamID).Find(p=>p.Hero.HeroStaticGMID==GMID);
 		if(list==null||list.Find(p=>p.Hero.HeroStaticGMID==GMID)==null)
 		{
-			list.Add(tem);
+			if(list!=null&&tem!=null) list.Add(tem);
 		}else if(FightPos>0)
 		{
 			list.Find(p=>p.Hero.HeroStaticGMID==GMID).HeroFightPos=FightPos;
