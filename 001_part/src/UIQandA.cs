@@ -374,6 +374,7 @@ public class UIQandA : JalralinUICtrl
         if (!flag2)
         {
             list[0] = timestamp.ToString();
+            num = timestamp;
             list[1] = "0";
             list[2] = "0";
             list[3] = "0";
