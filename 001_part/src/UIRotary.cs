@@ -445,6 +445,10 @@ public class UIRotary : JalralinUICtrl
     {
         goodsInfo = new GoodsInfo();
         megBack = true;
+        if (rawIndex >= 0)
+        {
+            targetPos = (12 - rawIndex) * 30;
+        }
         StopRotary();
         rewardObj = rewardList;
         rewIndex = rawIndex;
@@ -606,7 +610,7 @@ public class UIRotary : JalralinUICtrl
                 EldaTix.TEWindowManager.OpenWindow(m_NextScene, "DescInfo/DescInfoUI", TEWindow.WindowLayer.Dialog, null, EldaTix.WindowModel.Desc_Info);
             }
         }
-        else
+        else if (goodsInfo != null)
         {
             // 物品奖励 屏幕中出现播特效
             int _iconType = 0;
