@@ -214,7 +214,9 @@ public class Wait
     {
         if (waitInstance == null)
         {
-            waitInstance = TESceneMain.GetManager().transform.Find("wait_ChrysanthemumUI").GetComponent<TEWindow>();
+            Transform waitTrans = TESceneMain.GetManager().transform.Find("wait_ChrysanthemumUI");
+            if (waitTrans != null)
+                waitInstance = waitTrans.GetComponent<TEWindow>();
         }
 
         if (waitInstance == null)
