@@ -360,6 +360,13 @@ public class BossUI : JalralinUICtrl
 		_myRanking.text = string.Format(TELocalization.Localize("UIBossBattle","5"),TELocalization.Localize("UIArenaLabel","29"));
 		JsonData keyList = _RankListData["key"];
 		int dataLen = keyList.Count/_step;
+		for(int i = 0; i < dataLen; i++)
+		{
+			if((string)_RankListData["value"][(string)keyList[i*_step]][1] == JalralinAccount.Manager().MyInfo.Name)
+			{
+				_myRanking.text = string.Format(TELocalization.Localize("UIBossBattle","5"),i + 1 + string.Empty);
+			}
+		}
         if (_damageTableList.GetDicItem.Count < 1)
         {
             _damageTableList.CreateItemsList(new Vector2(0, -55), 10, dataLen, new TEWrapContent.updateItem(UpdateTeamItems));
