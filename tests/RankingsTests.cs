@@ -125,6 +125,16 @@ public class RankingsTests
 	}
 
 	[Fact]
+	public void RefusedLadderListLeavesNoWaitOverTheScreen()
+	{
+		Fixture.StartAndLogin(() => Fixture.Reply(TEOperationCode.RankAction, (int)TERankParamCode.Rank_AttackList, 0));
+		Fixture.OpenFromHub("Rankings/ui");
+		Assert.Single(Fixture.Sent(TEOperationCode.RankAction, (int)TERankParamCode.Rank_AttackList));
+		Assert.Null(TEWindowManager.isOpen(WindowModel.Chrysanthemum));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void TappingAPlayerShowsHisCard()
 	{
 		Fixture.StartAndLogin();
