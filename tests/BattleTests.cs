@@ -317,6 +317,22 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void TenStudiesOfAnUnlearnedSkillShowLv1OnItsRow()
+	{
+		const string skill = "Faction_FChatRoom/Camera/Skill/";
+		Fixture.LoginWith(login => login["2"][15] = 120);
+		Fixture.EnterGuildHall();
+		Fixture.Click("Faction_FChatRoom/Camera/Tabs/BtnSkill");
+		Fixture.Click(skill + "Cur/BtnTen");
+		Fixture.Wait(0.5f);
+		var sent = Fixture.Sent(TEOperationCode.UnionAction, (int)TEUnionParamCode.union_UpgradeUnionSkill).Single();
+		Assert.Equal((1, 10), ((int)sent.Parameters[(byte)TEPublicParamCode.GMID], (int)sent.Parameters[(byte)TEPublicParamCode.ObjectData]));
+		Assert.Equal((20000 - 10 * 200, 120 - 10 * 5), (JalralinAccount.Manager().mj, JalralinAccount.Manager().MyInfo.CContribute));
+		Assert.Equal(("修炼等级: 1/10", "20/40", "Lv1"), (Fixture.Label(skill + "Cur/Lv"), Fixture.Label(skill + "Cur/ProgressText"), Fixture.Label(skill + "Wrap/0/Lv")));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void ARevengeFightOpensWithTheVersusWindowAndTheUnpaidBonus()
 	{
 		Fixture.StartAndLogin();
