@@ -343,6 +343,14 @@ public class PveTests
 		Fixture.RunUntil(() => TESceneMagBase.GetManager().state == TESceneMagBase.SceneState.Fight);
 		Assert.Equal(-9, TESceneMagBase.GetManager().GetFubenID());
 	}
+
+	[Fact]
+	public void AnOpeningTimeOnTheHourReadsWithZeroMinutes()
+	{
+		//the limited table's times in hours: 8 is 8:00, 10.5 is 10:30
+		Assert.Equal(new[] { "8:00", "10:30" }, new LimitedData { Ti = "[8,10.5]" }.Time);
+	}
+
 	const string Boss = "Boss_ui/Camera/Root/";
 
 	[Fact]
