@@ -530,6 +530,25 @@ public class HeroesTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
+	[Fact]
+	public void LevelUpOpeningAHeroAlreadyInTheTeamLeavesTheTavernUnmarked()
+	{
+		Fixture.LoginWith(login =>
+		{
+			login["2"][6] = 1245;
+			login["2"][8] = 4;
+			login["4"].AsArray().Add(JsonNode.Parse("[3,10001,103,3,1,1,-1,0,0,0,\"3_3\",\"\",0,0,10,0,0]"));
+		});
+		Fixture.Click("c1");
+		Fixture.Wait(1);
+		Fixture.Click("Main_UI/BuildOp/BtnClear");
+		Fixture.Wait(2);
+		Assert.Equal(5, JalralinAccount.Manager().Level);
+		Assert.Contains(FightTeamManager.GetManager().GetHeroList(1), t => t.Hero.HeroStaticGMID == 103);
+		Assert.False(TESceneMagBase.GetManager().GetScene().Find("f1/ef").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
 	const string Ground = "Training_TrainingUI/Camera/";
 
 	//the hero list's item of a hero
