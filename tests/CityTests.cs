@@ -381,6 +381,14 @@ public class CityTests
 		Fixture.StartAndLogin();
 		Material ground = (Material)JalralinResLoaderManager.Shared().GetCacheAsset("city/lightmap", "tm_ground", typeof(Material));
 		Assert.Equal("tm_ground_" + PartOfDay(), ground.mainTexture.name);
+		//the clock's check each minute: dusk all day, then night all day
+		JalralinTimerMaterialCtrl.shared.duskHour = 0;
+		JalralinTimerMaterialCtrl.shared.nightHour = 24;
+		Fixture.Wait(60);
+		Assert.Equal("tm_ground_hh", ground.mainTexture.name);
+		JalralinTimerMaterialCtrl.shared.nightHour = 0;
+		Fixture.Wait(60);
+		Assert.Equal("tm_ground_hy", ground.mainTexture.name);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
