@@ -71,6 +71,35 @@ public class EconomyTests
 	}
 
 	[Fact]
+	public void AFirstRechargeGiftWhoseReplyCarriesNoRewardIsClaimedAndItsPanelCloses()
+	{
+		//the first recharge paid but its gift not claimed; the claim's reply carries no reward data
+		Fixture.LoginWith(d => d["14"][8] = 1, () => Fixture.Reply(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_FirstRushReward, 1));
+		Fixture.Click("Main_UI/MainUI/Top/BtnResBuy");
+		Fixture.Wait(0.5f);
+		Assert.NotNull(Fixture.Label(ResBuy + "FirstRecharge/BtnGetRew/Label"));
+		Fixture.Click(ResBuy + "FirstRecharge/BtnGetRew");
+		Fixture.Wait(0.5f);
+		Assert.Single(Fixture.Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_FirstRushReward));
+		Assert.Null(Fixture.Label(ResBuy + "FirstRecharge/BtnGetRew/Label"));
+		Assert.Equal((500, 20000), (Fwb, JalralinAccount.Manager().mj));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TopUpListsThePacksWhenAPayListEntryHasNoShopField()
+	{
+		//the last entry has six fields: no "shown in the shop" field
+		Fixture.StartAndLogin(() => Fixture.Reply(TEOperationCode.DealSystemAction, (int)TEDealSystemParamCode.DealSystem_SystemBuy_PayList, 1,
+			(0, "{\"1\":[1,\"wPay\",\"0001\",60,6,0,1],\"2\":[2,\"wPay\",\"0002\",300,30,30,1],\"12\":[12,\"wPay\",\"0012\",0,168,0]}")));
+		Fixture.Click("Main_UI/MainUI/Top/BtnResBuy");
+		Fixture.Wait(0.5f);
+		Assert.Equal(new[] { "60符石", "300符石" }, new[] { 1, 2 }.Select(i => Fixture.Label(ResBuy + "Move/Itmes/" + i + "/name")));
+		Assert.Null(Fixture.Label(ResBuy + "Move/Itmes/3/name"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void AnUnpaidPurchaseKeepsSendsAndCreditsNothing()
 	{
 		Fixture.StartAndLogin();
