@@ -396,6 +396,20 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void ALeaderWhoHandsTheLeadershipToAMemberIsLeaderNoMore()
+	{
+		Fixture.StartAndLogin(() => GuildReply(2, "[10001,1,5,1,\"Tester\",120,1],[10002,3,6,10,\"Alice\",300,1]"));
+		Fixture.EnterGuildHall();
+		Assert.Equal(1, JalralinAccount.Manager().MyInfo.FactionPost);
+		PushUnion(TEUnionParamCode.union_postChange, (TEUnionParamCode.memberID, 10002), (TEUnionParamCode.unionPost, 1));
+		Fixture.AssertFly("UIFaction", "46", "Alice");
+		Assert.Equal(new[] { "Alice", "Tester" }, Rows(Hall + "Members/Grid/", "Name", 2));
+		Assert.Equal(new[] { "盟主", "成员" }, Rows(Hall + "Members/Grid/", "Post", 2));
+		Assert.Equal(10, JalralinAccount.Manager().MyInfo.FactionPost);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void KickedOutOfTheGuildTheHallClosesWithADialogAndTheGuildIsCleared()
 	{
 		Fixture.StartAndLogin();
