@@ -74,6 +74,16 @@ public class StartTests
 	}
 
 	[Fact]
+	public void EachEscapePressAsksToExitOnce()
+	{
+		Fixture.StartAndLogin();
+		int before = TalkingDataGA.Records.Count;
+		for (int i = 0; i < 3; i++) Fixture.Key("Escape");
+		Assert.Equal(3, TalkingDataGA.Records.Skip(before).Count(r => r.StartsWith("OnEvent UserBehavior_ExitGame ")));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void ExitDialogOkQuits()
 	{
 		Fixture.StartAndLogin();
