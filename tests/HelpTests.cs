@@ -136,6 +136,19 @@ public class HelpTests
 	}
 
 	[Fact]
+	public void QuizOpenedBeforeNoonAndStartedAtNoonCountsDownHalfAnHour()
+	{
+		//the window opened before the quiz's hour, Start clicked once it has begun
+		Fixture.LoginWith(d => d["0"][1] = Noon - 20);
+		Open("BtnQandA");
+		Fixture.Wait(25);
+		Fixture.Click("QandA_ui/Camera/Start/BtnStart");
+		Fixture.Wait(0.1f);
+		Assert.Matches("^剩余时间 (30:00|29:5\\d)$", Fixture.Label(Quiz + "LabelTime"));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void QuizOutsideItsHourShowsWhenItOpens()
 	{
 		Fixture.StartAndLogin();
