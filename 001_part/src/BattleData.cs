@@ -332,7 +332,7 @@ public class BattleData
             for (int i = 0; i < equipData.Count; i++)
             {
                 JsonData equipNode = equipData[i];
-                GoodsInfo jsonGoods = Local_Goods_Info.Manager().GetObj((int)equipNode[JalralinConfig.TEServerKey(TEEquipParamCode.TEModelJson, TEPublicParamCode.TEPreciseSupport)]);
+                GoodsInfo jsonGoods = Local_Goods_Info.Manager().GetObj((int)equipNode[JalralinConfig.TEServerKey(TEEquipParamCode.EquitGMID, TEPublicParamCode.ListThree)]);
                 if (jsonGoods != null)
                 {
                     GoodsInfo newGood = new GoodsInfo(equipNode);
@@ -354,17 +354,17 @@ public class BattleData
             }
         }
         JsonData rootNode = rootData["" + 2];
-        int enermyUserId = (int)rootNode[JalralinConfig.TEServerKey(TEPublicParamCode.TEContextTidy, TEPublicParamCode.TEContextTidy)];
-        int skillID = (int)rootNode[JalralinConfig.TEServerKey(TEBasePParamCode.TEPlainGround, TEPublicParamCode.TEContextTidy)];
+        int enermyUserId = (int)rootNode[JalralinConfig.TEServerKey(TEPublicParamCode.UserID, TEPublicParamCode.List)];
+        int skillID = (int)rootNode[JalralinConfig.TEServerKey(TEBasePParamCode.FPKSkill, TEPublicParamCode.List)];
         TESkillManager.Manager().InstanceEnemyFPKSkill(skillID);
         JsonData monsterList = rootData["" + 4];
         for (int i = 0; i < monsterList.Count; i++)
         {
             JsonData hNode = monsterList[i];
 
-            int statueGmID = (int)hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.TETileChoose, TEPublicParamCode.TEPreciseSupport)];
+            int statueGmID = (int)hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.HeroStaticID, TEPublicParamCode.ListTwo)];
 
-            string position = string.Empty + hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.TETileAnimSpeed, TEPublicParamCode.TEPreciseSupport)];
+            string position = string.Empty + hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.Battle, TEPublicParamCode.ListTwo)];
 
             List<string> tempInt = TEStaticDataManger.getInstance().splitByStr(position, "_");
             if (tempInt.Count == 1)
@@ -399,13 +399,13 @@ public class BattleData
             hero.ClothesID = -1;
             hero.ClothesGoods = null;
             hero.Level = 1;
-            hero.vigorBase.VigorSTime = (int)hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.TEAppearTween, TEPublicParamCode.TEPreciseSupport)];
-            hero.vigorBase.VigorCount = (int)hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.TECoreInlay, TEPublicParamCode.TEPreciseSupport)];
+            hero.vigorBase.VigorSTime = (int)hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.VigorRecoverTimer, TEPublicParamCode.ListTwo)];
+            hero.vigorBase.VigorCount = (int)hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.VigorCount, TEPublicParamCode.ListTwo)];
             hero.vigorBase.UpdateVigor(hero);
-            hero.Pz = (int)hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.TEChapterIcon, TEPublicParamCode.TEPreciseSupport)];
-            hero.Level = (int)hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.TEChaosAssets, TEPublicParamCode.TEPreciseSupport)];
-            hero.Star = (int)hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.TEAceCharity, TEPublicParamCode.TEPreciseSupport)];
-            hero.ClothesID = (int)hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.TEChurchSlot, TEPublicParamCode.TEPreciseSupport)];
+            hero.Pz = (int)hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.HeroPz, TEPublicParamCode.ListTwo)];
+            hero.Level = (int)hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.HeroLV, TEPublicParamCode.ListTwo)];
+            hero.Star = (int)hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.HeroStar, TEPublicParamCode.ListTwo)];
+            hero.ClothesID = (int)hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.ClotheGMID, TEPublicParamCode.ListTwo)];
             hero.HeroStaticGMID = statueGmID;
             hero.IsLock = false;
             if (hero.ClothesID > 0)
@@ -424,7 +424,7 @@ public class BattleData
                 }
             }
 
-            string potion = (string)hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.TETileEvent, TEPublicParamCode.TEPreciseSupport)];
+            string potion = (string)hNode[JalralinConfig.TEServerKey(TEHeroPParamCode.HeroIH, TEPublicParamCode.ListTwo)];
             hero.PotionList.Clear();
             hero.PotionList.AddRange(TEStaticDataManger.getInstance().splitByStr(potion, ","));
 

@@ -51,6 +51,6 @@ namespace TEProtocol
 		VIPEndTime = VipEndTime,
 		VIPLevelUpStatus = VipNextStatue,
 		Ranking = Extr_Ranking,
-		TEPlainGround = 41
+		FPKSkill = 41
 	}
 }

@@ -15,7 +15,6 @@ namespace TEProtocol
 		Equip_Sell,
 		Equip_Secret,
 		Equip_SecretBuy,
-		EquitGMID = id,
-		TEModelJson = EquitGMID
+		EquitGMID = id
 	}
 }

@@ -44,15 +44,6 @@ namespace TEProtocol
 		HeroIH = PotionList,
 		ClotheGMID = SkinID,
 		VigorRecoverTimer = NextEnergyTime,
-		VigorCount = Energy,
-		TETileChoose = HeroStaticID,
-		TEChapterIcon = HeroPz,
-		TEChaosAssets = HeroLV,
-		TEAceCharity = HeroStar,
-		TETileAnimSpeed = Battle,
-		TETileEvent = HeroIH,
-		TEChurchSlot = ClotheGMID,
-		TEAppearTween = VigorRecoverTimer,
-		TECoreInlay = VigorCount
+		VigorCount = Energy
 	}
 }

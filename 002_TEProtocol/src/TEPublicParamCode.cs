@@ -19,13 +19,11 @@ namespace TEProtocol
 		UserID,
 		Max,
 		List = UserID,
-		TEContextTidy = List,
 		MappingKey = UserID,
 		DBID = GMID,
 		ListStaticID = GMID,
 		ListTwo = GMID,
 		ListThree = GMID,
-		TEPreciseSupport = ListTwo,
 		Data = GMID,
 		Param = GMID,
 		String = GMID
