@@ -106,7 +106,7 @@ public class BuyCoinManger : MonoBehaviour
 				payParamList.Clear ();
 			}
 
-            string bagString = (string)response.responseData[(byte)TEParameterCode.ParameterCode_0];
+            string bagString = (string)response.responseData[(byte)TEPublicParamCode.ObjectData];
 
             IDictionary dic = (IDictionary)LitJson.JsonMapper.ToObject(bagString);
             ICollection keys = dic.Values;
@@ -319,10 +319,10 @@ public class BuyCoinManger : MonoBehaviour
         Wait.stopWait(true);       
         if (response.responseCode == (byte)TEResponseCode.OperationOK)
         {
-            int addFwb = (int)response.responseData[(byte)TEParameterCode.ParameterCode_3];
+            int addFwb = (int)response.responseData[(byte)TEPublicParamCode.CostFwb];
 
-            int userIDcode = (int)response.responseData[(byte)TEParameterCode.ParameterCode_14];
-			string areaName = (string)response.responseData [(byte)TEParameterCode.ParameterCode_17];
+            int userIDcode = (int)response.responseData[(byte)TEPublicParamCode.UserID];
+			string areaName = (string)response.responseData [(byte)TEDealSystemParamCode.logMessage];
 
             double buyMoney = 0;
             string payCode = string.Empty;
@@ -399,7 +399,7 @@ public class BuyCoinManger : MonoBehaviour
 
 						idx_refresh = 8;
 				}
-				if (response.responseData.ContainsKey((byte)TEParameterCode.ParameterCode_0)) {
+				if (response.responseData.ContainsKey((byte)TEPublicParamCode.ObjectData)) {
 					ActivityManger.Instance().FirstRushGift = 1;
 					if (UIResBuy._instance != null)
                     {

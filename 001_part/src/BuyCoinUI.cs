@@ -429,7 +429,7 @@ public class BuyCoinUI : JalralinUICtrl
         Wait.stopWait(true);
         if (response.responseCode == (byte)TEResponseCode.OperationOK)
         {
-            int successPayID = (int)response.responseData[(byte)TEParameterCode.ParameterCode_15];
+            int successPayID = (int)response.responseData[(byte)TEDealSystemParamCode.payCode];
             
             List<string> fightMap = FightManger.getInstance().FightData.LimitBuyMJRecord;
             int findIndex = -1;
@@ -454,9 +454,9 @@ public class BuyCoinUI : JalralinUICtrl
             }
             
             //扣除的元宝
-            int costfwb = (int)response.responseData[(byte)TEParameterCode.ParameterCode_3];
+            int costfwb = (int)response.responseData[(byte)TEPublicParamCode.CostFwb];
 
-            int getMJ = (int)response.responseData[(byte)TEParameterCode.ParameterCode_4];
+            int getMJ = (int)response.responseData[(byte)TEPublicParamCode.CostMj];
 
             JalralinAccount.Manager().UserMjOrFWB (0, costfwb, "魔晶兑换符石");
 			JalralinAccount.Manager().UserMjOrFWB(1, getMJ, "魔晶兑换符石");
