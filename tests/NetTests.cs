@@ -110,7 +110,7 @@ public class NetTests
 	}
 
 	[Fact]
-	public void ReturnCode24DropsWaitingHandlersAndLogsInAgain()
+	public void ClientTimeErrorDropsWaitingHandlersAndLogsInAgain()
 	{
 		Fixture.StartAndLogin();
 		Fixture.Reply(TEOperationCode.GuideAction, (int)TEGuideParamCode.Guide_step, (short)TEReturnCode.ClientTimeError).Debug = string.Empty;
