@@ -27,7 +27,7 @@ public class MoProducer : JalralinModel
 		if(info == null)
 			return inStroge;
 		long made = inStroge + (long)Mathf.Max(0, time - produceStart) * info.yield / 3600;
-		return (int)System.Math.Min(made, (long)info.full);
+		return (int)System.Math.Min(made, info.full);
 	}
 
 	public void RestartProduce(int time)
