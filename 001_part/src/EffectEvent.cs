@@ -43,7 +43,7 @@ public class EffectEvent
 		{
 			return;
 		}
-		GameObject obj = (GameObject)Object.Instantiate(prefab);
+		GameObject obj = Object.Instantiate(prefab);
 		obj.name = e._name;
 		obj.transform.parent = parent;
 		obj.transform.localPosition = e._pos;

@@ -46,7 +46,7 @@ public class TEEffectCtrl
 		{
 			for(int i = list.Count; i < count; i++)
 			{
-				GameObject obj = (GameObject)Object.Instantiate(prefab);
+				GameObject obj = Object.Instantiate(prefab);
 				obj.name = key + "_" + i;
 				obj.transform.parent = root;
 				obj.SetActive(false);

@@ -141,7 +141,7 @@ public class TESceneMagBase : MonoBehaviour
 			ShowCity(false);
 			TEMusicManger.Instance().addFightMusic();
 			GameObject prefab = Resources.Load("Fight/Battle", typeof(GameObject)) as GameObject;
-			fightRoot = (GameObject)Instantiate(prefab);
+			fightRoot = Instantiate(prefab);
 			fightRoot.name = "Fight";
 			fightRoot.transform.parent = transform;
 			//战斗界面先于战斗控制器初始化

@@ -45,7 +45,7 @@ namespace EldaTix
 			}
 
 			GameObject prefab = Resources.Load(path, typeof(GameObject)) as GameObject;
-			GameObject go = (GameObject)Object.Instantiate(prefab);
+			GameObject go = Object.Instantiate(prefab);
 			go.name = winName;
 			go.transform.parent = scene.transform;
 			go.transform.localPosition = Vector3.zero;
