@@ -49,8 +49,8 @@ public class MagicPotionManger
 			potionParam = new MagicPotionParam();
 			potionParam.id = potionID;
 			potionParam.icon = localItem.GetValue("icon", 0);
-			potionParam.name = localItem.GetValue("name", (string)null);
-			potionParam.describe = localItem.GetValue("describe", (string)null);
+			potionParam.name = localItem.GetValue("name", null);
+			potionParam.describe = localItem.GetValue("describe", null);
 			potionParam.quality = localItem.GetValue("quality", 0);
 			potionParam.type = localItem.GetValue("type", 0);
 			potionParam.useType = localItem.GetValue("useType", 0);
