@@ -432,16 +432,16 @@ public class HeroHandleUI : JalralinUICtrl
 	
 	public void GuideLogic()
 	{
-		if(!TEGuideManager.Manager().StepFinish(29)&&gameObject.activeSelf)
+		if(!TEGuideManager.Manager().StepFinish(FuncEnum.HeroHandle)&&gameObject.activeSelf)
 		{
-			NewHelpGuide.Manager().OpenGuidUI(29,1,this.gameObject);
+			NewHelpGuide.Manager().OpenGuidUI(FuncEnum.HeroHandle,1,this.gameObject);
 		}
 	}
 	
 	
 	private void SectionBack(GuideStaticData data)
 	{
-		if(data.id/100 == 29 && data.step == 1)
+		if(data.id/100 == FuncEnum.HeroHandle && data.step == 1)
 		{
 			TEGuideManager.Manager().AddStep(FuncEnum.HeroHandle,0);
 		}
