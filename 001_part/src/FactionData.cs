@@ -536,17 +536,17 @@ public class FactionData
 	public void reciverUnionServerMessage(Dictionary<byte, object> responseData)
 	{
 		//帮会事件类型
-		int param = (int)responseData [(byte)(int)TEProtocol.TEUnionParamCode.TEUnionParamCode_ActionType];
+		int param = (int)responseData [(byte)TEProtocol.TEUnionParamCode.TEUnionParamCode_ActionType];
 		
 		// 帮会消息提示：事件列表类型（数据结构：事件名称 + 参数 + 时间） (47)
-		if (param == (int)(int)TEProtocol.TEUnionParamCode.TEUnionMessage_Event)
+		if (param == (int)TEProtocol.TEUnionParamCode.TEUnionMessage_Event)
 		{
 			if (_myFactionInfo == null)
 			{
 				BuildingGM.Manager().SendBuildEvnet("n", 3, 1);
 			}
 			
-			string msg = (string) responseData [(byte)(int)TEProtocol.TEUnionParamCode.TEUnionParamCode_ChatChannel];
+			string msg = (string) responseData [(byte)TEProtocol.TEUnionParamCode.TEUnionParamCode_ChatChannel];
 			ChatSysData.Manager().AddFactionMessageFromServer (msg);
 			// 声音提示
 			TEMusicManger.addMusicEffect (TEAudioType.Function, "base_union_msg", false);
@@ -558,7 +558,7 @@ public class FactionData
 			// 当不在我的帮会场景时不发送事件
 			if (_myFactionInfo != null)
 			{
-				string tips = (string) responseData [(byte)(int)TEProtocol.TEUnionParamCode.TEUnionParamCode_InvitationNameOrNotice];
+				string tips = (string) responseData [(byte)TEProtocol.TEUnionParamCode.TEUnionParamCode_InvitationNameOrNotice];
 				_myFactionInfo.FactionNotice = tips;
 				if((FChatRoom.Instance != null) && FChatRoom.Instance.gameObject.activeSelf)
 				{
@@ -578,7 +578,7 @@ public class FactionData
 		// 申请加入帮会已通过(41)
 		if (param == (int)TEProtocol.TEUnionParamCode.TEUnionParamCode_AgreeJoin)
 		{
-			string memberString = (string) responseData [(byte)(int)TEProtocol.TEUnionParamCode.TEUnionParamCode_ChatChannel];
+			string memberString = (string) responseData [(byte)TEProtocol.TEUnionParamCode.TEUnionParamCode_ChatChannel];
 			JsonData member = JsonMapper.ToObject(memberString);
 			if (JalralinAccount.Manager().UserID == (int)member[0])
 			{
@@ -629,7 +629,7 @@ public class FactionData
 		// 玩家被踢出帮会(43)
 		if (param == (int)TEProtocol.TEUnionParamCode.TEUnionParamCode_TranKick)
 		{
-			int kickGMID = (int)responseData[(byte)(int)TEProtocol.TEUnionParamCode.TEUnionParamCode_OtherGMID];
+			int kickGMID = (int)responseData[(byte)TEProtocol.TEUnionParamCode.TEUnionParamCode_OtherGMID];
 			
 			if (_myFactionInfo != null && _myFactionInfo.Member != null) {
 				int index = 0;
@@ -685,7 +685,7 @@ public class FactionData
 		{
 			if (_myFactionInfo != null && _myFactionInfo.Member != null) {
 				int kickGMID = (int)responseData 
-					[(byte)(int)TEProtocol.TEUnionParamCode.TEUnionParamCode_OtherGMID];
+					[(byte)TEProtocol.TEUnionParamCode.TEUnionParamCode_OtherGMID];
 				int index = 0;
 				FactionMember info = MyFactionMemberWithID (kickGMID, ref index);
 				if(info != null)
@@ -732,8 +732,8 @@ public class FactionData
 		{
 			if (_myFactionInfo != null && _myFactionInfo.Member != null)
 			{
-				int otherGMID = (int)responseData [(byte)(int)TEProtocol.TEUnionParamCode.TEUnionParamCode_OtherGMID];
-				int postIndex = (int)responseData [(byte)(int)TEProtocol.TEUnionParamCode.TEUnionParamCode_PositionType];
+				int otherGMID = (int)responseData [(byte)TEProtocol.TEUnionParamCode.TEUnionParamCode_OtherGMID];
+				int postIndex = (int)responseData [(byte)TEProtocol.TEUnionParamCode.TEUnionParamCode_PositionType];
 				int index = 0;
 				FactionMember info = MyFactionMemberWithID (otherGMID, ref index);
 				if (info != null)
@@ -811,11 +811,11 @@ public class FactionData
 			if (_myFactionInfo != null) 
 			{
 				int MaxMemberNum = (int)responseData 
-					[(byte)(int)TEProtocol.TEUnionParamCode.TEUnionParamCode_MaxMemberNum];
+					[(byte)TEProtocol.TEUnionParamCode.TEUnionParamCode_MaxMemberNum];
 				int FRes = 
-					(int)responseData [(byte)(int)TEProtocol.TEUnionParamCode.TEUnionParamCode_ResourceAmount];
+					(int)responseData [(byte)TEProtocol.TEUnionParamCode.TEUnionParamCode_ResourceAmount];
 				int NLevel = 
-					(int)responseData [(byte)(int)TEProtocol.TEUnionParamCode.TEUnionParamCode_Level];
+					(int)responseData [(byte)TEProtocol.TEUnionParamCode.TEUnionParamCode_Level];
 
 				_myFactionInfo.FactionLevel = NLevel;
 				factionCData = FactionCityData.Manager().GetFactionStatic(_myFactionInfo.FactionLevel);
@@ -843,8 +843,8 @@ public class FactionData
 			if (_myFactionInfo != null && _myFactionInfo.Member != null) 
 			{
 				int FRes = 
-					(int)responseData [(byte)(int)TEProtocol.TEUnionParamCode.TEUnionParamCode_ResourceAmount];
-				int userID = (int)responseData [(byte)(int)TEProtocol.TEUnionParamCode.TEUnionParamCode_OtherGMID];		
+					(int)responseData [(byte)TEProtocol.TEUnionParamCode.TEUnionParamCode_ResourceAmount];
+				int userID = (int)responseData [(byte)TEProtocol.TEUnionParamCode.TEUnionParamCode_OtherGMID];		
 				int index = 0;
 				FactionMember info = MyFactionMemberWithID (userID, ref index);
 				if (info != null) {
@@ -853,9 +853,9 @@ public class FactionData
 					FactionCityStatic cityStatic = FactionCityData.Manager ().GetFactionStatic (FactionData.Manager ().GetMyFactionInfo.FactionLevel);
 
 					int da0 = (int)responseData 
-						[(byte)(int)TEProtocol.TEUnionParamCode.TEUnionParamCode_NobleMetalResource];
+						[(byte)TEProtocol.TEUnionParamCode.TEUnionParamCode_NobleMetalResource];
 					int da1 = (int)responseData 
-						[(byte)(int)TEProtocol.TEUnionParamCode.TEUnionParamCode_LuxuryResource];
+						[(byte)TEProtocol.TEUnionParamCode.TEUnionParamCode_LuxuryResource];
 					int newda0 = (da0 / cityStatic.MinDonateFWB) * cityStatic.FwbConverRes;
 					int newda1 = (da1 / cityStatic.MinDonateMJ) * cityStatic.MjConverRes;
 					int res = newda0 + newda1;
@@ -884,9 +884,9 @@ public class FactionData
 		if (param == (int)TEProtocol.TEUnionParamCode.TEUnionParamCode_MemberStatus) {
 			if (_myFactionInfo != null && _myFactionInfo.Member != null) {
 				int userID = (int)responseData 
-					[(byte)(int)TEProtocol.TEUnionParamCode.TEUnionParamCode_OtherGMID];
+					[(byte)TEProtocol.TEUnionParamCode.TEUnionParamCode_OtherGMID];
 				int onLine = 
-					(int)responseData [(byte)(int)TEProtocol.TEUnionParamCode.TEUnionParamCode_ChatChannel];
+					(int)responseData [(byte)TEProtocol.TEUnionParamCode.TEUnionParamCode_ChatChannel];
 				int index = 0;
 				FactionMember info = MyFactionMemberWithID (userID, ref index);
 				if (info != null) {
