@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
+using TEProtocol;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -182,12 +183,12 @@ public class AuctionsManger
         if (response.responseCode == 1)
         {
             // 删除背包中出售的装备
-            int bagID = (int)response.responseData[(byte)13];
-            int damageData = (int)response.responseData[(byte)17];
+            int bagID = (int)response.responseData[(byte)TEPublicParamCode.GMID];
+            int damageData = (int)response.responseData[(byte)TEAuctionsParamCode.GoodType];
             BagInfo.Manage().RemoveGoodsByKindFromBag(damageData, bagID);
 
             // 添加进自己的拍卖列表
-            string jsonStr = (string)response.responseData[(byte)0];
+            string jsonStr = (string)response.responseData[(byte)TEPublicParamCode.ObjectData];
             JsonData jsonData = JsonMapper.ToObject(jsonStr);
 
             AuctionsInfo info = new AuctionsInfo();
@@ -245,7 +246,7 @@ public class AuctionsManger
             // 清除以前的拍卖数据
             AuctionsList.Clear();
             // 解析服务器数据
-            string jsonStr = (string)response.responseData[(byte)0];
+            string jsonStr = (string)response.responseData[(byte)TEPublicParamCode.ObjectData];
             JsonData jsonData = JsonMapper.ToObject(jsonStr);
             // 首先解析 出售装备信息
             JsonData dataA = jsonData[0];
@@ -317,7 +318,7 @@ public class AuctionsManger
         if (response.responseCode == 1)
         {
             // 移除以前的拍卖报告 
-            int gmId = (int)response.responseData[(byte)13];
+            int gmId = (int)response.responseData[(byte)TEPublicParamCode.GMID];
             foreach (AuctionsReportInfo info in AuctionsReportList)
             {
                 if (info.GMID == gmId)
@@ -362,7 +363,7 @@ public class AuctionsManger
         if (response.responseCode == 1)
         {
             // 查找并删除出售列表中的GMID
-            int gmId = (int)response.responseData[(byte)13];
+            int gmId = (int)response.responseData[(byte)TEPublicParamCode.GMID];
             foreach (AuctionsInfo info in AuctionsList)
             {
                 if (info.GMID == gmId)
@@ -373,7 +374,7 @@ public class AuctionsManger
             }
 
             // 重新添加进背包中
-            string jsonStr = (string)response.responseData[(byte)0];
+            string jsonStr = (string)response.responseData[(byte)TEPublicParamCode.ObjectData];
             JsonData jsonData = JsonMapper.ToObject(jsonStr);
 
             if (jsonData.Count > 0)
@@ -415,8 +416,8 @@ public class AuctionsManger
         Wait.stopWait(true);
         if (response.responseCode == 1)
         {
-            int gmId = (int)response.responseData[(byte)13];
-            int overTime = (int)response.responseData[(byte)23];
+            int gmId = (int)response.responseData[(byte)TEPublicParamCode.GMID];
+            int overTime = (int)response.responseData[(byte)TEAuctionsParamCode.OverTime];
             // 查找并修改出售列表中的时间
             foreach (AuctionsInfo info in AuctionsList)
             {
@@ -453,15 +454,15 @@ public class AuctionsManger
     /// </summary>
     public void serverMessageWithSells(Dictionary<byte, object> serverData)
     {
-        int systemMessageCode = (int)serverData[(byte)12];
+        int systemMessageCode = (int)serverData[(byte)TEPublicParamCode.Action];
         switch (systemMessageCode)
         {
-            case 26:// 其他玩家购买了某些物品
+            case (int)TEAuctionsParamCode.Auctions_Buy:// 其他玩家购买了某些物品
                 // 里面已经有数据，允许响应服务器的这个消息
                 if (_isLoadAuctions)
                 {
                     // 移除以前的出售该物品的消息
-                    int gmId = (int)serverData[(byte)13];
+                    int gmId = (int)serverData[(byte)TEPublicParamCode.GMID];
                     foreach (AuctionsInfo info in AuctionsList)
                     {
                         if (info.GMID == gmId)
@@ -472,7 +473,7 @@ public class AuctionsManger
                     }
 
                     // 添加进物品的交易报告
-                    string jsonStr = (string)serverData[(byte)0];
+                    string jsonStr = (string)serverData[(byte)TEPublicParamCode.ObjectData];
                     JsonData jsonData = JsonMapper.ToObject(jsonStr);
 
                     AuctionsReportInfo info2 = new AuctionsReportInfo();

@@ -283,7 +283,7 @@ public class FriendData
     {
         if (response.responseCode == (int)TEReturnCode.SUCCESS)
         {
-            string jsonStr = (string)response.responseData[(byte)0];
+            string jsonStr = (string)response.responseData[(byte)TEPublicParamCode.ObjectData];
             JsonData json = JsonMapper.ToObject(jsonStr);
 
             Manager().updataAllFriend(json["FriendList"]);
@@ -357,7 +357,7 @@ public class FriendData
     {
         if (response.responseCode == (int)TEReturnCode.SUCCESS)
         {
-            int userID = (int)response.responseData[(byte)15];
+            int userID = (int)response.responseData[(byte)TESocialChatParamCode.FriendID];
             int index = -1;
             FriendInfo temp = GetFriendByID(userID, ref index);
             if (temp.CG == null)
@@ -368,7 +368,7 @@ public class FriendData
             {
                 temp.CG.Clear();
             }
-            string result = (string)response.responseData[(byte)0];
+            string result = (string)response.responseData[(byte)TEPublicParamCode.ObjectData];
             JsonData json = JsonMapper.ToObject(result);
             for (int i = 0; i < json.Count; i++)
             {

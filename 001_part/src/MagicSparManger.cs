@@ -406,7 +406,7 @@ public class MagicSparManger
         if (response.responseCode == TEResponseCode.OK)
         {
             // 现提出抽到的天晶数据  存储到天晶列表中显示
-            string SparData = (string)response.responseData[(byte)0];
+            string SparData = (string)response.responseData[(byte)TEPublicParamCode.ObjectData];
             JsonData sparJsonData = JsonMapper.ToObject(SparData);
             List<MagicSparInfo> currentsparlist = new List<MagicSparInfo>();
             for (int i = 0; i < sparJsonData.Count; i++)
@@ -419,8 +419,8 @@ public class MagicSparManger
             }
             SortList();
 
-            JalralinAccount.Manager().UserMjOrFWB(0, (int)response.responseData[(byte)3], "抽取天晶");
-            JalralinAccount.Manager().UserMjOrFWB(1, (int)response.responseData[(byte)4], "抽取天晶");
+            JalralinAccount.Manager().UserMjOrFWB(0, (int)response.responseData[(byte)TEPublicParamCode.CostFwb], "抽取天晶");
+            JalralinAccount.Manager().UserMjOrFWB(1, (int)response.responseData[(byte)TEPublicParamCode.CostMj], "抽取天晶");
 
             if (MagicTrainBaseUI.m_Instance != null)
             {
