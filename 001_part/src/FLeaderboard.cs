@@ -248,15 +248,6 @@ public class FLeaderboard : JalralinUICtrl
         UILabel rankLabel = dt.Find("List/Title").GetComponent<UILabel>();
         UILabel scoreLabel = dt.Find("List1/Title").GetComponent<UILabel>();
 
-        bool isMyFriend = (JalralinAccount.Manager().UserID + "") == PlayerId;
-
-        // 发现自己
-        if (isMyFriend)
-        {
-            this._myRanker = index;
-            this._myReward.Clear();
-        }
-
         if (this._selectTab == 0)
         {
             // 排行
@@ -270,12 +261,6 @@ public class FLeaderboard : JalralinUICtrl
             List<int> scoreGoods = FactionPKData.GetManager().thisTimeData.GetPostReard(scorePostIndex);
             showRewardGameobject(scoreGoods, scoreRewardClone);
             scoreRewardClone.parent.gameObject.SetActive(true);
-
-            if (isMyFriend)
-            {
-                this._myReward.AddRange(rankGoods);
-                this._myReward.AddRange(scoreGoods);
-            }
 
             scoreLabel.text = TEPublicFunc.PostIndexToPostName(scorePostIndex)
                 + TELocalization.Localize("FLeaderboard", "19");
@@ -293,11 +278,6 @@ public class FLeaderboard : JalralinUICtrl
             showRewardGameobject(scoreGoods, rankRewardClone);
 
             rankLabel.text = TELocalization.Localize("FLeaderboard", "21");
-
-            if (isMyFriend)
-            {
-                this._myReward.AddRange(scoreGoods);
-            }
 
             scoreRewardClone.parent.gameObject.SetActive(false);
             LabelDesc.text = TELocalization.Localize("FLeaderboard", "22") + Score;
