@@ -427,7 +427,6 @@ public class BossUI : JalralinUICtrl
 		if(name == JalralinAccount.Manager().MyInfo.Name)
 		{
 			myName.gameObject.SetActive(true);
-			_myRanking.text = string.Format(TELocalization.Localize("UIBossBattle","5"),index + 1 + string.Empty);
 		}
 		else
 		{
