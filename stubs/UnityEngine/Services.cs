@@ -104,8 +104,8 @@ namespace UnityEngine
 			{
 				var ground = t.GetComponent<Collider>();
 				if (ground == null || ((1 << t.gameObject.layer) & mask) == 0) continue;
-				float d = ray.direction.y;
-				var point = d == 0 ? t.position : ray.origin + ray.direction * ((t.position.y - ray.origin.y) / d);
+				new Plane(Vector3.up, t.position).Raycast(ray, out float enter);
+				var point = ray.direction.y == 0 ? t.position : ray.GetPoint(enter);
 				hit = new RaycastHit { collider = ground, point = point, normal = Vector3.up };
 				return true;
 			}
