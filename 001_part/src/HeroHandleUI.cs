@@ -178,9 +178,10 @@ public class HeroHandleUI : JalralinUICtrl
 				//品质武将====
 				TEPublicFunc.SetPzMBGByColor(item.Find("pz"), "pzC_1", pzModel / 100);
 			}
-			for (int i = maxHeroCount; _MonsterTabel.transform.Find(string.Format("{0}", i)) != null; i++)
+			Transform extraItem;
+			for (int i = maxHeroCount; (extraItem = _MonsterTabel.transform.Find(string.Format("{0}", i))) != null; i++)
 			{
-				_MonsterTabel.transform.Find(string.Format("{0}", i)).gameObject.SetActive(false);
+				extraItem.gameObject.SetActive(false);
 			}
 			int counter = -1;
 			heroItemHeight = 80;
