@@ -244,6 +244,26 @@ public class EconomyTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
+	[Fact]
+	public void AVipPackMissingFromTheGoodsLeavesTheSlotsAfterItBuyingTheirOwnPacks()
+	{
+		Fixture.StartAndLogin();
+		var equipment = JalralinLocalConfig.Shared().GetTable("equipment");
+		var vip3 = new JalralinLocalItem();
+		vip3.Init("equipment", new() { ["id"] = "8303", ["name"] = "VIP3礼包", ["sell"] = "3", ["token"] = "300", ["link"] = "18102" });
+		equipment.Remove("8302");
+		equipment["8303"] = vip3;
+		typeof(Local_Goods_Info).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		OpenShopTab("btnVipOff/Vip");
+		Assert.False(Fixture.Shown(Coin + "VIP/1"));
+		Assert.Equal("VIP3礼包", Fixture.Label(Coin + "VIP/2/lbName"));
+		Fixture.Click(Coin + "VIP/2/MenuBG/Sprite");
+		Fixture.Wait(0.5f);
+		var sent = Fixture.Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_BuyVipPacket).Single().Parameters;
+		Assert.Equal(8303, sent[(byte)TEPublicParamCode.GMID]);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
 	const string Forge = "Smithy_Forge/Camera/";
 
 	[Fact]

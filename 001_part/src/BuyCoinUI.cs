@@ -146,10 +146,10 @@ public class BuyCoinUI : JalralinUICtrl
             int VipGoodID = BaseVipBagGoodID + i;
 
             GoodsInfo goodInfo = Local_Goods_Info.Manager().GetObj(VipGoodID);
+            VipGoodIDList.Add(VipGoodID);
 
             if (goodInfo!=null)
             {
-                VipGoodIDList.Add(VipGoodID);
                 if (itemTF==null)
                 {
                     Transform vipRoot = scrollView.Find("VIP/0");
