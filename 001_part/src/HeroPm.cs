@@ -210,7 +210,7 @@ public class HeroPm
         var arr = str.Split(new char[] { ',' });
 
         dmSpeed = int.Parse(arr[0]);
-        initDmSpeed = dmSpeed;
+        initDmSpeed = arr.Length > 44 ? int.Parse(arr[44]) : dmSpeed;
         moveType = int.Parse(arr[1]);
         moveStep = int.Parse(arr[2]);
         lv = int.Parse(arr[3]);
@@ -373,7 +373,7 @@ public class HeroPm
             + wlms + "," + wlmsP + "," + fsms + "," + fsmsP + "," + fsct + "," + fsctP + "," + pj + "," + pjP + "," + rP + ","
             + bjP + "," + mzP + "," + sbP + "," + trueDm + "," + zl + "," + zlP + "," + maxMagic + "," + initMagic + ","
             + ofMagic + "," + (isElite ? 1 : 0) + "," + eScale + "," + isEPz + "," + (isHaveClothes ? 1 : 0) + "," + clothesMesh + ","
-            + moXingID + "," + extralSkill + "," + bjsx + "," + roleName + "," + staticGMID;
+            + moXingID + "," + extralSkill + "," + bjsx + "," + roleName + "," + staticGMID + "," + initDmSpeed;
     }
 
     public int power()
