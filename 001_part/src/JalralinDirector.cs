@@ -215,7 +215,7 @@ public class JalralinDirector : JalralinConfig
 	{
 		get
 		{
-			return (int)((DateTime.Now.Ticks - DateTime.Parse("1970-01-01 00:00:00").Ticks) / 10000000);
+			return (int)((DateTime.UtcNow.Ticks - DateTime.Parse("1970-01-01 00:00:00").Ticks) / 10000000);
 		}
 	}
 
