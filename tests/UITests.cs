@@ -88,6 +88,9 @@ public class UITests
 		Fixture.RunUntil(() => !panel.gameObject.activeSelf);
 		Assert.Null(TEWindowManager.isOpen(WindowModel.Chrysanthemum));
 		Fixture.RunUntil(() => TEWindowManager.isOpen(WindowModel.Main_UI) != null);
+		Wait.startWait("Reconnect", "重连中");
+		Fixture.Wait(0.1f);
+		Assert.Equal("重连中", Fixture.Label(label));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

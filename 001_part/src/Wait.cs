@@ -10,6 +10,7 @@ public class Wait
     static bool StartClose = false;
 
     static string m_Reason;
+    static string m_ShowLabel;
     static TEWindow m_Window = null;
     static bool m_IsOpening = false;
     static float m_CurrentWaitTime = 0;
@@ -48,6 +49,7 @@ public class Wait
         StartClose = false;
 
         m_Reason = reason;
+        m_ShowLabel = showLabel;
         
 
         // 如果有waitInstance 就显示
@@ -161,10 +163,11 @@ public class Wait
         Transform reasonTransform = m_Window.transform.Find("Camera/Anchor/Panel/Label");
         if (reasonTransform != null)
         {
-            if (m_Reason.Length > 0)
+            string text = string.IsNullOrEmpty(m_ShowLabel) ? m_Reason : m_ShowLabel;
+            if (text.Length > 0)
             {
                 reasonTransform.gameObject.SetActive(true);
-                reasonTransform.GetComponent<UILabel>().text = m_Reason;
+                reasonTransform.GetComponent<UILabel>().text = text;
             }
             else
             {
