@@ -291,6 +291,23 @@ public static class Fixture
 		Assert.Contains("FlyWord: " + string.Format(TELocalization.Localize(sheet, key), args) + "\n", Show());
 	}
 
+	//body run with the device's clock in the time zone (as TZ names it), then back in its own
+	public static void InZone(string zone, Action body)
+	{
+		string own = Environment.GetEnvironmentVariable("TZ");
+		Environment.SetEnvironmentVariable("TZ", zone);
+		TimeZoneInfo.ClearCachedData();
+		try
+		{
+			body();
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("TZ", own);
+			TimeZoneInfo.ClearCachedData();
+		}
+	}
+
 	static void Quiet(string output)
 	{
 		if (output.Length > 0) throw new InvalidOperationException(output);

@@ -193,6 +193,20 @@ public class HelpTests
 	}
 
 	[Fact]
+	public void AFreeSpinStillCoolingDownOffersTheCoinSpinInAnyZone()
+	{
+		Fixture.InZone("Asia/Shanghai", () =>
+		{
+			long inAnHour = TEStaticDataManger.UNIX_TIMESTAMP(System.DateTime.Now) + 3600;
+			Fixture.LoginWith(d => d["14"][23] = "0,0,3," + inAnHour + ",0");
+			Open("BtnRotary");
+			Assert.Equal((false, true), (Fixture.Shown(Wheel + "Func/BtnGO/Free"), Fixture.Shown(Wheel + "Func/BtnGO/Coin")));
+			Fixture.Wait(1.5f);
+			Assert.StartsWith("00:59:5", Fixture.Label(Wheel + "Func/LabelTimes"));
+		});
+	}
+
+	[Fact]
 	public void SpinWinningASparShowsItsDetails()
 	{
 		Fixture.LoginWith(d => d["14"][23] = "0,0,3,0,0", () => GameServerStandIn.AddReplies(

@@ -148,7 +148,7 @@ public class UIRotary : JalralinUICtrl
         downTime = int.Parse(ActivityManger.Instance().SpinTimesRewardList[3]);
         freeTimes = int.Parse(ActivityManger.Instance().SpinTimesRewardList[2]);
 
-        nTime = downTime - (int)TEPublicFunc.GetTimeStamp(DateTime.Now, new DateTime(1970, 1, 1, 0, 0, 0, 0));
+        nTime = downTime - (int)TEPublicFunc.GetTimeStamp(DateTime.UtcNow, new DateTime(1970, 1, 1, 0, 0, 0, 0));
         if (freeTimes > 0)
         {
             if (nTime > 0)
@@ -395,7 +395,7 @@ public class UIRotary : JalralinUICtrl
         downTime = int.Parse(ActivityManger.Instance().SpinTimesRewardList[3]);
         freeTimes = int.Parse(ActivityManger.Instance().SpinTimesRewardList[2]);
 
-        nTime = downTime - (int)TEPublicFunc.GetTimeStamp(DateTime.Now, new DateTime(1970, 1, 1, 0, 0, 0, 0));
+        nTime = downTime - (int)TEPublicFunc.GetTimeStamp(DateTime.UtcNow, new DateTime(1970, 1, 1, 0, 0, 0, 0));
         if (freeTimes > 0)
         {
             if (nTime > 0)
@@ -482,7 +482,7 @@ public class UIRotary : JalralinUICtrl
         downTime = int.Parse(ActivityManger.Instance().SpinTimesRewardList[3]);
         freeTimes = int.Parse(ActivityManger.Instance().SpinTimesRewardList[2]);
 
-        nTime = downTime - (int)TEPublicFunc.GetTimeStamp(DateTime.Now, new DateTime(1970, 1, 1, 0, 0, 0, 0));
+        nTime = downTime - (int)TEPublicFunc.GetTimeStamp(DateTime.UtcNow, new DateTime(1970, 1, 1, 0, 0, 0, 0));
         if (freeTimes > 0)
         {
             if (nTime > 0)
