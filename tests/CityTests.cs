@@ -449,6 +449,11 @@ public class CityTests
 	[Fact]
 	public void StrengthInTheFreeHoursIsFetchedFromTheServer()
 	{
+		Fixture.InZone("Asia/Shanghai", FetchTheFreeStrengthOnceAtNoon);
+	}
+
+	static void FetchTheFreeStrengthOnceAtNoon()
+	{
 		long noon = TEStaticDataManger.UNIX_TIMESTAMP(new DateTime(2025, 1, 1, 12, 30, 0, DateTimeKind.Local));
 		Fixture.LoginWith(login => login["0"][1] = noon);
 		OpenStrength();
@@ -461,6 +466,9 @@ public class CityTests
 		Assert.Equal(20, FightManger.getInstance().FightData.Strength);
 		Assert.Equal("20/50", Fixture.Label("CheckpointUI_CheckpointUI/Camera/TR/Strength/Num"));
 		Assert.Equal(500, JalralinAccount.Manager().fwb);
+		Fixture.Click("CheckpointUI_CheckpointUI/Camera/TR/Strength/BtnAdd");
+		Fixture.Wait(1);
+		Assert.Null(Program.Find("FreeStrength_ui/Camera/Layer"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

@@ -488,7 +488,7 @@ public class FightManger
 			if (now.Hour >= start && now.Hour < end)
 			{
 				DateTime slotStart = new DateTime(now.Year, now.Month, now.Day, start, 0, 0);
-				if (ignoreGot || FightData.NextFreeStrength <= TEPublicFunc.GetTimeStamp(slotStart))
+				if (ignoreGot || FightData.NextFreeStrength <= TEStaticDataManger.UNIX_TIMESTAMP(slotStart))
 				{
 					return BaseArrayDef.FreeStrengthList_Ver[zone, i + 2];
 				}
