@@ -381,7 +381,7 @@ public class JalralinConfig : MonoBehaviour {
 			TEServerTimer.Instance ().TodayRecord = (int)playerInfo[2];
 			TEServerTimer.Instance ().DayOfWeek = (int)playerInfo[3];
 			CreateTime = (int)playerInfo[4];
-			JalralinDirector.dirShared._teCounter.isNewUser = (TEPublicFunc.GetTimeStamp(new DateTime(DateTime.Now.Year,DateTime.Now.Month,DateTime.Now.Day,0,0,0,0),new DateTime(1970,1,1,0,0,0,0)) - CreateTime) < (24*60*60);
+			JalralinDirector.dirShared._teCounter.isNewUser = (TEStaticDataManger.UNIX_TIMESTAMP(new DateTime(DateTime.Now.Year,DateTime.Now.Month,DateTime.Now.Day,0,0,0,0)) - CreateTime) < (24*60*60);
 
 			Debug.Log("创建日期  "+CreateTime);
 		}
