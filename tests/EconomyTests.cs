@@ -264,6 +264,28 @@ public class EconomyTests
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
+	[Fact]
+	public void AVipPackOfferingAChoiceOfRecipesListsThoseNotOwnedAndSendsTheChosenOne()
+	{
+		Fixture.StartAndLogin();
+		var recipe = new JalralinLocalItem();
+		recipe.Init("potion", new() { ["id"] = "21104", ["name"] = "锋刃药剂配方", ["quality"] = "3", ["type"] = "4", ["usetips"] = "null" });
+		JalralinLocalConfig.Shared().GetTable("potion")["21104"] = recipe;
+		var choice = new JalralinLocalItem();
+		choice.Init("reward", new() { ["id"] = "18102", ["items"] = "-1,12,3,1" });
+		JalralinLocalConfig.Shared().GetTable("reward")["18102"] = choice;
+		OpenShopTab("btnVipOff/Vip");
+		Fixture.Click(Coin + "VIP/1/MenuBG/Sprite");
+		const string Papers = Shop + "SecondLayer/BuyCoinUI/SelectPaper/SecondRoot/";
+		Assert.Equal("锋刃药剂配方", Fixture.Label(Papers + "PaperScroll/UIGrid/0/Name"));
+		Fixture.Click(Papers + "PaperScroll/UIGrid/0");
+		Fixture.Click(Papers + "BtnSure");
+		Fixture.Wait(0.5f);
+		var sent = Fixture.Sent(TEOperationCode.ActivityAction, (int)TEActivityParamCode.Activity_BuyVipPacket).Single().Parameters;
+		Assert.Equal((8302, "12,21104"), (sent[(byte)TEPublicParamCode.GMID], sent[(byte)TEPublicParamCode.ObjectData]));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
 	const string Forge = "Smithy_Forge/Camera/";
 
 	[Fact]

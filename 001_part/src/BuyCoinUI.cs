@@ -317,7 +317,7 @@ public class BuyCoinUI : JalralinUICtrl
     public override void tableView(JalralinTable table, GameObject tableCell)
     {      
         int idx = int.Parse(tableCell.transform.name);
-        MagicPotionParam param = MagicPotionManger.getInstance().GetPotionParam(SelectPotionIDByPZ[idx]);
+        MagicPotionParam param = MagicPotionManger.getInstance().GetPotionParam(SelectPotionIDByPZ[idx] + SelectPotionPZ);
 
         UILabel nameLabel = tableCell.transform.Find("Name").GetComponent<UILabel>();
         nameLabel.text = param.name;
